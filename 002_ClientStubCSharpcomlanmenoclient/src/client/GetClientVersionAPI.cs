@@ -1,0 +1,18 @@
+namespace ClientStub_CSharp.com.lanmeno.clientstub.client
+{
+    public class GetClientVersionAPI : BaseAPI
+    {
+
+        public string version;
+
+        public GetClientVersionAPI(string ip_str, int port_int, string webPath_str)
+            : base(ip_str, port_int, webPath_str, "GetClientVersion")
+        {
+        }
+
+        public override void handleResult(ProtocolVerifier resultPV)
+        {
+            version = resultPV.GetResultMsg();
+        }
+    }
+} // end of com.lanmeno.clientstub.client

@@ -1,0 +1,37 @@
+using System;
+namespace ClientStub_CSharp.com.lanmeno.clientstub.component.dsimport2
+{
+    public class ListAllUsers2API : BaseAPI
+    {
+        public int retCode;
+        public int personCount;
+        public string webRoot;
+        public string filename;
+
+        public ListAllUsers2API(string ip_str, int port_int, string webPath_str)
+            : base(ip_str, port_int, webPath_str, "ListAllUsers2")
+        {
+        }
+
+        public override void handleResult(ProtocolVerifier resultPV)
+        {
+            string retMsg = resultPV.GetResultMsg();
+
+            if (retMsg.ToCharArray()[0] == '0')
+            {
+                string[] ret = retMsg.Split(",".ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries);
+                retCode = System.Convert.ToInt32(ret[0]);
+                personCount = System.Convert.ToInt32(ret[1]);
+                if (personCount > 0)
+                {
+                    webRoot = ret[2];
+                    filename = ret[3];
+                }
+            }
+            else
+            {
+                retCode = System.Convert.ToInt32(retMsg);
+            }
+        }
+    }
+}

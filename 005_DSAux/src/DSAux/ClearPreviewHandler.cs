@@ -1,0 +1,26 @@
+using System;
+
+
+
+namespace DSAux
+{
+	class ClearPreviewHandler
+	{
+
+        const string PreviewGUID = "{8895b1c6-b41f-4c1c-a562-0d564250836f}"; // 叫出預覽器的, 在 DocuShare個人認領的檔案 裡面叫出Preview
+        const string WJFSPreviewGUID = "{97189845-0001-0006-0001-886423509525}";
+
+
+		public static int Run(string[] args)
+		{
+			System.Console.WriteLine("ClearPreviewHandler");
+
+			// Both class IDs go to the installer, which removes the preview handler registration.
+			ShellExtInstaller installer = new ShellExtInstaller("Preview Handle", PreviewGUID, WJFSPreviewGUID);
+            installer.Uninstall();
+
+			// Returns 0 without checking what Uninstall did.
+			return 0;
+		}
+	}
+}

@@ -1,0 +1,25 @@
+using System;
+
+namespace DSLib.com.lanmeno.dslib.form.language
+{
+    /// <summary>
+    /// Japanese; reads left to right, as in the base class.
+    /// </summary>
+    public class Language_ja_JP : Language_Base
+    {
+        /// <summary>
+        /// Hides the base static field with this culture code.
+        /// </summary>
+        public static new String Language = "ja-JP";
+
+        public static new String GetLanguage()
+        {
+            return Language;
+        }
+
+        public override String getLanguage()
+        {
+            return Language;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using System.Security.Permissions;
+
+namespace NDesk.Options
+{
+	public delegate void OptionAction<TKey, TValue> (TKey key, TValue value);
+
+	public enum OptionValueType {
+		None,
+		Optional,
+		Required,
+	}
+}
