@@ -189,6 +189,15 @@ namespace MINOZA.FileFormats.LFS
 						mUserFileHeader,
 						0,
 						mUserFileHeader.Length);
+
+					//
+					// ヘッダサイズを更新し、ファイルヘッダを書き直す
+					//
+					FileHeader.DTHeaderSize = (uint)mUserFileHeader.Length;
+					byte[] header = new byte[128];
+					FileHeader.Write(new MemoryStream(header));
+					mFileHeaderStream.Seek(0);
+					mFileHeaderStream.RealStream.Write(header, 0, header.Length);
 				}
 			}
 		}

@@ -11,7 +11,7 @@ namespace MINOZA.FileFormats.LFS
 	internal class DTFileHeader
 	{
 		static int mShiftSealMethod = -1;
-		private static int GetShiftSealMethod()
+		internal static int GetShiftSealMethod()
 		{
 			if(mShiftSealMethod!=-1)
 			{

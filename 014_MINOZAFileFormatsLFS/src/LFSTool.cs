@@ -240,7 +240,7 @@ namespace MINOZA.FileFormats.LFS
 				int read_size = (int)Math.Min(max_extent_size, (int)(wjSource.Size - offset));
 
 				read_size = wjSource.Read(buffer, 0, read_size);
-				wjtarget.Write(buffer, 0, buffer.Length);
+				wjtarget.Write(buffer, 0, read_size);
 				offset += (ulong)read_size;
 			}
 

@@ -213,7 +213,7 @@ namespace MINOZA.FileFormats.LFS
 
 			// 文件去掉LFS_EXTENT头后，应该是0x1000的倍数，
 			// 发现有记录保存在 0x2000处
-			for (int k = 1; k < fs.Length / 4096; k++)
+			for (int k = 1; k <= fs.Length / 4096; k++)
 			{
 				fs.Seek(-(4096 * k), SeekOrigin.End);
 				long header_off = fs.Position;
@@ -247,7 +247,7 @@ namespace MINOZA.FileFormats.LFS
 			byte[] data = new byte[4096];
 			fs.Read(data, 0, 4096);
 			UInt32 crc = CrcTool.CRC32(data, 0, data.Length - 4);
-			Console.WriteLine("CRC=0x{0:X8}", crc);
+			System.Diagnostics.Trace.WriteLine(string.Format("CRC=0x{0:X8}", crc));
 		}
 
 		/// <summary>
