@@ -436,6 +436,11 @@ namespace ClientStub_CSharp
     /// </summary> 
     public class DecryptFileItemInfo
     {
+        public const int State_Init = 0;
+        public const int State_Upload = 1;
+        public const int State_Auth = 2;
+        public const int State_Decrypted = 3;
+
         public String ItemID = "";
         public String TaskID = "";
         public long RequestTime;

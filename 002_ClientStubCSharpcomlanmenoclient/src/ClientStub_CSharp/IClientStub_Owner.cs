@@ -39,6 +39,12 @@ namespace ClientStub_CSharp
         Http,
 
         /// <summary> https </summary>
-        Https
+        Https,
+
+        /// <summary> Http, under the name most callers use </summary>
+        HTTP = Http,
+
+        /// <summary> Http, moved to https on BaseAPI_SSL.SSLPort once GetSSLPort has given one </summary>
+        AUTO = Http
     }
 }

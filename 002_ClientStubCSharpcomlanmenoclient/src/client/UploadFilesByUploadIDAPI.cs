@@ -4,6 +4,8 @@ using ClientStub_CSharp.com.lanmeno.clientstub.client.form;
 using System.Net;
 using System.IO;
 using System.Collections.Specialized;
+using UploadProgressChangedEventHandler = ClientStub_CSharp.com.lanmeno.clientstub.client.form.UploadProgressChangedEventHandler;
+using UploadFileCompletedEventHandler = ClientStub_CSharp.com.lanmeno.clientstub.client.form.UploadFileCompletedEventHandler;
 
 namespace ClientStub_CSharp.com.lanmeno.clientstub.client
 {
@@ -114,9 +116,9 @@ namespace ClientStub_CSharp.com.lanmeno.clientstub.client
             else
             {
                 String uploadUrl = "http://" + ip + ":" + port + uploadWebPath;
-                // The URL is only plain http when the protocol setting is HTTPS but no SSL port is
-                // set above zero. Any other protocol setting uses https on the plain port.
-                if (ClientStub.httpProtocol == ClientStub.HTTP_PROTOCOL_HTTPS)
+                // Plain http, or https on the SSL port once one is known; the Https setting uses
+                // https on the plain port.
+                if (ClientStub.httpProtocol == HttpProtocol.AUTO)
                 {
                     if (BaseAPI_SSL.SSLPort > 0)
                     {
@@ -456,7 +458,10 @@ namespace ClientStub_CSharp.com.lanmeno.clientstub.client
                 return null;
             }
 
-            string ret = new StreamReader(req.GetResponse().GetResponseStream()).ReadToEnd();
+            // The response is closed so its connection is freed for the next request.
+            string ret;
+            using (WebResponse resp = req.GetResponse())
+                ret = new StreamReader(resp.GetResponseStream()).ReadToEnd();
             if (ClientStub.isDebug())
             {
                 TimeSpan costTime = DateTime.Now - startDate;
