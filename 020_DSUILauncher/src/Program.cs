@@ -100,7 +100,9 @@ namespace DSUILauncher
                 Logger.getInstance().logMsg("[DUILauncher] (startDSUI) WorkingDirectory:({0}) ...", WorkingDirectory);
 
             try {
-                ProcessStartInfo startInfo = new ProcessStartInfo("DSUI.exe");
+                // DSUI.exe is the one in the working directory (Mono looks a bare name up in the
+                // current directory, not in WorkingDirectory as Windows' shell does).
+                ProcessStartInfo startInfo = new ProcessStartInfo(System.IO.Path.Combine(WorkingDirectory, "DSUI.exe"));
                 // Defaults to the current directory unless "-workingDir" replaced it.
                 startInfo.WorkingDirectory = WorkingDirectory;
                 startInfo.Arguments = "";

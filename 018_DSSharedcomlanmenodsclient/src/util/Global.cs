@@ -2,12 +2,9 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using DSShared.com.lanmeno.dsclient.sessionfile;
-using ClientStub.com.lanmeno.dsclient.parameter;
 using System.Reflection;
 using System.Windows.Forms;
 using System.Management;
-using DSShared.com.lanmeno.dsclient.util.mic;
-using ClientStub.com.lanmeno.dsclient.dao;
 
 namespace DSShared.com.lanmeno.dsclient.util
 {
@@ -1387,6 +1384,13 @@ namespace DSShared.com.lanmeno.dsclient.util
         public const int RET_AutoLogin_General_Error = 2;
         public const int RET_Exception_Error = -2048;
         public const int RET_DonotUseOfflineLicense = 3;
+
+        // Status of the UI's log and event files, and results of starting the agent; each name
+        // carries its value.
+        public const int DSClientStatus_Normal = 0;
+        public const int SUCCESS_0 = 0;
+        public const int FAIL_ERROR_CREATE_OPER_6 = 6;
+        public const int FAIL_ERROR_CREATE_OBJ_1000 = 1000;
         #endregion
 
         #region DSAgent Exit Code

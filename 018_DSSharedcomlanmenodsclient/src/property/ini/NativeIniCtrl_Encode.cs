@@ -40,7 +40,8 @@ namespace DSShared.com.lanmeno.dsclient.property.ini
         {
             if (s != null)
             {
-                return encoding.GetBytes(s);
+                // Ended by a NUL: the native side reads the bytes as a C string.
+                return encoding.GetBytes(s + "\0");
             }
             else
             {
@@ -98,9 +99,9 @@ namespace DSShared.com.lanmeno.dsclient.property.ini
 
             string name = encoding.GetString(bb, 0, (int)r);
            
-            // Entries are NUL separated "key=value" strings; a trailing separator can leave an
-            // empty last element.
-            return name.Split((char)0);
+            // Entries are NUL separated "key=value" strings, each ended by its NUL; dropping the
+            // last one before splitting avoids an empty final entry.
+            return name.Substring(0, name.Length - 1).Split((char)0);
         }
     }
 }
