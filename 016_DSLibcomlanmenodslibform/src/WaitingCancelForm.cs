@@ -235,6 +235,10 @@ namespace DSLib.com.lanmeno.dslib.form {
             while (!isClosed && (DateTime.Now - tt).TotalMilliseconds < 3000) {
                 Application.DoEvents();
                 Thread.Sleep(100);
+                // Mono reports InvokeRequired for a closed form whose window is gone, and its
+                // BeginInvoke then throws, so a close that finished during the pause stops here.
+                if (isClosed)
+                    break;
                 i = (ISynchronizeInvoke)this;
                 if (i.InvokeRequired) {
                     MethodInvoker method = new MethodInvoker(Close);
@@ -280,7 +284,7 @@ namespace DSLib.com.lanmeno.dslib.form {
         }
 
         private void pictureBox1_Paint(object sender, PaintEventArgs e) {
-            DSLib.com.lanmeno.dslib.util.GUIUtil.PictureBox_Fix_DPI_Paint(sender, e);
+            global::DSLib.com.lanmeno.dslib.util.GUIUtil.PictureBox_Fix_DPI_Paint(sender, e);
         }
     }
 }

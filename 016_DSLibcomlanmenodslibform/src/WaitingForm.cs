@@ -183,6 +183,10 @@ namespace DSLib.com.lanmeno.dslib.form {
       while (!isClosed && (DateTime.Now.Subtract(start).TotalMilliseconds < 3000)) {
         Application.DoEvents();
         Thread.Sleep(100);
+        // Mono reports InvokeRequired for a closed form whose window is gone, and its
+        // BeginInvoke then throws, so a close that finished during the pause stops here.
+        if (isClosed)
+          break;
         sync = (ISynchronizeInvoke)this;
         if (sync.InvokeRequired) {
           MethodInvoker inv = delegate { this.Close(); };
@@ -222,7 +226,7 @@ namespace DSLib.com.lanmeno.dslib.form {
     }
 
     private void pictureBox1_Paint(object sender, PaintEventArgs e) {
-      DSLib.com.lanmeno.dslib.util.GUIUtil.PictureBox_Fix_DPI_Paint(sender, e);
+      global::DSLib.com.lanmeno.dslib.util.GUIUtil.PictureBox_Fix_DPI_Paint(sender, e);
     }
   }
 }

@@ -19,3 +19,36 @@ uint32_t GetWindowThreadProcessId(void *hWnd, uint32_t *lpdwProcessId)
         *lpdwProcessId = 0;
     return 0;
 }
+
+/* DSLib's window helpers (GUtilCtrl, ZenraraTaskbarNotifier). Mono's windows are not user32
+   windows, so these answer as a desktop without a taskbar or system menus: nothing flashes,
+   there is no system menu to change, and a window shown this way stays as it is. */
+int32_t FlashWindow(void *hWnd, int32_t bInvert)
+{
+    return 0;
+}
+
+intptr_t GetSystemMenu(int32_t hWnd, int32_t bRevert)
+{
+    return 0;
+}
+
+intptr_t GetMenuItemCount(int32_t hMenu)
+{
+    return -1;
+}
+
+intptr_t EnableMenuItem(int32_t hMenu, int32_t uIDEnableItem, int64_t uEnable)
+{
+    return -1;
+}
+
+intptr_t DrawMenuBar(int32_t hWnd)
+{
+    return 0;
+}
+
+int32_t ShowWindow(void *hWnd, int32_t nCmdShow)
+{
+    return 0;
+}

@@ -55,11 +55,11 @@ namespace DSLib.com.lanmeno.dslib.form.authorize
             this.tabControl1 = new System.Windows.Forms.TabControl();
             this.tabPage1 = new System.Windows.Forms.TabPage();
             this.groupBox2 = new System.Windows.Forms.GroupBox();
-            this.dstPathPanel1 = new DSLib.com.lanmeno.dslib.form.common.DstPathPanel();
+            this.dstPathPanel1 = new global::DSLib.com.lanmeno.dslib.form.common.DstPathPanel();
             this.groupBox1 = new System.Windows.Forms.GroupBox();
-            this.fileSelectPanel1 = new DSLib.com.lanmeno.dslib.form.common.FileSelectPanel();
+            this.fileSelectPanel1 = new global::DSLib.com.lanmeno.dslib.form.common.FileSelectPanel();
             this.tabPage2 = new System.Windows.Forms.TabPage();
-            this.authorizeAdvanceInfoPanel1 = new DSLib.com.lanmeno.dslib.form.authorize.AuthorizeAdvanceInfoPanel();
+            this.authorizeAdvanceInfoPanel1 = new global::DSLib.com.lanmeno.dslib.form.authorize.AuthorizeAdvanceInfoPanel();
             this.cancelJB = new System.Windows.Forms.Button();
             this.imageList1 = new System.Windows.Forms.ImageList(this.components);
             this.okJB = new System.Windows.Forms.Button();

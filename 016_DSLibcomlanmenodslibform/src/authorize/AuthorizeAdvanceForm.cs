@@ -1,5 +1,3 @@
-using DSLib.com.lanmeno.dslib.enterprise.view;
-using DSLib.com.lanmeno.dslib.enterprise.view.adp;
 using DSLib.com.lanmeno.dslib.form.authorize.data;
 using DSLib.com.lanmeno.dslib.form.common.ctrl;
 using DSLib.com.lanmeno.dslib.form.ctrl;

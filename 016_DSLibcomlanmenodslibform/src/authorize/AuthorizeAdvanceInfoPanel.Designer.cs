@@ -13,7 +13,7 @@ namespace DSLib.com.lanmeno.dslib.form.authorize
         public System.Windows.Forms.ToolStripMenuItem delTemplateMI;
         private System.Windows.Forms.SplitContainer splitContainer1;
         private System.Windows.Forms.GroupBox groupBox3;
-        public DSLib.com.lanmeno.dslib.form.common.RolePanel rolePanel1;
+        public global::DSLib.com.lanmeno.dslib.form.common.RolePanel rolePanel1;
         private System.Windows.Forms.GroupBox groupBox4;
         private System.Windows.Forms.Panel panel3;
         private BrightIdeasSoftware.ObjectListView objectListView1;
@@ -55,7 +55,7 @@ namespace DSLib.com.lanmeno.dslib.form.authorize
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(AuthorizeAdvanceInfoPanel));
             this.splitContainer1 = new System.Windows.Forms.SplitContainer();
             this.groupBox3 = new System.Windows.Forms.GroupBox();
-            this.rolePanel1 = new DSLib.com.lanmeno.dslib.form.common.RolePanel();
+            this.rolePanel1 = new global::DSLib.com.lanmeno.dslib.form.common.RolePanel();
             this.groupBox4 = new System.Windows.Forms.GroupBox();
             this.panel3 = new System.Windows.Forms.Panel();
             this.objectListView1 = new BrightIdeasSoftware.ObjectListView();

@@ -265,7 +265,7 @@ namespace DSLib.com.lanmeno.dslib.form.common
 		private void InitializeComponent()
 		{
 			this.components = new System.ComponentModel.Container();
-			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(DSLib.com.lanmeno.dslib.form.common.DstPathPanel));
+			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(global::DSLib.com.lanmeno.dslib.form.common.DstPathPanel));
 			this.panel1 = new System.Windows.Forms.Panel();
 			this.sourceJC = new System.Windows.Forms.CheckBox();
 			this.panel2 = new System.Windows.Forms.Panel();

@@ -34,7 +34,7 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt {
 			this.tabControl = new System.Windows.Forms.TabControl();
 			this.filePage = new System.Windows.Forms.TabPage();
 			this.groupBox1 = new System.Windows.Forms.GroupBox();
-			this.fileSelectPanel1 = new DSLib.com.lanmeno.dslib.form.common.FileSelectPanel();
+			this.fileSelectPanel1 = new global::DSLib.com.lanmeno.dslib.form.common.FileSelectPanel();
 			this.requestPage = new System.Windows.Forms.TabPage();
 			this.groupBox2 = new System.Windows.Forms.GroupBox();
 			this.updateGroupJB = new System.Windows.Forms.Button();
@@ -292,7 +292,7 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt {
 		public System.Windows.Forms.OpenFileDialog browseFileDialog;
 		private System.Windows.Forms.Button button1;
 		public System.Windows.Forms.ToolTip validateTip;
-		public DSLib.com.lanmeno.dslib.form.common.FileSelectPanel fileSelectPanel1;
+		public global::DSLib.com.lanmeno.dslib.form.common.FileSelectPanel fileSelectPanel1;
 
 
 	}

@@ -9,9 +9,9 @@ using BrightIdeasSoftware;
 namespace DSLib.com.lanmeno.dslib.form.encrypt
 {
 	public partial class EncryptForm : System.Windows.Forms.Form, ILanguageForm,
-						DSLib.com.lanmeno.dslib.form.ctrl.IFileSelectOwner,
-						DSLib.com.lanmeno.dslib.form.common.ctrl.IFileSelectPanel,
-                                                   DSLib.com.lanmeno.dslib.form.common.ctrl.IDstPathPanel
+						global::DSLib.com.lanmeno.dslib.form.ctrl.IFileSelectOwner,
+						global::DSLib.com.lanmeno.dslib.form.common.ctrl.IFileSelectPanel,
+                                                   global::DSLib.com.lanmeno.dslib.form.common.ctrl.IDstPathPanel
 	{
 		/// <summary>
 		/// Owner for both the file selection panel and the destination panel; the chosen files live

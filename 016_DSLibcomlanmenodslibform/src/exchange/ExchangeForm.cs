@@ -10,7 +10,6 @@ using DSLib.com.lanmeno.dslib.form.ctrl;
 using DSLib.com.lanmeno.dslib.form.common.ctrl;
 using DSLib.com.lanmeno.dslib.util;
 using DSLib.com.lanmeno.dslib.form.exchange.data;
-using DSLib.com.lanmeno.dslib.form.exchange.userctrl;
 using DSLib.com.lanmeno.dslib.form.common;
 using System.IO;
 using System.Diagnostics;
@@ -53,7 +52,7 @@ namespace DSLib.com.lanmeno.dslib.form.exchange
         public ExchangeForm()
         {
             InitializeComponent();
-            DSLib.com.lanmeno.dslib.util.HighDpiHelper.AdjustControlImagesDpiScale(this);
+            global::DSLib.com.lanmeno.dslib.util.HighDpiHelper.AdjustControlImagesDpiScale(this);
         }
 
         public void initForm(DSFormLib lib)

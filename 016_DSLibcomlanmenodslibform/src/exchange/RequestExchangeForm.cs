@@ -1,10 +1,10 @@
 namespace DSLib.com.lanmeno.dslib.form.exchange
 {
     using BrightIdeasSoftware;
-    using DSLib.com.lanmeno.dslib.form.common;
-    using DSLib.com.lanmeno.dslib.form.common.ctrl;
-    using DSLib.com.lanmeno.dslib.form.ctrl;
-    using DSLib.com.lanmeno.dslib.form.exchange.data;
+    using global::DSLib.com.lanmeno.dslib.form.common;
+    using global::DSLib.com.lanmeno.dslib.form.common.ctrl;
+    using global::DSLib.com.lanmeno.dslib.form.ctrl;
+    using global::DSLib.com.lanmeno.dslib.form.exchange.data;
     using System;
     using System.Collections;
     using System.Collections.Generic;
@@ -80,7 +80,7 @@ namespace DSLib.com.lanmeno.dslib.form.exchange
             this.InitializeComponent();
             // This runs after InitializeComponent, so every control image already exists to be
             // scaled.
-            DSLib.com.lanmeno.dslib.util.HighDpiHelper.AdjustControlImagesDpiScale(this);
+            global::DSLib.com.lanmeno.dslib.util.HighDpiHelper.AdjustControlImagesDpiScale(this);
         }
 
         /// <summary>
@@ -264,7 +264,7 @@ namespace DSLib.com.lanmeno.dslib.form.exchange
             return new RequestExchangeFile(dsLib,exchangeCtrl.exchangeOwner,filename);
         }
 
-        bool IFileSelectOwner.checkIsInFileList(IData data, DSLib.com.lanmeno.dslib.form.WaitingCancelForm wf)
+        bool IFileSelectOwner.checkIsInFileList(IData data, global::DSLib.com.lanmeno.dslib.form.WaitingCancelForm wf)
         {
             // The cast throws if the item is not a RequestExchangeFile. createDataInstance always
             // builds that type.

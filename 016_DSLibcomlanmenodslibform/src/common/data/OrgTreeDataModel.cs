@@ -22,7 +22,7 @@ namespace DSLib.com.lanmeno.dslib.form.common.data
 
         private GroupNode everyOneNode;
 
-        private DSLib.com.lanmeno.dslib.config.OrgTreeXML orgTreeXML;
+        private global::DSLib.com.lanmeno.dslib.config.OrgTreeXML orgTreeXML;
 
         private DSFormLib dsLib;
 

@@ -7,12 +7,12 @@ namespace DSLib.com.lanmeno.dslib.form.common.data
     /// Describes one key file on disk and caches the key read from it through the owning panel.
     /// </summary>
     [Serializable]
-    public class SecuIDFile : DSLib.com.lanmeno.dslib.form.ctrl.IData
+    public class SecuIDFile : global::DSLib.com.lanmeno.dslib.form.ctrl.IData
     {
         public string secuID;
-        private DSLib.com.lanmeno.dslib.form.common.ctrl.IExchangeLimitPanel owner;
+        private global::DSLib.com.lanmeno.dslib.form.common.ctrl.IExchangeLimitPanel owner;
 
-        public SecuIDFile(DSFormLib lib, DSLib.com.lanmeno.dslib.form.common.ctrl.IExchangeLimitPanel o, string filename) : base(lib)
+        public SecuIDFile(DSFormLib lib, global::DSLib.com.lanmeno.dslib.form.common.ctrl.IExchangeLimitPanel o, string filename) : base(lib)
         {
             owner = o;
             this.fileInfo = new FileInfo(filename);

@@ -48,6 +48,68 @@ namespace DSLib.com.lanmeno.dslib.form.sysinfo.data
 
     public class SystemInfoCtrl
     {
+        /// <summary>
+        /// Group numbers of the rows: the mode's own rows are group 1, the rest follow in this
+        /// order. The number leads the group key, so it decides the order of the groups.
+        /// </summary>
+        public const int TYPE_ID_1 = 1;
+
+        public enum INFO_TYPE
+        {
+            SessionData = 2,
+            OrgTree,
+            ACL,
+            Watermark,
+            ScreenWatermark,
+            AppPackIDInfo
+        }
+
+        /// <summary>
+        /// Row numbers inside a group; the number leads the name, so it decides the row order.
+        /// </summary>
+        public enum SESSION_DATA_SN
+        {
+            USER_TOKENS_WRITE = 1,
+            USER_TOKENS_READ,
+            USER_TOKEN_SECURE_LEVEL
+        }
+
+        public enum ORG_TREE_SN
+        {
+            USER = 1,
+            GROUP,
+            UNKNOW
+        }
+
+        public enum WATERMARK_SN
+        {
+            COLOR = 1,
+            ANGLE,
+            HALIGN,
+            VALIGN,
+            REPAINT,
+            OPACITY,
+            FONT_SIZE,
+            FONT_NAME,
+            TEXT
+        }
+
+        public enum SCREEN_WATERMARK_SN
+        {
+            COLOR = 1,
+            ANGLE,
+            REPAINT,
+            OPACITY,
+            FONT_SIZE,
+            FONT_NAME,
+            TEXT
+        }
+
+        public enum APP_PACK_INFO_SN
+        {
+            ID = 1
+        }
+
         DSFormLib dsLib;
         ISystemInfoForm_Owner owner;
 
@@ -59,6 +121,22 @@ namespace DSLib.com.lanmeno.dslib.form.sysinfo.data
         {
             this.dsLib = lib;
             this.owner = o;
+        }
+
+        /// <summary>
+        /// The group key of a row: "2.Session" shows as "Session" and sorts by its number.
+        /// </summary>
+        public String getTypeStr(int type, String name)
+        {
+            return type + "." + name;
+        }
+
+        /// <summary>
+        /// The name of a row, numbered the same way inside its group.
+        /// </summary>
+        public String getNameStr(int sn, String name)
+        {
+            return sn + "." + name;
         }
 
         public void setLogoutSuccessUI()

@@ -6,12 +6,12 @@ namespace DSLib.com.lanmeno.dslib.form.vault.outofvault
         /// 設計工具所需的變數。
         /// </summary>
         private System.ComponentModel.IContainer components = null;
-        public DSLib.com.lanmeno.dslib.form.common.FileSelectPanel fileSelectPanel1;
+        public global::DSLib.com.lanmeno.dslib.form.common.FileSelectPanel fileSelectPanel1;
         private System.Windows.Forms.GroupBox groupBox1;
         public System.Windows.Forms.Button closeJB;
         public System.Windows.Forms.Button decryptJB;
         private System.Windows.Forms.GroupBox groupBox2;
-        public DSLib.com.lanmeno.dslib.form.common.DstPathPanel2 dstPathPanel21;
+        public global::DSLib.com.lanmeno.dslib.form.common.DstPathPanel2 dstPathPanel21;
 
         /// <summary>
         /// 清除任何使用中的資源。
@@ -36,12 +36,12 @@ namespace DSLib.com.lanmeno.dslib.form.vault.outofvault
         private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(OutOfVaultForm));
-            this.fileSelectPanel1 = new DSLib.com.lanmeno.dslib.form.common.FileSelectPanel();
+            this.fileSelectPanel1 = new global::DSLib.com.lanmeno.dslib.form.common.FileSelectPanel();
             this.groupBox1 = new System.Windows.Forms.GroupBox();
             this.closeJB = new System.Windows.Forms.Button();
             this.decryptJB = new System.Windows.Forms.Button();
             this.groupBox2 = new System.Windows.Forms.GroupBox();
-            this.dstPathPanel21 = new DSLib.com.lanmeno.dslib.form.common.DstPathPanel2();
+            this.dstPathPanel21 = new global::DSLib.com.lanmeno.dslib.form.common.DstPathPanel2();
             this.groupBox1.SuspendLayout();
             this.groupBox2.SuspendLayout();
             this.SuspendLayout();

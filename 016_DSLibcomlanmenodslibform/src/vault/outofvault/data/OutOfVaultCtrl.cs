@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.IO;
 
-using DSLib.com.lanmeno.dslib.commons;
-using DSLib.com.lanmeno.dslib.file;
 using DSLib.com.lanmeno.dslib.form;
 using DSLib.com.lanmeno.dslib.form.ctrl;
 using DSLib.com.lanmeno.dslib.form.vault.outofvault.data;

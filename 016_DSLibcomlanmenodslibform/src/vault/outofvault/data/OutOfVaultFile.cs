@@ -6,13 +6,8 @@ using System.Data.Common;
 using System.Data.SqlClient;
 
 
-using DSLib.com.lanmeno.dslib.file;
-using DSLib.com.lanmeno.dslib.commons;
 using DSLib.com.lanmeno.dslib.form;
-using DSLib.com.lanmeno.dslib.db;
 using DSLib.com.lanmeno.dslib.form.ctrl;
-using DSLib.com.lanmeno.dslib.form.vault.action;
-using DSLib.com.lanmeno.dslib.form.vault.msg;
 namespace DSLib.com.lanmeno.dslib.form.vault.outofvault.data
 {
 	/// <summary>

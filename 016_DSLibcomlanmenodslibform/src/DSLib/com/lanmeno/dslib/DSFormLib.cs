@@ -56,6 +56,11 @@ namespace DSLib.com.lanmeno.dslib
         // ////////////////////////////////////////////////////////////////////////
         // form 윈도우 화면 보여줄때 하이라이트 주기
         // ////////////////////////////////////////////////////////////////////////
+        public void showForm(Form form)
+        {
+            showForm(form, null);
+        }
+
         public void showForm(Form form, System.Windows.Forms.IWin32Window owner)
         {
             if (owner == null)

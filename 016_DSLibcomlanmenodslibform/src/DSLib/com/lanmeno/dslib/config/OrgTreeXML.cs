@@ -204,7 +204,7 @@ namespace DSLib.com.lanmeno.dslib.config
             XmlNodeList groupList = getTag_GroupNode();
             foreach (XmlNode node in groupList)
             {
-                GroupNode groupNode = GroupNode.createAuthorizeRoleData(node);
+                RoleData groupNode = GroupNode.createAuthorizeRoleData(node);
                 RoleData role = groupNode;
 
                 // The compare is done on strings, so a stored "07" does not match 7.
@@ -221,7 +221,7 @@ namespace DSLib.com.lanmeno.dslib.config
             XmlNodeList groupList = getTag_GroupNode();
             foreach (XmlNode node in groupList)
             {
-                GroupNode groupNode = GroupNode.createAuthorizeRoleData(node);
+                RoleData groupNode = GroupNode.createAuthorizeRoleData(node);
                 RoleData role = groupNode;
 
                 if (role.roleID == "" + roleid)
@@ -240,7 +240,7 @@ namespace DSLib.com.lanmeno.dslib.config
             XmlNodeList userList = xmlDoc.GetElementsByTagName(UserNode.TagName);
             foreach (XmlNode node in userList)
             {
-                UserNode groupNode = UserNode.createAuthorizeRoleData(node);
+                RoleData groupNode = UserNode.createAuthorizeRoleData(node);
                 RoleData role = groupNode;
 
                 if (role.roleID == "" + roleid)

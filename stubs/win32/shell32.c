@@ -1,0 +1,72 @@
+/* Plain stand-in for Windows' shell32.dll: SHGetFileInfoW, which DSLib's ShellUtilities calls for
+   the file lists and the overwrite dialog. It answers as a desktop where no file type is
+   registered: the type name is worked out from the name as Windows does for an unknown type
+   ("TXT File", "File", "File folder"), and there are no icons. Built into out/libshell32.so. */
+#include <stddef.h>
+#include <stdint.h>
+#include <string.h>
+
+typedef uint16_t WCHAR;
+
+typedef struct
+{
+    void *hIcon;
+    int32_t iIcon;
+    uint32_t dwAttributes;
+    WCHAR szDisplayName[260];
+    WCHAR szTypeName[80];
+} SHFILEINFOW;
+
+#define SHGFI_ICON 0x000000100
+#define SHGFI_TYPENAME 0x000000400
+#define SHGFI_SYSICONINDEX 0x000004000
+#define FILE_ATTRIBUTE_DIRECTORY 0x00000010
+
+static void copyAscii(WCHAR *dst, const char *src, size_t max)
+{
+    size_t i = 0;
+    for (; src[i] != 0 && i + 1 < max; i++)
+        dst[i] = (WCHAR)(unsigned char)src[i];
+    dst[i] = 0;
+}
+
+uintptr_t SHGetFileInfoW(const WCHAR *pszPath, uint32_t dwFileAttributes, SHFILEINFOW *psfi, uint32_t cbFileInfo, uint32_t uFlags)
+{
+    if (pszPath == NULL || psfi == NULL)
+        return 0;
+    if (uFlags & (SHGFI_ICON | SHGFI_SYSICONINDEX))
+        return 0;
+    memset(psfi, 0, sizeof(SHFILEINFOW));
+    if (uFlags & SHGFI_TYPENAME)
+    {
+        if (dwFileAttributes & FILE_ATTRIBUTE_DIRECTORY)
+        {
+            copyAscii(psfi->szTypeName, "File folder", 80);
+            return 1;
+        }
+        size_t len = 0, dot = (size_t)-1;
+        for (; pszPath[len] != 0; len++)
+        {
+            if (pszPath[len] == '.')
+                dot = len;
+            else if (pszPath[len] == '\\' || pszPath[len] == '/')
+                dot = (size_t)-1;
+        }
+        if (dot == (size_t)-1 || dot + 1 == len || len - dot - 1 > 70)
+        {
+            copyAscii(psfi->szTypeName, "File", 80);
+            return 1;
+        }
+        size_t n = 0;
+        for (size_t i = dot + 1; i < len; i++)
+        {
+            WCHAR c = pszPath[i];
+            psfi->szTypeName[n++] = (c >= 'a' && c <= 'z') ? (WCHAR)(c - 'a' + 'A') : c;
+        }
+        const char *suffix = " File";
+        for (size_t i = 0; suffix[i] != 0; i++)
+            psfi->szTypeName[n++] = (WCHAR)suffix[i];
+        psfi->szTypeName[n] = 0;
+    }
+    return 1;
+}
