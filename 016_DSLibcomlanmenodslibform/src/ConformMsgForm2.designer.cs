@@ -111,7 +111,7 @@ namespace DSLib.com.lanmeno.dslib.form
 
         public System.Windows.Forms.Button okJB;
         public System.Windows.Forms.Label msgTF;
-        private System.Windows.Forms.Button button1;
+        protected System.Windows.Forms.Button button1;
         private System.Windows.Forms.PictureBox pictureBox1;
         private System.Windows.Forms.PictureBox pictureBox2;
         public System.Windows.Forms.CheckBox dontShowCB;

@@ -1,112 +1,31 @@
-using System;
-using System.ComponentModel;
-using System.Windows.Forms;
-using DSLib.com.lanmeno.dslib.form;
-using System.Globalization;
-using System.Threading;
-using DSLib.com.lanmeno.dslib.util;
-
 namespace DSLib.com.lanmeno.dslib.form
 {
-    public partial class InfoMsgForm : Form,ILanguageForm
+    /// <summary>
+    /// InfoMsgForm2 without the "don't show again" box, under the caller's title.
+    /// </summary>
+    public class InfoMsgForm : InfoMsgForm2
     {
-        private DSFormLib dsLib;
-        private Thread ownerThread;
-
-        public InfoMsgForm(DSFormLib lib)
-        {
-            dsLib = lib;
-            InitializeComponent();
-            dsLib.RTLComponent(this);
-            dsLib.setPictureBoxImage(pictureBox1, "Logo_Bar");
-        }
-
-        #region ILanguageForm 成员
-
-        void ILanguageForm.changeLanguage(CultureInfo info)
-        {
-            // ownerThread is only set in Load, so a language change before the form loads updates
-            // the texts but leaves the thread cultures alone.
-            if (ownerThread!=null)
-            {
-                ownerThread.CurrentCulture = info;
-                ownerThread.CurrentUICulture = info;
-            }
-            
-
-            var resources = new System.ComponentModel.ComponentResourceManager(typeof(InfoMsgForm));
-            resources.ApplyResources(this, "$this");
-            dsLib.ApplyResouce(this, resources);
-            dsLib.ApplyResouce(components, resources);
-            // Applying resources resets Text and msgTF to their resource values. Re-running setMsg
-            // restores the caller's message, but only once one has been set.
-            if (msg != null)
-            {
-                setMsg(title,msg);
-            }
-
-            // This runs last so the resources applied above do not overwrite the right-to-left
-            // layout.
-            dsLib.RTLComponent(this);
-        }
-
-        #endregion
-
-        /// <summary>
-        /// 显示或隐藏窗口
-        /// </summary>
-        public void setVisible(bool isVisible)
-        {
-            Visible = isVisible;
-        }
         private string title;
-        private string msg;
 
-        public void setMsg(string t,string m)
+        public InfoMsgForm(DSFormLib lib) : base(lib)
+        {
+            dontShowCB.Visible = false;
+        }
+
+        public new void setMsg(string t, string m)
         {
             title = t;
-            msg = m;
-            this.Text = title;
-            msgTF.Text = msg;
+            base.setMsg(t, m);
         }
 
-
-        private void InfoMsgForm_Load(object sender, EventArgs e)
+        /// <summary>
+        /// Once setMsg has run, the caller's title stands over the one ConformMsgForm2 sets, also
+        /// after a language change.
+        /// </summary>
+        public override string Text
         {
-            this.ownerThread = Thread.CurrentThread;
-            dsLib.putToLangUIList(this);
-        }
-
-        private void InfoMsgForm_FormClosed(object sender, FormClosedEventArgs e)
-        {
-            dsLib.removeFromLangUIList(this);
-        }
-        private void okJB_Click(object sender, EventArgs e)
-        {
-            this.Close();
-        }
-
-        private void InfoMsgForm_KeyDown(object sender, KeyEventArgs e)
-        {
-            if (e.KeyCode == Keys.Escape)
-            {
-                okJB_Click(sender, null);
-            }
-        }
-
-        private void InfoMsgForm_Shown(object sender, EventArgs e)
-        {
-            dsLib.formShown(this);
-        }
-
-        private void pictureBox1_Paint(object sender, PaintEventArgs e)
-        {
-            GUIUtil.PictureBox_Fix_DPI_Paint(sender, e);
-        }
-
-        private void pictureBox2_Paint(object sender, PaintEventArgs e)
-        {
-            
+            get { return base.Text; }
+            set { base.Text = title ?? value; }
         }
     }
 }

@@ -1,115 +1,18 @@
-using System;
-using System.ComponentModel;
-using System.Windows.Forms;
-using DSLib.com.lanmeno.dslib.form;
-using System.Globalization;
-using System.Threading;
-using DSLib.com.lanmeno.dslib.util;
-
 namespace DSLib.com.lanmeno.dslib.form
 {
-    public partial class InfoMsgForm2 : Form,ILanguageForm
+    /// <summary>
+    /// ConformMsgForm2 with OK alone, standing where Cancel stands; dontShowAgain holds the box's
+    /// answer.
+    /// </summary>
+    public class InfoMsgForm2 : ConformMsgForm2
     {
-        private DSFormLib dsLib;
-        private Thread ownerThread;
-
-        public bool dontShowAgain = false;
-
-        public InfoMsgForm2(DSFormLib lib)
+        public InfoMsgForm2(DSFormLib lib) : base(lib)
         {
-            dsLib = lib;
-            InitializeComponent();
-            dsLib.RTLComponent(this);
-            dsLib.setPictureBoxImage(pictureBox1, "Logo_Bar");
-        }
-
-        #region ILanguageForm 成员
-
-        void ILanguageForm.changeLanguage(CultureInfo info)
-        {
-            // ownerThread is only set in Load, so a language change before the form loads updates
-            // the texts but leaves the thread cultures alone.
-            if (ownerThread!=null)
-            {
-                ownerThread.CurrentCulture = info;
-                ownerThread.CurrentUICulture = info;
-            }
-            
-
-            var resources = new System.ComponentModel.ComponentResourceManager(typeof(InfoMsgForm2));
-            resources.ApplyResources(this, "$this");
-            dsLib.ApplyResouce(this, resources);
-            dsLib.ApplyResouce(components, resources);
-            // Applying resources resets Text and msgTF to their resource values. Re-running setMsg
-            // restores the caller's message, but only once one has been set.
-            if (msg != null)
-            {
-                setMsg(title,msg);
-            }
-
-            // This runs last so the resources applied above do not overwrite the right-to-left
-            // layout.
-            dsLib.RTLComponent(this);
-        }
-
-        #endregion
-
-        /// <summary>
-        /// 显示或隐藏窗口
-        /// </summary>
-        public void setVisible(bool isVisible)
-        {
-            Visible = isVisible;
-        }
-        private string title;
-        private string msg;
-
-        public void setMsg(string t,string m)
-        {
-            title = t;
-            msg = m;
-            this.Text = title;
-            msgTF.Text = msg;
-        }
-
-
-        private void InfoMsgForm_Load(object sender, EventArgs e)
-        {
-            this.ownerThread = Thread.CurrentThread;
-            dsLib.putToLangUIList(this);
-        }
-
-        private void InfoMsgForm_FormClosed(object sender, FormClosedEventArgs e)
-        {
-            dsLib.removeFromLangUIList(this);
-        }
-        private void okJB_Click(object sender, EventArgs e)
-        {
-            dontShowAgain = dontShowCB.Checked;
-            this.Close();
-        }
-
-        private void InfoMsgForm_KeyDown(object sender, KeyEventArgs e)
-        {
-            if (e.KeyCode == Keys.Escape)
-            {
-                okJB_Click(sender, null);
-            }
-        }
-
-        private void InfoMsgForm_Shown(object sender, EventArgs e)
-        {
-            dsLib.formShown(this);
-        }
-
-        private void pictureBox1_Paint(object sender, PaintEventArgs e)
-        {
-            GUIUtil.PictureBox_Fix_DPI_Paint(sender, e);
-        }
-
-        private void pictureBox2_Paint(object sender, PaintEventArgs e)
-        {
-            
+            button1.Visible = false;
+            okJB.Location = button1.Location;
+            // A language change puts okJB back at its resource location; the layout that follows
+            // moves it again.
+            Layout += delegate { okJB.Location = button1.Location; };
         }
     }
 }

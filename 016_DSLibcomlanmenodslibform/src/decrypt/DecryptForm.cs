@@ -1,343 +1,149 @@
 using DSLib.com.lanmeno.dslib.form.decrypt.data;
+using DSLib.com.lanmeno.dslib.form.encrypt;
 
 using System;
-using System.IO;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using BrightIdeasSoftware;
 
 namespace DSLib.com.lanmeno.dslib.form.decrypt
 {
-	public partial class DecryptForm : System.Windows.Forms.Form, ILanguageForm,
+	/// <summary>
+	/// EncryptForm's window and flow, run by DecryptCtrl on decryptCtrl.decryptList with the
+	/// decrypt texts (DecryptForm.resx) and resource keys, and the owner's limit on files a run.
+	/// The three owner interfaces are listed again, so the members below answer for this form in
+	/// place of EncryptForm's; the others stay EncryptForm's.
+	/// </summary>
+	public class DecryptForm : EncryptForm,
 						global::DSLib.com.lanmeno.dslib.form.ctrl.IFileSelectOwner,
 						global::DSLib.com.lanmeno.dslib.form.common.ctrl.IFileSelectPanel,
-                                                   global::DSLib.com.lanmeno.dslib.form.common.ctrl.IDstPathPanel
+						global::DSLib.com.lanmeno.dslib.form.common.ctrl.IDstPathPanel
 	{
-		/// <summary>
-		/// Owner for both the file selection panel and the destination panel; the chosen files live
-		/// in decryptCtrl.decryptList.
-		/// </summary>
 		private DSFormLib dsLib;
-		private System.Threading.Thread ownerThread;
-		
-		private DecryptCtrl decryptCtrl;
-		/// <summary>
-		/// True from disableDecryptButton until enableDecryptButton; while set, Escape does not
-		/// close the form.
-		/// </summary>
-		private bool isInActionTime;
 
+		private DecryptCtrl decryptCtrl;
 
 		public DecryptForm()
 		{
-			InitializeComponent();
-            global::DSLib.com.lanmeno.dslib.util.HighDpiHelper.AdjustControlImagesDpiScale(this);
-        }
-		
-		public void initDecryptForm(DSFormLib lib) 
+			// Names the saved list layout (DecryptForm.state), read when the panel is set up.
+			this.Name = "DecryptForm";
+			// The decrypt texts (DecryptForm.resx) over EncryptForm's; a language change reads
+			// them again.
+			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(DecryptForm));
+			resources.ApplyResources(this, "$this");
+			foreach ( Control c in this.Controls )
+				resources.ApplyResources(c, c.Name);
+		}
+
+		public void initDecryptForm(DSFormLib lib)
 		{
 			this.dsLib = lib;
-    		// Read once here, so a later change of the always-on-top setting does not reach an
-    		// open form.
-    		this.TopMost = this.dsLib.getFormOwner().isAlwaysOnTop();
-
-            // Both panels need dsLib and this owner before they are used.
-            this.fileSelectPanel1.initFileSelectPanel(this.dsLib, this);
-            this.dstPathPanel1.initPanel(this.dsLib, this);
-
-            this.dsLib.RTLComponent((Control)this);
+			this.initEncryptForm(lib);
 		}
-		
-		#region implements ILanguageForm
-		
-		void ILanguageForm.changeLanguage(System.Globalization.CultureInfo info) 
-		{
-			if ( this.ownerThread != null ) {
-				this.ownerThread.CurrentCulture = info;
-				this.ownerThread.CurrentUICulture = info;
-			}
-			
-			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(DecryptForm));
-			
-			resources.ApplyResources(this, "$this");
-			
-			this.dsLib.ApplyResouce(this, resources);
-			this.dsLib.ApplyResouce(this.components, resources);
-			
-            this.fileSelectPanel1.changeLanguage(info);
-            this.dstPathPanel1.changeLanguage(info);
 
-            dsLib.RTLComponent((Control)this);
-		}
-		#endregion
-		
-		public void setVisible(bool isVisible)
-		{
-			this.Visible = isVisible;
-		}
-		
 		public void setDecryptCtrl(DecryptCtrl dc)
 		{
 			decryptCtrl = dc;
 		}
-		
-		public void disableDecryptButton()
-		{
-			// Set before the buttons are disabled. Reading Handle creates the window handle if it
-			// does not exist yet.
-			isInActionTime = true;
-			
-			this.decryptJB.Enabled = false;
-			this.closeJB.Enabled = false;
-			this.dsLib.getGUtilCtrl().disableCloseButton(this.Handle.ToInt32());
-		}
-		
-		public void enableDecryptButton()
-		{
-			this.decryptJB.Enabled = true;
-			this.closeJB.Enabled = true;
-			this.dsLib.getGUtilCtrl().enableCloseButton(this.Handle.ToInt32());
-			
-			// Cleared only after the buttons and close box are enabled again.
-			isInActionTime = false;
+
+		string common.ctrl.IDstPathPanel.getMsg_InfoMsg_EncryptForm_Msg4() {
+			return "InfoMsg_DecryptForm_Msg4";
 		}
 
-        /// <summary>
-        /// These return resource keys, not text, while getMsg_InfoMsg_EncryptForm_Msg9 returns the
-        /// looked-up string.
-        /// </summary>
-        public string getMsg_InfoMsg_EncryptForm_Msg4() {
-            return  "InfoMsg_DecryptForm_Msg4";
-        }
-     
-        public string getMsg_InfoMsg_EncryptForm_Msg5() {
-            return  "InfoMsg_DecryptForm_Msg5";
-        }
-     
-        public string getMsg_InfoMsg_EncryptForm_Msg2() {
-            return  "InfoMsg_DecryptForm_Msg2";
-        }
-     
-        public string getMsg_InfoMsg_EncryptForm_Msg3() {
-            return  "InfoMsg_DecryptForm_Msg3";
-        }
+		string common.ctrl.IDstPathPanel.getMsg_InfoMsg_EncryptForm_Msg5() {
+			return "InfoMsg_DecryptForm_Msg5";
+		}
 
-        #region implements IFileSelectPanel
-        public string getFormName() {
-            return this.Name;
-        }
-        #endregion
+		string common.ctrl.IDstPathPanel.getMsg_InfoMsg_EncryptForm_Msg2() {
+			return "InfoMsg_DecryptForm_Msg2";
+		}
 
-        #region implements IFileSelectOwner
-        public ctrl.IFileSelectOwner getIFileSelectOwner() {
-            return this;
-        }
+		string common.ctrl.IDstPathPanel.getMsg_InfoMsg_EncryptForm_Msg3() {
+			return "InfoMsg_DecryptForm_Msg3";
+		}
 
-        public List<ctrl.IData> getFileList() {
-            return this.decryptCtrl.decryptList;
-        }
+		List<ctrl.IData> common.ctrl.IFileSelectPanel.getFileList() {
+			return this.decryptCtrl.decryptList;
+		}
 
-        public int getEncryptedFileType(string filename) {
-            return this.decryptCtrl.decryptOwner.getEncryptedFileType(filename);
-        }
+		int common.ctrl.IFileSelectPanel.getEncryptedFileType(string filename) {
+			return this.decryptCtrl.decryptOwner.getEncryptedFileType(filename);
+		}
 
-        public string getFileSubIconByEncryptedFileType(string fullname) {
-            return this.decryptCtrl.decryptOwner.getFileSubIconByEncryptedFileType(fullname);
-        }
+		string common.ctrl.IFileSelectPanel.getFileSubIconByEncryptedFileType(string fullname) {
+			return this.decryptCtrl.decryptOwner.getFileSubIconByEncryptedFileType(fullname);
+		}
 
-        public string getMsg_InfoMsg_EncryptForm_Msg9() {
-            return this.dsLib.getResString("InfoMsg_DecryptForm_Msg9");
-        }
-        #endregion
+		string common.ctrl.IFileSelectPanel.getMsg_InfoMsg_EncryptForm_Msg9() {
+			return this.dsLib.getResString("InfoMsg_DecryptForm_Msg9");
+		}
 
-        #region implements IDstPathPanel
-
-        public DSFormLib getDSLib() {
-            return this.dsLib;
-        }
-
-        public void ownerDoing() {
-            // On success this decrypts on the calling thread and closes without confirmation.
-            // Every other path re-enables the buttons that addSelectFile_OwnerDoing disabled.
-            if ( this.checkDecryptJB() ) {
-                if (this.decryptCtrl.online_decryptDo_decrypt())
-                    this.Close();
-                else
-                  this.enableDecryptButton();
-                return;
-            }
-            this.enableDecryptButton();
-        }
-
-        Form ctrl.IFileSelectOwner.getOwnerForm() {
-            return this;
-        }
-
-        void ctrl.IFileSelectOwner.addRange(List<ctrl.IData> range) {
-           this.decryptCtrl.decryptList.AddRange(range);
-        }
-
-        void ctrl.IFileSelectOwner.buildList(bool isTrue) {
-            // isTrue is ignored; assigning Objects rebuilds the whole list from decryptList.
-            this.fileSelectPanel1.fileListView.Objects = decryptCtrl.decryptList;
-        }
-
-        ctrl.IData ctrl.IFileSelectOwner.createDataInstance(string filename) {
-            return new DecryptFile(this.dsLib, this.decryptCtrl.decryptOwner, filename);
-        }
-    
-        bool ctrl.IFileSelectOwner.checkIsInFileList(ctrl.IData data, WaitingCancelForm wf) {
-            DecryptFile   loadData = (DecryptFile)data;
-            // Compares full paths with ordinal, case-sensitive Equals: "C:\a.txt" and "C:\A.txt"
-            // are both kept. The cost grows with the list length.
-            foreach ( ctrl.IData edata in decryptCtrl.decryptList ) {
-                if ( ((DecryptFile)edata).fileInfo.FullName.Equals(loadData.fileInfo.FullName) ) {
-                    return true;
-                }
-            }
-            // Paths inside a "\.wnjbk\" folder and filtered data are reported as already present,
-            // so they are never added.
-            if ( loadData.fileInfo.FullName.IndexOf("\\.wnjbk\\")>=0 ) {
-                return true;
-            }
-            if ( this.decryptCtrl.decryptOwner.isFilterData(data) )
-                return true;
-            return false;
-        }
-        #endregion
-
-        void closeJB_Click(object sender, EventArgs e)
-        {
-            this.Close(true);
-        }
-        
-        bool checkDecryptJB() {
-            // The destination is checked first, so its message appears before the empty-list
-            // message.
-            if ( !dstPathPanel1.checkDecryptJB() )
-                return false;
-            
-            if ( decryptCtrl.decryptList.Count == 0 ) {
-            	this.dsLib.showSystemMsgBox(this, this.dsLib.getResString("InfoMsg_DecryptForm_Msg6"));
-            	return false;
-            }
-            // -1 means no per-run limit.
-            int maxOnce = this.decryptCtrl.decryptOwner.maxOnceDecryptFiles();
-            if ( maxOnce != -1 && decryptCtrl.decryptList.Count > maxOnce ) {
-                string msg = string.Format("一次能解密檔案的數量限制為 {0} 筆，請確認筆數後再進行解密作業。", maxOnce);
-                this.dsLib.showSystemMsgBox(this, msg);
-                return false;
-            }
-            return true;
-        }
-
-        void decryptJB_Click(object sender, EventArgs e)
-        {
-            if ( checkDecryptJB() && this.dsLib.showSystemCheckMsgBox(this, dsLib.getResString("InfoMsg_DecryptForm_Msg8")) ) {
-                // Decryption runs on a separate thread, so the form stays responsive while it
-                // works.
-                this.dsLib.newThread(new System.Threading.ThreadStart(decryptCtrl.online_decryptDo_decrypt_Void)).Start();
-            }
-        }
-
-        public void addSelectFile(string[] files)
-        {
-           this.fileSelectPanel1.addSelectFile(files);
-        }
-
-        public void addSelectFile_OwnerDoing(string[] files)
-        {
-            // Disabled before the files are added; ownerDoing enables them again on every path.
-            this.disableDecryptButton();
-            this.fileSelectPanel1.addSelectFile_OwnerDoing(files);
-        }
-
-        void DecryptForm_Load(object sender, EventArgs e)
-        {
-            this.ownerThread = System.Threading.Thread.CurrentThread;
-            this.dsLib.putToLangUIList(this);
-        }
-
-        void DecryptForm_FormClosed(object sender, FormClosedEventArgs e)
-        {
-            this.dsLib.removeFromLangUIList(this);
-            this.decryptCtrl.decryptForm = null;
-
-            try {
-                byte[] sss = this.fileSelectPanel1.fileListView.SaveState();
-
-                // The file name comes from Name, so renaming the form leaves the old layout
-                // behind.
-                string stateFile = this.dsLib.getFormOwner().getUserConfigPath(this.Name + ".state");
-                FileStream fos = null;
-                if (File.Exists(stateFile))
-                {
-                    fos = new FileStream(stateFile, FileMode.Truncate);
-                }
-                else
-                {
-                    fos = new FileStream(stateFile, FileMode.CreateNew);
-                }
-                fos.Write(sss, 0, sss.Length);
-                fos.Flush();
-                fos.Close();
-            }
-            catch ( Exception ex ) {
-                this.dsLib.logException(ex);
-            }
-        }
-
-        void DecryptForm_Move(object sender, EventArgs e)
-        {
-        }
-
-        void DecryptForm_KeyDown(object sender, KeyEventArgs e)
-        {
-        	// KeyPreview is true, so Escape works from child controls but is ignored while work is
-        	// running.
-        	if ( !isInActionTime ) {
-				if ( e.KeyCode == Keys.Escape ) {
-					this.Close(true);
-				}
+		void ctrl.IFileSelectOwner.ownerDoing() {
+			// On success this decrypts on the calling thread and closes without confirmation.
+			// Every other path re-enables the buttons that addSelectFile_OwnerDoing disabled.
+			if ( this.checkDecryptJB() && this.decryptCtrl.online_decryptDo_decrypt() ) {
+				this.Close();
+				return;
 			}
-        }
+			this.enableDecryptButton();
+		}
 
-        /// <summary>
-        /// Defaults to true, so closing from the title bar or with Alt+F4 also asks. Close() hides
-        /// Form.Close, so a call made through a Form reference skips it and uses whatever flag was
-        /// last set.
-        /// </summary>
-        bool isConfirmClose = true;
-        public new void Close()
-        {
-            isConfirmClose = false;
-            base.Close();
-        }
+		void ctrl.IFileSelectOwner.addRange(List<ctrl.IData> range) {
+			this.decryptCtrl.decryptList.AddRange(range);
+		}
 
-        public void Close(bool iscc)
-        {
-            isConfirmClose = iscc;
-            base.Close();
-        }
+		void ctrl.IFileSelectOwner.buildList(bool isTrue) {
+			// isTrue is ignored; assigning Objects rebuilds the whole list from decryptList.
+			this.fileSelectPanel1.fileListView.Objects = decryptCtrl.decryptList;
+		}
 
-        void DecryptForm_FormClosing(object sender, FormClosingEventArgs e)
-        {
-            if ( isConfirmClose ) {
-                // Asks only while a job exists; declining cancels the close.
-                if ( this.decryptCtrl.online_decryptDo_hasJob() ) {
-                    if ( !this.dsLib.showSystemCheckMsgBox(this, dsLib.getResString("InfoMsg_DecryptForm_Msg1")) ) {
-                        e.Cancel = true;
-                    }
-                }
-            }
-        }
+		ctrl.IData ctrl.IFileSelectOwner.createDataInstance(string filename) {
+			return new DecryptFile(this.dsLib, this.decryptCtrl.decryptOwner, filename);
+		}
 
-        void DecryptForm_Shown(object sender, EventArgs e)
-        {
-            dsLib.formShown(this);
-        }
+		bool ctrl.IFileSelectOwner.checkIsInFileList(ctrl.IData data, WaitingCancelForm wf) {
+			// As in EncryptForm: a path already listed (ordinal, case-sensitive), a path inside a
+			// "\.wnjbk\" folder and filtered data all count as present, so they are not added.
+			foreach ( ctrl.IData listed in decryptCtrl.decryptList ) {
+				if ( listed.fileInfo.FullName.Equals(data.fileInfo.FullName) )
+					return true;
+			}
+			return data.fileInfo.FullName.IndexOf("\\.wnjbk\\") >= 0 || this.decryptCtrl.decryptOwner.isFilterData(data);
+		}
 
+		protected override bool checkDecryptJB() {
+			// The destination is checked first, then an empty list, then the per-run limit.
+			if ( !dstPathPanel1.checkDecryptJB() )
+				return false;
+			if ( decryptCtrl.decryptList.Count == 0 ) {
+				this.dsLib.showSystemMsgBox(this, this.dsLib.getResString("InfoMsg_DecryptForm_Msg6"));
+				return false;
+			}
+			// -1 means no per-run limit.
+			int maxOnce = this.decryptCtrl.decryptOwner.maxOnceDecryptFiles();
+			if ( maxOnce != -1 && decryptCtrl.decryptList.Count > maxOnce ) {
+				this.dsLib.showSystemMsgBox(this, string.Format("一次能解密檔案的數量限制為 {0} 筆，請確認筆數後再進行解密作業。", maxOnce));
+				return false;
+			}
+			return true;
+		}
 
+		protected override void decryptJB_Click(object sender, EventArgs e) {
+			if ( checkDecryptJB() && this.dsLib.showSystemCheckMsgBox(this, dsLib.getResString("InfoMsg_DecryptForm_Msg8")) ) {
+				// Decryption runs on a separate thread, so the form stays responsive while it works.
+				this.dsLib.newThread(new System.Threading.ThreadStart(decryptCtrl.online_decryptDo_decrypt_Void)).Start();
+			}
+		}
+
+		protected override void releaseFromCtrl() {
+			this.decryptCtrl.decryptForm = null;
+		}
+
+		protected override void DecryptForm_FormClosing(object sender, FormClosingEventArgs e) {
+			// Asks only while a job exists; declining cancels the close.
+			if ( isConfirmClose && this.decryptCtrl.online_decryptDo_hasJob()
+					&& !this.dsLib.showSystemCheckMsgBox(this, dsLib.getResString("InfoMsg_DecryptForm_Msg1")) ) {
+				e.Cancel = true;
+			}
+		}
 	}
-	
 }

@@ -57,7 +57,7 @@ namespace DSLib.com.lanmeno.dslib.form.encrypt
 				this.ownerThread.CurrentUICulture = info;
 			}
 			
-			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(EncryptForm));
+			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(GetType());
 			
 			resources.ApplyResources(this, "$this");
 			
@@ -211,7 +211,7 @@ namespace DSLib.com.lanmeno.dslib.form.encrypt
             this.Close(true);
         }
         
-        bool checkDecryptJB() {
+        protected virtual bool checkDecryptJB() {
             // The destination is checked first, so its message appears before the empty-list
             // message.
             if ( !dstPathPanel1.checkDecryptJB() )
@@ -224,7 +224,7 @@ namespace DSLib.com.lanmeno.dslib.form.encrypt
             return true;
         }
 
-        void decryptJB_Click(object sender, EventArgs e)
+        protected virtual void decryptJB_Click(object sender, EventArgs e)
         {
             if ( checkDecryptJB() && this.dsLib.showSystemCheckMsgBox(this, dsLib.getResString("InfoMsg_EncryptForm_Msg8")) ) {
                 // Encryption runs on a separate thread, so the form stays responsive while it
@@ -254,7 +254,7 @@ namespace DSLib.com.lanmeno.dslib.form.encrypt
         void DecryptForm_FormClosed(object sender, FormClosedEventArgs e)
         {
             this.dsLib.removeFromLangUIList(this);
-            this.encryptCtrl.encryptForm = null;
+            this.releaseFromCtrl();
 
             try {
                 byte[] sss = this.fileSelectPanel1.fileListView.SaveState();
@@ -280,6 +280,14 @@ namespace DSLib.com.lanmeno.dslib.form.encrypt
             }
         }
 
+        /// <summary>
+        /// The controller lets go of the closed form, so its next open builds a new one.
+        /// </summary>
+        protected virtual void releaseFromCtrl()
+        {
+            this.encryptCtrl.encryptForm = null;
+        }
+
         void DecryptForm_Move(object sender, EventArgs e)
         {
         }
@@ -300,7 +308,7 @@ namespace DSLib.com.lanmeno.dslib.form.encrypt
         /// Form.Close, so a call made through a Form reference skips it and uses whatever flag was
         /// last set.
         /// </summary>
-        bool isConfirmClose = true;
+        protected bool isConfirmClose = true;
         public new void Close()
         {
             isConfirmClose = false;
@@ -313,7 +321,7 @@ namespace DSLib.com.lanmeno.dslib.form.encrypt
             base.Close();
         }
 
-        void DecryptForm_FormClosing(object sender, FormClosingEventArgs e)
+        protected virtual void DecryptForm_FormClosing(object sender, FormClosingEventArgs e)
         {
             if ( isConfirmClose ) {
                 // Asks only while a job exists; declining cancels the close.
