@@ -1,5 +1,4 @@
 using System;
-using System.Drawing;
 using System.Windows.Forms;
 
 namespace ClientStub_CSharp.com.lanmeno.clientstub.client.form
@@ -8,34 +7,14 @@ namespace ClientStub_CSharp.com.lanmeno.clientstub.client.form
     /// Shows the progress of an IUploadDialogOwner's uploadAsync and closes when it completes; Cancel
     /// asks the owner to cancel.
     /// </summary>
-    public class UploadDialog : Form
+    public class UploadDialog : ProgressDialog
     {
         private IUploadDialogOwner uploadAPI;
-        private Label msgLB;
-        private ProgressBar uploadBar;
-        private Button cancelJB;
 
         public UploadDialog()
+            : base("Upload")
         {
-            this.msgLB = new Label();
-            this.msgLB.Location = new Point(12, 9);
-            this.msgLB.Size = new Size(317, 26);
-            this.msgLB.TextAlign = ContentAlignment.BottomLeft;
-            this.uploadBar = new ProgressBar();
-            this.uploadBar.Location = new Point(12, 38);
-            this.uploadBar.Size = new Size(317, 20);
-            this.cancelJB = new Button();
-            this.cancelJB.Location = new Point(254, 75);
-            this.cancelJB.Size = new Size(75, 23);
-            this.cancelJB.Text = "Cancel";
             this.cancelJB.Click += new EventHandler(this.cancelJB_Click);
-            this.ClientSize = new Size(341, 110);
-            this.Controls.Add(this.msgLB);
-            this.Controls.Add(this.uploadBar);
-            this.Controls.Add(this.cancelJB);
-            this.FormBorderStyle = FormBorderStyle.FixedToolWindow;
-            this.StartPosition = FormStartPosition.CenterScreen;
-            this.Text = "Upload";
             this.Shown += new EventHandler(this.UploadDialog_Shown);
         }
 
@@ -57,7 +36,7 @@ namespace ClientStub_CSharp.com.lanmeno.clientstub.client.form
             this.BeginInvoke((MethodInvoker)delegate
             {
                 this.msgLB.Text = e.uploadFile;
-                this.uploadBar.Value = Math.Max(0, Math.Min(100, e.progressPercentage));
+                this.progressBar.Value = Math.Max(0, Math.Min(100, e.progressPercentage));
             });
         }
 
