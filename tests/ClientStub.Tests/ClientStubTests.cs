@@ -14,44 +14,21 @@ using CS = ClientStub_CSharp.ClientStub;
 
 namespace ClientStub.Tests
 {
-    /// <summary>The management-server stand-in, started as README starts it, on a free loopback port.</summary>
-    public class DLPServerFixture : IDisposable
+    /// <summary>The shared management-server fixture, with the client's view of it.</summary>
+    public class DLPServerFixture : DSClient.Tests.DLPServerFixture
     {
         public readonly string Ip = "127.0.0.1";
-        public readonly int Port;
         public readonly string WebPath = "/DLP/servlet/SecurityFSSafeServlet";
         public readonly string UploadPath = "/DLP/servlet/UploadFileServlet";
-        public readonly string TempDir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-        private readonly Process server;
 
         public DLPServerFixture()
         {
-            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            Port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-
-            Directory.CreateDirectory(TempDir);
-            ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + Path.Combine(ProgramRunner.OutDir, "DLPServer.exe") + "\" " + Port);
-            psi.UseShellExecute = false;
-            psi.RedirectStandardOutput = true;
-            psi.EnvironmentVariables["MONO_IOMAP"] = "all";
-            psi.EnvironmentVariables["TMPDIR"] = TempDir;
-            server = Process.Start(psi);
-            server.StandardOutput.ReadLine(); // "DLPServer listening on ..."
-            server.StandardOutput.BaseStream.CopyToAsync(Stream.Null);
             CS.HttpProtocolStr = "http";
         }
 
         public CClientInfo ClientInfo(string hostID)
         {
             return new CClientInfo("tester", "TESTHOST", "127.0.0.1", "00-11-22-33-44-55", hostID);
-        }
-
-        public void Dispose()
-        {
-            server.Kill();
-            server.WaitForExit();
         }
     }
 

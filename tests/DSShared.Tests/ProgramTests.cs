@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Linq;
+using DSClient.Tests;
 using DSShared.com.lanmeno.dsclient.util;
 using Xunit;
 
