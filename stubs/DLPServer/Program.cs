@@ -18,7 +18,7 @@ using System.Text;
 
 namespace DLPServer
 {
-    public class Program
+    public partial class Program
     {
         public const int ProtocolVersion = 1018;
         public const int ComponentProtocolVersion = 1017;
@@ -225,7 +225,21 @@ namespace DLPServer
                 case "GetOfflineAgentLicense":
                     throw new Exception("No offline agent license is granted for host " + HostID(form));
             }
-            return null;
+            // Further methods stand in the other files of this partial class, each as an instance
+            // method named after the servlet method: string <Method>(string version, NameValueCollection form).
+            System.Reflection.MethodInfo m = GetType().GetMethod(method, System.Reflection.BindingFlags.Instance |
+                System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null,
+                new Type[] { typeof(string), typeof(NameValueCollection) }, null);
+            if (m == null)
+                return null;
+            try
+            {
+                return (string)m.Invoke(this, new object[] { version, form });
+            }
+            catch (System.Reflection.TargetInvocationException ex)
+            {
+                throw ex.InnerException;
+            }
         }
 
         private static string Required(NameValueCollection form, string name)
