@@ -1,4 +1,5 @@
 using System;
+using DSShared.com.lanmeno.dsclient.debug;
 
 namespace DSDeployShared.com.lanmeno.dsdeploy.debug
 {
