@@ -99,7 +99,7 @@ namespace DSDeployShared.com.lanmeno.dsdeploy.backup.ftp {
 		public override void uploadMetaFile(FtpClient ftpClient) {
 			byte[] byteArray = Encoding.UTF8.GetBytes(MetaFile.toJsonStr(metaFile));
 			MemoryStream msMeta = new MemoryStream(byteArray);
-			ftpClient.Upload2(msMeta, MetaFilePath, metaFileExist, true, FtpExists.Overwrite, false, null);
+			ftpClient.Upload2(msMeta, MetaFilePath, metaFileExist, true, FtpRemoteExists.Overwrite, false, null);
 
 			// The local copy is written only after the upload call returns, so a failed upload
 			// leaves the previous local record.

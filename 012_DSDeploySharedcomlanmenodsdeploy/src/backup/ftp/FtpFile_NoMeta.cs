@@ -28,7 +28,7 @@ namespace DSDeployShared.com.lanmeno.dsdeploy.backup.ftp {
         override public void uploadCurrentFile(FtpClient ftpClient, bool exist, bool existKnown) {
             this.prepareUploadCurrentFile();
             try {
-                ftpClient.UploadFile2(UploadTmpPath, ftpRepoPath, exist, existKnown, FtpExists.Overwrite, false, FtpVerify.None, (IProgress<double>)null);
+                ftpClient.UploadFile2(UploadTmpPath, ftpRepoPath, exist, existKnown, FtpRemoteExists.Overwrite, false, FtpVerify.None, (IProgress<double>)null);
             } finally {
                 if (File.Exists(UploadTmpPath)) {
                     File.Delete(UploadTmpPath);
@@ -56,7 +56,7 @@ namespace DSDeployShared.com.lanmeno.dsdeploy.backup.ftp {
                 return 1;
             }
 
-            DateTime serverLastWriteTime = ftpClient.GetModifiedTime(ftpRepoPath, FtpDate.Original);
+            DateTime serverLastWriteTime = ftpClient.GetModifiedTime(ftpRepoPath);
             // Only a local copy newer by more than 1000 ms is uploaded, so timestamp rounding on
             // the server does not cause repeat uploads; e.g. local 10:00:01.500 against server
             // 10:00:00 uploads, against 10:00:00.800 it does not.
