@@ -97,7 +97,7 @@ namespace DSDeployService
         private void InitializeComponent()
         {
             components = new Container();
-            this.ServiceName = "Service1";
+            this.ServiceName = "DSDeployService";
         }
     }
 }

@@ -1,4 +1,7 @@
 using DSDeployShared.com.lanmeno.dsdeploy.util;
+using Logger = DSDeployShared.com.lanmeno.dsdeploy.util.Logger;
+using Global = DSDeployShared.com.lanmeno.dsdeploy.util.Global;
+using GUtilCtrl = DSDeployShared.com.lanmeno.dsdeploy.util.GUtilCtrl;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -2,7 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using System.Data.SQLite;
+using SQLiteConnection = Mono.Data.Sqlite.SqliteConnection;
+using SQLiteCommand = Mono.Data.Sqlite.SqliteCommand;
+using SQLiteDataReader = Mono.Data.Sqlite.SqliteDataReader;
+using SQLiteParameter = Mono.Data.Sqlite.SqliteParameter;
+using SQLiteTransaction = Mono.Data.Sqlite.SqliteTransaction;
 using DSDeployShared.com.lanmeno.dsdeploy.util;
 
 namespace DSDeployService.com.lanmeno.deploy.wjip.@record
