@@ -8,6 +8,7 @@ namespace DSPatcher.com.lanmeno.dsclient.patcher.util {
 		
 		public static void checkAndMakeDefaultDirectory(bool isClean) {
 			CurrentDirectory = Path.GetDirectoryName (Assembly.GetAssembly(typeof(PatchGlobal)).Location);
+			Directory.CreateDirectory (getTmpPath (""));
 		}
 		
 		public static string getTmpPath(string filename)
