@@ -91,6 +91,10 @@ namespace DLPServer
             {
                 SendFile(ctx.Response, Path.Combine(dataDir, "config5", Path.GetFileName(Uri.UnescapeDataString(path.Substring(Config5UrlPath.Length)))));
             }
+            else if (ctx.Request.HttpMethod == "GET" && path.StartsWith(MethodFileUrlPath))
+            {
+                SendFile(ctx.Response, Path.Combine(stateDir, "methodfiles", Path.GetFileName(Uri.UnescapeDataString(path.Substring(MethodFileUrlPath.Length)))));
+            }
             else if (path.EndsWith("/UploadFileServlet"))
             {
                 string reply;
