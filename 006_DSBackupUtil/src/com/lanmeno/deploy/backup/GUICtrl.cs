@@ -3,6 +3,7 @@ using DSLib.com.lanmeno.dslib;
 using DSLib.com.lanmeno.dslib.util;
 using DSShared.com.lanmeno.dsclient.debug;
 using DSShared.com.lanmeno.dsclient.util;
+using Global = DSShared.com.lanmeno.dsclient.util.Global;
 using System;
 using System.Drawing;
 using System.IO;
