@@ -185,6 +185,7 @@ namespace DSDeploy.Tests
                 Assert.Equal("logon", File.ReadAllText(logon).Trim());
                 Assert.Equal("logout", File.ReadAllText(logout).Trim());
                 Assert.True(Hosts.WaitFor(() => { using (RegistryKey k = Registry.CurrentUser.OpenSubKey(key)) return k != null && (string)k.GetValue("Imported") == "yes"; }, 20));
+                Registry.CurrentUser.DeleteSubKeyTree(key);
             }
         }
     }
