@@ -327,21 +327,19 @@ namespace DSClientMonitor {
         }
 
         /// <summary>
-        /// The product folder under Program Files becomes the working directory, using the x86
-        /// folder on AMD64. The relative .config paths depend on it.
+        /// The install folder (Global.CurrentDirectory, as every other part) becomes the working
+        /// directory. The relative .config paths depend on it.
         /// </summary>
         protected override void OnStart(string[] args) {
-            string programfiles = Environment.GetEnvironmentVariable("ProgramFiles");
-            if (Environment.GetEnvironmentVariable("PROCESSOR_ARCHITECTURE").ToString().Equals("AMD64")) {
-                programfiles = Environment.GetEnvironmentVariable("ProgramFiles(x86)");
-            }
-            Directory.SetCurrentDirectory(
-                programfiles + Path.DirectorySeparatorChar + "D-Security");
+            DSShared.com.lanmeno.dsclient.util.Global.checkAndMakeDefaultDirectory(false);
+            Directory.SetCurrentDirectory(DSShared.com.lanmeno.dsclient.util.Global.CurrentDirectory);
 
-            // Only the worker starts here. Processing begins when command 150 calls
+            // Only the workers start here. Processing begins when command 150 calls
             // StartEncService.
             mEncryptThread = new Thread(new ThreadStart(DoEncrypt));
             mEncryptThread.Start();
+            mWatchThread = new Thread(new ThreadStart(ThreadMonitor));
+            mWatchThread.Start();
         }
 
         /// <summary>
