@@ -1,0 +1,90 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using ClientStub_CSharp;
+using DSClient.Tests;
+using DSShared.com.lanmeno.dsclient.policy;
+using Xunit;
+
+namespace DSClientMonitor.Tests
+{
+    public class DSClientMonitorTests
+    {
+        /// <summary>
+        /// The service started as README says, its custom commands typed to the service-manager
+        /// stand-in; the session licence written as DSShared's EnableClientMonitorBroker writes it.
+        /// </summary>
+        [Fact]
+        public void Command150WatchesTheListedFoldersForThePolicyExtensions_151Pauses_152Ends()
+        {
+            Install install = new Install(0);
+            string watch = Path.Combine(install.Dir, "watch");
+            Directory.CreateDirectory(Path.Combine(watch, "sub"));
+            File.WriteAllText(Path.Combine(watch, "before.txt"), "plain");
+            File.WriteAllText(Path.Combine(install.Dir, ".config", "CliMonitorList.ini"), watch + "\n");
+            PolicyLicenseFile plf = new PolicyLicenseFile(Path.Combine(install.Dir, ".config", "SessionLicenseFile.plf"));
+            plf.hostID = "HOST-1";
+            plf.licenseID = "LIC-1";
+            plf.privateKey = "0123456789abcdef0123456789abcdef";
+            plf.clientInfo = new CClientInfo("alice", "pc-1", "127.0.0.1", "000000000000", "HOST-1");
+            plf.userSetting.WMInfo = new WatermarkInfo("Arial", 24, 1, 2, 3, 1, 1, 45, 128, "wm");
+            plf.policys.Add(new SecurityPolicy { ApplicationName = "*\\notepad.exe", ExtensionName = "*.txt", AccessFlags = 771 });
+            Assert.Equal(0, plf.writeToFile());
+
+            ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + Path.Combine(install.Dir, "ServiceManager.exe") + "\" \"" + Path.Combine(install.Dir, "DSClientMonitor.exe") + "\"");
+            psi.UseShellExecute = false;
+            psi.RedirectStandardInput = true;
+            psi.RedirectStandardOutput = true;
+            psi.EnvironmentVariables["MONO_IOMAP"] = "all";
+            string log = Path.Combine(install.Dir, "log", "DSClientMonitor.log");
+            using (Process p = Process.Start(psi))
+            {
+                try
+                {
+                    Assert.Equal("Service DSCliMonitorSV started", p.StandardOutput.ReadLine());
+                    Assert.False(File.Exists(log) && File.ReadAllText(log).Contains("before.txt"));
+
+                    p.StandardInput.WriteLine("150");
+                    Assert.Equal("command 150 sent", p.StandardOutput.ReadLine());
+                    // the file there before, and a new one, go to the encryption; the other extension does not
+                    WaitFor(log, "before.txt");
+                    File.WriteAllText(Path.Combine(watch, "skip.pdf"), "x");
+                    File.WriteAllText(Path.Combine(watch, "sub", "new.txt"), "new");
+                    WaitFor(log, "|" + Path.Combine(watch, "sub", "new.txt") + "|");
+
+                    p.StandardInput.WriteLine("151");
+                    Assert.Equal("command 151 sent", p.StandardOutput.ReadLine());
+                    Thread.Sleep(2000);
+                    File.WriteAllText(Path.Combine(watch, "paused.txt"), "p");
+                    Thread.Sleep(4000);
+
+                    p.StandardInput.WriteLine("152");
+                    Assert.True(p.WaitForExit(15000));
+                    Assert.Equal(0, p.ExitCode);
+                }
+                finally
+                {
+                    if (!p.HasExited)
+                        p.Kill();
+                }
+            }
+            string text = File.ReadAllText(log);
+            Assert.Contains("|INFO|enc filter|*.txt|", text);
+            Assert.Contains("|ERROR||" + Path.Combine(watch, "before.txt") + "|", text);
+            Assert.DoesNotContain("skip.pdf", text);
+            Assert.DoesNotContain("paused.txt", text);
+        }
+
+        private static void WaitFor(string log, string text)
+        {
+            for (int i = 0; i < 150; i++)
+            {
+                if (File.Exists(log) && File.ReadAllText(log).Contains(text))
+                    return;
+                Thread.Sleep(100);
+            }
+            Assert.Fail(text + " not in " + (File.Exists(log) ? File.ReadAllText(log) : "(no log)"));
+        }
+    }
+}
