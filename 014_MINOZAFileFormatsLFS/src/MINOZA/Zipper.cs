@@ -92,6 +92,53 @@ namespace MINOZA
 			}
 		}
 
+		/// <summary>
+		/// Unpacks the archive into outputDir, keeping the folders inside it.
+		/// </summary>
+		public void Unzip(string outputDir)
+		{
+			using (ZipArchive zip = ZipFile.OpenRead(mZipFilename))
+			{
+				long total = 0;
+				foreach (ZipArchiveEntry ze in zip.Entries)
+				{
+					total += ze.Length;
+				}
+				if (mCB != null)
+				{
+					mCB.TotalEntries = zip.Entries.Count;
+					mCB.TotalBytes = total;
+				}
+
+				foreach (ZipArchiveEntry ze in zip.Entries)
+				{
+					string target = Path.Combine(outputDir, ze.FullName.Replace('/', Path.DirectorySeparatorChar));
+					if (mCB != null)
+					{
+						mCB.Processing(target);
+					}
+					if (ze.FullName.EndsWith("/"))
+					{
+						Directory.CreateDirectory(target);
+					}
+					else
+					{
+						Directory.CreateDirectory(Path.GetDirectoryName(target));
+						using (Stream input = ze.Open())
+						using (FileStream output = new FileStream(target, FileMode.Create))
+						{
+							Copy(input, output);
+						}
+						File.SetLastWriteTime(target, ze.LastWriteTime.DateTime);
+					}
+					if (mCB != null)
+					{
+						mCB.PerformEntry();
+					}
+				}
+			}
+		}
+
 		private void Copy(Stream input, Stream output)
 		{
 			byte[] buffer = new byte[BLOCK_SIZE];
