@@ -344,6 +344,21 @@ namespace MINOZA
 		}
 
 		/// <summary>
+		/// Re-encrypts a secured file in place under another private key, keeping its header
+		/// (payload, token, roles) and watermark.
+		/// </summary>
+		public static bool ChangeKeyEx(string privateKey, string filename)
+		{
+			CheckArguments(privateKey, filename);
+			SecuFile file = Open(filename, false, null);
+			DTFileHeader header = file.Header;
+			string key = header.PrivateKey;
+			header.PrivateKey = privateKey;
+			Transcode(file, key, filename, header, file.Watermark);
+			return true;
+		}
+
+		/// <summary>
 		/// Decrypts an open secured file with key and writes it anew to target under header.
 		/// </summary>
 		private static void Transcode(SecuFile file, string key, string target, DTFileHeader header, WaterMarkHeader watermark)
