@@ -8,6 +8,7 @@ using MINOZA;
 using MINOZA.Headers;
 using MINOZA.EncTool;
 using DSShared.com.lanmeno.dsclient.property.config;
+using Logger = DSBatchTool.com.lanmeno.dsclient.dsbatch.util.Logger;
 
 namespace DSBatchTool.com.lanmeno.dsclient.dsbatch.job
 {

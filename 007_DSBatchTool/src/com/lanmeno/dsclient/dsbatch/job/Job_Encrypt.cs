@@ -7,6 +7,7 @@ using DSShared.com.lanmeno.dsclient.util;
 using MINOZA;
 using MINOZA.EncTool;
 using DSShared.com.lanmeno.dsclient.property.config;
+using Logger = DSBatchTool.com.lanmeno.dsclient.dsbatch.util.Logger;
 
 namespace DSBatchTool.com.lanmeno.dsclient.dsbatch.job
 {
