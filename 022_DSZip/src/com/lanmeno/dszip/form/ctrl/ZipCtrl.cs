@@ -1,5 +1,5 @@
 using System.Windows.Forms;
-using DSLib.Util;
+using DSLib.com.lanmeno.dslib.util;
 
 using DSZip.com.lanmeno.dszip.util;
 
