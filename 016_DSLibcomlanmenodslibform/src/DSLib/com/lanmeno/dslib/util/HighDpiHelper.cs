@@ -9,9 +9,13 @@ namespace DSLib.com.lanmeno.dslib.util
     /// </summary>
     public class HighDpiHelper
     {
+        /// <summary>
+        /// A control whose window is not made yet is measured on the screen, so its window is
+        /// still made later by the thread that shows it (DSClientProxy's DebugFormThread).
+        /// </summary>
         public static float GetDpiScale(Control control)
         {
-            using (Graphics g = control.CreateGraphics())
+            using (Graphics g = control.IsHandleCreated ? control.CreateGraphics() : Graphics.FromHwnd(System.IntPtr.Zero))
             {
                 return g.DpiX / 96f;
             }
