@@ -69,6 +69,9 @@ namespace DSClientProxy.com.lanmeno.dsclient.proxy.form
             // The form is shown on this thread, so its messages arrive in this thread's queue and
             // only this loop pumps them.
             this.form.Show();
+            // Mono's windows take no part in the Win32 message calls below: its own loop runs them
+            // on this thread (until Application.Exit), as the loop below does on Windows.
+            Application.Run();
             MSG msg = new MSG();
             while (isWork)
             {
