@@ -22,6 +22,7 @@ namespace DSClientMonitor.Tests
             string watch = Path.Combine(install.Dir, "watch");
             Directory.CreateDirectory(Path.Combine(watch, "sub"));
             File.WriteAllText(Path.Combine(watch, "before.txt"), "plain");
+            File.WriteAllText(Path.Combine(watch, "~$before.txt"), "an owner file");
             File.WriteAllText(Path.Combine(install.Dir, ".config", "CliMonitorList.ini"), watch + "\n");
             PolicyLicenseFile plf = new PolicyLicenseFile(Path.Combine(install.Dir, ".config", "SessionLicenseFile.plf"));
             plf.hostID = "HOST-1";
@@ -47,7 +48,8 @@ namespace DSClientMonitor.Tests
 
                     p.StandardInput.WriteLine("150");
                     Assert.Equal("command 150 sent", p.StandardOutput.ReadLine());
-                    // the file there before, and a new one, go to the encryption; the other extension does not
+                    // the file there before, and a new one, go to the encryption; an owner file (~$) and the
+                    // other extension do not
                     WaitFor(log, "before.txt");
                     File.WriteAllText(Path.Combine(watch, "skip.pdf"), "x");
                     File.WriteAllText(Path.Combine(watch, "sub", "new.txt"), "new");
@@ -73,6 +75,7 @@ namespace DSClientMonitor.Tests
             Assert.Contains("|INFO|enc filter|*.txt|", text);
             Assert.Contains("|ERROR||" + Path.Combine(watch, "before.txt") + "|", text);
             Assert.DoesNotContain("skip.pdf", text);
+            Assert.DoesNotContain("~$", text);
             Assert.DoesNotContain("paused.txt", text);
         }
 
