@@ -33,5 +33,15 @@ namespace DSShared.com.lanmeno.dsclient.util
             }
             return files.ToArray();
         }
+
+        // 003 DSAgent (DebugHelper_Process): the files under a folder that match a pattern, with
+        // their sizes, as the file scan reads them.
+        public static IEnumerable<DSShared.com.lanmeno.dsclient.file.FileData> EnumerateFiles(string path, string searchPattern, SearchOption searchOption)
+        {
+            foreach (string f in Directory.EnumerateFiles(path, searchPattern, searchOption))
+            {
+                yield return new DSShared.com.lanmeno.dsclient.file.FileData(new FileInfo(f));
+            }
+        }
     }
 }
