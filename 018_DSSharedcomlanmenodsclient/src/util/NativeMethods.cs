@@ -245,11 +245,6 @@ namespace DSShared.com.lanmeno.dsclient.util
             GetRootOwner = 3
         }
 
-        public delegate bool EnumChildWindowsDelegate(IntPtr hwnd, IntPtr lParam);
-
-        [DllImport("user32.dll")]
-        public static extern bool EnumChildWindows(IntPtr hWndParent, EnumChildWindowsDelegate lpEnumFunc, IntPtr lParam);
-
         [DllImport("user32.dll")]
         public static extern IntPtr GetAncestor(IntPtr hwnd, GetAncestorFlags gaFlags);
 
