@@ -1,0 +1,171 @@
+// The management server's methods that DSAgent's start, keep-alive and log sync call:
+// GetUserSessionData (the signed-in user's session data file, handed out as a method file),
+// KeepAliveWithEvents2 (the session's sync time and the server events queued for it),
+// GetClientEvtLogSetting / GetClientEvtLogFilter (data/evtlog.txt), and LogClientIO /
+// LogAccessDeny (the uploaded logs, kept in $TMPDIR/DLPServer-<port>/logs/).
+//
+// Server events: each line "<type>;<message>" of $TMPDIR/DLPServer-<port>/events.txt is handed
+// once, to the next keep-alive of a signed-in client (the file is then emptied).
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Text;
+
+namespace DLPServer
+{
+    public partial class Program
+    {
+        /// <summary>
+        /// "0,webRoot,filename": the user's session data file, fetched at webRoot + filename. The
+        /// file is the lines UserSessionDataFile reads, each Base64 of its UTF-8 text.
+        /// </summary>
+        private string GetUserSessionData(string version, NameValueCollection form)
+        {
+            string[] account = SessionAccount(form);
+            List<string> lines = new List<string>();
+
+            // user setting: CanLogout;CanFreeViewer;...;CanOutofEncrypt as True/False
+            string setting = account[3];
+            int comma = setting.IndexOf(',');
+            string[] flags = (comma < 0 ? setting : setting.Substring(0, comma)).Split(';');
+            List<string> bools = new List<string>();
+            foreach (string f in flags)
+                bools.Add(f.Trim() == "1" ? "True" : "False");
+            lines.Add(String.Join(";", bools.ToArray()));
+
+            // the user watermark: FontName;FontSize;ColorR;ColorG;ColorB;HAlign;VAlign;Angle;Opacity;Text
+            string wm = comma < 0 ? "Arial;0;0;0;0;0;0;0;0;" : setting.Substring(comma + 1);
+            lines.Add(WatermarkLine(wm));
+
+            // tokens: write;read1,read2... (users.txt: write;count;read1;read2...)
+            string[] tokens = account[4].Split(';');
+            List<string> reads = new List<string>();
+            for (int i = 2; i < tokens.Length; i++)
+                reads.Add(tokens[i]);
+            lines.Add(tokens[0] + (reads.Count == 0 ? "" : ";" + String.Join(",", reads.ToArray())));
+
+            lines.Add("");                                   // role tokens
+            lines.Add("False;" + WatermarkLine(wm));         // screen watermark: none
+            lines.Add("" + (long)(DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds);
+
+            List<string> policys = ReadPolicys();
+            lines.Add("" + policys.Count);
+            lines.AddRange(policys);
+            lines.Add("0");                                  // app packs
+            lines.Add(account[5]);                           // agent type
+            lines.Add("False;False");                        // auto sync licence; config
+            lines.Add("1");                                  // licence type: node lock
+            lines.Add("" + (30 * 60 * 1000));                // idle time-out (ms)
+            lines.Add("0");                                  // alert rules: decrypt, delete, copy
+            lines.Add("0");
+            lines.Add("0");
+
+            string dir = Path.Combine(stateDir, "methodfiles");
+            Directory.CreateDirectory(dir);
+            string name = "session-" + Guid.NewGuid().ToString("N") + ".dat";
+            using (StreamWriter w = new StreamWriter(Path.Combine(dir, name), false, new UTF8Encoding(false)))
+            {
+                foreach (string line in lines)
+                    w.WriteLine(Convert.ToBase64String(Encoding.UTF8.GetBytes(line)));
+            }
+            return "0," + MethodFileUrlPath + "," + name;
+        }
+
+        /// <summary>The watermark with an empty text written as "@NULL@" (empty fields are dropped).</summary>
+        private static string WatermarkLine(string wm)
+        {
+            string[] f = wm.Split(';');
+            if (f.Length < 10 || f[9].Length == 0)
+            {
+                List<string> l = new List<string>(f);
+                while (l.Count < 10)
+                    l.Add("0");
+                l[9] = "@NULL@";
+                f = l.GetRange(0, 10).ToArray();
+            }
+            return String.Join(";", f);
+        }
+
+        /// <summary>
+        /// "0" (keep the session; "1" when the client is not signed in), the time the user's
+        /// session data last changed (Java ms), then the queued events or "null".
+        /// </summary>
+        private string KeepAliveWithEvents2(string version, NameValueCollection form)
+        {
+            bool signedIn;
+            lock (sessions)
+                signedIn = sessions.ContainsKey(HostID(form));
+            DateTime changed = File.GetLastWriteTimeUtc(Path.Combine(dataDir, "users.txt"));
+            DateTime policyChanged = File.GetLastWriteTimeUtc(Path.Combine(dataDir, "policys.txt"));
+            if (policyChanged > changed)
+                changed = policyChanged;
+            long javaTime = (long)(changed - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds;
+
+            List<string> events = new List<string>();
+            if (signedIn)
+            {
+                string eventsFile = Path.Combine(stateDir, "events.txt");
+                lock (sessions)
+                {
+                    if (File.Exists(eventsFile))
+                    {
+                        foreach (string line in File.ReadAllLines(eventsFile, Encoding.UTF8))
+                        {
+                            if (line.Trim().Length > 0)
+                                events.Add(line.Trim());
+                        }
+                        File.WriteAllText(eventsFile, "");
+                    }
+                }
+            }
+            return (signedIn ? "0" : "1") + "\r\n" + javaTime + "\r\n" +
+                (events.Count == 0 ? "null" : String.Join("\r\n", events.ToArray()));
+        }
+
+        /// <summary>The first line of data/evtlog.txt: nine Y/N flags of the file events to log.</summary>
+        private string GetClientEvtLogSetting(string version, NameValueCollection form)
+        {
+            return EvtLogLine(0);
+        }
+
+        /// <summary>The second line of data/evtlog.txt: "0" no filter, or "1,ext1|ext2..." (extensions to log).</summary>
+        private string GetClientEvtLogFilter(string version, NameValueCollection form)
+        {
+            return EvtLogLine(1);
+        }
+
+        private string EvtLogLine(int index)
+        {
+            List<string> lines = new List<string>();
+            foreach (string line in File.ReadAllLines(Path.Combine(dataDir, "evtlog.txt"), Encoding.UTF8))
+            {
+                if (!line.StartsWith("#") && line.Trim().Length > 0)
+                    lines.Add(line.Trim());
+            }
+            return lines[index];
+        }
+
+        /// <summary>The client's file I/O log entries, kept in logs/clientio.txt; "0".</summary>
+        private string LogClientIO(string version, NameValueCollection form)
+        {
+            KeepLog("clientio.txt", Required(form, "log_infos"));
+            return "0";
+        }
+
+        /// <summary>The client's access-denied log entries, kept in logs/accessdeny-&lt;category&gt;.txt; "0".</summary>
+        private string LogAccessDeny(string version, NameValueCollection form)
+        {
+            KeepLog("accessdeny-" + Convert.ToInt32(Required(form, "log_category")) + ".txt", Required(form, "log_infos"));
+            return "0";
+        }
+
+        private void KeepLog(string file, string entries)
+        {
+            string dir = Path.Combine(stateDir, "logs");
+            Directory.CreateDirectory(dir);
+            lock (sessions)
+                File.AppendAllText(Path.Combine(dir, file), entries, Encoding.UTF8);
+        }
+    }
+}
