@@ -2,6 +2,7 @@
    programs call, answering as a desktop that has no such window. Built into out/libuser32.so. */
 #include <stddef.h>
 #include <stdint.h>
+#include <unistd.h>
 
 void *FindWindow(const void *lpClassName, const void *lpWindowName)
 {
@@ -51,4 +52,51 @@ intptr_t DrawMenuBar(int32_t hWnd)
 int32_t ShowWindow(void *hWnd, int32_t nCmdShow)
 {
     return 0;
+}
+
+/* 003 DSAgent: its start path. The process asks to be DPI aware; its message thread waits for
+   messages that never come on this desktop (GetMessage blocks as it would with none posted);
+   its global keyboard and mouse hooks are accepted and never called (there is no keyboard or
+   mouse input to report); the desktop has no top-level windows to enumerate. */
+int32_t SetProcessDPIAware(void)
+{
+    return 1;
+}
+
+int32_t GetMessage(void *lpMsg, void *hWnd, uint32_t wMsgFilterMin, uint32_t wMsgFilterMax)
+{
+    for (;;)
+        sleep(3600);
+    return 0;
+}
+
+int32_t TranslateMessage(const void *lpMsg)
+{
+    return 0;
+}
+
+intptr_t DispatchMessage(const void *lpMsg)
+{
+    return 0;
+}
+
+void *SetWindowsHookEx(int32_t idHook, void *lpfn, void *hmod, uint32_t dwThreadId)
+{
+    static intptr_t next = 0x100;
+    return (void *)(next++);
+}
+
+int32_t UnhookWindowsHookEx(void *hhk)
+{
+    return 1;
+}
+
+intptr_t CallNextHookEx(void *hhk, int32_t nCode, intptr_t wParam, intptr_t lParam)
+{
+    return 0;
+}
+
+int32_t EnumWindows(void *lpEnumFunc, intptr_t lParam)
+{
+    return 1;
 }
