@@ -1,6 +1,5 @@
 namespace DSCorExt
 {
-    using Commander;
     using System;
     using System.Collections.Generic;
     using System.Runtime.CompilerServices;
