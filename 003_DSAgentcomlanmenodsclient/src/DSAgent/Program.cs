@@ -86,18 +86,18 @@ namespace DSAgent {
 				AgentMgr.Exit(0, -1002);
 			}
 			
-			int agent_that_sid = 1;
-			int hwnd_id = 1;
+			int clientMode = 1;
+			int uiMode = 1;
 			try {
-				agent_that_sid = Convert.ToInt32(args[1]);
-				hwnd_id = Convert.ToInt32(args[2]);
+				clientMode = Convert.ToInt32(args[1]);
+				uiMode = Convert.ToInt32(args[2]);
 			} catch (Exception e) {
 				Logger.getInstance().logException(e);
 				AgentMgr.Exit(0, -1002);
 			}
 			
 			try {
-				AgentMgr.factoryAgentMgr(agent_that_sid, hwnd_id, args);
+				AgentMgr.factoryAgentMgr(clientMode, uiMode, args);
 			} catch (Exception e) {
 				Logger.getInstance().logException(e);
 				AgentMgr.Exit(0, -1002);

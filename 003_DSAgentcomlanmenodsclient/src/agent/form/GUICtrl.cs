@@ -8,6 +8,7 @@ using System.Threading;
 using System.Drawing;
 using System.Windows.Forms;
 using DSLib.com.lanmeno.dslib;
+using DSLib.com.lanmeno.dslib.form;
 using DSAgent.com.lanmeno.dsclient.agent.mode;
 using DSShared.com.lanmeno.dsclient.property;
 using DSShared.com.lanmeno.dsclient.property.config;
@@ -309,7 +310,7 @@ namespace DSAgent.com.lanmeno.dsclient.agent.form
             Thread.CurrentThread.CurrentCulture = new CultureInfo(lang);
             Thread.CurrentThread.CurrentUICulture = new CultureInfo(lang);
             // The icon argument is never passed on; InfoMsgForm gets only title and text.
-            InfoMsgForm frm = new InfoMsgForm();
+            InfoMsgForm frm = new InfoMsgForm(dsFormLib);
             frm.setMsg(title, msg);
             frm.ShowDialog();
             // Modal forms are not disposed on close, so disposal after ShowDialog returns releases
@@ -327,7 +328,7 @@ namespace DSAgent.com.lanmeno.dsclient.agent.form
             CultureInfo ci = new CultureInfo(lang);
             Thread.CurrentThread.CurrentCulture = new CultureInfo(lang);
             Thread.CurrentThread.CurrentUICulture = new CultureInfo(lang);
-            InfoMsgForm frm = new InfoMsgForm();
+            InfoMsgForm frm = new InfoMsgForm(dsFormLib);
             frm.setMsg(title, msg);
             frm.ShowDialog(owner);
             frm.Dispose();

@@ -2,7 +2,7 @@ using System;
 using System.Threading;
 using DSAgent.com.lanmeno.dsclient.agent.mode;
 using DSAgent.com.lanmeno.dsclient.debug;
-using DSAgent.com.lanmeno.dsclient.agent.log.data;
+using ClientStub_CSharp.com.lanmeno.clientstub.log.ad;
 using ClientStub_CSharp;
 using ClientStub_CSharp.com.lanmeno.clientstub.client;
 using DSShared.com.lanmeno.dsclient.util;

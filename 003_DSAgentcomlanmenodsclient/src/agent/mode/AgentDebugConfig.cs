@@ -4,7 +4,7 @@ using System.IO;
 using System.Windows.Forms;
 
 using DSAgent.com.lanmeno.dsclient.debug;
-using DSAgent.com.lanmeno.dsclient.agent.log.data;
+using ClientStub_CSharp.com.lanmeno.clientstub.log.ad;
 using DSAgent.com.lanmeno.dsclient.agent.platform;
 
 using DSShared.com.lanmeno.dsclient.util;

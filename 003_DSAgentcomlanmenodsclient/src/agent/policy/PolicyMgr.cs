@@ -1,4 +1,4 @@
-using DSAgent.com.lanmeno.dsclient.agent.log.data;
+using ClientStub_CSharp.com.lanmeno.clientstub.log.ad;
 using DSAgent.com.lanmeno.dsclient.agent.mode;
 using DSAgent.com.lanmeno.dsclient.agent.mode.online;
 using DSAgent.com.lanmeno.dsclient.agent.session;

@@ -7,7 +7,7 @@ using System.Threading;
 using System.Windows.Forms;
 using ClientStub_CSharp;
 using DSAgent.com.lanmeno.dsclient.agent.form;
-using DSAgent.com.lanmeno.dsclient.agent.log.data;
+using ClientStub_CSharp.com.lanmeno.clientstub.log.ad;
 using DSAgent.com.lanmeno.dsclient.agent.mode;
 using DSAgent.com.lanmeno.dsclient.agent.platform;
 using DSAgent.com.lanmeno.dsclient.agent.policy.ap;

@@ -25,12 +25,6 @@ namespace DSAgent.com.lanmeno.dsclient.agent.watermark {
         NoFrame = 0x0800,
     }
 
-    public struct LOGBRUSH {
-        public UInt32 lbStyle;
-        public UInt32 lbColor;
-        public UInt32 lbHatch;
-    }
-
     // If the source bitmap has an alpha channel, use ULW_ALPHA instead of this flag.
     public enum BlendFlags : uint {
         None = 0x00000000,

@@ -76,7 +76,7 @@ namespace DSAgent.com.lanmeno.dsclient.socket.command {
                     //signature check
                     if (AgentDebugConfig.signature_Debug == 0) {
                         String error = null;
-                        if (!AppSignatureCtrl.getInstance().validateApp(moduleFilename, p, out error)) {
+                        if (!AppSignatureCtrl.getInstance().validateApp(moduleFilename, p, ref error)) {
                             String pName = GUtilCtrl.getInstance().getProcessNameExe(p.ProcessName);
                             DebugConsole.debug(ConsoleColor.Red, "[GetProcessPolicyCommand2] 行程 [{0}/{1}] 特徵碼驗証失敗, 限制成為白名單行程. ({2})", 
                                 pName, pid, error);

@@ -3,7 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using DSAgent.com.lanmeno.dsclient.agent.log.data;
+using ClientStub_CSharp.com.lanmeno.clientstub.log.ad;
 using DSAgent.com.lanmeno.dsclient.agent.mode;
 using DSAgent.com.lanmeno.dsclient.debug;
 using DSAgent.com.lanmeno.dsclient.sharedmemory.mem;

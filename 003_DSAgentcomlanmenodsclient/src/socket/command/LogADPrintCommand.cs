@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 using System.Text;
 
 using DSAgent.com.lanmeno.dsclient.agent.log;
-using DSAgent.com.lanmeno.dsclient.agent.log.data;
+using ClientStub_CSharp.com.lanmeno.clientstub.log.ad;
 using DSAgent.com.lanmeno.dsclient.agent.mode;
 using DSAgent.com.lanmeno.dsclient.debug;
 using DSAgent.com.lanmeno.dsclient.sharedmemory.mem;

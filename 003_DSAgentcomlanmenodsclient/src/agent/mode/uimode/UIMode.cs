@@ -15,8 +15,7 @@ namespace DSAgent.com.lanmeno.dsclient.agent.mode.uimode {
     /// </summary>
     public class UIMode {
         /// <summary>
-        /// This overload has no case 5, so a setting of 5 falls to the base mode; only the int
-        /// overload yields the Adp mode. Code 7 is unmapped in both.
+        /// Code 7 is unmapped, as in the int overload.
         /// </summary>
         public static UIMode factoryUIMode(DSSettingCtrl dsSettingCtrl) {
             switch (dsSettingCtrl.getUIMode()) {
@@ -30,6 +29,8 @@ namespace DSAgent.com.lanmeno.dsclient.agent.mode.uimode {
                     return new UIMode_Advance();
                 case 4:
                     return new UIMode_Ceo();
+                case 5:
+                    return new UIMode_Adp();
                 case 6:
                     return new UIMode_LogOnly();
                 case 8:

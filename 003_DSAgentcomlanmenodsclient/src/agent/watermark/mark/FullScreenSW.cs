@@ -49,7 +49,7 @@ namespace DSAgent.com.lanmeno.dsclient.agent.watermark.mark {
                     this.frameSW._gp.Dispose();
                 }
                 this.frameSW._gp = new GraphicsPath();
-                foreach (TextObj obj in this.frameSW.textList) {
+                foreach (FrameSW.TextObj obj in this.frameSW.textList) {
                     // AddString takes an em size in pixels, so points are converted with the
                     // device DPI: 12 pt at 96 DPI gives 16 px.
                     frameSW._gp.AddString(obj.text, frameSW._textFont.FontFamily, (int)frameSW._textFont.Style,

@@ -3,6 +3,7 @@ using System.Text;
 
 using DSShared.com.lanmeno.dsclient.util;
 using DSAgent.com.lanmeno.dsclient.agent.watermark2.target;
+using DSAgent.com.lanmeno.dsclient.debug;
 
 namespace DSAgent.com.lanmeno.dsclient.agent.watermark2.wnd
 {

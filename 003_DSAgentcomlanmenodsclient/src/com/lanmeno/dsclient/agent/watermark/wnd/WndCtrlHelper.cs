@@ -1,18 +1,20 @@
-using com.lanmeno.dsclient.agent.mode;
-using com.lanmeno.dsclient.agent.platform;
-using com.lanmeno.dsclient.agent.policy;
-using com.lanmeno.dsclient.debug;
-using com.lanmeno.dsclient.property.config;
-using com.lanmeno.dsclient.util;
+using DSAgent.com.lanmeno.dsclient.agent.mode;
+using DSAgent.com.lanmeno.dsclient.agent.platform;
+using DSAgent.com.lanmeno.dsclient.agent.policy;
+using DSAgent.com.lanmeno.dsclient.debug;
+using DSShared.com.lanmeno.dsclient.property.config;
+using DSShared.com.lanmeno.dsclient.util;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Text;
 using System.Text.RegularExpressions;
-using static com.lanmeno.dsclient.util.NativeMethods;
+using static DSShared.com.lanmeno.dsclient.util.NativeMethods;
+using EnumChildWindowsDelegate = DSShared.com.lanmeno.dsclient.util.NativeMethods.EnumWindowsProc;
+using CheckProcess = DSShared.com.lanmeno.dsclient.property.config.ScreenCheckProcess;
 
-namespace com.lanmeno.dsclient.agent.watermark.wnd
+namespace DSAgent.com.lanmeno.dsclient.agent.watermark.wnd
 {
 
     public class EnumWindowsClass_CheckHidenList
