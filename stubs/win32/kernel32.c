@@ -581,3 +581,27 @@ uint32_t GetPrivateProfileSectionW(const WCHAR *section, WCHAR *buf, uint32_t si
     free(f8);
     return units;
 }
+
+/* 003 DSAgent: its debug console. The agent's process already has its standard streams (the
+   terminal or the pipes it was started with), which serve as the console it allocates: the
+   allocation succeeds and the standard handles are those of the process's streams, in the
+   handle values Mono gives them (0 input, 1 output, 2 error). */
+int32_t AllocConsole(void)
+{
+    return 1;
+}
+
+intptr_t GetStdHandle(int32_t nStdHandle)
+{
+    switch (nStdHandle) {
+    case -10: return 0;
+    case -11: return 1;
+    case -12: return 2;
+    default: return -1;
+    }
+}
+
+int32_t SetStdHandle(int32_t nStdHandle, intptr_t hHandle)
+{
+    return 1;
+}

@@ -2,7 +2,6 @@
    programs call, answering as a desktop that has no such window. Built into out/libuser32.so. */
 #include <stddef.h>
 #include <stdint.h>
-#include <unistd.h>
 
 void *FindWindow(const void *lpClassName, const void *lpWindowName)
 {
@@ -54,10 +53,11 @@ int32_t ShowWindow(void *hWnd, int32_t nCmdShow)
     return 0;
 }
 
-/* 003 DSAgent: its start path. The process asks to be DPI aware; its message thread waits for
-   messages that never come on this desktop (GetMessage blocks as it would with none posted);
-   its global keyboard and mouse hooks are accepted and never called (there is no keyboard or
-   mouse input to report); the desktop has no top-level windows to enumerate. */
+/* 003 DSAgent: its start path. The process asks to be DPI aware; its message thread's queue,
+   which no window of this desktop ever posts to, answers WM_QUIT (GetMessage 0: the thread
+   ends; a call blocked in here would also keep Mono from ending the process); its global
+   keyboard and mouse hooks are accepted and never called (there is no keyboard or mouse input
+   to report); the desktop has no top-level windows to enumerate. */
 int32_t SetProcessDPIAware(void)
 {
     return 1;
@@ -65,8 +65,6 @@ int32_t SetProcessDPIAware(void)
 
 int32_t GetMessage(void *lpMsg, void *hWnd, uint32_t wMsgFilterMin, uint32_t wMsgFilterMax)
 {
-    for (;;)
-        sleep(3600);
     return 0;
 }
 
