@@ -1,24 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using DSShared.com.lanmeno.dsclient.file;
 
 namespace DSShared.com.lanmeno.dsclient.util
 {
-    /// <summary>
-    /// One file of a folder listing: its name and full path.
-    /// </summary>
-    public class FileData
-    {
-        public readonly string Name;
-        public readonly string Path;
-
-        public FileData(string path)
-        {
-            this.Path = path;
-            this.Name = System.IO.Path.GetFileName(path);
-        }
-    }
-
     /// <summary>
     /// Lists the files of a folder (not its sub-folders) in one pass.
     /// </summary>
@@ -29,7 +15,7 @@ namespace DSShared.com.lanmeno.dsclient.util
             List<FileData> files = new List<FileData>();
             foreach (string f in Directory.EnumerateFiles(path))
             {
-                files.Add(new FileData(f));
+                files.Add(new FileData(new FileInfo(f)));
             }
             return files.ToArray();
         }

@@ -6,6 +6,7 @@ using System;
 using System.Collections;
 using System.Threading;
 using DSShared.com.lanmeno.dsclient.util;
+using DSShared.com.lanmeno.dsclient.file;
 using System.Diagnostics;
 
 namespace DSDeployService.com.lanmeno.deploy.process
