@@ -27,7 +27,7 @@ namespace DSPatcher.com.lanmeno.dsclient.patcher {
             FSListPathAPI listPathApi = new FSListPathAPI (dlpIP, dlpPort, webPath, fullPath);
             listPathApi.doPost ();
 
-            foreach (DSItem child in listPathApi.children ?? new DSItem[0]) {
+            foreach (DSItem child in listPathApi.children) {
                 string tmpPatchedFilePath = PatchGlobal.getTmpPath (child.Name);
                 if (File.Exists (tmpPatchedFilePath)) {
                     File.Delete (tmpPatchedFilePath);
