@@ -20,6 +20,11 @@ namespace DSUI.com.lanmeno.dsclient.ui.alert
     /// </summary>
     public class AlertRule
     {
+        // The alert types as the remote interface names them (AlertMgr.AlertType_*).
+        public const int Decrypt_Alert = AlertMgr.AlertType_Decrypt;
+        public const int Delete_Alert = AlertMgr.AlertType_Delete;
+        public const int Copy_Alert = AlertMgr.AlertType_Copy;
+
         public int type;
 
         // 設定的時間

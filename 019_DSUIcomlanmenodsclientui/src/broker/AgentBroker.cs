@@ -15,6 +15,7 @@ using DSShared.com.lanmeno.dsclient.transfer;
 using DSShared.com.lanmeno.dsclient.property;
 using System.Collections.Concurrent;
 using DSShared.com.lanmeno.dsclient.sessionfile;
+using UISettingCtrl = DSUI.com.lanmeno.dsclient.ui.property.UISettingCtrl;
 
 namespace DSUI.com.lanmeno.dsclient.ui.broker
 {

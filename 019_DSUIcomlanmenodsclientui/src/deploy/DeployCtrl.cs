@@ -1,6 +1,7 @@
 using System;
 using System.Data.Common;
 using DSDeployShared.com.lanmeno.dsdeploy.deploy;
+using DSDeployInterface = DSShared.com.lanmeno.dsclient.deploy.DSDeployInterface;
 
 namespace DSUI.com.lanmeno.dsclient.ui.deploy
 {

@@ -266,8 +266,8 @@ namespace DSUI.com.lanmeno.dsclient.ui.form
 				validateTip.Show(fillTip, becauseTA, 60, -50, 5000);
 				return;
 			}
-			string tipMsg = GUICtrl.getInstance().getResString("InfoMsg_RequestOfflineAgentForm_Msg4");
-			if (GUICtrl.getInstance().showSystemCheckMsgBox(tipMsg)){
+			string confirmMsg = GUICtrl.getInstance().getResString("InfoMsg_RequestOfflineAgentForm_Msg4");
+			if (GUICtrl.getInstance().showSystemCheckMsgBox(confirmMsg)){
 				// Hide, not Close, so the form and its public fields stay alive while the request
 				// is sent.
 				Hide();

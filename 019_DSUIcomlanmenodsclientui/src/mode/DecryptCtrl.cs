@@ -15,6 +15,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
+using IData = DSLib.com.lanmeno.dslib.form.ctrl.IData;
 
 namespace DSUI.com.lanmeno.dsclient.ui.mode
 {
@@ -172,7 +173,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.mode
 
         public bool isNetworkAlive()
         {
-            if (NetCtrl.getInstance().connectState != NetCtrl.EConnState.Succeeded)
+            if (NetCtrl.getInstance().connectState != NetCtrl.State_Connected)
                 return false;
             return true;
         }

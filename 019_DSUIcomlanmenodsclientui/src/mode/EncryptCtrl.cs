@@ -95,7 +95,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.mode
 
         public bool isNetworkAlive()
         {
-            if (NetCtrl.getInstance().connectState != NetCtrl.EConnState.Succeeded)
+            if (NetCtrl.getInstance().connectState != NetCtrl.State_Connected)
                 return false;
             return true;
         }

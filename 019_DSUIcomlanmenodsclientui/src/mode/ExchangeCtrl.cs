@@ -16,6 +16,7 @@ using DSShared.com.lanmeno.dsclient.vault;
 using DSLib.com.lanmeno.dslib.form.ctrl;
 using DSShared.com.lanmeno.dsclient.util;
 using ClientStub_CSharp.com.lanmeno.clientstub.client.form;
+using IData = DSLib.com.lanmeno.dslib.form.ctrl.IData;
 
 namespace DSUI.com.lanmeno.dsclient.ui.mode
 {

@@ -14,6 +14,7 @@ using DSShared.com.lanmeno.dsclient.util;
 using DSShared.com.lanmeno.dsclient.property.online;
 using DSLib.com.lanmeno.dslib.util;
 using DSShared.com.lanmeno.dsclient.property.config;
+using GUtilCtrl = DSShared.com.lanmeno.dsclient.util.GUtilCtrl;
 
 namespace DSUI.com.lanmeno.dsclient.ui.mode
 {

@@ -21,6 +21,9 @@ using DSUI.com.lanmeno.dsclient.ui.filekeeper;
 using System.IO;
 using ClientStub_CSharp;
 using DSUI.com.lanmeno.dsclient.ui.form;
+using ConfigCtrl = DSUI.com.lanmeno.dsclient.ui.mode.config.ConfigCtrl;
+using GUtilCtrl = DSShared.com.lanmeno.dsclient.util.GUtilCtrl;
+using Global = DSShared.com.lanmeno.dsclient.util.Global;
 
 namespace DSUI.com.lanmeno.dsclient.ui.mode
 {

@@ -13,7 +13,7 @@ using DSDeployShared.com.lanmeno.dsclient;
 
 
 namespace DSUI.com.lanmeno.dsclient.ui.mode {
-    public class ReviewCtrl {
+    public class ReviewCtrl : DSUI.com.lanmeno.dsclient.ui.mode.online.OnlineMC_ReviewCtrl.OnlineReviewCtrl {
 
         private Object reloadLock = new Object();
         public JobDataList jobList = null;

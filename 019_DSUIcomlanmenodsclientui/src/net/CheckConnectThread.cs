@@ -2,7 +2,7 @@ using System;
 using ClientStub_CSharp.com.lanmeno.clientstub.client;
 using DSUI.com.lanmeno.dsclient.ui.property;
 using DSLib.com.lanmeno.dslib.form;
-using DSDebug = DSLib.com.lanmeno.dslib.util.DSDebug;
+using DSDebug = DSUI.com.lanmeno.dsclient.ui.DSDebug;
 using System.Threading;
 
 namespace DSUI.com.lanmeno.dsclient.ui.net

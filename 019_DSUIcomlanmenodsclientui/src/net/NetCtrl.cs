@@ -43,6 +43,8 @@ using DSLib.com.lanmeno.dslib.form.exchange.data;
 using DSLib.com.lanmeno.dslib.form.decrypt.data;
 using DSLib.com.lanmeno.dslib.form.ctrl.file;
 using DSUI.com.lanmeno.dsclient.ui.property;
+using DSSettingCtrl = DSUI.com.lanmeno.dsclient.ui.property.DSSettingCtrl;
+using UISettingCtrl = DSUI.com.lanmeno.dsclient.ui.property.UISettingCtrl;
 
 
 namespace DSUI.com.lanmeno.dsclient.ui.net {

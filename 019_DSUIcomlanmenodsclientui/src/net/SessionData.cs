@@ -10,6 +10,8 @@ using DSShared.com.lanmeno.dsclient.util;
 using DSUI.com.lanmeno.dsclient.ui.property;
 using System;
 using System.Collections.Generic;
+using GUtilCtrl = DSShared.com.lanmeno.dsclient.util.GUtilCtrl;
+using Global = DSShared.com.lanmeno.dsclient.util.Global;
 namespace DSUI.com.lanmeno.dsclient.ui.net
 {
     /// <summary>

@@ -1,8 +1,7 @@
 using System;
 using System.IO;
 using DSLib.com.lanmeno.dslib.util;
-using DSDebug = DSLib.com.lanmeno.dslib.util.DSDebug;
-using ObjectControl = DSLib.com.lanmeno.dslib.util.Global.ObjectControl;
+using DSDebug = DSUI.com.lanmeno.dsclient.ui.DSDebug;
 using DSShared.com.lanmeno.dsclient.util;
 using DSUI.com.lanmeno.dsclient.ui.mode.uimode;
 using DSUI.com.lanmeno.dsclient.ui.net;

@@ -1,6 +1,6 @@
 using DSLib.com.lanmeno.dslib.form;
 using DSLib.com.lanmeno.dslib.util;
-using DSDebug = DSLib.com.lanmeno.dslib.util.DSDebug;
+using DSDebug = DSUI.com.lanmeno.dsclient.ui.DSDebug;
 using DSShared.com.lanmeno.dsclient.util;
 
 namespace DSUI.com.lanmeno.dsclient.ui.property

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 
 using DSLib.com.lanmeno.dslib;
 using DSLib.com.lanmeno.dslib.form;
+using DSLib.com.lanmeno.dslib.form.ctrl;
 using DSShared.com.lanmeno.dsclient.util;
 using DSUI.com.lanmeno.dsclient.ui.net;
 using DSUI.com.lanmeno.dsclient.ui.mode.online;

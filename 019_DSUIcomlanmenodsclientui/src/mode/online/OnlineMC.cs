@@ -30,6 +30,22 @@ namespace DSUI.com.lanmeno.dsclient.ui.mode.online
     /// </summary>
     public class OnlineMC : ModeCtrl, IEnforceReloginFormOwner, IEnforceLogoutFormOwner, IDSEventReceiver
     {
+        // Login results of the online modes: the RESULT_* codes of a login step (the config
+        // check's and the server login's success is 1024, the failures are the codes that
+        // loginError explains) and what doLoginProcess returns.
+        public const int RESULT_LOGIN_OK = Global.LOGIN_OK;
+        public const int RESULT_CONFIG_FILE_EXIST = Global.LOGIN_OK;
+        public const int RESULT_CONFIG_FILE_NOT_EXIST = Global.LOGIN_ConfigNotExist;
+        public const int RESULT_AGENT_ERROR = Global.LOGIN_StartDSAgent_Failed;
+        public const int RESULT_NTDOMAIN_LOGIN_ERROR = Global.LOGIN_Exception;
+        public const int RESULT_UNEXPECTED_ERROR = Global.LOGIN_InitAgentInfo_Error;
+        public const int RESULT_OFFLINE_LIC_VERIFY_ERROR = Global.LOGIN_BelroVio_OfflineMC_OfflinePolicyFileCantRead;
+        public const int RESULT_OFFLINE = Global.LOGIN_ImplementError;
+        public const int LOGIN_SUCCESS = 0;
+        public const int LOGIN_FAILURE = 1;
+        /// <summary>The UI mode of a licence file that leaves the mode to the local settings.</summary>
+        public const int UIMode_Windows = Global.UIMode_DontCare;
+
         public EnforceReloginCtrl enforceReloginCtrl;
         public EnforceLogoutCtrl enforceLogoutCtrl;
         public EnforceLogoutCtrl_LicenseOverflow enforceLogoutCtrl_LicenseOverflow;

@@ -104,7 +104,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.mode.online
 			NetCtrl.getInstance().server_ClientStubProtocolVer = GUICtrl.getInstance().uiSettingCtrl.sc_ClientStubProtocolVer;
 			// The state starts as offline even though this is an online mode; network_Reconnection
 			// later moves it forward.
-			NetCtrl.getInstance().connectState = NetCtrl.CONNECT_STATE_OFFLINE;
+			NetCtrl.getInstance().connectState = NetCtrl.State_ConnectionBroken;
 			NetCtrl.getInstance().serverIP = this.plFile.dlpIP;
 			NetCtrl.getInstance().serverPort = this.plFile.dlpPort;
 			ClientStub_CSharp.ClientStub.HttpProtocolStr = this.plFile.dlpProtocol;
@@ -233,7 +233,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.mode.online
 
 		public override void network_Broken()
 		{
-			NetCtrl.getInstance().connectState = NetCtrl.CONNECT_STATE_OFFLINE;
+			NetCtrl.getInstance().connectState = NetCtrl.State_ConnectionBroken;
 			GUICtrl.getInstance().mainForm.retryConnectMI.Visible = true;
 			// The first break is silent, so a drop before the first successful reconnection shows
 			// no balloon tip.

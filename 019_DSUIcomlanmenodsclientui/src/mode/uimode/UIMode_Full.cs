@@ -8,6 +8,7 @@ using DSUI.com.lanmeno.dsclient.ui.net;
 using DSUI.com.lanmeno.dsclient.ui.system;
 using DSUI.com.lanmeno.dsclient.ui.system.platform;
 using DSUI.com.lanmeno.dsclient.verify;
+using DSUI.com.lanmeno.dsclient.ui.property;
 
 namespace DSUI.com.lanmeno.dsclient.ui.mode.uimode
 {
