@@ -581,3 +581,26 @@ uint32_t GetPrivateProfileSectionW(const WCHAR *section, WCHAR *buf, uint32_t si
     free(f8);
     return units;
 }
+
+/* 019 DSUI: the kind of drive a path's root is on (DSUI's vault paths ask it), worked out from
+   the path as this machine has it: 1 DRIVE_NO_ROOT_DIR for a root that does not exist,
+   4 DRIVE_REMOTE for a \\server\share path, 3 DRIVE_FIXED otherwise. The declaration passes
+   the path as an 8-bit string. */
+#include <sys/stat.h>
+
+uint32_t GetDriveType(const char *lpRootPathName)
+{
+    struct stat st;
+    char path[4096];
+    size_t i;
+    if (lpRootPathName == NULL || lpRootPathName[0] == 0)
+        return 3;
+    if ((lpRootPathName[0] == '\\' && lpRootPathName[1] == '\\') || (lpRootPathName[0] == '/' && lpRootPathName[1] == '/'))
+        return 4;
+    for (i = 0; lpRootPathName[i] != 0 && i < sizeof(path) - 1; i++)
+        path[i] = lpRootPathName[i] == '\\' ? '/' : lpRootPathName[i];
+    path[i] = 0;
+    if (stat(path, &st) != 0 || !S_ISDIR(st.st_mode))
+        return 1;
+    return 3;
+}

@@ -52,3 +52,9 @@ int32_t ShowWindow(void *hWnd, int32_t nCmdShow)
 {
     return 0;
 }
+
+/* 019 DSUI: its start declares the process DPI-aware; there is no scaling to set here. */
+int32_t SetProcessDPIAware(void)
+{
+    return 1;
+}
