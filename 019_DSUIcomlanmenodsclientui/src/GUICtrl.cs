@@ -199,13 +199,16 @@ namespace DSUI.com.lanmeno.dsclient.ui
                     mainForm.initIconForm(dsSettingCtrl, uiSettingCtrl);
                 });
 
+                // The splash is ended on the thread that owns it (a window hidden from another
+                // thread never returns under Mono); the login's own startHide then finds it done.
+                mainForm.Invoke((MethodInvoker)mainForm.startHide);
+
                 if (dsSettingCtrl.isAutoLogin())
                 {
                     loaderCtrl.doStartLogin();
                 }
                 else
                 {
-                    mainForm.startHide();
                     setNotifyIconBalloonTip(langCtrl.selectLang != null ? langCtrl.selectLang.getNotifyIconBalloonTip() : getResString("InfoMsg_GUICtrl_Msg8"));
                 }
             }
