@@ -392,14 +392,28 @@ namespace DSUI.com.lanmeno.dsclient.ui
             {
                 try
                 {
+                    // Each window reloads its texts on its own thread, in the new culture (a form
+                    // whose changeLanguage doesn't set it reads the thread's culture).
+                    MethodInvoker apply = delegate
+                    {
+                        Thread.CurrentThread.CurrentCulture = ci;
+                        Thread.CurrentThread.CurrentUICulture = ci;
+                        f.changeLanguage(ci);
+                        // Form1 reloads its tray menu through its component container, which Mono
+                        // never fills (a ContextMenuStrip made with a container is not added to it).
+                        if (f == mainForm)
+                        {
+                            dsFormLib.ApplyResouce(mainForm.contextMenuStrip1, new ComponentResourceManager(typeof(Form1)));
+                        }
+                    };
                     Control c = f as Control;
                     if (c != null && c.InvokeRequired)
                     {
-                        c.Invoke((MethodInvoker)delegate { f.changeLanguage(ci); });
+                        c.Invoke(apply);
                     }
                     else
                     {
-                        f.changeLanguage(ci);
+                        apply();
                     }
                 }
                 catch (Exception e)
