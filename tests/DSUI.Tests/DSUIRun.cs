@@ -43,15 +43,18 @@ namespace DSUI.Tests
             return null;
         }
 
-        /// <summary>DSUI.exe from the copy, as README starts it, in its own process.</summary>
-        public Process StartDSUI()
+        /// <summary>
+        /// DSUI.exe from the copy, as README starts it, in its own process. Mono's IPC channel is a
+        /// socket in the temp folder: a DSUI reached by IPC shares this process's temp folder.
+        /// </summary>
+        public Process StartDSUI(string tmp = null)
         {
             ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + Path.Combine(Dir, "DSUI.exe") + "\"");
             psi.UseShellExecute = false;
             psi.WorkingDirectory = Dir;
             psi.RedirectStandardOutput = true;
             psi.EnvironmentVariables["MONO_IOMAP"] = "all";
-            psi.EnvironmentVariables["TMPDIR"] = Tmp;
+            psi.EnvironmentVariables["TMPDIR"] = tmp ?? Tmp;
             Process p = Process.Start(psi);
             p.OutputDataReceived += delegate { };
             p.BeginOutputReadLine();

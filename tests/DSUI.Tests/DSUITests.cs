@@ -209,7 +209,7 @@ namespace DSUI.Tests
         {
             string portName = ipc ? "dsuitest" + Install.FreePort() : null;
             DSUIInstall install = new DSUIInstall(Install.FreePort(), uiRemotePort: portName);
-            Process dsui = install.StartDSUI();
+            Process dsui = install.StartDSUI(ipc ? Path.GetTempPath() : null);
             try
             {
                 CysatoDSInterface remote = install.WaitForRemote(dsui, portName);
