@@ -1,8 +1,12 @@
 using DSDeployShared.com.lanmeno.dsdeploy.util;
+using Logger = DSDeployShared.com.lanmeno.dsdeploy.util.Logger;
+using Global = DSDeployShared.com.lanmeno.dsdeploy.util.Global;
+using GUtilCtrl = DSDeployShared.com.lanmeno.dsdeploy.util.GUtilCtrl;
 using System;
 using System.Collections;
 using System.Threading;
 using DSShared.com.lanmeno.dsclient.util;
+using DSShared.com.lanmeno.dsclient.file;
 using System.Diagnostics;
 
 namespace DSDeployService.com.lanmeno.deploy.process
