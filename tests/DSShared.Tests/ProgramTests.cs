@@ -21,6 +21,7 @@ namespace DSShared.Tests
         public void TheWaitEndsAsSoonAsTheServerAnswers()
         {
             Install install = new Install(server.Port);
+            System.IO.File.Delete(System.IO.Path.Combine(install.Dir, "DSUI.exe"));
             string output;
             Stopwatch sw = Stopwatch.StartNew();
             Assert.Equal(0, install.Run("DSUILauncher.exe", out output, "-timeout", "30000"));
@@ -34,6 +35,7 @@ namespace DSShared.Tests
         public void WithoutAServerItWaitsTheTimeout()
         {
             Install install = new Install(Install.FreePort());
+            System.IO.File.Delete(System.IO.Path.Combine(install.Dir, "DSUI.exe"));
             string output;
             Stopwatch sw = Stopwatch.StartNew();
             Assert.Equal(0, install.Run("DSUILauncher.exe", out output, "-timeout", "3000"));
