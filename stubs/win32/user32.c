@@ -53,6 +53,7 @@ int32_t ShowWindow(void *hWnd, int32_t nCmdShow)
     return 0;
 }
 
+/* 019 DSUI: its start declares the process DPI-aware; there is no scaling to set here. */
 /* 003 DSAgent: its start path. The process asks to be DPI aware; its message thread's queue,
    which no window of this desktop ever posts to, answers WM_QUIT (GetMessage 0: the thread
    ends; a call blocked in here would also keep Mono from ending the process); its global
