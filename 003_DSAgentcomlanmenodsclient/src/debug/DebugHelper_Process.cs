@@ -8,7 +8,6 @@ using System.IO;
 using DSShared.com.lanmeno.dsclient.debug;
 using DSAgent.com.lanmeno.dsclient.agent.session;
 using System.Runtime.InteropServices;
-using FileData = DSShared.com.lanmeno.dsclient.file.FileData;
 
 namespace DSAgent.com.lanmeno.dsclient.debug
 {

@@ -6,7 +6,7 @@ using DSShared.com.lanmeno.dsclient.file;
 namespace DSShared.com.lanmeno.dsclient.util
 {
     /// <summary>
-    /// Lists the files of a folder (not its sub-folders) in one pass.
+    /// Lists the files of a folder in one pass.
     /// </summary>
     public static class FastDirectoryEnumerator
     {
@@ -20,13 +20,14 @@ namespace DSShared.com.lanmeno.dsclient.util
             return files.ToArray();
         }
 
-        // 003 DSAgent (DebugHelper_Process): the files under a folder that match a pattern, with
-        // their sizes, as the file scan reads them.
-        public static IEnumerable<DSShared.com.lanmeno.dsclient.file.FileData> EnumerateFiles(string path, string searchPattern, SearchOption searchOption)
+        /// <summary>
+        /// The files under a folder that match a pattern (DSAgent's file scan).
+        /// </summary>
+        public static IEnumerable<FileData> EnumerateFiles(string path, string searchPattern, SearchOption searchOption)
         {
             foreach (string f in Directory.EnumerateFiles(path, searchPattern, searchOption))
             {
-                yield return new DSShared.com.lanmeno.dsclient.file.FileData(new FileInfo(f));
+                yield return new FileData(new FileInfo(f));
             }
         }
     }
