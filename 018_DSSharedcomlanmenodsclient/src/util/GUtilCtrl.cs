@@ -344,11 +344,12 @@ namespace DSShared.com.lanmeno.dsclient.util
         }
 
         /// <summary>
-        /// The MD5 of the file's bytes as lower-case hex.
+        /// The MD5 of the file's bytes as upper-case hex (DSAgent's expire list compares it with
+        /// the server's MD5 upper-cased).
         /// </summary>
         public String getMD5FromFile(String filename)
         {
-            return hashFile(MD5.Create(), filename);
+            return hashFile(MD5.Create(), filename).ToUpper();
         }
 
         /// <summary>
