@@ -2,7 +2,9 @@
 // GetUserSessionData (the signed-in user's session data file, handed out as a method file),
 // KeepAliveWithEvents2 (the session's sync time and the server events queued for it),
 // GetClientEvtLogSetting / GetClientEvtLogFilter (data/evtlog.txt), and LogClientIO /
-// LogAccessDeny (the uploaded logs, kept in $TMPDIR/DLPServer-<port>/logs/).
+// LogAccessDeny (the uploaded logs, kept in $TMPDIR/DLPServer-<port>/logs/); GetPrivateKey (the
+// deployment's file key of data/privatekey.txt, sent in the cipher that GetPrivateKeyAPI reads, with
+// the key text that API names as it stands).
 //
 // Server events: each line "<type>;<message>" of $TMPDIR/DLPServer-<port>/events.txt is handed
 // once, to the next keep-alive of a signed-in client (the file is then emptied).
@@ -158,6 +160,32 @@ namespace DLPServer
         {
             KeepLog("accessdeny-" + Convert.ToInt32(Required(form, "log_category")) + ".txt", Required(form, "log_infos"));
             return "0";
+        }
+
+        /// <summary>The deployment's 32-character file key (data/privatekey.txt), as GetPrivateKeyAPI decrypts it.</summary>
+        private string GetPrivateKey(string version, NameValueCollection form)
+        {
+            string key = File.ReadAllText(Path.Combine(dataDir, "privatekey.txt"), Encoding.UTF8).Trim();
+            return EncryptForClient(key, "CHANGE_ME_KEY_16");
+        }
+
+        /// <summary>AES-128-CBC, PKCS7, key and IV the UTF-8 bytes of the key text (16 at most), Base64.</summary>
+        private static string EncryptForClient(string text, string keyText)
+        {
+            byte[] key = new byte[16];
+            byte[] k = Encoding.UTF8.GetBytes(keyText);
+            Array.Copy(k, key, Math.Min(k.Length, key.Length));
+            using (System.Security.Cryptography.RijndaelManaged aes = new System.Security.Cryptography.RijndaelManaged())
+            {
+                aes.Mode = System.Security.Cryptography.CipherMode.CBC;
+                aes.Padding = System.Security.Cryptography.PaddingMode.PKCS7;
+                aes.KeySize = 128;
+                aes.BlockSize = 128;
+                aes.Key = key;
+                aes.IV = key;
+                byte[] plain = Encoding.UTF8.GetBytes(text);
+                return Convert.ToBase64String(aes.CreateEncryptor().TransformFinalBlock(plain, 0, plain.Length));
+            }
         }
 
         private void KeepLog(string file, string entries)
