@@ -6,8 +6,8 @@ using DSShared.com.lanmeno.dsclient.util;
 namespace DSAgent.com.lanmeno.dsclient.agent.vault
 {
     /// <summary>
-    /// Watches the vault driver: while it is not alive the vault is unprotected, so the vault
-    /// explorers are closed.
+    /// Watches the vault driver: while it is not alive (DSVault_KernelAlive answers other than 0,
+    /// as DSUI's vault check reads it) the vault is unprotected, so the vault explorers are closed.
     /// </summary>
     public class CheckVaultKernalAliveThread
     {
@@ -41,7 +41,7 @@ namespace DSAgent.com.lanmeno.dsclient.agent.vault
                 }
                 try
                 {
-                    if (DSClibInterface.getInstance().DSVault_KernelAlive() == 0)
+                    if (DSClibInterface.getInstance().DSVault_KernelAlive() != 0)
                     {
                         Logger.getInstance().logMsg("[CheckVaultKernalAliveThread] DSVault kernel is not alive, close the vault explorers.");
                         AgentMgr.getInstance().vaultMgr.killAllVaultExplorer();
