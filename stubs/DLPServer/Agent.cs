@@ -1,10 +1,13 @@
 // The management server's methods that DSAgent's start, keep-alive and log sync call:
-// GetUserSessionData (the signed-in user's session data file, handed out as a method file),
+// GetUserSessionData (the signed-in user's session data file, handed out as a method file; the
+// agent's idle time-out from data/idletimeout.txt),
 // KeepAliveWithEvents2 (the session's sync time and the server events queued for it),
 // GetClientEvtLogSetting / GetClientEvtLogFilter (data/evtlog.txt), and LogClientIO /
 // LogAccessDeny (the uploaded logs, kept in $TMPDIR/DLPServer-<port>/logs/); GetPrivateKey (the
 // deployment's file key of data/privatekey.txt, sent in the cipher that GetPrivateKeyAPI reads, with
-// the key text that API names as it stands).
+// the key text that API names as it stands); GetExpireFileListMD5 / GetExpireFileListFilename (the
+// expired-document list built from data/expirefiles.txt, one 32-hex-digit file ID a line, as 16-byte
+// records after the list's magic record, sorted; handed out as a method file).
 //
 // Server events: each line "<type>;<message>" of $TMPDIR/DLPServer-<port>/events.txt is handed
 // once, to the next keep-alive of a signed-in client (the file is then emptied).
@@ -58,7 +61,7 @@ namespace DLPServer
             lines.Add(account[5]);                           // agent type
             lines.Add("False;False");                        // auto sync licence; config
             lines.Add("1");                                  // licence type: node lock
-            lines.Add("" + (30 * 60 * 1000));                // idle time-out (ms)
+            lines.Add(IdleTimeOut());                        // idle time-out (ms)
             lines.Add("0");                                  // alert rules: decrypt, delete, copy
             lines.Add("0");
             lines.Add("0");
@@ -72,6 +75,21 @@ namespace DLPServer
                     w.WriteLine(Convert.ToBase64String(Encoding.UTF8.GetBytes(line)));
             }
             return "0," + MethodFileUrlPath + "," + name;
+        }
+
+        /// <summary>The agent's idle time-out in ms, -1 for none: data/idletimeout.txt (30 minutes without it).</summary>
+        private string IdleTimeOut()
+        {
+            string file = Path.Combine(dataDir, "idletimeout.txt");
+            if (File.Exists(file))
+            {
+                foreach (string line in File.ReadAllLines(file, Encoding.UTF8))
+                {
+                    if (!line.StartsWith("#") && line.Trim().Length > 0)
+                        return "" + Convert.ToInt64(line.Trim());
+                }
+            }
+            return "" + (30 * 60 * 1000);
         }
 
         /// <summary>The watermark with an empty text written as "@NULL@" (empty fields are dropped).</summary>
@@ -186,6 +204,66 @@ namespace DLPServer
                 byte[] plain = Encoding.UTF8.GetBytes(text);
                 return Convert.ToBase64String(aes.CreateEncryptor().TransformFinalBlock(plain, 0, plain.Length));
             }
+        }
+
+        /// <summary>The first record of the expired-document list (DSAgent's ExpireFileID.MagicFileID).</summary>
+        private static readonly byte[] ExpireListMagic = {
+            0x00, 0x01, 0x02, 0x03, 0x04, 0x05, 0x06, 0x07, 0xA0, 0xB1, 0xC2, 0xD3, 0xE4, 0xF5, 0xFF, 0xFF };
+
+        /// <summary>The expired-document list: the magic record, then the IDs of data/expirefiles.txt in byte order.</summary>
+        private byte[] ExpireList()
+        {
+            List<byte[]> ids = new List<byte[]>();
+            string file = Path.Combine(dataDir, "expirefiles.txt");
+            if (File.Exists(file))
+            {
+                foreach (string line in File.ReadAllLines(file, Encoding.UTF8))
+                {
+                    string hex = line.Trim();
+                    if (hex.Length != 32 || hex.StartsWith("#"))
+                        continue;
+                    byte[] id = new byte[16];
+                    for (int i = 0; i < 16; i++)
+                        id[i] = Convert.ToByte(hex.Substring(i * 2, 2), 16);
+                    ids.Add(id);
+                }
+            }
+            ids.Sort((a, b) =>
+            {
+                for (int i = 0; i < 16; i++)
+                    if (a[i] != b[i])
+                        return a[i].CompareTo(b[i]);
+                return 0;
+            });
+            using (MemoryStream ms = new MemoryStream())
+            {
+                ms.Write(ExpireListMagic, 0, 16);
+                foreach (byte[] id in ids)
+                    ms.Write(id, 0, 16);
+                return ms.ToArray();
+            }
+        }
+
+        /// <summary>The MD5 (hex) of the expired-document list.</summary>
+        private string GetExpireFileListMD5(string version, NameValueCollection form)
+        {
+            using (System.Security.Cryptography.MD5 md5 = System.Security.Cryptography.MD5.Create())
+            {
+                StringBuilder sb = new StringBuilder();
+                foreach (byte b in md5.ComputeHash(ExpireList()))
+                    sb.Append(b.ToString("x2"));
+                return sb.ToString();
+            }
+        }
+
+        /// <summary>"0,webRoot,filename": the expired-document list, fetched at webRoot + filename.</summary>
+        private string GetExpireFileListFilename(string version, NameValueCollection form)
+        {
+            string dir = Path.Combine(stateDir, "methodfiles");
+            Directory.CreateDirectory(dir);
+            string name = "expire-" + Guid.NewGuid().ToString("N") + ".dat";
+            File.WriteAllBytes(Path.Combine(dir, name), ExpireList());
+            return "0," + MethodFileUrlPath + "," + name;
         }
 
         private void KeepLog(string file, string entries)
