@@ -628,3 +628,38 @@ uint32_t GetDriveType(const char *lpRootPathName)
         return 1;
     return 3;
 }
+
+/* 003 DSAgent: the short and long forms of a path (its trigger encryption asks for the file's
+   "physical" path). This file system has no short names: both forms of an existing path are the
+   path as given. Answers as Windows does: the length copied (without the terminating zero), the
+   size needed (with it) when the buffer is too small, 0 for a path that does not exist. The
+   declarations pass 8-bit strings. */
+static uint32_t same_path(const char *path, char *buf, uint32_t size)
+{
+    struct stat st;
+    char *p;
+    size_t n;
+    if (path == NULL)
+        return 0;
+    p = unix_path(path);
+    if (stat(p, &st) != 0) {
+        free(p);
+        return 0;
+    }
+    free(p);
+    n = strlen(path);
+    if (buf == NULL || size < n + 1)
+        return (uint32_t)(n + 1);
+    memcpy(buf, path, n + 1);
+    return (uint32_t)n;
+}
+
+uint32_t GetShortPathName(const char *lpszLongPath, char *lpszShortPath, uint32_t cchBuffer)
+{
+    return same_path(lpszLongPath, lpszShortPath, cchBuffer);
+}
+
+uint32_t GetLongPathName(const char *lpszShortPath, char *lpszLongPath, uint32_t cchBuffer)
+{
+    return same_path(lpszShortPath, lpszLongPath, cchBuffer);
+}
