@@ -31,9 +31,12 @@ namespace DSAgent.Tests
         public readonly int RemotePort = LowPort();
         public readonly int AgentPort = LowPort();
         public readonly int UIRemotePort = LowPort();
+        public readonly int DeployPort = LowPort();
         public readonly string HostID = Guid.NewGuid().ToString("D");
         public readonly string Home;
         public Process Agent;
+        /// <summary>Further environment variables of the agent's process.</summary>
+        public readonly System.Collections.Generic.Dictionary<string, string> ExtraEnvironment = new System.Collections.Generic.Dictionary<string, string>();
         private readonly StringBuilder output = new StringBuilder();
 
         public AgentHost(int serverPort)
@@ -41,7 +44,7 @@ namespace DSAgent.Tests
             ServerPort = serverPort;
             Install = new Install(serverPort);
             Install.AddSetting("[DSSetting]\nHostGUID=" + HostID + "\nRemotePort=" + RemotePort + "\nAgentPort=" + AgentPort +
-                "\nUIRemotePort=" + UIRemotePort + "\n[Deploy]\nDeployPort=" + LowPort());
+                "\nUIRemotePort=" + UIRemotePort + "\n[Deploy]\nDeployPort=" + DeployPort);
             Home = Path.Combine(Install.Dir, "home");
             Directory.CreateDirectory(Home);
         }
@@ -101,6 +104,8 @@ namespace DSAgent.Tests
             psi.EnvironmentVariables["MONO_IOMAP"] = "all";
             psi.EnvironmentVariables["TMPDIR"] = Install.Tmp;
             psi.EnvironmentVariables["XDG_CONFIG_HOME"] = Home;
+            foreach (var v in ExtraEnvironment)
+                psi.EnvironmentVariables[v.Key] = v.Value;
             Agent = Process.Start(psi);
             Agent.OutputDataReceived += (s, e) => { if (e.Data != null) lock (output) output.AppendLine(e.Data); };
             Agent.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (output) output.AppendLine(e.Data); };

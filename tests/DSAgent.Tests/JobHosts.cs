@@ -1,0 +1,372 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using DSClient.Tests;
+
+namespace DSAgent.Tests
+{
+    /// <summary>
+    /// The management-server stand-in on a free port with a data folder of its own (a copy of
+    /// out/DLPServerData to change), recording the servlet methods it is called with.
+    /// </summary>
+    public class JobServer : IDisposable
+    {
+        public readonly int Port = Install.FreePort();
+        public readonly string Data = ServerProcess.CopyData();
+        public readonly string TempDir = Path.Combine(Path.GetTempPath(), "dlpserver-" + Path.GetRandomFileName());
+        public readonly List<string> Calls = new List<string>();
+        private Process server;
+
+        public JobServer Start()
+        {
+            Directory.CreateDirectory(TempDir);
+            ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + Path.Combine(ProgramRunner.OutDir, "DLPServer.exe") + "\" " + Port + " \"" + Data + "\"");
+            psi.UseShellExecute = false;
+            psi.RedirectStandardOutput = true;
+            psi.EnvironmentVariables["MONO_IOMAP"] = "all";
+            psi.EnvironmentVariables["TMPDIR"] = TempDir;
+            server = Process.Start(psi);
+            server.StandardOutput.ReadLine(); // "DLPServer listening on ..."
+            new Thread(() =>
+            {
+                string line;
+                while ((line = server.StandardOutput.ReadLine()) != null)
+                    lock (Calls) Calls.Add(line);
+            }) { IsBackground = true }.Start();
+            return this;
+        }
+
+        public string DataFile(string name)
+        {
+            return Path.Combine(Data, name);
+        }
+
+        /// <summary>A file the server keeps ($TMPDIR/DLPServer-&lt;port&gt;/...).</summary>
+        public string StateFile(params string[] names)
+        {
+            string path = Path.Combine(TempDir, "DLPServer-" + Port);
+            foreach (string n in names)
+                path = Path.Combine(path, n);
+            return path;
+        }
+
+        public int Count(string method)
+        {
+            lock (Calls)
+                return Calls.FindAll(c => c.StartsWith("[DLPServer] " + method)).Count;
+        }
+
+        public void Dispose()
+        {
+            if (server != null && !server.HasExited)
+            {
+                server.Kill();
+                server.WaitForExit();
+            }
+            try { Directory.Delete(Data, true); } catch (Exception) { }
+            try { Directory.Delete(TempDir, true); } catch (Exception) { }
+        }
+    }
+
+    public static class JobSetup
+    {
+        /// <summary>
+        /// ConfigList.ini keys for the agent: in the copy's .config (read at the start) and in the
+        /// server's config5 copy (which the agent's config sync brings down).
+        /// </summary>
+        public static void ConfigList(AgentHost host, JobServer server, params string[] lines)
+        {
+            string text = String.Join("", Array.ConvertAll(lines, l => l + "\r\n"));
+            File.AppendAllText(host.ConfigFile("ConfigList.ini"), text);
+            File.AppendAllText(Path.Combine(Path.Combine(server.Data, "config5"), "ConfigList.ini"), text);
+        }
+
+        /// <summary>Runs a program of the copy in its folder and returns its output lines as they come.</summary>
+        public static Process StartTool(AgentHost host, List<string> output, string program, params string[] args)
+        {
+            ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + Path.Combine(host.Install.Dir, program) + "\" " + String.Join(" ", args));
+            psi.WorkingDirectory = host.Install.Dir;
+            psi.UseShellExecute = false;
+            psi.RedirectStandardOutput = true;
+            psi.EnvironmentVariables["MONO_IOMAP"] = "all";
+            psi.EnvironmentVariables["TMPDIR"] = host.Install.Tmp;
+            psi.EnvironmentVariables["XDG_CONFIG_HOME"] = host.Home;
+            Process p = Process.Start(psi);
+            new Thread(() =>
+            {
+                string line;
+                while ((line = p.StandardOutput.ReadLine()) != null)
+                    lock (output) output.Add(line);
+            }) { IsBackground = true }.Start();
+            return p;
+        }
+
+        public static void Stop(Process p)
+        {
+            try
+            {
+                if (p != null && !p.HasExited)
+                {
+                    p.Kill();
+                    p.WaitForExit(5000);
+                }
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        /// <summary>DSDeployService as README starts it (mono-service), from the agent's copy (its DeployPort, .config).</summary>
+        public static Process StartDeployService(AgentHost host)
+        {
+            string home = Path.Combine(host.Install.Dir, "deployhome");
+            Directory.CreateDirectory(home);
+            ProcessStartInfo psi = new ProcessStartInfo("mono-service", "-l:\"" + Path.Combine(host.Install.Dir, "deploy.lock") + "\" -d:\"" +
+                host.Install.Dir + "\" -m:DSDeployService --no-daemon DSDeployService.exe");
+            psi.UseShellExecute = false;
+            psi.EnvironmentVariables["MONO_IOMAP"] = "all";
+            psi.EnvironmentVariables["TMPDIR"] = host.Install.Tmp;
+            psi.EnvironmentVariables["XDG_CONFIG_HOME"] = home;
+            psi.EnvironmentVariables["TZ"] = "UTC";
+            Process p = Process.Start(psi);
+            AgentHost.WaitUntil(() =>
+            {
+                try
+                {
+                    using (new TcpClient("127.0.0.1", host.DeployPort))
+                        return true;
+                }
+                catch (SocketException)
+                {
+                    return false;
+                }
+            }, 60000);
+            return p;
+        }
+
+        /// <summary>Whether the process runs with the given environment entry ("NAME=value").</summary>
+        public static bool HasEnvironment(int pid, string entry)
+        {
+            try
+            {
+                return Array.IndexOf(File.ReadAllText("/proc/" + pid + "/environ").Split('\0'), entry) >= 0;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>Command lines of the running processes that contain all the given texts.</summary>
+        public static List<int> FindProcesses(params string[] texts)
+        {
+            List<int> found = new List<int>();
+            foreach (string dir in Directory.GetDirectories("/proc"))
+            {
+                int pid;
+                if (!int.TryParse(Path.GetFileName(dir), out pid))
+                    continue;
+                try
+                {
+                    string cmd = File.ReadAllText(Path.Combine(dir, "cmdline")).Replace('\0', ' ');
+                    if (Array.TrueForAll(texts, t => cmd.Contains(t)))
+                        found.Add(pid);
+                }
+                catch (Exception)
+                {
+                }
+            }
+            return found;
+        }
+    }
+
+    /// <summary>The FTP backup server of DSDeployService: Debian's pyftpdlib on a free port, serving a folder of its own.</summary>
+    public class FtpServer : IDisposable
+    {
+        public readonly int Port = Install.FreePort();
+        public readonly string Dir = Path.Combine(Path.GetTempPath(), "ftpserver-" + Path.GetRandomFileName());
+        private readonly Process server;
+
+        public FtpServer()
+        {
+            Directory.CreateDirectory(Dir);
+            ProcessStartInfo psi = new ProcessStartInfo("/usr/bin/python3", "-m pyftpdlib -i 127.0.0.1 -p " + Port + " -w -d \"" + Dir + "\" -u tester -P secret");
+            psi.UseShellExecute = false;
+            psi.RedirectStandardError = true;
+            server = Process.Start(psi);
+            server.ErrorDataReceived += (s, e) => { };
+            server.BeginErrorReadLine();
+            AgentHost.WaitUntil(() =>
+            {
+                try
+                {
+                    using (new TcpClient("127.0.0.1", Port))
+                        return true;
+                }
+                catch (SocketException)
+                {
+                    return false;
+                }
+            }, 30000);
+        }
+
+        /// <summary>.config/BackupServer.ini for this server.</summary>
+        public string BackupServerIni()
+        {
+            return "(Text)\nLanmeno_BackupServer_1.0\nFtpHost=127.0.0.1\nFtpPort=" + Port +
+                "\nFtpUser=tester\nFtpPassword=secret\nFtpRoot=/backup\nEnableBackupServer=true\nBackupPlainText=true\nTrace=true\n";
+        }
+
+        /// <summary>Where DSDeployService keeps the current backup of a client file.</summary>
+        public string Repo(string file)
+        {
+            return Path.Combine(Path.Combine(Dir, "backup/repo"), file.TrimStart('/'));
+        }
+
+        public void Dispose()
+        {
+            JobSetup.Stop(server);
+            try { Directory.Delete(Dir, true); } catch (Exception) { }
+        }
+    }
+
+    /// <summary>
+    /// A process named as a policy application of the server ("notepad"): a copy of sleep, as a
+    /// protected application's process stands to the agent.
+    /// </summary>
+    public class FakeApp : IDisposable
+    {
+        public readonly Process Process;
+
+        public FakeApp(AgentHost host, string name)
+        {
+            string exe = Path.Combine(host.Install.Tmp, name);
+            if (!File.Exists(exe))
+                File.Copy("/bin/sleep", exe);
+            Process = Process.Start(new ProcessStartInfo(exe, "600") { UseShellExecute = false });
+        }
+
+        public int Id
+        {
+            get { return Process.Id; }
+        }
+
+        public void Dispose()
+        {
+            JobSetup.Stop(Process);
+        }
+    }
+
+    /// <summary>
+    /// A hooked process's side of the agent's socket service (AgentPort + session id): int32
+    /// command, the agent's int32 answer (0 known), the command's request struct, its reply struct.
+    /// </summary>
+    public class CommandClient : IDisposable
+    {
+        private readonly TcpClient client;
+        private readonly BinaryReader reader;
+        private readonly BinaryWriter writer;
+
+        public CommandClient(int port)
+        {
+            client = new TcpClient("127.0.0.1", port);
+            reader = new BinaryReader(client.GetStream());
+            writer = new BinaryWriter(client.GetStream());
+        }
+
+        public byte[] Send(int cmd, byte[] request, int replySize)
+        {
+            writer.Write(cmd);
+            writer.Flush();
+            int known = reader.ReadInt32();
+            if (known != 0)
+                throw new Exception("the agent does not know command " + cmd);
+            writer.Write(request);
+            writer.Flush();
+            byte[] reply = reader.ReadBytes(replySize);
+            if (reply.Length != replySize)
+                throw new EndOfStreamException("reply of command " + cmd);
+            return reply;
+        }
+
+        public void Dispose()
+        {
+            client.Close();
+        }
+    }
+
+    /// <summary>The request structs of the agent's command classes (socket/command), packed.</summary>
+    public static class Commands
+    {
+        public const int InitProcess = 100;
+        public const int GetProcessPolicy = 103;
+        public const int LogIO = 104;
+        public const int Trigger = 105;
+        public const int GetProcessPolicy2 = 116;
+
+        /// <summary>GetProcessPolicyCommand.PaketTail: mode, acl, policyMode, ext[8192], extLen, ...</summary>
+        public const int PolicyReplySize = 12 + 8192 + 4 + 260 + 260 + 8 + 400 + 4 + 1024 + 16 + 256 + 12 + 1024 + 4;
+
+        /// <summary>UTF-16 text in a buffer of size bytes, then its length in bytes.</summary>
+        public static void Text(BinaryWriter w, string s, int size)
+        {
+            byte[] b = Encoding.Unicode.GetBytes(s);
+            byte[] buff = new byte[size];
+            Array.Copy(b, buff, b.Length);
+            w.Write(buff);
+            w.Write(b.Length);
+        }
+
+        public static byte[] Build(Action<BinaryWriter> write)
+        {
+            MemoryStream ms = new MemoryStream();
+            BinaryWriter w = new BinaryWriter(ms);
+            write(w);
+            w.Flush();
+            return ms.ToArray();
+        }
+
+        public static byte[] InitProcessRequest(int pid, string processName)
+        {
+            return Build(w => { w.Write(pid); Text(w, processName, 256); });
+        }
+
+        public static byte[] PolicyRequest(int pid)
+        {
+            return Build(w => w.Write(pid));
+        }
+
+        public static byte[] Policy2Request(int pid, string user, string module)
+        {
+            return Build(w => { w.Write(pid); w.Write(-1); Text(w, user, 256); Text(w, module, 1024); });
+        }
+
+        /// <summary>TriggerCommand: type 0 encrypt, 1 backup; the file's name and long name.</summary>
+        public static byte[] TriggerRequest(int type, int pid, string app, string file)
+        {
+            return Build(w => { w.Write(type); w.Write(pid); Text(w, app, 128); Text(w, file, 1024); Text(w, file, 1024); });
+        }
+
+        public static byte[] LogIORequest(int type, int pid, string app, string file)
+        {
+            DateTime t = DateTime.Now;
+            return Build(w =>
+            {
+                w.Write(type); w.Write(pid); Text(w, app, 128); Text(w, file, 1024); Text(w, "", 1024);
+                foreach (int v in new int[] { t.Year, t.Month, t.Day, t.Hour, t.Minute, t.Second, t.Millisecond })
+                    w.Write(v);
+            });
+        }
+
+        /// <summary>The ext text of a GetProcessPolicy reply.</summary>
+        public static string Ext(byte[] reply)
+        {
+            int len = BitConverter.ToInt32(reply, 12 + 8192);
+            return Encoding.Unicode.GetString(reply, 12, len);
+        }
+    }
+}
