@@ -663,3 +663,205 @@ uint32_t GetLongPathName(const char *lpszShortPath, char *lpszLongPath, uint32_t
 {
     return same_path(lpszShortPath, lpszLongPath, cchBuffer);
 }
+
+/* 003 DSAgent: named events (its file-command transport to the hooked processes). The agent
+   wraps an event it creates in a managed WaitHandle (WaitHandle.Handle = CreateEvent(...)) and
+   waits on it; under Mono a WaitHandle waits only on the runtime's own handles. So an event made
+   here is the runtime's own event (made through the runtime's exported embedding API, as
+   System.Threading.EventWaitHandle makes one), which the process's WaitHandles can wait on and
+   which is found by name inside the process. Across processes an event name is a POSIX named
+   semaphore: OpenEvent of a name that a process created answers a handle of that semaphore;
+   SetEvent on it posts the semaphore, and in the creating process a thread waiting on it sets
+   the runtime's event (it ends once the process has closed that event, and the name goes with
+   it). The declarations pass
+   the names as 8-bit strings. */
+#include <dlfcn.h>
+#include <errno.h>
+#include <fcntl.h>
+#include <pthread.h>
+#include <semaphore.h>
+#include <time.h>
+#include <unistd.h>
+
+typedef void *(*mono_fn)();
+
+static void *mono_sym(const char *name)
+{
+    return dlsym(RTLD_DEFAULT, name);
+}
+
+static void *event_method(const char *name, int params)
+{
+    void *(*get_corlib)(void) = (void *(*)(void))mono_sym("mono_get_corlib");
+    void *(*class_from_name)(void *, const char *, const char *) = (void *(*)(void *, const char *, const char *))mono_sym("mono_class_from_name");
+    void *(*method_from_name)(void *, const char *, int) = (void *(*)(void *, const char *, int))mono_sym("mono_class_get_method_from_name");
+    if (get_corlib == NULL || class_from_name == NULL || method_from_name == NULL)
+        return NULL;
+    void *klass = class_from_name(get_corlib(), "System.Threading", "NativeEventCalls");
+    return klass == NULL ? NULL : method_from_name(klass, name, params);
+}
+
+static void *event_invoke(void *method, void **params)
+{
+    void *(*runtime_invoke)(void *, void *, void **, void **) = (void *(*)(void *, void *, void **, void **))mono_sym("mono_runtime_invoke");
+    void *exc = NULL;
+    if (method == NULL || runtime_invoke == NULL)
+        return NULL;
+    void *ret = runtime_invoke(method, NULL, params, &exc);
+    return exc != NULL ? NULL : ret;
+}
+
+static void *runtime_string(const char *s)
+{
+    void *(*domain_get)(void) = (void *(*)(void))mono_sym("mono_domain_get");
+    void *(*string_new)(void *, const char *) = (void *(*)(void *, const char *))mono_sym("mono_string_new");
+    return s == NULL ? NULL : string_new(domain_get(), s);
+}
+
+static intptr_t runtime_handle(void *boxed)
+{
+    void *(*unbox)(void *) = (void *(*)(void *))mono_sym("mono_object_unbox");
+    return boxed == NULL ? 0 : *(intptr_t *)unbox(boxed);
+}
+
+/* The runtime's event named name (a new handle of it), 0 when the process has none. */
+static intptr_t runtime_open_event(const char *name)
+{
+    int32_t rights = 0x1F0003, error = 0;
+    void *params[3] = { runtime_string(name), &rights, &error };
+    return runtime_handle(event_invoke(event_method("OpenEvent_internal", 3), params));
+}
+
+static int runtime_set_event(intptr_t h)
+{
+    void *params[1] = { &h };
+    void *ret = event_invoke(event_method("SetEvent_internal", 1), params);
+    return ret != NULL;
+}
+
+static void runtime_close_event(intptr_t h)
+{
+    void *params[1] = { &h };
+    event_invoke(event_method("CloseEvent_internal", 1), params);
+}
+
+static void sem_name(const char *name, char *out, size_t size)
+{
+    size_t n;
+    snprintf(out, size, "/dsclient-event.%u.", (unsigned)getuid());
+    n = strlen(out);
+    for (; *name && n + 1 < size; name++)
+        out[n++] = (*name == '/') ? '_' : *name;
+    out[n] = 0;
+}
+
+typedef struct OpenedEvent {
+    uint32_t magic;
+    sem_t *sem;
+    struct OpenedEvent *next;
+} OpenedEvent;
+
+#define OPENED_EVENT_MAGIC 0x44534556u
+static OpenedEvent *opened_events;
+static pthread_mutex_t events_lock = PTHREAD_MUTEX_INITIALIZER;
+
+typedef struct {
+    char *name;
+    char *sem_name;
+    sem_t *sem;
+} EventBridge;
+
+/* The creating process's side of a named event: a post of its semaphore sets the runtime's event
+   of that name, while the process still has one. */
+static void *event_bridge(void *arg)
+{
+    EventBridge *b = (EventBridge *)arg;
+    void *(*root_domain)(void) = (void *(*)(void))mono_sym("mono_get_root_domain");
+    void *(*thread_attach)(void *) = (void *(*)(void *))mono_sym("mono_thread_attach");
+    void (*thread_detach)(void *) = (void (*)(void *))mono_sym("mono_thread_detach");
+    int alive = 1;
+    while (alive) {
+        struct timespec until;
+        clock_gettime(CLOCK_REALTIME, &until);
+        until.tv_sec += 5;
+        int posted = sem_timedwait(b->sem, &until) == 0;
+        void *thread = thread_attach(root_domain());
+        intptr_t h = runtime_open_event(b->name);
+        if (h == 0) {
+            alive = 0;
+        } else {
+            if (posted)
+                runtime_set_event(h);
+            runtime_close_event(h);
+        }
+        thread_detach(thread);
+    }
+    sem_close(b->sem);
+    sem_unlink(b->sem_name);
+    free(b->sem_name);
+    free(b->name);
+    free(b);
+    return NULL;
+}
+
+intptr_t CreateEvent(void *lpEventAttributes, int32_t bManualReset, int32_t bInitialState, const char *lpName)
+{
+    uint8_t manual = bManualReset != 0, initial = bInitialState != 0;
+    int32_t error = 0;
+    void *params[4] = { &manual, &initial, runtime_string(lpName), &error };
+    intptr_t h = runtime_handle(event_invoke(event_method("CreateEvent_internal", 4), params));
+    if (h == 0 || lpName == NULL)
+        return h;
+    char sname[256];
+    sem_name(lpName, sname, sizeof(sname));
+    sem_t *sem = sem_open(sname, O_CREAT, 0600, 0);
+    if (sem != SEM_FAILED) {
+        EventBridge *b = malloc(sizeof(EventBridge));
+        pthread_t thread;
+        b->name = strdup(lpName);
+        b->sem_name = strdup(sname);
+        b->sem = sem;
+        if (pthread_create(&thread, NULL, event_bridge, b) == 0)
+            pthread_detach(thread);
+    }
+    return h;
+}
+
+intptr_t OpenEvent(uint32_t dwDesiredAccess, int32_t bInheritHandle, const char *lpName)
+{
+    char sname[256];
+    if (lpName == NULL) {
+        errno = EINVAL;
+        return 0;
+    }
+    sem_name(lpName, sname, sizeof(sname));
+    sem_t *sem = sem_open(sname, 0);
+    if (sem == SEM_FAILED) {
+        errno = ENOENT;
+        return 0;
+    }
+    OpenedEvent *e = malloc(sizeof(OpenedEvent));
+    e->magic = OPENED_EVENT_MAGIC;
+    e->sem = sem;
+    pthread_mutex_lock(&events_lock);
+    e->next = opened_events;
+    opened_events = e;
+    pthread_mutex_unlock(&events_lock);
+    return (intptr_t)e;
+}
+
+int32_t SetEvent(intptr_t hEvent)
+{
+    OpenedEvent *e;
+    pthread_mutex_lock(&events_lock);
+    for (e = opened_events; e != NULL && (intptr_t)e != hEvent; e = e->next)
+        ;
+    pthread_mutex_unlock(&events_lock);
+    if (e != NULL) {
+        int value = 0;
+        if (sem_getvalue(e->sem, &value) == 0 && value > 0)
+            return 1;
+        return sem_post(e->sem) == 0;
+    }
+    return runtime_set_event(hEvent);
+}

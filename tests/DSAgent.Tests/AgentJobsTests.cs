@@ -63,6 +63,14 @@ namespace DSAgent.Tests
                     reply = client.Send(Commands.GetProcessPolicy2, Commands.Policy2Request(notepad.Id, "", "/usr/bin/notepad"), 12);
                     Assert.Equal(new int[] { 1, 3 }, new int[] { BitConverter.ToInt32(reply, 0), BitConverter.ToInt32(reply, 4) });
                 }
+                // The same through the file-command transport.
+                using (FileCommandClient client = new FileCommandClient(Path.GetDirectoryName(host.UserFile("Cmd", "x")), "notepad.exe", notepad.Id))
+                {
+                    Assert.Equal(0, BitConverter.ToInt32(client.Send(Commands.InitProcess, Commands.InitProcessRequest(notepad.Id, "notepad.exe"), 4), 0));
+                    byte[] reply = client.Send(Commands.GetProcessPolicy, Commands.PolicyRequest(notepad.Id), Commands.PolicyReplySize);
+                    Assert.Equal(new int[] { 1, 3 }, new int[] { BitConverter.ToInt32(reply, 0), BitConverter.ToInt32(reply, 4) });
+                    Assert.Equal("*.txt", Commands.Ext(reply));
+                }
                 using (CommandClient client = new CommandClient(host.AgentPort))
                 {
                     client.Send(Commands.InitProcess, Commands.InitProcessRequest(other.Id, "calc.exe"), 4);

@@ -299,6 +299,105 @@ namespace DSAgent.Tests
         }
     }
 
+    /// <summary>
+    /// A hooked process's side of the agent's file-command transport (filemapping/FileCmd): the
+    /// command file &lt;process&gt;.&lt;pid&gt;.&lt;sid&gt;.&lt;tid|uid&gt;.&lt;state&gt; in the user's Cmd folder, renamed
+    /// from state to state, with the request and reply in its content; the named events
+    /// __FileMappingServerMgr_FileCmdEvent_&lt;sid&gt; and __FileCmdHandler_&lt;sid&gt;_&lt;uid&gt; wake the agent,
+    /// __FileCmd_&lt;pid&gt;_&lt;sid&gt;_&lt;tid&gt; (this side's) wakes the client. Session id 0 (Mono).
+    /// </summary>
+    public class FileCommandClient : IDisposable
+    {
+        private const int Sid = 0;
+        private readonly string dir;
+        private readonly string prefix;
+        private readonly string tid = "t1";
+        private readonly System.Threading.AutoResetEvent wake;
+        private string uid;
+        private string file;
+
+        public FileCommandClient(string cmdDir, string processName, int pid)
+        {
+            dir = cmdDir;
+            prefix = processName + "." + pid + "." + Sid + ".";
+            IntPtr h = DSShared.com.lanmeno.dsclient.util.NativeMethods.CreateEvent(IntPtr.Zero, false, false, "__FileCmd_" + pid + "_" + Sid + "_" + tid);
+            wake = new System.Threading.AutoResetEvent(false);
+            wake.Close();
+            GC.ReRegisterForFinalize(wake);
+#pragma warning disable 618
+            wake.Handle = h;
+#pragma warning restore 618
+
+            file = Path.Combine(dir, prefix + tid + ".Connecting");
+            File.WriteAllText(file, "");
+            signal("__FileMappingServerMgr_FileCmdEvent_" + Sid);
+            string connect = Path.Combine(dir, prefix + tid + ".Connect");
+            waitFor(connect);
+            uid = File.ReadAllText(connect).Trim();
+            file = rename(connect, "Connected");
+            waitFor(Path.Combine(dir, prefix + uid + ".Waiting"));
+            file = Path.Combine(dir, prefix + uid + ".Waiting");
+        }
+
+        private void signal(string name)
+        {
+            IntPtr h = DSShared.com.lanmeno.dsclient.util.NativeMethods.OpenEvent(0x1F0003u, false, name);
+            if (h != IntPtr.Zero)
+                DSShared.com.lanmeno.dsclient.util.NativeMethods.SetEvent(h);
+        }
+
+        private void waitFor(string path)
+        {
+            Stopwatch sw = Stopwatch.StartNew();
+            while (!File.Exists(path))
+            {
+                if (sw.ElapsedMilliseconds > 30000)
+                    throw new TimeoutException("the agent did not answer with " + Path.GetFileName(path));
+                wake.WaitOne(200);
+            }
+        }
+
+        private string rename(string from, string state)
+        {
+            string to = Path.Combine(dir, prefix + uid + "." + state);
+            File.Move(from, to);
+            signal("__FileCmdHandler_" + Sid + "_" + uid);
+            return to;
+        }
+
+        /// <summary>One request: the command number (answered 0 when known), then its request struct.</summary>
+        public byte[] Send(int cmd, byte[] request, int replySize)
+        {
+            File.WriteAllBytes(file, BitConverter.GetBytes(cmd));
+            file = rename(file, "Request");
+            string response = Path.Combine(dir, prefix + uid + ".Response");
+            waitFor(response);
+            file = response;
+            if (BitConverter.ToInt32(File.ReadAllBytes(file), 0) != 0)
+                throw new Exception("the agent does not know command " + cmd);
+            File.WriteAllBytes(file, request);
+            file = rename(file, "Request");
+            waitFor(response);
+            file = response;
+            byte[] reply = File.ReadAllBytes(file);
+            if (reply.Length != replySize)
+                throw new EndOfStreamException("reply of command " + cmd + ": " + reply.Length + " bytes");
+            return reply;
+        }
+
+        public void Dispose()
+        {
+            try
+            {
+                rename(file, "Close");
+            }
+            catch (Exception)
+            {
+            }
+            wake.Close();
+        }
+    }
+
     /// <summary>The request structs of the agent's command classes (socket/command), packed.</summary>
     public static class Commands
     {

@@ -229,6 +229,7 @@ namespace DSAgent.com.lanmeno.dsclient.agent.mode
 
             socketServerMgr.setPort(dsSettingCtrl.init_AgentPort);
             socketServerMgr.stratServer();
+            fileMappingServerMgr.initFileMappingServerMgr();
 
             winMsgHandleThread.startHandle();
             cpuThread.startThread();
@@ -284,6 +285,7 @@ namespace DSAgent.com.lanmeno.dsclient.agent.mode
             processMonitor2.stopMonitor();
             cpuThread.stopThread();
             winMsgHandleThread.stopHandle();
+            fileMappingServerMgr.stopFileMappingServerMgr();
             socketServerMgr.stopServer();
             DSKernelBroker.agent_StopAgent(dsSettingCtrl);
         }
