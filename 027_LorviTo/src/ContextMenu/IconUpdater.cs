@@ -67,7 +67,7 @@ namespace LorviTo.ContextMenu
 
 			if (reload)
 			{
-				LorviTo.OverlayIcon.IconAux.IconChangeNotifiy(filename);
+				LorviTo.IconAux.IconChangeNotifiy(filename);
 			}
 
 			DebugMgr.Trace("[更新圖示] SHChangeNotify {0}", filename);

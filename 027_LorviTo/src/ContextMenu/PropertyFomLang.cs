@@ -1,6 +1,6 @@
 using System;
 
-using DSRuntime;       // for DSRuntime.LocaleId
+using LorviTo;       // for DSRuntime.LocaleId
 
 namespace LorviTo.ContextMenu
 {

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using System.Collections;
 using System.Globalization;
 using System.IO;
-using LorviTo.Shell;
+using DSLib.com.lanmeno.dslib.form.ctrl;
 using LorviTo.ContextMenu.watermark;
 using MINOZA.Headers;
 
@@ -103,7 +103,7 @@ namespace LorviTo.ContextMenu
         {
             InitializeComponent();
 
-            if (MINOZA.DSRuntime.LocaleId == 4)
+            if (DSRuntime.LocaleId == 4)
             {
                 this.RightToLeft = System.Windows.Forms.RightToLeft.Yes;
                 this.RightToLeftLayout = true;
@@ -545,7 +545,7 @@ namespace LorviTo.ContextMenu
             if (mFilename == null)
                 return;
 
-            if (MINOZA.DSRuntime.LocaleId == 4)
+            if (DSRuntime.LocaleId == 4)
             {
                 this.RightToLeft = System.Windows.Forms.RightToLeft.Yes;
                 this.RightToLeftLayout = true;
@@ -553,7 +553,7 @@ namespace LorviTo.ContextMenu
 
             FileInfo fi = new FileInfo(mFilename);
             this.Text = fi.Name + mLang.TitleContent;
-            this.Icon = ShellAPI.GetFileIcon(mFilename);
+            this.Icon = ShellUtilities.GetFileIcon(mFilename, false, false);
             this.button1.Text = mLang.ButtonOK;
             this.button2.Text = mLang.ButtonCancel;
             this.colName.Text = mLang.PropertyName;

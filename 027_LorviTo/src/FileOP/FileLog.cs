@@ -147,7 +147,7 @@ namespace LorviTo.FileOP
                 if (!allow)
                 {
                     DebugMgr.Warning("已達複製檔案上限。\n請稍後再試，或洽系統管理員。");
-                    DSMessageBox.Show(WjfsFileOperationProgressSinkLang.AlertMassCopyFiles,
+                    DSMessageBox.Show(ObleviaFileOperationProgressSinkLang.AlertMassCopyFiles,
                         DSRuntime.ProductName);
                     return false;
                 }
@@ -163,7 +163,7 @@ namespace LorviTo.FileOP
                 if (!allow)
                 {
                     DebugMgr.Warning("已達刪除檔案上限。\n請稍後再試，或洽系統管理員。");
-                    DSMessageBox.Show(WjfsFileOperationProgressSinkLang.AlertMassDeleteFiles,
+                    DSMessageBox.Show(ObleviaFileOperationProgressSinkLang.AlertMassDeleteFiles,
                         DSRuntime.ProductName);
                     return false;
                 }
@@ -180,7 +180,7 @@ namespace LorviTo.FileOP
                 if (!allow)
                 {
                     DebugMgr.Warning("已達刪除檔案上限。\n請稍後再試，或洽系統管理員。");
-                    DSMessageBox.Show(WjfsFileOperationProgressSinkLang.AlertMassDeleteFiles,
+                    DSMessageBox.Show(ObleviaFileOperationProgressSinkLang.AlertMassDeleteFiles,
                         DSRuntime.ProductName);
                     return false;
                 }

@@ -147,7 +147,7 @@ namespace LorviTo.FileOP
 
 
                 DebugMgr.Info("[OnFilesChanged]EPDM EncryptFile()... " + fullpath);
-                DSCoreAPI.EncryptFile(fullpath);
+                DSCoreAPI.EncryptFile(fullpath, -1);
             }
         }
 
@@ -532,7 +532,7 @@ namespace LorviTo.FileOP
                         string tmpfn = (tempdir + Path.GetFileName(target) + ".tmp");
 
                         DebugMgr.Info("加密檔案... " + tmpfn);
-                        DSCoreAPI.EncryptFile(target);
+                        DSCoreAPI.EncryptFile(target, -1);
                     }
                     else
                     {

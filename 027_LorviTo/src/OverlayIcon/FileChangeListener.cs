@@ -223,7 +223,7 @@ namespace LorviTo.OverlayIcon
                     }
                     for (int i = 0; i < Finish.Count; i++)
                     {
-                        ObleviaIconCache.ReloadSecuType(Finish[i]);
+                        WjfsIconCache.ReloadSecuType(Finish[i]);
                         IconUpdater.ShellNotify(Finish[i]);
                         refresh_counter++;
                     }

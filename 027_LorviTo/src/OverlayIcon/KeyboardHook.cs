@@ -104,7 +104,7 @@ namespace LorviTo.OverlayIcon
             {
                 Trace.WriteLine(exc.Message);
                 Trace.WriteLine(exc.StackTrace);
-                OverlayIcon.DebugMgr.Error(exc);
+                DebugMgr.Error(exc);
             }
         }
         /// <summary>
@@ -165,18 +165,18 @@ namespace LorviTo.OverlayIcon
                                 // setting; Ctrl+Shift+F5 then does nothing here.
                                 if (!DSRuntime.DishookCtrlShiftF5)
                                 {
-                                    OverlayIcon.DebugMgr.OnOff();
+                                    DebugMgr.OnOff();
                                 }
                             }
                             else if (shiftState.IsPressed)
                             { // Shift+F5 - 強迫刷新
-                                OverlayIcon.DebugMgr.Info("User Press Shift-F5, Clear Icons...");
+                                DebugMgr.Info("User Press Shift-F5, Clear Icons...");
                                 OverlayIcon.WjfsIconCache.Clear();
                                 LorviTo.ContextMenu.IconUpdater.ShellNotify();
                             }
                             else
                             {
-                                OverlayIcon.DebugMgr.Info("User Press F5, Refresh Icons...");
+                                DebugMgr.Info("User Press F5, Refresh Icons...");
                                 OverlayIcon.WjfsIconCache.Clear();
                             }
 
@@ -189,7 +189,7 @@ namespace LorviTo.OverlayIcon
             }
             catch (Exception exc)
             {
-                OverlayIcon.DebugMgr.Error(exc);
+                DebugMgr.Error(exc);
                 return CallNextHookEx(m_HookHandle, nCode, wParam, lParam);
             }
         }

@@ -86,7 +86,7 @@ namespace LorviTo.OverlayIcon
       string name = filename.ToLower();
 
       // The existence check uses the original casing; the cache key is lower-cased.
-      if (!MINOZA.DSCoreAPI.FileExists(filename))
+      if (!DSCoreAPI.FileExists(filename))
       {
         // A file that no longer exists loses its entry and reports UNKNOWN.
         if (mIconCache.ContainsKey(name))
