@@ -581,3 +581,58 @@ uint32_t GetPrivateProfileSectionW(const WCHAR *section, WCHAR *buf, uint32_t si
     free(f8);
     return units;
 }
+
+/* ---------- 027 LorviTo: the console of its debug log, drive types, loading a library ---------- */
+
+#include <dlfcn.h>
+#include <sys/stat.h>
+
+/* Explorer has no console: no standard handles, and no text colours to set. */
+void *GetStdHandle(int32_t nStdHandle)
+{
+    return NULL;
+}
+
+int32_t SetConsoleTextAttribute(void *hConsoleOutput, uint16_t wAttributes)
+{
+    return 0;
+}
+
+/* Every drive here is a local disk: 3 (DRIVE_FIXED) for a root that exists, 1 (DRIVE_NO_ROOT_DIR)
+   otherwise. */
+uint32_t GetDriveType(const char *root)
+{
+    struct stat st;
+    char *path = root ? unix_path(root) : NULL;
+    uint32_t type = (path != NULL && stat(path, &st) == 0 && S_ISDIR(st.st_mode)) ? 3 : 1;
+    free(path);
+    return type;
+}
+
+/* The library of a path (a Windows path: the drive letter dropped, '\' read as '/'), or NULL
+   when there is none there. */
+void *LoadLibraryW(const WCHAR *fileName)
+{
+    char *name = utf16_to_utf8(fileName);
+    char *path, *p;
+    void *h;
+    if (name == NULL)
+        return NULL;
+    p = (((name[0] | 0x20) >= 'a' && (name[0] | 0x20) <= 'z') && name[1] == ':') ? name + 2 : name;
+    path = unix_path(p);
+    h = dlopen(path, RTLD_NOW);
+    free(path);
+    free(name);
+    return h;
+}
+
+void *GetProcAddress(void *hModule, const char *procName)
+{
+    return (hModule == NULL || procName == NULL) ? NULL : dlsym(hModule, procName);
+}
+
+/* GetModuleHandle(NULL): the program itself. */
+void *GetModuleHandle(const char *moduleName)
+{
+    return moduleName == NULL ? dlopen(NULL, RTLD_NOW) : NULL;
+}

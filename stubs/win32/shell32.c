@@ -70,3 +70,54 @@ uintptr_t SHGetFileInfoW(const WCHAR *pszPath, uint32_t dwFileAttributes, SHFILE
     }
     return 1;
 }
+
+/* ---------- 027 LorviTo: change notices, and the files of a drop (the context menu's selection) ---------- */
+
+/* No folder window is open to redraw an item in. */
+void SHChangeNotify(int32_t wEventId, uint32_t uFlags, const void *dwItem1, const void *dwItem2)
+{
+}
+
+/* An HDROP is a DROPFILES block: the offset of the names, a point, two flags (the last: names in
+   UTF-16), then the names one after another, each ended by a zero, and a final zero. */
+typedef struct
+{
+    uint32_t pFiles;
+    int32_t x, y;
+    int32_t fNC;
+    int32_t fWide;
+} DROPFILES;
+
+/* 0xFFFFFFFF: the number of files; otherwise the length of file iFile, copied into lpszFile when
+   given (cut to cch - 1 characters). */
+uint32_t DragQueryFileW(const void *hDrop, uint32_t iFile, WCHAR *lpszFile, uint32_t cch)
+{
+    if (hDrop == NULL)
+        return 0;
+    const DROPFILES *df = hDrop;
+    const unsigned char *p = (const unsigned char *)hDrop + df->pFiles;
+    size_t unit = df->fWide ? 2 : 1;
+    uint32_t index = 0;
+    for (;;)
+    {
+        size_t n = 0;
+        while (unit == 2 ? (p[2 * n] | p[2 * n + 1]) != 0 : p[n] != 0)
+            n++;
+        if (n == 0)
+            return iFile == 0xFFFFFFFF ? index : 0;
+        if (index == iFile)
+        {
+            if (lpszFile != NULL && cch > 0)
+            {
+                size_t c = n < cch - 1 ? n : cch - 1;
+                for (size_t i = 0; i < c; i++)
+                    lpszFile[i] = unit == 2 ? (WCHAR)(p[2 * i] | (p[2 * i + 1] << 8)) : (WCHAR)p[i];
+                lpszFile[c] = 0;
+                return (uint32_t)c;
+            }
+            return (uint32_t)n;
+        }
+        p += (n + 1) * unit;
+        index++;
+    }
+}
