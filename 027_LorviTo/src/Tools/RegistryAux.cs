@@ -32,17 +32,18 @@ namespace LorviTo.Tools
         /// </summary>
         public static void CheckDSNeedRegistryKey()
         {
+            RegistryKey[] roots = { Registry.LocalMachine, Registry.LocalMachine, Registry.ClassesRoot };
             string[] keys = {
                 OVERLAY_KEY + "WjfsIcon1",
                 OVERLAY_KEY + "WjfsIcon2",
-                @"SOFTWARE\Classes\*\shellex\ContextMenuHandlers\BelroVio"
+                @"*\shellex\ContextMenuHandlers\BelroVio"
             };
-            foreach (string k in keys)
+            for (int i = 0; i < keys.Length; i++)
             {
                 try
                 {
-                    if (!IsKeyExist(Registry.LocalMachine, k))
-                        DebugMgr.Warning("[CheckDSNeedRegistryKey] missing HKLM\\{0}", k);
+                    if (!IsKeyExist(roots[i], keys[i]))
+                        DebugMgr.Warning("[CheckDSNeedRegistryKey] missing {0}\\{1}", roots[i].Name, keys[i]);
                 }
                 catch (Exception e)
                 {
