@@ -51,7 +51,7 @@ namespace DSAux
 
             // The count excludes the final terminator, so one more char is dropped to leave a
             // single trailing separator off and avoid an empty last entry.
-            string local = Marshal.PtrToStringAuto(pReturnedString, (int)bytesReturned - 1);
+            string local = Marshal.PtrToStringUni(pReturnedString, (int)bytesReturned - 1);
             result = local.Split(new[] { '\0' });
             Marshal.FreeCoTaskMem(pReturnedString);
             return result;
