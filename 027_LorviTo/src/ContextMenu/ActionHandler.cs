@@ -760,7 +760,7 @@ namespace LorviTo.ContextMenu
             File.WriteAllLines(temp_ini, all_lines.ToArray());
 
             var PS = new ProcessStartInfo();
-            PS.FileName = DSRuntime.DSHome + "\\DSBatchTool.exe";
+            PS.FileName = Path.Combine(DSRuntime.DSHome, "DSBatchTool.exe");
             // The INI path is quoted, but PrivateKey is appended unquoted, so it reaches
             // DSBatchTool as a separate command-line argument.
             PS.Arguments = "\"" + temp_ini + "\" " + DSRuntime.PrivateKey;
