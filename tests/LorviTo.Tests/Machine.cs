@@ -114,7 +114,7 @@ namespace LorviTo.Tests
             // starts write to its output after it ends.
             Process p = Run("mono", all);
             started.Add(p);
-            p.OutputDataReceived += (sender, e) => { lock (text) text.AppendLine(e.Data); };
+            p.OutputDataReceived += (sender, e) => { if (e.Data != null) lock (text) text.AppendLine(e.Data); };
             p.BeginOutputReadLine();
             Assert.True(p.WaitForExit(120000), program + " did not end");
             Thread.Sleep(500);
