@@ -582,31 +582,61 @@ uint32_t GetPrivateProfileSectionW(const WCHAR *section, WCHAR *buf, uint32_t si
     return units;
 }
 
-/* ---------- 027 LorviTo: the console of its debug log, drive types, loading a library ---------- */
-
-#include <dlfcn.h>
-#include <sys/stat.h>
-
-/* Explorer has no console: no standard handles, and no text colours to set. */
-void *GetStdHandle(int32_t nStdHandle)
+/* 003 DSAgent: its debug console. The agent's process already has its standard streams (the
+   terminal or the pipes it was started with), which serve as the console it allocates: the
+   allocation succeeds and the standard handles are those of the process's streams, in the
+   handle values Mono gives them (0 input, 1 output, 2 error). */
+int32_t AllocConsole(void)
 {
-    return NULL;
+    return 1;
 }
 
+intptr_t GetStdHandle(int32_t nStdHandle)
+{
+    switch (nStdHandle) {
+    case -10: return 0;
+    case -11: return 1;
+    case -12: return 2;
+    default: return -1;
+    }
+}
+
+int32_t SetStdHandle(int32_t nStdHandle, intptr_t hHandle)
+{
+    return 1;
+}
+
+/* 019 DSUI: the kind of drive a path's root is on (DSUI's vault paths ask it), worked out from
+   the path as this machine has it: 1 DRIVE_NO_ROOT_DIR for a root that does not exist,
+   4 DRIVE_REMOTE for a \\server\share path, 3 DRIVE_FIXED otherwise. The declaration passes
+   the path as an 8-bit string. */
+#include <sys/stat.h>
+
+uint32_t GetDriveType(const char *lpRootPathName)
+{
+    struct stat st;
+    char path[4096];
+    size_t i;
+    if (lpRootPathName == NULL || lpRootPathName[0] == 0)
+        return 3;
+    if ((lpRootPathName[0] == '\\' && lpRootPathName[1] == '\\') || (lpRootPathName[0] == '/' && lpRootPathName[1] == '/'))
+        return 4;
+    for (i = 0; lpRootPathName[i] != 0 && i < sizeof(path) - 1; i++)
+        path[i] = lpRootPathName[i] == '\\' ? '/' : lpRootPathName[i];
+    path[i] = 0;
+    if (stat(path, &st) != 0 || !S_ISDIR(st.st_mode))
+        return 1;
+    return 3;
+}
+
+/* ---------- 027 LorviTo: the colours of its debug log, loading a library ---------- */
+
+#include <dlfcn.h>
+
+/* Explorer has no console: no text colours to set. */
 int32_t SetConsoleTextAttribute(void *hConsoleOutput, uint16_t wAttributes)
 {
     return 0;
-}
-
-/* Every drive here is a local disk: 3 (DRIVE_FIXED) for a root that exists, 1 (DRIVE_NO_ROOT_DIR)
-   otherwise. */
-uint32_t GetDriveType(const char *root)
-{
-    struct stat st;
-    char *path = root ? unix_path(root) : NULL;
-    uint32_t type = (path != NULL && stat(path, &st) == 0 && S_ISDIR(st.st_mode)) ? 3 : 1;
-    free(path);
-    return type;
 }
 
 /* The library of a path (a Windows path: the drive letter dropped, '\' read as '/'), or NULL

@@ -53,18 +53,59 @@ int32_t ShowWindow(void *hWnd, int32_t nCmdShow)
     return 0;
 }
 
-/* ---------- 027 LorviTo: its keyboard hook and its context menu ---------- */
+/* 019 DSUI: its start declares the process DPI-aware; there is no scaling to set here. */
+/* 003 DSAgent: its start path. The process asks to be DPI aware; its message thread's queue,
+   which no window of this desktop ever posts to, answers WM_QUIT (GetMessage 0: the thread
+   ends; a call blocked in here would also keep Mono from ending the process); its global
+   keyboard and mouse hooks are accepted and never called (there is no keyboard or mouse input
+   to report); the desktop has no top-level windows to enumerate. */
+int32_t SetProcessDPIAware(void)
+{
+    return 1;
+}
+
+int32_t GetMessage(void *lpMsg, void *hWnd, uint32_t wMsgFilterMin, uint32_t wMsgFilterMax)
+{
+    return 0;
+}
+
+int32_t TranslateMessage(const void *lpMsg)
+{
+    return 0;
+}
+
+intptr_t DispatchMessage(const void *lpMsg)
+{
+    return 0;
+}
+
+void *SetWindowsHookEx(int32_t idHook, void *lpfn, void *hmod, uint32_t dwThreadId)
+{
+    static intptr_t next = 0x100;
+    return (void *)(next++);
+}
+
+int32_t UnhookWindowsHookEx(void *hhk)
+{
+    return 1;
+}
+
+intptr_t CallNextHookEx(void *hhk, int32_t nCode, intptr_t wParam, intptr_t lParam)
+{
+    return 0;
+}
+
+int32_t EnumWindows(void *lpEnumFunc, intptr_t lParam)
+{
+    return 1;
+}
+
+/* ---------- 027 LorviTo: its context menu ---------- */
 
 #include <stdlib.h>
 #include <string.h>
 
 typedef uint16_t WCHAR;
-
-/* This desktop takes no hooks: the hook is refused (0). */
-intptr_t SetWindowsHookEx(int32_t idHook, void *lpfn, void *hInstance, int32_t threadId)
-{
-    return 0;
-}
 
 /* Menus are kept as lists of items; a menu's handle is its number (1, 2, ...). Explorer builds a
    popup menu, the extension inserts its items into it, and Explorer reads them back by position. */

@@ -6,7 +6,7 @@ using DSShared.com.lanmeno.dsclient.file;
 namespace DSShared.com.lanmeno.dsclient.util
 {
     /// <summary>
-    /// Lists the files of a folder (not its sub-folders) in one pass.
+    /// Lists the files of a folder in one pass.
     /// </summary>
     public static class FastDirectoryEnumerator
     {
@@ -18,6 +18,17 @@ namespace DSShared.com.lanmeno.dsclient.util
                 files.Add(new FileData(new FileInfo(f)));
             }
             return files.ToArray();
+        }
+
+        /// <summary>
+        /// The files under a folder that match a pattern (DSAgent's file scan).
+        /// </summary>
+        public static IEnumerable<FileData> EnumerateFiles(string path, string searchPattern, SearchOption searchOption)
+        {
+            foreach (string f in Directory.EnumerateFiles(path, searchPattern, searchOption))
+            {
+                yield return new FileData(new FileInfo(f));
+            }
         }
     }
 }
