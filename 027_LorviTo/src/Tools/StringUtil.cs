@@ -1,4 +1,4 @@
-using System.Text.RegularExpressions;
+using DSShared.com.lanmeno.dsclient.util;
 
 namespace LorviTo.Tools
 {
@@ -6,12 +6,11 @@ namespace LorviTo.Tools
     {
         /// <summary>
         /// Compares a text with a pattern in which '?' stands for one character and '*' for any
-        /// number, e.g. "?:" matches "c:" but not "c:\".
+        /// number, e.g. "?:" matches "c:" but not "c:\" (DSShared's wildcard match).
         /// </summary>
         public static bool CompareWWc(string pattern, string text, bool ignoreCase)
         {
-            string regex = "^" + Regex.Escape(pattern).Replace(@"\?", ".").Replace(@"\*", ".*") + "$";
-            return Regex.IsMatch(text, regex, ignoreCase ? RegexOptions.IgnoreCase : RegexOptions.None);
+            return ignoreCase ? GUtilCtrl.getInstance().wildicmp(pattern, text) : GUtilCtrl.getInstance().wildcmp(pattern, text);
         }
     }
 }
