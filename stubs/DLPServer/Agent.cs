@@ -1,6 +1,7 @@
 // The management server's methods that DSAgent's start, keep-alive and log sync call:
 // GetUserSessionData (the signed-in user's session data file, handed out as a method file; the
-// agent's idle time-out from data/idletimeout.txt),
+// agent's idle time-out from data/idletimeout.txt, the screen watermark from
+// data/screenwatermark.txt when there is one),
 // KeepAliveWithEvents2 (the session's sync time and the server events queued for it),
 // GetClientEvtLogSetting / GetClientEvtLogFilter (data/evtlog.txt), and LogClientIO /
 // LogAccessDeny (the uploaded logs, kept in $TMPDIR/DLPServer-<port>/logs/); GetPrivateKey (the
@@ -51,7 +52,7 @@ namespace DLPServer
             lines.Add(tokens[0] + (reads.Count == 0 ? "" : ";" + String.Join(",", reads.ToArray())));
 
             lines.Add("");                                   // role tokens
-            lines.Add("False;" + WatermarkLine(wm));         // screen watermark: none
+            lines.Add(ScreenWatermarkLine(wm));              // screen watermark
             lines.Add("" + (long)(DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds);
 
             List<string> policys = ReadPolicys();
@@ -75,6 +76,29 @@ namespace DLPServer
                     w.WriteLine(Convert.ToBase64String(Encoding.UTF8.GetBytes(line)));
             }
             return "0," + MethodFileUrlPath + "," + name;
+        }
+
+        /// <summary>
+        /// The screen watermark: the line of data/screenwatermark.txt, "True;" or "False;" and a
+        /// watermark as users.txt writes one (FontName;FontSize;ColorR;ColorG;ColorB;HAlign;VAlign;
+        /// Angle;Opacity;Text, the text a template such as "%UN% %HN% %IP% %YYYY%-%MM%-%DD%");
+        /// without it none ("False;" and the user's watermark).
+        /// </summary>
+        private string ScreenWatermarkLine(string userWatermark)
+        {
+            string file = Path.Combine(dataDir, "screenwatermark.txt");
+            if (File.Exists(file))
+            {
+                foreach (string line in File.ReadAllLines(file, Encoding.UTF8))
+                {
+                    if (!line.StartsWith("#") && line.Trim().Length > 0)
+                    {
+                        int semi = line.IndexOf(';');
+                        return line.Substring(0, semi + 1) + WatermarkLine(line.Substring(semi + 1));
+                    }
+                }
+            }
+            return "False;" + WatermarkLine(userWatermark);
         }
 
         /// <summary>The agent's idle time-out in ms, -1 for none: data/idletimeout.txt (30 minutes without it).</summary>
