@@ -145,6 +145,27 @@ namespace DSAgent.com.lanmeno.dsclient.agent.session
             }
         }
 
+        /// <summary>
+        /// The session's screen watermark with the machine's and the user's tags filled (%IP% %MA%
+        /// %HN% %WN% %UN% %N%): the policy processes' watermarks made from it fill only the file's
+        /// tags, and the paint the clock's.
+        /// </summary>
+        protected WatermarkInfo parseScreenWatermark(WatermarkInfo info)
+        {
+            if (info != null && info.Text != null)
+            {
+                try
+                {
+                    new DSAgent.com.lanmeno.dsclient.agent.watermark.Parser().firstParse(ref info.Text, null);
+                }
+                catch (Exception e)
+                {
+                    Logger.getInstance().logException(e);
+                }
+            }
+            return info;
+        }
+
         protected void setSessionData(UserSessionDataFile file)
         {
             userSetting = file.userSetting;
@@ -153,7 +174,7 @@ namespace DSAgent.com.lanmeno.dsclient.agent.session
             roleTokenList = file.roleTokenList;
             appPackName = file.appPackName;
             enableScreenWatermark = file.canScreenWatermark;
-            screenWatermark = file.screenWMInfo;
+            screenWatermark = parseScreenWatermark(file.screenWMInfo);
             enableCheckExpireFile = !userSetting.isDCCMember;
             isAutoSyncLicense = file.isAutoSyncLicense;
             isAutoSyncConfig = file.isAutoSyncConfig;
@@ -176,7 +197,7 @@ namespace DSAgent.com.lanmeno.dsclient.agent.session
             userTokens = plf.userTokens;
             roleTokenList = plf.roleTokenList;
             enableScreenWatermark = plf.enableScreenWatermark;
-            screenWatermark = plf.screenWMInfo;
+            screenWatermark = parseScreenWatermark(plf.screenWMInfo);
             enableCheckExpireFile = plf.enableCheckExpireFile;
             isAutoSyncLicense = plf.isAutoSyncLicense;
             isAutoSyncConfig = plf.isAutoSyncConfig;

@@ -50,11 +50,13 @@ namespace DSAgent.com.lanmeno.dsclient.agent.watermark2
                 param.Y = screen.Y;
                 param.Width = screen.Width;
                 param.Height = screen.Height;
-                // WS_POPUP | WS_VISIBLE; WS_EX_LAYERED | WS_EX_TRANSPARENT | WS_EX_TOOLWINDOW |
-                // WS_EX_NOACTIVATE | WS_EX_TOPMOST.
-                param.Style = unchecked((int)0x90000000);
+                // WS_POPUP; WS_EX_LAYERED | WS_EX_TRANSPARENT | WS_EX_TOOLWINDOW |
+                // WS_EX_NOACTIVATE | WS_EX_TOPMOST. Made hidden, then shown without being
+                // activated (SW_SHOWNA).
+                param.Style = unchecked((int)0x80000000);
                 param.ExStyle = 0x080800A8;
                 CreateHandle(param);
+                DSAgent.com.lanmeno.dsclient.agent.watermark.User32.ShowWindow(this.Handle, 8);
             }
             isShown = true;
         }
