@@ -268,8 +268,15 @@ namespace DSAgent.Tests
                 string vault = Path.Combine(host.Install.Tmp, "vault");
                 Directory.CreateDirectory(vault);
                 File.WriteAllText(host.ConfigFile("VaultList.ini"), "(Text)\r\nLanmeno_VaultList_1.0\r\n" + vault + "\r\n");
+                // A vault disk of DSSetting.ini [Disks], made (and left unmounted) by DSAux.
+                Dictionary<string, string> env = JobSetup.InstalledEnvironment(host);
+                string dsv = Path.Combine(host.Install.Tmp, "v1.dsv");
+                List<string> made = new List<string>();
+                JobSetup.StartTool(host, env, made, "DSAux.exe", "VDisk", "Create", dsv, "V", "3").WaitForExit();
+                File.Delete(Path.Combine(Path.Combine(host.Install.Dir, "vault"), "mounts.ini"));
+                host.Install.AddSetting("[Disks]\nV:=" + dsv);
                 List<string> service = new List<string>();
-                Process updateService = JobSetup.StartTool(host, service, "DSUpdateService.exe");
+                Process updateService = JobSetup.StartTool(host, env, service, "DSUpdateService.exe");
                 try
                 {
                     host.Login("user1");
@@ -283,13 +290,51 @@ namespace DSAgent.Tests
                     Assert.Contains(remote.queryVaultList(), v => v.path == vault);
                     Assert.True(remote.isVaultPath(Path.Combine(vault, "plan.docx")));
                     Assert.False(remote.isVaultPath(Path.Combine(host.Install.Tmp, "plan.docx")));
-                    // DSAux.exe "VDisk MountAll", asked of the DS Update Service.
-                    Assert.True(AgentHost.WaitUntil(() => { lock (service) return service.Exists(l => l.Contains("DSAux.exe VDisk MountAll")); }, 30000),
-                        String.Join("\n", service));
+                    Assert.Contains(remote.queryVaultList(), v => v.path == "V:");
+                    // DSAux.exe "VDisk MountAll", asked of the DS Update Service, mounts the disk.
+                    Assert.True(AgentHost.WaitUntil(() => { lock (service) return service.Exists(l => l.Contains("DSAux.exe VDisk MountAll ended (0)")); }, 30000),
+                        String.Join("\n", service) + String.Join("\n", made));
+                    Assert.Contains("V=" + dsv, File.ReadAllText(Path.Combine(Path.Combine(host.Install.Dir, "vault"), "mounts.ini")));
                 }
                 finally
                 {
                     JobSetup.Stop(updateService);
+                }
+            }
+        }
+
+        [Fact]
+        public void ScreenWatermark_BothEngines_MarkTheApplicationWindowWithTheServersTemplate()
+        {
+            // ConfigList ScreenWatermarkMode 1: the first engine (watermark); 0: the second (watermark2).
+            foreach (int engine in new int[] { 0, 1 })
+            {
+                using (JobServer server = new JobServer())
+                using (AgentHost host = new AgentHost(server.Port))
+                using (WindowApp notepad = new WindowApp(host, "notepad", "Report.txt - Notepad"))
+                {
+                    File.WriteAllText(server.DataFile("screenwatermark.txt"), "True;Arial;28;200;0;0;1;1;30;160;%UN% %HN% %IP% %YYYY%-%MM%-%DD%\n");
+                    string screenList = "(Text)\r\nLanmeno_ScreenList_1.0\r\nnotepad.exe=.*\r\n";
+                    File.WriteAllText(Path.Combine(Path.Combine(server.Data, "config5"), "ScreenListEx.ini"), screenList);
+                    File.WriteAllText(host.ConfigFile("ScreenListEx.ini"), screenList);
+                    JobSetup.ConfigList(host, server, "ScreenWatermarkMode=" + engine);
+                    server.Start();
+                    Assert.Equal(0, notepad.MarkedPixels());
+
+                    host.Login("user1");
+                    host.StartOnline(1);
+                    DSAgentInterface remote = host.WaitForRemote(StartTimeout);
+                    using (CommandClient client = new CommandClient(host.AgentPort))
+                    {
+                        client.Send(Commands.InitProcess, Commands.InitProcessRequest(notepad.Id, "notepad.exe"), 4);
+                        // The active file asks for the screen watermark (acl 0x1000).
+                        client.Send(Commands.UpdateProcessInfo, Commands.UpdateProcessInfoRequest(3 | 0x1000, "/data/report.txt"), 4);
+
+                        string dump = Path.Combine(host.Install.Tmp, "dump.txt");
+                        remote.ts_command("dump " + dump);
+                        Assert.Contains("Text:(tester " + GUtilCtrl.getInstance().getComputerName() + " ", File.ReadAllText(dump));
+                        Assert.True(AgentHost.WaitUntil(() => notepad.MarkedPixels() > 50, 30000), "engine " + engine + ": no mark on the window\n" + AgentLog(host));
+                    }
                 }
             }
         }

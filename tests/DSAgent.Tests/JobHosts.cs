@@ -88,6 +88,11 @@ namespace DSAgent.Tests
         /// <summary>Runs a program of the copy in its folder and returns its output lines as they come.</summary>
         public static Process StartTool(AgentHost host, List<string> output, string program, params string[] args)
         {
+            return StartTool(host, null, output, program, args);
+        }
+
+        public static Process StartTool(AgentHost host, Dictionary<string, string> environment, List<string> output, string program, params string[] args)
+        {
             ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + Path.Combine(host.Install.Dir, program) + "\" " + String.Join(" ", args));
             psi.WorkingDirectory = host.Install.Dir;
             psi.UseShellExecute = false;
@@ -95,6 +100,9 @@ namespace DSAgent.Tests
             psi.EnvironmentVariables["MONO_IOMAP"] = "all";
             psi.EnvironmentVariables["TMPDIR"] = host.Install.Tmp;
             psi.EnvironmentVariables["XDG_CONFIG_HOME"] = host.Home;
+            if (environment != null)
+                foreach (KeyValuePair<string, string> v in environment)
+                    psi.EnvironmentVariables[v.Key] = v.Value;
             Process p = Process.Start(psi);
             new Thread(() =>
             {
@@ -118,6 +126,22 @@ namespace DSAgent.Tests
             catch (Exception)
             {
             }
+        }
+
+        /// <summary>
+        /// The environment of the product's programs installed in the copy: %ProgramFiles%\D-Security
+        /// is the copy (a link), %windir% its Windows folder.
+        /// </summary>
+        public static Dictionary<string, string> InstalledEnvironment(AgentHost host)
+        {
+            string pf = Path.Combine(host.Install.Tmp, "pf");
+            Directory.CreateDirectory(pf);
+            if (!Directory.Exists(Path.Combine(pf, "D-Security")))
+                Process.Start("ln", "-s \"" + host.Install.Dir + "\" \"" + Path.Combine(pf, "D-Security") + "\"").WaitForExit();
+            Dictionary<string, string> env = new Dictionary<string, string>();
+            env["ProgramFiles"] = pf;
+            env["windir"] = Path.Combine(host.Install.Dir, "Windows");
+            return env;
         }
 
         /// <summary>DSDeployService as README starts it (mono-service), from the agent's copy (its DeployPort, .config).</summary>
@@ -253,6 +277,91 @@ namespace DSAgent.Tests
         public int Id
         {
             get { return Process.Id; }
+        }
+
+        public void Dispose()
+        {
+            JobSetup.Stop(Process);
+        }
+    }
+
+    /// <summary>
+    /// A desktop application with one window: a WinForms program run by a copy of the runtime named
+    /// as the policy application ("notepad"), whose top-level window says whose it is
+    /// (_NET_WM_PID), as desktop programs' windows do.
+    /// </summary>
+    public class WindowApp : IDisposable
+    {
+        public const int X = 100, Y = 100, Width = 600, Height = 400;
+        private static readonly string Source = @"
+using System; using System.Drawing; using System.Runtime.InteropServices; using System.Windows.Forms;
+class WindowApp {
+  [DllImport(""libX11.so.6"")] static extern IntPtr XOpenDisplay(IntPtr name);
+  [DllImport(""libX11.so.6"")] static extern int XQueryTree(IntPtr d, IntPtr w, out IntPtr root, out IntPtr parent, out IntPtr children, out int n);
+  [DllImport(""libX11.so.6"")] static extern IntPtr XInternAtom(IntPtr d, string name, bool onlyIfExists);
+  [DllImport(""libX11.so.6"")] static extern int XChangeProperty(IntPtr d, IntPtr w, IntPtr prop, IntPtr type, int format, int mode, ref IntPtr data, int n);
+  [DllImport(""libX11.so.6"")] static extern int XFlush(IntPtr d);
+  [STAThread] static void Main(string[] args) {
+    Form f = new Form(); f.Text = args[0]; f.StartPosition = FormStartPosition.Manual; f.FormBorderStyle = FormBorderStyle.None;
+    f.Location = new Point(" + X + ", " + Y + "); f.Size = new Size(" + Width + ", " + Height + @"); f.BackColor = Color.White;
+    f.Shown += (s, e) => {
+      IntPtr d = XOpenDisplay(IntPtr.Zero), w = f.Handle, root, parent, children; int n;
+      while (XQueryTree(d, w, out root, out parent, out children, out n) != 0 && parent != root) w = parent;
+      IntPtr pid = (IntPtr)System.Diagnostics.Process.GetCurrentProcess().Id;
+      XChangeProperty(d, w, XInternAtom(d, ""_NET_WM_PID"", false), (IntPtr)6, 32, 0, ref pid, 1);
+      XFlush(d);
+      Console.WriteLine(""shown""); Console.Out.Flush();
+    };
+    Application.Run(f);
+  }
+}";
+        public readonly Process Process;
+
+        public WindowApp(AgentHost host, string name, string title)
+        {
+            string exe = Path.Combine(host.Install.Tmp, "WindowApp.exe");
+            System.CodeDom.Compiler.CompilerParameters p = new System.CodeDom.Compiler.CompilerParameters(
+                new string[] { "System.dll", "System.Drawing.dll", "System.Windows.Forms.dll" }, exe);
+            p.GenerateExecutable = true;
+            System.CodeDom.Compiler.CompilerResults r = new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromSource(p, Source);
+            if (r.Errors.HasErrors)
+                throw new Exception(r.Errors[0].ToString());
+            string runtime = Path.Combine(host.Install.Tmp, name);
+            File.Copy(Process.GetCurrentProcess().MainModule.FileName, runtime, true);
+            Process.Start("chmod", "+x \"" + runtime + "\"").WaitForExit();
+            ProcessStartInfo psi = new ProcessStartInfo(runtime, "\"" + exe + "\" \"" + title + "\"");
+            psi.UseShellExecute = false;
+            psi.RedirectStandardOutput = true;
+            Process = Process.Start(psi);
+            if (Process.StandardOutput.ReadLine() != "shown")
+                throw new Exception("the window app did not show its window");
+        }
+
+        public int Id
+        {
+            get { return Process.Id; }
+        }
+
+        /// <summary>
+        /// The pixels of the app's window on the screen (a screenshot) that are not its white
+        /// background, right of the agent's notifier corner.
+        /// </summary>
+        public int MarkedPixels()
+        {
+            using (System.Drawing.Bitmap shot = new System.Drawing.Bitmap(Width, Height))
+            {
+                using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(shot))
+                    g.CopyFromScreen(X, Y, 0, 0, shot.Size);
+                int marked = 0;
+                for (int y = 0; y < Height; y += 2)
+                    for (int x = 200; x < Width; x += 2)
+                    {
+                        System.Drawing.Color c = shot.GetPixel(x, y);
+                        if (c.R < 240 || c.G < 240 || c.B < 240)
+                            marked++;
+                    }
+                return marked;
+            }
         }
 
         public void Dispose()
@@ -403,6 +512,7 @@ namespace DSAgent.Tests
     {
         public const int InitProcess = 100;
         public const int GetProcessPolicy = 103;
+        public const int UpdateProcessInfo = 101;
         public const int LogIO = 104;
         public const int Trigger = 105;
         public const int GetProcessPolicy2 = 116;
@@ -448,6 +558,17 @@ namespace DSAgent.Tests
         public static byte[] TriggerRequest(int type, int pid, string app, string file)
         {
             return Build(w => { w.Write(type); w.Write(pid); Text(w, app, 128); Text(w, file, 1024); Text(w, file, 1024); });
+        }
+
+        /// <summary>UpdateProcessInfoCommand: the active file's acl, token, level and name; no file watermark.</summary>
+        public static byte[] UpdateProcessInfoRequest(int acl, string file)
+        {
+            return Build(w =>
+            {
+                w.Write(acl); w.Write(1); w.Write(0); Text(w, file, 1024);
+                w.Write(0); w.Write(0); w.Write(0); w.Write(0); Text(w, "", 256);
+                w.Write(0); w.Write(0); w.Write(0); Text(w, "", 1024); w.Write(0);
+            });
         }
 
         public static byte[] LogIORequest(int type, int pid, string app, string file)
