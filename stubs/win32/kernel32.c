@@ -771,21 +771,37 @@ typedef struct {
     sem_t *sem;
 } EventBridge;
 
+/* The runtime does not wait for the bridge threads when the process ends. */
+static int32_t event_bridge_not_managed(void *thread)
+{
+    return 0;
+}
+
 /* The creating process's side of a named event: a post of its semaphore sets the runtime's event
-   of that name, while the process still has one. */
+   of that name, while the process still has one. The thread is the runtime's for its whole life;
+   while it waits on the semaphore it is in a GC-safe region, so the runtime never waits for it
+   (a collection, a fork). */
 static void *event_bridge(void *arg)
 {
     EventBridge *b = (EventBridge *)arg;
     void *(*root_domain)(void) = (void *(*)(void))mono_sym("mono_get_root_domain");
     void *(*thread_attach)(void *) = (void *(*)(void *))mono_sym("mono_thread_attach");
     void (*thread_detach)(void *) = (void (*)(void *))mono_sym("mono_thread_detach");
+    void (*set_manage_callback)(void *, int32_t (*)(void *)) = (void (*)(void *, int32_t (*)(void *)))mono_sym("mono_thread_set_manage_callback");
+    void *(*enter_gc_safe)(void **) = (void *(*)(void **))mono_sym("mono_threads_enter_gc_safe_region");
+    void (*exit_gc_safe)(void *, void **) = (void (*)(void *, void **))mono_sym("mono_threads_exit_gc_safe_region");
+    void *thread = thread_attach(root_domain());
+    if (set_manage_callback != NULL)
+        set_manage_callback(thread, event_bridge_not_managed);
     int alive = 1;
     while (alive) {
         struct timespec until;
+        void *stackdata;
         clock_gettime(CLOCK_REALTIME, &until);
         until.tv_sec += 5;
+        void *cookie = enter_gc_safe(&stackdata);
         int posted = sem_timedwait(b->sem, &until) == 0;
-        void *thread = thread_attach(root_domain());
+        exit_gc_safe(cookie, &stackdata);
         intptr_t h = runtime_open_event(b->name);
         if (h == 0) {
             alive = 0;
@@ -794,8 +810,8 @@ static void *event_bridge(void *arg)
                 runtime_set_event(h);
             runtime_close_event(h);
         }
-        thread_detach(thread);
     }
+    thread_detach(thread);
     sem_close(b->sem);
     sem_unlink(b->sem_name);
     free(b->sem_name);
@@ -902,4 +918,169 @@ void *GetProcAddress(void *hModule, const char *procName)
 void *GetModuleHandle(const char *moduleName)
 {
     return moduleName == NULL ? dlopen(NULL, RTLD_NOW) : NULL;
+}
+
+/* 003 DSAgent: named file mappings in the paging file (its shared-memory transport to the hooked
+   processes): a mapping of INVALID_HANDLE_VALUE with a name is a POSIX shared memory object of
+   that name, so other processes open it by the name; the creating process's CloseHandle removes
+   the name. MapViewOfFile maps the whole object. CloseHandle closes the mappings made here and
+   answers success for any other handle (the runtime's own handles are not closed here). The
+   declarations pass the names as 8-bit strings. */
+#include <sys/mman.h>
+
+typedef struct Mapping {
+    uint32_t magic;
+    int fd;
+    size_t size;
+    int created;
+    char name[256];
+    struct Mapping *next;
+} Mapping;
+
+typedef struct View {
+    void *address;
+    size_t size;
+    struct View *next;
+} View;
+
+#define MAPPING_MAGIC 0x4453464Du
+static Mapping *mappings;
+static View *views;
+static pthread_mutex_t mappings_lock = PTHREAD_MUTEX_INITIALIZER;
+
+static void shm_name(const char *name, char *out, size_t size)
+{
+    size_t n;
+    snprintf(out, size, "/dsclient-map.%u.", (unsigned)getuid());
+    n = strlen(out);
+    for (; *name && n + 1 < size; name++)
+        out[n++] = (*name == '/') ? '_' : *name;
+    out[n] = 0;
+}
+
+static intptr_t new_mapping(int fd, size_t size, int created, const char *name)
+{
+    Mapping *m = calloc(1, sizeof(Mapping));
+    m->magic = MAPPING_MAGIC;
+    m->fd = fd;
+    m->size = size;
+    m->created = created;
+    snprintf(m->name, sizeof(m->name), "%s", name);
+    pthread_mutex_lock(&mappings_lock);
+    m->next = mappings;
+    mappings = m;
+    pthread_mutex_unlock(&mappings_lock);
+    return (intptr_t)m;
+}
+
+static Mapping *find_mapping(intptr_t h, int unlink_it)
+{
+    Mapping **p, *m = NULL;
+    pthread_mutex_lock(&mappings_lock);
+    for (p = &mappings; *p != NULL; p = &(*p)->next)
+        if ((intptr_t)*p == h) {
+            m = *p;
+            if (unlink_it)
+                *p = m->next;
+            break;
+        }
+    pthread_mutex_unlock(&mappings_lock);
+    return m;
+}
+
+intptr_t CreateFileMapping(intptr_t hFile, void *lpAttributes, uint32_t flProtect, uint32_t dwMaximumSizeHigh,
+    uint32_t dwMaximumSizeLow, const char *lpName)
+{
+    char sname[256];
+    struct stat st;
+    size_t size = ((size_t)dwMaximumSizeHigh << 32) | dwMaximumSizeLow;
+    if (hFile != -1 || lpName == NULL || size == 0) {
+        errno = EINVAL;
+        return 0;
+    }
+    shm_name(lpName, sname, sizeof(sname));
+    int fd = shm_open(sname, O_CREAT | O_RDWR, 0600);
+    if (fd < 0)
+        return 0;
+    if (fstat(fd, &st) == 0 && (size_t)st.st_size < size && ftruncate(fd, (off_t)size) != 0) {
+        close(fd);
+        return 0;
+    }
+    if (fstat(fd, &st) == 0)
+        size = (size_t)st.st_size;
+    return new_mapping(fd, size, 1, sname);
+}
+
+intptr_t OpenFileMapping(uint32_t dwDesiredAccess, int32_t bInheritHandle, const char *lpName)
+{
+    char sname[256];
+    struct stat st;
+    if (lpName == NULL) {
+        errno = EINVAL;
+        return 0;
+    }
+    shm_name(lpName, sname, sizeof(sname));
+    int fd = shm_open(sname, O_RDWR, 0600);
+    if (fd < 0) {
+        errno = ENOENT;
+        return 0;
+    }
+    if (fstat(fd, &st) != 0 || st.st_size == 0) {
+        close(fd);
+        errno = ENOENT;
+        return 0;
+    }
+    return new_mapping(fd, (size_t)st.st_size, 0, sname);
+}
+
+void *MapViewOfFile(intptr_t hFileMappingObject, uint32_t dwDesiredAccess, uint32_t dwFileOffsetHigh,
+    uint32_t dwFileOffsetLow, uintptr_t dwNumberOfBytesToMap)
+{
+    Mapping *m = find_mapping(hFileMappingObject, 0);
+    if (m == NULL) {
+        errno = EINVAL;
+        return NULL;
+    }
+    void *address = mmap(NULL, m->size, PROT_READ | PROT_WRITE, MAP_SHARED, m->fd, 0);
+    if (address == MAP_FAILED)
+        return NULL;
+    View *v = malloc(sizeof(View));
+    v->address = address;
+    v->size = m->size;
+    pthread_mutex_lock(&mappings_lock);
+    v->next = views;
+    views = v;
+    pthread_mutex_unlock(&mappings_lock);
+    return address;
+}
+
+int32_t UnmapViewOfFile(void *lpBaseAddress)
+{
+    View **p, *v = NULL;
+    pthread_mutex_lock(&mappings_lock);
+    for (p = &views; *p != NULL; p = &(*p)->next)
+        if ((*p)->address == lpBaseAddress) {
+            v = *p;
+            *p = v->next;
+            break;
+        }
+    pthread_mutex_unlock(&mappings_lock);
+    if (v == NULL)
+        return 0;
+    munmap(v->address, v->size);
+    free(v);
+    return 1;
+}
+
+int32_t CloseHandle(intptr_t hObject)
+{
+    Mapping *m = find_mapping(hObject, 1);
+    if (m != NULL) {
+        close(m->fd);
+        if (m->created)
+            shm_unlink(m->name);
+        m->magic = 0;
+        free(m);
+    }
+    return 1;
 }
