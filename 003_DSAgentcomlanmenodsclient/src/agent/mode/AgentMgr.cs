@@ -230,6 +230,7 @@ namespace DSAgent.com.lanmeno.dsclient.agent.mode
             socketServerMgr.setPort(dsSettingCtrl.init_AgentPort);
             socketServerMgr.stratServer();
             fileMappingServerMgr.initFileMappingServerMgr();
+            sharedMemMgr.startServer();
 
             winMsgHandleThread.startHandle();
             cpuThread.startThread();
@@ -285,6 +286,7 @@ namespace DSAgent.com.lanmeno.dsclient.agent.mode
             processMonitor2.stopMonitor();
             cpuThread.stopThread();
             winMsgHandleThread.stopHandle();
+            sharedMemMgr.stopServer();
             fileMappingServerMgr.stopFileMappingServerMgr();
             socketServerMgr.stopServer();
             DSKernelBroker.agent_StopAgent(dsSettingCtrl);
