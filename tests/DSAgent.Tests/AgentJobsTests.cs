@@ -71,6 +71,13 @@ namespace DSAgent.Tests
                     Assert.Equal(new int[] { 1, 3 }, new int[] { BitConverter.ToInt32(reply, 0), BitConverter.ToInt32(reply, 4) });
                     Assert.Equal("*.txt", Commands.Ext(reply));
                 }
+                // And through the shared-memory transport.
+                using (SharedMemoryClient client = new SharedMemoryClient(notepad.Id))
+                {
+                    Assert.Equal(0, BitConverter.ToInt32(client.Send(Commands.InitProcess, Commands.InitProcessRequest(notepad.Id, "notepad.exe"), 4), 0));
+                    byte[] reply = client.Send(Commands.GetProcessPolicy2, Commands.Policy2Request(notepad.Id, "", "/usr/bin/notepad"), 12);
+                    Assert.Equal(new int[] { 1, 3 }, new int[] { BitConverter.ToInt32(reply, 0), BitConverter.ToInt32(reply, 4) });
+                }
                 using (CommandClient client = new CommandClient(host.AgentPort))
                 {
                     client.Send(Commands.InitProcess, Commands.InitProcessRequest(other.Id, "calc.exe"), 4);

@@ -507,6 +507,94 @@ class WindowApp {
         }
     }
 
+    /// <summary>
+    /// A hooked process's side of the agent's shared-memory transport (sharedmemory/ChannelContext):
+    /// the client makes its channel's blocks __SharedMem_0_&lt;cid&gt;_Info and _Server and its events
+    /// _Event_Client and _Event_Server_Ack, puts the channel id into a free slot of the agent's
+    /// __SharedMem_0_Context and sets __SharedMem_0_Connect; once the agent serves the channel, a
+    /// command is the command number at offset 0 and the request from offset 4 of _Server, then
+    /// _Event_Server; the reply is at offset 0 when _Event_Server_Ack is set. Session id 0 (Mono).
+    /// </summary>
+    public class SharedMemoryClient : IDisposable
+    {
+        [System.Runtime.InteropServices.DllImport("kernel32", CharSet = System.Runtime.InteropServices.CharSet.Auto, SetLastError = true)]
+        private static extern IntPtr CreateFileMapping(IntPtr hFile, IntPtr lpAttributes, uint flProtect, uint sizeHigh, uint sizeLow, string lpName);
+        [System.Runtime.InteropServices.DllImport("kernel32", CharSet = System.Runtime.InteropServices.CharSet.Auto, SetLastError = true)]
+        private static extern IntPtr OpenFileMapping(uint dwDesiredAccess, bool bInheritHandle, string lpName);
+        [System.Runtime.InteropServices.DllImport("kernel32", SetLastError = true)]
+        private static extern IntPtr MapViewOfFile(IntPtr h, uint access, uint offHigh, uint offLow, UIntPtr bytes);
+        [System.Runtime.InteropServices.DllImport("kernel32")]
+        private static extern bool CloseHandle(IntPtr h);
+
+        private readonly string prefix;
+        private readonly IntPtr infoMapping, serverMapping;
+        private readonly IntPtr info, server, context;
+        private readonly IntPtr clientEvent;
+        private readonly System.Threading.AutoResetEvent ack;
+        private readonly IntPtr serverEvent;
+
+        private static IntPtr Map(IntPtr mapping)
+        {
+            return mapping == IntPtr.Zero ? IntPtr.Zero : MapViewOfFile(mapping, 0xF001F, 0, 0, UIntPtr.Zero);
+        }
+
+        private static System.Threading.AutoResetEvent Wrap(IntPtr h)
+        {
+            System.Threading.AutoResetEvent e = new System.Threading.AutoResetEvent(false);
+            e.Close();
+            GC.ReRegisterForFinalize(e);
+#pragma warning disable 618
+            e.Handle = h;
+#pragma warning restore 618
+            return e;
+        }
+
+        public SharedMemoryClient(int cid)
+        {
+            prefix = "__SharedMem_0_" + cid;
+            infoMapping = CreateFileMapping(new IntPtr(-1), IntPtr.Zero, 4, 0, 8, prefix + "_Info");
+            serverMapping = CreateFileMapping(new IntPtr(-1), IntPtr.Zero, 4, 0, 64 * 1024, prefix + "_Server");
+            info = Map(infoMapping);
+            server = Map(serverMapping);
+            System.Runtime.InteropServices.Marshal.WriteInt32(info, 0, 1);
+            clientEvent = DSShared.com.lanmeno.dsclient.util.NativeMethods.CreateEvent(IntPtr.Zero, false, false, prefix + "_Event_Client");
+            ack = Wrap(DSShared.com.lanmeno.dsclient.util.NativeMethods.CreateEvent(IntPtr.Zero, false, false, prefix + "_Event_Server_Ack"));
+
+            context = Map(OpenFileMapping(0xF001F, false, "__SharedMem_0_Context"));
+            if (context == IntPtr.Zero)
+                throw new Exception("the agent has no shared context");
+            bool queued = false;
+            for (int i = 0; i < 64 && !queued; i++)
+                unsafe { queued = System.Threading.Interlocked.CompareExchange(ref *(int*)(context.ToInt64() + i * 4), cid, 0) == 0; }
+            IntPtr connect = DSShared.com.lanmeno.dsclient.util.NativeMethods.OpenEvent(0x1F0003u, false, "__SharedMem_0_Connect");
+            DSShared.com.lanmeno.dsclient.util.NativeMethods.SetEvent(connect);
+            if (!AgentHost.WaitUntil(() => System.Runtime.InteropServices.Marshal.ReadInt32(info, 4) == 1, 30000))
+                throw new TimeoutException("the agent did not serve channel " + cid);
+            serverEvent = DSShared.com.lanmeno.dsclient.util.NativeMethods.OpenEvent(0x1F0003u, false, prefix + "_Event_Server");
+        }
+
+        public byte[] Send(int cmd, byte[] request, int replySize)
+        {
+            System.Runtime.InteropServices.Marshal.WriteInt32(server, 0, cmd);
+            System.Runtime.InteropServices.Marshal.Copy(request, 0, new IntPtr(server.ToInt64() + 4), request.Length);
+            DSShared.com.lanmeno.dsclient.util.NativeMethods.SetEvent(serverEvent);
+            if (!ack.WaitOne(30000))
+                throw new TimeoutException("no reply to command " + cmd);
+            byte[] reply = new byte[replySize];
+            System.Runtime.InteropServices.Marshal.Copy(server, reply, 0, replySize);
+            return reply;
+        }
+
+        public void Dispose()
+        {
+            System.Runtime.InteropServices.Marshal.WriteInt32(info, 0, 2);
+            DSShared.com.lanmeno.dsclient.util.NativeMethods.SetEvent(serverEvent);
+            ack.Close();
+            CloseHandle(infoMapping);
+            CloseHandle(serverMapping);
+        }
+    }
+
     /// <summary>The request structs of the agent's command classes (socket/command), packed.</summary>
     public static class Commands
     {
