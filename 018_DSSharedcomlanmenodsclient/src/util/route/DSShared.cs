@@ -1192,6 +1192,8 @@ namespace DSShared.com.lanmeno.dsclient.sessionfile
             // "Global\DS_NOTIFYICON_S1".
             String MutexName = "Global\\DS_" + pname.ToUpper() + "_S" + currentProcess.SessionId;
             Global_Self_Session_Mutex = createLocalMutex(MutexName);
+            if (MonoSessionMutex.IsMono)
+                MonoSessionMutex.hold(MutexName);
         }
 
         public bool checkProcessMutex(string processNameExe, int pid)
@@ -1237,6 +1239,8 @@ namespace DSShared.com.lanmeno.dsclient.sessionfile
             DateTime st = DateTime.Now;
             try
             {
+                if (MonoSessionMutex.IsMono)
+                    return MonoSessionMutex.isHeld("Global\\DS_" + processNameExe.ToUpper() + "_S" + sid);
                 Mutex mt = Mutex.OpenExisting("Global\\DS_" + processNameExe.ToUpper() + "_S" + sid);
                 if (mt == null)
                 {
@@ -1261,6 +1265,8 @@ namespace DSShared.com.lanmeno.dsclient.sessionfile
 
         public int waitforProcessSessionMutex(string processNameExe, int sid, int dwMilliseconds)
         {
+            if (MonoSessionMutex.IsMono)
+                return MonoSessionMutex.waitFor("Global\\DS_" + processNameExe.ToUpper() + "_S" + sid, dwMilliseconds);
             // OpenExisting throws when no such mutex exists, so the null check below never runs. A
             // missing session mutex reaches the caller as an exception, not as a return of 0.
             Mutex mt = Mutex.OpenExisting("Global\\DS_" + processNameExe.ToUpper() + "_S" + sid);

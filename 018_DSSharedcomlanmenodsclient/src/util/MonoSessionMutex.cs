@@ -1,0 +1,84 @@
+using System;
+using System.IO;
+using System.Threading;
+
+namespace DSShared.com.lanmeno.dsclient.sessionfile
+{
+    /// <summary>
+    /// Under Mono a named mutex is seen only inside the process that made it. A session mutex
+    /// (Global\DS_&lt;NAME&gt;_S&lt;sid&gt;), by which DSUI knows that its DSAgent runs and waits for
+    /// it to end, is therefore also held there as a lock on the file of that name in the temp
+    /// folder (&lt;TMPDIR&gt;/DS_&lt;NAME&gt;_S&lt;sid&gt;.mutex), which the other processes test and wait
+    /// for. The kernel drops the lock when the holding process ends.
+    /// </summary>
+    public static class MonoSessionMutex
+    {
+        public static readonly bool IsMono = Type.GetType("Mono.Runtime") != null;
+
+        private static FileStream held;
+        private static string heldFile;
+
+        private static string lockFile(string mutexName)
+        {
+            return Path.Combine(Path.GetTempPath(), mutexName.Substring(mutexName.IndexOf('\\') + 1) + ".mutex");
+        }
+
+        /// <summary>Holds the lock of the mutex for the rest of this process's life.</summary>
+        public static void hold(string mutexName)
+        {
+            try
+            {
+                string file = lockFile(mutexName);
+                FileStream fs = new FileStream(file, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
+                fs.Lock(0, 1);
+                held = fs;
+                heldFile = file;
+            }
+            catch (Exception ex)
+            {
+                util.Logger.getInstance().logException(ex);
+            }
+        }
+
+        /// <summary>True while a process holds the mutex.</summary>
+        public static bool isHeld(string mutexName)
+        {
+            string file = lockFile(mutexName);
+            if (file == heldFile)
+                return true;
+            if (!File.Exists(file))
+                return false;
+            using (FileStream fs = new FileStream(file, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite))
+            {
+                try
+                {
+                    fs.Lock(0, 1);
+                    fs.Unlock(0, 1);
+                    return false;
+                }
+                catch (IOException)
+                {
+                    return true;
+                }
+            }
+        }
+
+        /// <summary>
+        /// As WaitOne on the opened mutex: 0 once no process holds it, 1 when dwMilliseconds (-1:
+        /// no limit) pass first. A mutex that was never made can't be opened.
+        /// </summary>
+        public static int waitFor(string mutexName, int dwMilliseconds)
+        {
+            if (!File.Exists(lockFile(mutexName)))
+                throw new WaitHandleCannotBeOpenedException("Named Mutex handle does not exist: " + mutexName);
+            DateTime start = DateTime.Now;
+            while (isHeld(mutexName))
+            {
+                if (dwMilliseconds >= 0 && (DateTime.Now - start).TotalMilliseconds >= dwMilliseconds)
+                    return 1;
+                Thread.Sleep(200);
+            }
+            return 0;
+        }
+    }
+}
