@@ -7,9 +7,10 @@ namespace DSShared.com.lanmeno.dsclient.sessionfile
     /// <summary>
     /// Under Mono a named mutex is seen only inside the process that made it. A session mutex
     /// (Global\DS_&lt;NAME&gt;_S&lt;sid&gt;), by which DSUI knows that its DSAgent runs and waits for
-    /// it to end, is therefore also held there as a lock on the file of that name in the temp
-    /// folder (&lt;TMPDIR&gt;/DS_&lt;NAME&gt;_S&lt;sid&gt;.mutex), which the other processes test and wait
-    /// for. The kernel drops the lock when the holding process ends.
+    /// it to end, is therefore also held there as a lock on the file of that name in the program
+    /// folder (the folder of DSShared.dll: DS_&lt;NAME&gt;_S&lt;sid&gt;.mutex), which the other processes
+    /// of that installation test and wait for. The kernel drops the lock when the holding process
+    /// ends.
     /// </summary>
     public static class MonoSessionMutex
     {
@@ -20,7 +21,8 @@ namespace DSShared.com.lanmeno.dsclient.sessionfile
 
         private static string lockFile(string mutexName)
         {
-            return Path.Combine(Path.GetTempPath(), mutexName.Substring(mutexName.IndexOf('\\') + 1) + ".mutex");
+            return Path.Combine(Path.GetDirectoryName(typeof(MonoSessionMutex).Assembly.Location),
+                mutexName.Substring(mutexName.IndexOf('\\') + 1) + ".mutex");
         }
 
         /// <summary>Holds the lock of the mutex for the rest of this process's life.</summary>
