@@ -99,3 +99,17 @@ int32_t EnumWindows(void *lpEnumFunc, intptr_t lParam)
 {
     return 1;
 }
+
+/* 019 DSUI, login and session jobs: the server-event history window (DSLib FormFlashCtrl) asks
+   for the foreground window and flashes its own taskbar button. Mono's windows are not user32
+   windows and there is no taskbar: no user32 window is in the foreground, and nothing flashes
+   (FlashWindowEx answers "was not active", as for a window that never flashed). */
+void *GetForegroundWindow(void)
+{
+    return NULL;
+}
+
+int32_t FlashWindowEx(void *pfwi)
+{
+    return 0;
+}
