@@ -240,9 +240,19 @@ namespace DSUI.com.lanmeno.dsclient.ui
             {
                 if (mainForm != null)
                 {
-                    mainForm.saveUI_Info(uiSettingCtrl);
-                    mainForm.notifyIcon.Visible = false;
-                    mainForm.notifyIcon.Dispose();
+                    // On the main form's thread: the watcher of the agent ends the front end from
+                    // its own thread, and a tray icon hidden from another thread never returns
+                    // under Mono.
+                    MethodInvoker hideTray = delegate
+                    {
+                        mainForm.saveUI_Info(uiSettingCtrl);
+                        mainForm.notifyIcon.Visible = false;
+                        mainForm.notifyIcon.Dispose();
+                    };
+                    if (mainForm.InvokeRequired)
+                        mainForm.Invoke(hideTray);
+                    else
+                        hideTray();
                 }
                 if (iconCtrl.inMsgWorkerThread != null)
                 {
@@ -474,7 +484,24 @@ namespace DSUI.com.lanmeno.dsclient.ui
             Icon icon = getResIcon(iconName);
             if (icon != null && mainForm != null)
             {
-                mainForm.notifyIcon.Icon = icon;
+                onTrayThread(delegate { mainForm.notifyIcon.Icon = icon; });
+            }
+        }
+
+        /// <summary>
+        /// The tray icon is changed on the main form's thread, in the order of the calls: the login,
+        /// the agent's callbacks and the icon animation change it from their own threads, and
+        /// Mono's tray window draws the icon on its thread.
+        /// </summary>
+        private void onTrayThread(MethodInvoker change)
+        {
+            if (mainForm.InvokeRequired)
+            {
+                mainForm.BeginInvoke(change);
+            }
+            else
+            {
+                change();
             }
         }
 
@@ -487,7 +514,7 @@ namespace DSUI.com.lanmeno.dsclient.ui
             {
                 return;
             }
-            mainForm.notifyIcon.Text = msg.Length > 63 ? msg.Substring(0, 63) : msg;
+            onTrayThread(delegate { mainForm.notifyIcon.Text = msg.Length > 63 ? msg.Substring(0, 63) : msg; });
         }
 
         public void setNotifyIconBalloonTip(string msg)
@@ -496,14 +523,17 @@ namespace DSUI.com.lanmeno.dsclient.ui
             {
                 return;
             }
-            try
+            onTrayThread(delegate
             {
-                mainForm.notifyIcon.ShowBalloonTip(3000, getProductName(), msg, ToolTipIcon.Info);
-            }
-            catch (Exception e)
-            {
-                Logger.getInstance().logException(e);
-            }
+                try
+                {
+                    mainForm.notifyIcon.ShowBalloonTip(3000, getProductName(), msg, ToolTipIcon.Info);
+                }
+                catch (Exception e)
+                {
+                    Logger.getInstance().logException(e);
+                }
+            });
         }
 
         /// <summary>

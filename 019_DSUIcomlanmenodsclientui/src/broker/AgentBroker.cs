@@ -45,6 +45,8 @@ namespace DSUI.com.lanmeno.dsclient.ui.broker
 
         private Thread checkAgentThread = null;
 
+        private Process startedAgent = null;
+
         public AgentBroker()
         {
          
@@ -209,6 +211,31 @@ namespace DSUI.com.lanmeno.dsclient.ui.broker
             }
         }
 
+        /// <summary>
+        /// The agent tells why it ends by its exit code (Global.DSAgent_Exit_Code_*): when an agent
+        /// started here ends, its code is kept in UISettingCtrl.DSAgent_Exit_Code, where the wait
+        /// for the agent's start and the start failure's message read it. Linux keeps only the low
+        /// 8 bits of an exit code: such a code is taken as the agent's code with those bits. Only the
+        /// last agent started counts.
+        /// </summary>
+        private void keepExitCode(Process proc)
+        {
+            startedAgent = proc;
+            proc.EnableRaisingEvents = true;
+            proc.Exited += delegate
+            {
+                if (proc != startedAgent)
+                    return;
+                int code = proc.ExitCode;
+                foreach (DSUI.com.lanmeno.dsclient.ui.mode.RetValue v in Enum.GetValues(typeof(DSUI.com.lanmeno.dsclient.ui.mode.RetValue)))
+                {
+                    if ((int)v < 0 && ((int)v & 0xFF) == code)
+                        code = (int)v;
+                }
+                UISettingCtrl.DSAgent_Exit_Code = code;
+            };
+        }
+
         public Process startAgentProcess()
         {
             Process proc = null;
@@ -259,6 +286,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.broker
                 
 
                 proc = Process.Start(processStartInfo);
+                keepExitCode(proc);
                 Logger.getInstance().logMsg("[DSUI] start startAgentProcess( exchange ) ... (PID: " + proc.Id + ")");
                 return proc;
             }
@@ -324,6 +352,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.broker
                 DSDebug.getInstance().logDebug("AgentBroker.startAgentProcess_Adp", processStartInfo.Arguments);
 
                 proc = Process.Start(processStartInfo);
+                keepExitCode(proc);
                 Logger.getInstance().logMsg("[DSUI] start startAgentProcess_Adp() ... (PID: " + proc.Id + ")");
                 return proc;
             }
@@ -356,6 +385,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.broker
 
               
                 proc = Process.Start(processStartInfo);
+                keepExitCode(proc);
                 Logger.getInstance().logMsg("[DSUI] start startAgentProcess( online ) ... (PID: " + proc.Id + ")");
                 return proc;
             }
@@ -387,6 +417,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.broker
 
              
                 proc = Process.Start(processStartInfo);
+                keepExitCode(proc);
                 Logger.getInstance().logMsg("[DSUI] start startAgentProcess( offline ) ... (PID: " + proc.Id + ")");
                 return proc;
             }

@@ -25,7 +25,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.form.history
             StartPosition = FormStartPosition.CenterScreen;
             ClientSize = new Size(560, 320);
 
-            eventListView = new ObjectListView() { Dock = DockStyle.Fill, FullRowSelect = true, View = View.Details };
+            eventListView = new ObjectListView() { Dock = DockStyle.Fill, FullRowSelect = true, View = View.Details, ShowGroups = false };
             OLVColumn timeCol = new OLVColumn() { Text = gui.getResString("HistoryServerEventForm_Col1"), Width = 140 };
             timeCol.AspectGetter = delegate(object x) { return (x as ServerEvent).getEventTime(); };
             OLVColumn typeCol = new OLVColumn() { Text = gui.getResString("HistoryServerEventForm_Col2"), Width = 120 };
