@@ -7,6 +7,10 @@ using System.Windows.Forms;
 using DSLib.com.lanmeno.dslib.form.sysinfo.data;
 using DSUI.com.lanmeno.dsclient.ui;
 using DSUI.com.lanmeno.dsclient.ui.form;
+using DSUI.com.lanmeno.dsclient.ui.mode;
+using DSUI.com.lanmeno.dsclient.ui.mode.online;
+using DSUI.com.lanmeno.dsclient.ui.mode.online.server;
+using DSUI.com.lanmeno.dsclient.ui.net;
 
 namespace DSUI.Tests
 {
@@ -122,6 +126,14 @@ namespace DSUI.Tests
         /// </summary>
         public void Click(string itemName)
         {
+            ClickNoWait(itemName);
+            Thread.Sleep(700);
+            OnUI(() => 0);
+        }
+
+        /// <summary>Clicks the item as Click does, without waiting for what it starts.</summary>
+        public void ClickNoWait(string itemName)
+        {
             OnUI(() =>
             {
                 System.Windows.Forms.Timer t = new System.Windows.Forms.Timer() { Interval = 1 };
@@ -133,8 +145,227 @@ namespace DSUI.Tests
                 t.Start();
                 return 0;
             });
-            Thread.Sleep(700);
-            OnUI(() => 0);
+        }
+
+        // ---- login and session
+
+        /// <summary>"&lt;mode class&gt;|&lt;login name&gt;" while a mode is logged in, else null.</summary>
+        public string LoggedIn()
+        {
+            return OnUI(() =>
+            {
+                ModeCtrl mc = GUICtrl.getInstance().modeCtrl;
+                return mc != null && mc.loginState == ModeCtrl.LoginState_Login ? mc.GetType().Name + "|" + mc.getLoginName() : null;
+            });
+        }
+
+        /// <summary>The text of a resource in the current language.</summary>
+        public string Res(string key)
+        {
+            return OnUI(() => GUICtrl.getInstance().getResString(key));
+        }
+
+        /// <summary>Which of the given tray icons of the resources the tray shows (by its middle pixel).</summary>
+        public string TrayIcon(params string[] names)
+        {
+            return OnUI(() =>
+            {
+                System.Drawing.Color shown = GUICtrl.getInstance().mainForm.notifyIcon.Icon.ToBitmap().GetPixel(8, 8);
+                foreach (string n in names)
+                {
+                    if (GUICtrl.getInstance().getResIcon(n).ToBitmap().GetPixel(8, 8) == shown)
+                        return n;
+                }
+                return null;
+            });
+        }
+
+        /// <summary>What DSUI holds of the user's session: write token, read tokens, policies, watermark text.</summary>
+        public string[] SessionData()
+        {
+            return OnUI(() =>
+            {
+                SessionData sd = NetCtrl.getInstance().sessionData;
+                List<string> policys = new List<string>();
+                if (sd.serverPolicy != null && sd.serverPolicy.Policys != null)
+                    foreach (var p in sd.serverPolicy.Policys)
+                        policys.Add(p.ApplicationName);
+                return new string[] { "" + sd.userTokens.WriteToken, string.Join(",", Array.ConvertAll(sd.userTokens.ReadTokens, t => "" + t)),
+                    string.Join(",", policys.ToArray()), sd.userSetting.WMInfo.Text };
+            });
+        }
+
+        /// <summary>The client mode of the agent, asked through DSUI's AgentBroker.</summary>
+        public int AgentClientMode()
+        {
+            return GUICtrl.getInstance().agentBroker.getRemoteObjAdapter().getClientMode();
+        }
+
+        /// <summary>Has DSUI's agent dump its state into the file (its troubleshooting command, at DSUI's agent address).</summary>
+        public void AgentDump(string file)
+        {
+            DSShared.com.lanmeno.dsclient.remote.DSAgentUtil.getRemoteObj(GUICtrl.getInstance().dsSettingCtrl).ts_command("dump " + file);
+        }
+
+        public int ConnectState()
+        {
+            return OnUI(() => NetCtrl.getInstance().connectState);
+        }
+
+        public bool Shown(string itemName)
+        {
+            return OnUI(() => item(itemName).Available);
+        }
+
+        /// <summary>"&lt;time (ticks)&gt;|&lt;result&gt;" of the mode's last setting change.</summary>
+        public string SettingChange()
+        {
+            return OnUI(() => GUICtrl.getInstance().modeCtrl == null ? null
+                : GUICtrl.getInstance().modeCtrl.settingChangeTime.Ticks + "|" + GUICtrl.getInstance().modeCtrl.settingChangeInfo);
+        }
+
+        /// <summary>The server events DSUI received, "type|message", and whether its history window lists them.</summary>
+        public string[] EventHistory(out int historyFormRows)
+        {
+            int rows = -1;
+            string[] list = OnUI(() =>
+            {
+                List<string> l = new List<string>();
+                IDSEventReceiver r = GUICtrl.getInstance().modeCtrl as IDSEventReceiver;
+                if (r != null)
+                    foreach (ServerEvent e in r.getServerEventCtrl().historyList)
+                        l.Add(e.eventType + "|" + e.getEventMsg() + "|" + e.eventState);
+                if (GUICtrl.getInstance().historySEForm != null)
+                    rows = GUICtrl.getInstance().historySEForm.eventListView.Items.Count;
+                return l.ToArray();
+            });
+            historyFormRows = rows;
+            return list;
+        }
+
+        public void CloseHistory()
+        {
+            OnUI(() =>
+            {
+                if (GUICtrl.getInstance().historySEForm != null)
+                    GUICtrl.getInstance().historySEForm.Close();
+                return 0;
+            });
+        }
+
+        /// <summary>
+        /// The NT domain login as OnlineMC.selectMode runs it for login method 1 when the computer
+        /// name and the user's domain differ (under Mono they never do): the mode installed, its
+        /// menu set, its login. Its result (0 logged in).
+        /// </summary>
+        public int NtDomainLogin()
+        {
+            return OnUI(() =>
+            {
+                NetCtrl nc = NetCtrl.getInstance();
+                nc.initNet();
+                nc.checkConnectDS(false);
+                ModeCtrl mc = new OnlineNtDomainMC();
+                GUICtrl.getInstance().modeCtrl = mc;
+                mc.initModeUI();
+                int ret = mc.doLoginProcess();
+                if (ret != 0)
+                    GUICtrl.getInstance().modeCtrl = null;
+                return ret;
+            });
+        }
+
+        /// <summary>The open dialogs of DSUI (not the main form), "type|texts of its labels".</summary>
+        public string[] Dialogs()
+        {
+            return OnUI(() =>
+            {
+                List<string> l = new List<string>();
+                foreach (Form f in Application.OpenForms)
+                {
+                    if (f == GUICtrl.getInstance().mainForm || !f.Visible || f.GetType().Name.Contains("Notifier"))
+                        continue;
+                    l.Add(f.GetType().Name + "|" + string.Join(" ", texts(f).ToArray()));
+                }
+                return l.ToArray();
+            });
+        }
+
+        private static List<string> texts(Control c)
+        {
+            List<string> l = new List<string>();
+            foreach (Control child in c.Controls)
+            {
+                if (child is Label && child.Text.Length > 0)
+                    l.Add(child.Text);
+                l.AddRange(texts(child));
+            }
+            return l;
+        }
+
+        /// <summary>
+        /// Waits for a dialog of the type, fills its text boxes in order (null: leaves them), presses
+        /// its OK (or Cancel) button and returns its texts; null when none opened in time.
+        /// </summary>
+        public string Answer(string type, string[] input, bool ok)
+        {
+            Stopwatch sw = Stopwatch.StartNew();
+            while (sw.ElapsedMilliseconds < 60000)
+            {
+                string text = OnUI(() =>
+                {
+                    foreach (Form f in Application.OpenForms)
+                    {
+                        if (f.GetType().Name != type || !f.Visible)
+                            continue;
+                        string t = string.Join(" ", texts(f).ToArray());
+                        List<TextBox> boxes = new List<TextBox>();
+                        collect(f, boxes);
+                        boxes.Sort((a, b) => a.TabIndex != b.TabIndex ? a.TabIndex.CompareTo(b.TabIndex) : a.Top.CompareTo(b.Top));
+                        for (int i = 0; input != null && i < input.Length && i < boxes.Count; i++)
+                        {
+                            if (input[i] != null)
+                                boxes[i].Text = input[i];
+                        }
+                        Button b = button(f, ok ? new[] { "okjb" } : new[] { "canceljb", "button1" });
+                        System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer() { Interval = 1 };
+                        timer.Tick += delegate { timer.Stop(); b.PerformClick(); };
+                        timer.Start();
+                        return t;
+                    }
+                    return null;
+                });
+                if (text != null)
+                {
+                    Thread.Sleep(500);
+                    return text;
+                }
+                Thread.Sleep(200);
+            }
+            return null;
+        }
+
+        private static void collect(Control c, List<TextBox> boxes)
+        {
+            foreach (Control child in c.Controls)
+            {
+                if (child is TextBox && child.Visible)
+                    boxes.Add((TextBox)child);
+                collect(child, boxes);
+            }
+        }
+
+        private static Button button(Control c, string[] names)
+        {
+            foreach (Control child in c.Controls)
+            {
+                if (child is Button && Array.IndexOf(names, child.Name.ToLower()) >= 0)
+                    return (Button)child;
+                Button b = button(child, names);
+                if (b != null)
+                    return b;
+            }
+            return null;
         }
 
         // ---- the system config window

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
@@ -17,7 +18,7 @@ namespace DSUI.Tests
         public readonly int UIRemotePort = FreePort();
         public readonly int ServerPort;
 
-        public DSUIInstall(int serverPort, string language = "zh-TW", int showLogoTime = 500, string uiRemotePort = null)
+        public DSUIInstall(int serverPort, string language = "zh-TW", int showLogoTime = 500, string uiRemotePort = null, bool autoLogin = false)
             : base(serverPort)
         {
             ServerPort = serverPort;
@@ -26,7 +27,7 @@ namespace DSUI.Tests
             AddSetting("[DSSetting]\nUIRemotePort=" + (uiRemotePort ?? "" + UIRemotePort) + "\nRemotePort=" + FreePort()
                 + "\nAgentPort=" + FreePort() + "\nShowLogoTime=" + showLogoTime);
             AddSetting("[Deploy]\nDeployPort=" + FreePort());
-            AddSetting("[UISetting]\nAutoLogin=0\nDefaultLanguage=" + language);
+            AddSetting("[UISetting]\nAutoLogin=" + (autoLogin ? 1 : 0) + "\nDefaultLanguage=" + language);
         }
 
         public string Setting(string section, string key)
@@ -55,6 +56,7 @@ namespace DSUI.Tests
             psi.RedirectStandardOutput = true;
             psi.EnvironmentVariables["MONO_IOMAP"] = "all";
             psi.EnvironmentVariables["TMPDIR"] = tmp ?? Tmp;
+            psi.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(Dir, "home");
             Process p = Process.Start(psi);
             p.OutputDataReceived += delegate { };
             p.BeginOutputReadLine();
@@ -86,6 +88,34 @@ namespace DSUI.Tests
                     Thread.Sleep(300);
                 }
             }
+        }
+
+        [System.Runtime.InteropServices.DllImport("libc")]
+        private static extern int readlink(string path, byte[] buf, int size);
+
+        /// <summary>The DSAgent processes running from this copy: pid and command line.</summary>
+        public Dictionary<int, string> Agents()
+        {
+            Dictionary<int, string> agents = new Dictionary<int, string>();
+            foreach (string dir in Directory.GetDirectories("/proc"))
+            {
+                int pid;
+                if (!int.TryParse(Path.GetFileName(dir), out pid))
+                    continue;
+                try
+                {
+                    string cmd = File.ReadAllText(Path.Combine(dir, "cmdline")).Replace('\0', ' ');
+                    byte[] buf = new byte[4096];
+                    int n = readlink(Path.Combine(dir, "cwd"), buf, buf.Length);
+                    string cwd = n > 0 ? System.Text.Encoding.UTF8.GetString(buf, 0, n) : "";
+                    if (cmd.Contains("DSAgent.exe") && cwd.TrimEnd('/') == Dir.TrimEnd('/'))
+                        agents[pid] = cmd;
+                }
+                catch (Exception)
+                {
+                }
+            }
+            return agents;
         }
 
         public static void Stop(Process p)

@@ -9,15 +9,23 @@ using Xunit;
 
 namespace DSUI.Tests
 {
-    /// <summary>DSUI started in-process from a copy of out/ (see DSUIHost); one for all menu tests.</summary>
+    /// <summary>
+    /// DSUI started in-process from a copy of out/ (see DSUIHost), as README starts it (from its
+    /// folder, here with a user folder of its own); one for all menu tests, with the
+    /// management-server stand-in on a copy of its data.
+    /// </summary>
     public class DSUIFixture : IDisposable
     {
-        public readonly DSUIInstall Install = new DSUIInstall(DSClient.Tests.Install.FreePort(), "zh-TW", 3000);
+        public readonly LoginServer Server = new LoginServer();
+        public readonly DSUIInstall Install;
         public readonly DSUIHost Host;
         private readonly AppDomain domain;
 
         public DSUIFixture()
         {
+            Install = new DSUIInstall(Server.Port, "zh-TW", 3000);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Install.Dir, "home"));
+            Directory.SetCurrentDirectory(Install.Dir);
             AppDomainSetup setup = new AppDomainSetup();
             setup.ApplicationBase = Install.Dir;
             setup.ConfigurationFile = Path.Combine(Install.Dir, "DSUI.exe.config");
@@ -29,6 +37,7 @@ namespace DSUI.Tests
         public void Dispose()
         {
             // DSUI's threads and windows end with the test process.
+            Server.Dispose();
         }
     }
 
@@ -224,7 +233,7 @@ namespace DSUI.Tests
             }
         }
 
-        private static string Xdotool(string args, int timeoutMs)
+        internal static string Xdotool(string args, int timeoutMs)
         {
             ProcessStartInfo psi = new ProcessStartInfo("xdotool", args);
             psi.UseShellExecute = false;

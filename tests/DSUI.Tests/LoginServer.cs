@@ -1,0 +1,131 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using DSClient.Tests;
+
+namespace DSUI.Tests
+{
+    /// <summary>
+    /// The management-server stand-in (out/DLPServer.exe) on a copy of its data folder, so a test
+    /// can change the login method, accounts, policies and config files it hands out, queue server
+    /// events, and stop it and start it again on the same port. The agent keeps alive every second
+    /// and asks for a setting check at every first or second keep-alive (the server's ConfigList,
+    /// which the client takes over at login).
+    /// </summary>
+    public class LoginServer : IDisposable
+    {
+        public readonly int Port = Install.FreePort();
+        public readonly string DataDir = Path.Combine(Path.GetTempPath(), "dlpserver-data-" + Path.GetRandomFileName());
+        public readonly string StateTmp = Path.Combine(Path.GetTempPath(), "dlpserver-" + Path.GetRandomFileName());
+        private readonly List<string> calls = new List<string>();
+        private Process server;
+
+        public LoginServer()
+        {
+            copy(Path.Combine(ProgramRunner.OutDir, "DLPServerData"), DataDir);
+            File.AppendAllText(Path.Combine(DataDir, "config5", "ConfigList.ini"),
+                "CheckNetworkAliveInterval=1000\nPolicyCheckMinTimes=1\nPolicyCheckMaxTimes=2\n");
+            Directory.CreateDirectory(StateTmp);
+            Start();
+        }
+
+        private static void copy(string from, string to)
+        {
+            Directory.CreateDirectory(to);
+            foreach (string f in Directory.GetFiles(from))
+                File.Copy(f, Path.Combine(to, Path.GetFileName(f)));
+            foreach (string d in Directory.GetDirectories(from))
+                copy(d, Path.Combine(to, Path.GetFileName(d)));
+        }
+
+        public void Start()
+        {
+            ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + Path.Combine(ProgramRunner.OutDir, "DLPServer.exe") + "\" " + Port + " \"" + DataDir + "\"");
+            psi.UseShellExecute = false;
+            psi.RedirectStandardOutput = true;
+            psi.EnvironmentVariables["MONO_IOMAP"] = "all";
+            psi.EnvironmentVariables["TMPDIR"] = StateTmp;
+            Process p = Process.Start(psi);
+            p.StandardOutput.ReadLine(); // "DLPServer listening on ..."
+            new Thread(() =>
+            {
+                string line;
+                while ((line = p.StandardOutput.ReadLine()) != null)
+                    lock (calls) calls.Add(line);
+            }) { IsBackground = true }.Start();
+            server = p;
+        }
+
+        public void Stop()
+        {
+            if (!server.HasExited)
+            {
+                server.Kill();
+                server.WaitForExit();
+            }
+        }
+
+        public void Dispose()
+        {
+            Stop();
+        }
+
+        /// <summary>How often the server was called with the method since the test began.</summary>
+        public int Count(string method)
+        {
+            lock (calls)
+                return calls.FindAll(c => c == "[DLPServer] " + method || c.StartsWith("[DLPServer] " + method + "(")).Count;
+        }
+
+        /// <summary>1: by account (or NT domain), 2: by host ID.</summary>
+        public void SetLoginMethod(int method)
+        {
+            string file = Path.Combine(DataDir, "login.txt");
+            List<string> lines = new List<string>();
+            foreach (string line in File.ReadAllLines(file))
+                lines.Add(line.StartsWith("LoginMethod=") ? "LoginMethod=" + method : line);
+            File.WriteAllLines(file, lines.ToArray());
+        }
+
+        public string Users
+        {
+            get { return File.ReadAllText(Path.Combine(DataDir, "users.txt")); }
+        }
+
+        /// <summary>An account as user1's, of another name (an NT domain user named as the Windows user).</summary>
+        public void AddAccountLike(string name, string password)
+        {
+            foreach (string line in File.ReadAllLines(Path.Combine(DataDir, "users.txt")))
+            {
+                if (line.StartsWith("user1|"))
+                {
+                    string[] f = line.Split('|');
+                    f[0] = name;
+                    f[1] = password;
+                    File.AppendAllText(Path.Combine(DataDir, "users.txt"), String.Join("|", f) + "\n");
+                    return;
+                }
+            }
+        }
+
+        public void AddPolicy(string line)
+        {
+            File.AppendAllText(Path.Combine(DataDir, "policys.txt"), line + "\n");
+        }
+
+        public void PutConfig5(string name, string text)
+        {
+            File.WriteAllText(Path.Combine(DataDir, "config5", name), text);
+        }
+
+        /// <summary>Queues a server event for the next keep-alive of a signed-in client.</summary>
+        public void QueueEvent(int type, string message)
+        {
+            string dir = Path.Combine(StateTmp, "DLPServer-" + Port);
+            Directory.CreateDirectory(dir);
+            File.AppendAllText(Path.Combine(dir, "events.txt"), type + ";" + message + "\n");
+        }
+    }
+}
