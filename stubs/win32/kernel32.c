@@ -628,3 +628,41 @@ uint32_t GetDriveType(const char *lpRootPathName)
         return 1;
     return 3;
 }
+
+/* ---------- 027 LorviTo: the colours of its debug log, loading a library ---------- */
+
+#include <dlfcn.h>
+
+/* Explorer has no console: no text colours to set. */
+int32_t SetConsoleTextAttribute(void *hConsoleOutput, uint16_t wAttributes)
+{
+    return 0;
+}
+
+/* The library of a path (a Windows path: the drive letter dropped, '\' read as '/'), or NULL
+   when there is none there. */
+void *LoadLibraryW(const WCHAR *fileName)
+{
+    char *name = utf16_to_utf8(fileName);
+    char *path, *p;
+    void *h;
+    if (name == NULL)
+        return NULL;
+    p = (((name[0] | 0x20) >= 'a' && (name[0] | 0x20) <= 'z') && name[1] == ':') ? name + 2 : name;
+    path = unix_path(p);
+    h = dlopen(path, RTLD_NOW);
+    free(path);
+    free(name);
+    return h;
+}
+
+void *GetProcAddress(void *hModule, const char *procName)
+{
+    return (hModule == NULL || procName == NULL) ? NULL : dlsym(hModule, procName);
+}
+
+/* GetModuleHandle(NULL): the program itself. */
+void *GetModuleHandle(const char *moduleName)
+{
+    return moduleName == NULL ? dlopen(NULL, RTLD_NOW) : NULL;
+}
