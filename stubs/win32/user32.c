@@ -1004,3 +1004,13 @@ int32_t UpdateLayeredWindowIndirect(void *hwnd, UpdateLayeredWindowInfo *info)
 {
     return info == NULL ? 0 : layered_update(hwnd, info->pptDst, info->psize, info->hdcSrc, info->pptSrc);
 }
+
+/* 019 DSUI, login and session jobs: the server-event history window (DSLib FormFlashCtrl) asks
+   for the foreground window (answered by 003's section "the desktop's windows" above: the
+   display's foreground window, none without a display) and flashes its own taskbar button.
+   There is no taskbar: nothing flashes (FlashWindowEx answers "was not active", as for a window
+   that never flashed). */
+int32_t FlashWindowEx(void *pfwi)
+{
+    return 0;
+}

@@ -347,7 +347,7 @@ namespace DSAgent.Tests
         }
 
         [Fact]
-        public void IdleLogout_WarnsThenStartsDSMessageAndLogsOutOnDSUI()
+        public void IdleLogout_StartsDSMessageAndLogsOutOnDSUI()
         {
             using (JobServer server = new JobServer())
             using (AgentHost host = new AgentHost(server.Port))
