@@ -765,11 +765,27 @@ typedef struct OpenedEvent {
 static OpenedEvent *opened_events;
 static pthread_mutex_t events_lock = PTHREAD_MUTEX_INITIALIZER;
 
-typedef struct {
+typedef struct EventBridge {
     char *name;
     char *sem_name;
     sem_t *sem;
+    struct EventBridge *next;
 } EventBridge;
+
+/* The bridges running in this process: their names go when the process ends normally. */
+static EventBridge *bridges;
+
+static void bridge_remove(EventBridge *b)
+{
+    EventBridge **p;
+    pthread_mutex_lock(&events_lock);
+    for (p = &bridges; *p != NULL; p = &(*p)->next)
+        if (*p == b) {
+            *p = b->next;
+            break;
+        }
+    pthread_mutex_unlock(&events_lock);
+}
 
 /* The runtime does not wait for the bridge threads when the process ends. */
 static int32_t event_bridge_not_managed(void *thread)
@@ -812,6 +828,7 @@ static void *event_bridge(void *arg)
         }
     }
     thread_detach(thread);
+    bridge_remove(b);
     sem_close(b->sem);
     sem_unlink(b->sem_name);
     free(b->sem_name);
@@ -837,8 +854,14 @@ intptr_t CreateEvent(void *lpEventAttributes, int32_t bManualReset, int32_t bIni
         b->name = strdup(lpName);
         b->sem_name = strdup(sname);
         b->sem = sem;
+        pthread_mutex_lock(&events_lock);
+        b->next = bridges;
+        bridges = b;
+        pthread_mutex_unlock(&events_lock);
         if (pthread_create(&thread, NULL, event_bridge, b) == 0)
             pthread_detach(thread);
+        else
+            bridge_remove(b);
     }
     return h;
 }
@@ -1083,4 +1106,14 @@ int32_t CloseHandle(intptr_t hObject)
         free(m);
     }
     return 1;
+}
+
+/* When the process ends normally, the names of the events and mappings it made go with it. */
+__attribute__((destructor)) static void remove_names_at_exit(void)
+{
+    for (EventBridge *b = bridges; b != NULL; b = b->next)
+        sem_unlink(b->sem_name);
+    for (Mapping *m = mappings; m != NULL; m = m->next)
+        if (m->created)
+            shm_unlink(m->name);
 }
