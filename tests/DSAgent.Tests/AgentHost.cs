@@ -229,6 +229,18 @@ namespace DSAgent.Tests
         {
             try
             {
+                // Stopped as DSUI stops it, so the agent's named objects go with it; killed if that fails.
+                if (Agent != null && !Agent.HasExited)
+                {
+                    try
+                    {
+                        Remote().stopDSAgent();
+                    }
+                    catch (Exception)
+                    {
+                    }
+                    Agent.WaitForExit(5000);
+                }
                 if (Agent != null && !Agent.HasExited)
                 {
                     Agent.Kill();

@@ -529,7 +529,7 @@ class WindowApp {
         private readonly string prefix;
         private readonly IntPtr infoMapping, serverMapping;
         private readonly IntPtr info, server, context;
-        private readonly IntPtr clientEvent;
+        private readonly System.Threading.AutoResetEvent clientEvent;
         private readonly System.Threading.AutoResetEvent ack;
         private readonly IntPtr serverEvent;
 
@@ -557,7 +557,7 @@ class WindowApp {
             info = Map(infoMapping);
             server = Map(serverMapping);
             System.Runtime.InteropServices.Marshal.WriteInt32(info, 0, 1);
-            clientEvent = DSShared.com.lanmeno.dsclient.util.NativeMethods.CreateEvent(IntPtr.Zero, false, false, prefix + "_Event_Client");
+            clientEvent = Wrap(DSShared.com.lanmeno.dsclient.util.NativeMethods.CreateEvent(IntPtr.Zero, false, false, prefix + "_Event_Client"));
             ack = Wrap(DSShared.com.lanmeno.dsclient.util.NativeMethods.CreateEvent(IntPtr.Zero, false, false, prefix + "_Event_Server_Ack"));
 
             context = Map(OpenFileMapping(0xF001F, false, "__SharedMem_0_Context"));
@@ -590,6 +590,7 @@ class WindowApp {
             System.Runtime.InteropServices.Marshal.WriteInt32(info, 0, 2);
             DSShared.com.lanmeno.dsclient.util.NativeMethods.SetEvent(serverEvent);
             ack.Close();
+            clientEvent.Close();
             CloseHandle(infoMapping);
             CloseHandle(serverMapping);
         }
