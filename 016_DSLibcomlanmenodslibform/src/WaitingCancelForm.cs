@@ -164,7 +164,10 @@ namespace DSLib.com.lanmeno.dslib.form {
                         return;
                     showEvent.Set();
                 }
-                if (thisOwner != null) {
+                if (WaitingForm.RunsOwnLoop) {
+                    // As WaitingForm: Mono's ShowDialog would race the other threads' forms.
+                    Application.Run(this);
+                } else if (thisOwner != null) {
                     ShowDialog(thisOwner);
                 } else {
                     ShowDialog();

@@ -23,6 +23,15 @@ namespace DSLib.com.lanmeno.dslib.form {
     public Boolean isShown;
     public IWin32Window thisOwner;
 
+    /// <summary>
+    /// Under Mono the dialog's own thread runs it in a plain message loop: Mono's ShowDialog
+    /// disables every open form of every thread from the dialog's thread and, at close,
+    /// re-enables and repaints them there, racing their own threads in its X11 driver (the
+    /// "Collection was modified" of Hwnd.AddInvalidArea, native crashes). .NET's modal loop
+    /// touches only the windows of its own thread, which here hold just this dialog.
+    /// </summary>
+    internal static readonly bool RunsOwnLoop = Type.GetType("Mono.Runtime") != null;
+
     public WaitingForm(DSFormLib lib) {
       this.dsLib = lib;
       this.InitializeComponent();      
@@ -111,7 +120,9 @@ namespace DSLib.com.lanmeno.dslib.form {
           this.showEvent.Set();
         }
 
-        if (this.thisOwner == null) {
+        if (RunsOwnLoop) {
+          Application.Run(this);
+        } else if (this.thisOwner == null) {
           this.ShowDialog();
         } else {
           this.ShowDialog(thisOwner);
