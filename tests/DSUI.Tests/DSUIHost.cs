@@ -15,10 +15,9 @@ using DSUI.com.lanmeno.dsclient.ui.net;
 namespace DSUI.Tests
 {
     /// <summary>
-    /// DSUI started by its own Program.Main inside an AppDomain whose base is a copy of out/, so
-    /// its tray menu and windows can be looked at and clicked as a user would. Lives in that
-    /// AppDomain; every call goes to DSUI's UI thread. One DSUI a process: its start holds the
-    /// machine-wide DSUI mutex.
+    /// DSUI started by its own Program.Main in the process of DSUITestHost, whose base folder is a
+    /// copy of out/, so its tray menu and windows can be looked at and clicked as a user would.
+    /// Lives in that process, reached over remoting; every call goes to DSUI's UI thread.
     /// </summary>
     public class DSUIHost : MarshalByRefObject
     {

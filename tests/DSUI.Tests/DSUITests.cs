@@ -2,6 +2,8 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Runtime.Remoting.Channels;
+using System.Runtime.Remoting.Channels.Tcp;
 using System.Threading;
 using D_Interface;
 using DSClient.Tests;
@@ -10,33 +12,78 @@ using Xunit;
 namespace DSUI.Tests
 {
     /// <summary>
-    /// DSUI started in-process from a copy of out/ (see DSUIHost), as README starts it (from its
-    /// folder, here with a user folder of its own); one for all menu tests, with the
-    /// management-server stand-in on a copy of its data.
+    /// DSUI started by its own Program.Main from a copy of out/, as README starts it (from its
+    /// folder, here with a user folder of its own), in a process of its own (DSUITestHost) that
+    /// serves the DSUIHost driving it; one for all menu tests, with the management-server
+    /// stand-in on a copy of its data. A DSUI that ends its process fails the test that was
+    /// running; the next test gets a new one.
     /// </summary>
     public class DSUIFixture : IDisposable
     {
         public readonly LoginServer Server = new LoginServer();
         public readonly DSUIInstall Install;
-        public readonly DSUIHost Host;
-        private readonly AppDomain domain;
+        private Process process;
+        private DSUIHost host;
 
         public DSUIFixture()
         {
             Install = new DSUIInstall(Server.Port, "zh-TW", 3000);
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Install.Dir, "home"));
-            Directory.SetCurrentDirectory(Install.Dir);
-            AppDomainSetup setup = new AppDomainSetup();
-            setup.ApplicationBase = Install.Dir;
-            setup.ConfigurationFile = Path.Combine(Install.Dir, "DSUI.exe.config");
-            domain = AppDomain.CreateDomain("DSUI", null, setup);
-            Host = (DSUIHost)domain.CreateInstanceFromAndUnwrap(typeof(DSUIHost).Assembly.Location, typeof(DSUIHost).FullName);
-            Host.Start();
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DSUITestHost.exe"), Path.Combine(Install.Dir, "DSUITestHost.exe"));
+            File.Copy(Path.Combine(Install.Dir, "DSUI.exe.config"), Path.Combine(Install.Dir, "DSUITestHost.exe.config"));
+            ChannelServices.RegisterChannel(new TcpClientChannel("dsui-tests", null), false);
+            start();
+        }
+
+        private void start()
+        {
+            int port = DSClient.Tests.Install.FreePort();
+            ProcessStartInfo psi = new ProcessStartInfo("mono", "--debug DSUITestHost.exe \"" + typeof(DSUIHost).Assembly.Location + "\" " + typeof(DSUIHost).FullName + " " + port);
+            psi.UseShellExecute = false;
+            psi.WorkingDirectory = Install.Dir;
+            psi.RedirectStandardInput = true;
+            psi.RedirectStandardOutput = true;
+            psi.RedirectStandardError = true;
+            psi.EnvironmentVariables["MONO_IOMAP"] = "all";
+            psi.EnvironmentVariables["TMPDIR"] = Install.Tmp;
+            psi.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(Install.Dir, "home");
+            process = Process.Start(psi);
+            StreamWriter log = new StreamWriter(Path.Combine(Install.Dir, "dsui-host.log"), true) { AutoFlush = true };
+            process.ErrorDataReceived += (s, e) => { lock (log) log.WriteLine(e.Data); };
+            process.BeginErrorReadLine();
+            string ready = process.StandardOutput.ReadLine();
+            if (ready != "ready")
+                throw new Exception("DSUI's test host did not start: " + ready + " " + process.StandardOutput.ReadToEnd());
+            Process p = process;
+            new Thread(() =>
+            {
+                string line;
+                while ((line = p.StandardOutput.ReadLine()) != null)
+                    lock (log) log.WriteLine(line);
+            }) { IsBackground = true }.Start();
+            host = (DSUIHost)Activator.GetObject(typeof(DSUIHost), "tcp://127.0.0.1:" + port + "/DSUIHost");
+            host.Start();
+        }
+
+        /// <summary>The DSUI of the tests; a new one when the last one ended.</summary>
+        public DSUIHost Host
+        {
+            get
+            {
+                if (process.HasExited)
+                {
+                    foreach (int pid in Install.Agents().Keys)
+                        DSUIInstall.Stop(Process.GetProcessById(pid));
+                    start();
+                }
+                return host;
+            }
         }
 
         public void Dispose()
         {
-            // DSUI's threads and windows end with the test process.
+            DSUIInstall.Stop(process);
+            foreach (int pid in Install.Agents().Keys)
+                DSUIInstall.Stop(Process.GetProcessById(pid));
             Server.Dispose();
         }
     }
