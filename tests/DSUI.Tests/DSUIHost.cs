@@ -19,7 +19,7 @@ namespace DSUI.Tests
     /// copy of out/, so its tray menu and windows can be looked at and clicked as a user would.
     /// Lives in that process, reached over remoting; every call goes to DSUI's UI thread.
     /// </summary>
-    public class DSUIHost : MarshalByRefObject
+    public partial class DSUIHost : MarshalByRefObject
     {
         private Thread uiThread;
         public bool splashShown;
@@ -365,6 +365,210 @@ namespace DSUI.Tests
                     return b;
             }
             return null;
+        }
+
+        // ---- the work jobs' windows, reached by reflection
+
+        private static Form openForm(string type)
+        {
+            foreach (Form f in Application.OpenForms)
+            {
+                if (f.GetType().Name == type && f.Visible && !f.IsDisposed)
+                    return f;
+            }
+            return null;
+        }
+
+        public bool IsOpen(string type)
+        {
+            return OnUI(() => openForm(type) != null);
+        }
+
+        /// <summary>Waits until a window of the type is open (or, with open false, none is).</summary>
+        public bool WaitFor(string type, int ms, bool open = true)
+        {
+            Stopwatch sw = Stopwatch.StartNew();
+            while (sw.ElapsedMilliseconds < ms)
+            {
+                if (IsOpen(type) == open)
+                    return true;
+                Thread.Sleep(200);
+            }
+            return false;
+        }
+
+        private const BindingFlags All = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy;
+
+        /// <summary>The object at a path of fields and properties ("a.b.c") from a root.</summary>
+        private static object walk(object o, string path)
+        {
+            if (path.Length == 0)
+                return o;
+            foreach (string name in path.Split('.'))
+            {
+                Type t = o.GetType();
+                FieldInfo f = null;
+                PropertyInfo p = null;
+                for (Type c = t; c != null && f == null && p == null; c = c.BaseType)
+                {
+                    f = c.GetField(name, All | BindingFlags.DeclaredOnly);
+                    if (f == null)
+                        p = c.GetProperty(name, All | BindingFlags.DeclaredOnly);
+                }
+                if (f == null && p == null)
+                    throw new MissingMemberException(t.FullName, name);
+                o = f != null ? f.GetValue(o) : p.GetValue(o, null);
+                if (o == null)
+                    return null;
+            }
+            return o;
+        }
+
+        private static object root(string type)
+        {
+            if (type == "GUICtrl")
+                return GUICtrl.getInstance();
+            Form f = openForm(type);
+            if (f == null)
+                throw new InvalidOperationException("no open " + type);
+            return f;
+        }
+
+        private static string text(object o)
+        {
+            if (o == null)
+                return null;
+            if (o is System.Collections.IEnumerable && !(o is string))
+            {
+                List<string> l = new List<string>();
+                foreach (object e in (System.Collections.IEnumerable)o)
+                    l.Add(text(e));
+                return string.Join("\n", l.ToArray());
+            }
+            return o.ToString();
+        }
+
+        /// <summary>The value at a path from an open window of the type (or "GUICtrl"), as text; lists one item a line.</summary>
+        public string Get(string type, string path)
+        {
+            return OnUI(() => text(walk(root(type), path)));
+        }
+
+        /// <summary>Sets the field or property at the end of a path (text boxes' Text, check boxes' Checked...).</summary>
+        public void Set(string type, string path, string value)
+        {
+            OnUI(() =>
+            {
+                int dot = path.LastIndexOf('.');
+                object o = walk(root(type), dot < 0 ? "" : path.Substring(0, dot));
+                string name = path.Substring(dot + 1);
+                PropertyInfo p = o.GetType().GetProperty(name, All);
+                if (p != null)
+                    p.SetValue(o, Convert.ChangeType(value, p.PropertyType), null);
+                else
+                {
+                    FieldInfo f = o.GetType().GetField(name, All);
+                    f.SetValue(o, Convert.ChangeType(value, f.FieldType));
+                }
+                return 0;
+            });
+        }
+
+        /// <summary>
+        /// Calls the method at the end of a path ("fileSelectPanel1.addSelectFile", "OKJB.PerformClick")
+        /// from DSUI's message loop, as a user's action comes, without waiting for what it starts.
+        /// </summary>
+        public void Do(string type, string path, params object[] args)
+        {
+            OnUI(() =>
+            {
+                int dot = path.LastIndexOf('.');
+                object o = walk(root(type), dot < 0 ? "" : path.Substring(0, dot));
+                string name = path.Substring(dot + 1);
+                MethodInfo m = null;
+                foreach (MethodInfo c in o.GetType().GetMethods(All))
+                {
+                    if (c.Name == name && c.GetParameters().Length == args.Length)
+                        m = c;
+                }
+                if (m == null)
+                    throw new MissingMethodException(o.GetType().FullName, name);
+                System.Windows.Forms.Timer t = new System.Windows.Forms.Timer() { Interval = 1 };
+                t.Tick += delegate
+                {
+                    t.Stop();
+                    m.Invoke(o, args);
+                };
+                t.Start();
+                return 0;
+            });
+            Thread.Sleep(300);
+        }
+
+        private static object call(object o, string name, object[] args)
+        {
+            Type t = o as Type ?? o.GetType();
+            foreach (MethodInfo c in t.GetMethods(All))
+            {
+                if (c.Name != name || c.GetParameters().Length != args.Length)
+                    continue;
+                bool fits = true;
+                ParameterInfo[] ps = c.GetParameters();
+                for (int i = 0; i < args.Length && fits; i++)
+                    fits = args[i] == null ? !ps[i].ParameterType.IsValueType : ps[i].ParameterType.IsAssignableFrom(args[i].GetType());
+                if (fits)
+                    return c.Invoke(o is Type ? null : o, args);
+            }
+            throw new MissingMethodException(t.FullName, name);
+        }
+
+        /// <summary>Calls the method at the end of a path on DSUI's UI thread and waits; its result as text.</summary>
+        public string Call(string type, string path, params object[] args)
+        {
+            return OnUI(() =>
+            {
+                int dot = path.LastIndexOf('.');
+                object o = walk(root(type), dot < 0 ? "" : path.Substring(0, dot));
+                return text(call(o, path.Substring(dot + 1), args));
+            });
+        }
+
+        /// <summary>
+        /// For each item of the list at the path, its members ("fileInfo.Name", "getState()", ...)
+        /// joined by '|'.
+        /// </summary>
+        public string[] Items(string type, string path, params string[] members)
+        {
+            return OnUI(() =>
+            {
+                List<string> rows = new List<string>();
+                System.Collections.IEnumerable list = (System.Collections.IEnumerable)walk(root(type), path);
+                if (list == null)
+                    return rows.ToArray();
+                foreach (object item in list)
+                {
+                    List<string> cells = new List<string>();
+                    foreach (string m in members)
+                    {
+                        if (m.EndsWith("()"))
+                        {
+                            int dot = m.LastIndexOf('.');
+                            object o = walk(item, dot < 0 ? "" : m.Substring(0, dot));
+                            cells.Add(text(call(o, m.Substring(dot + 1, m.Length - dot - 3), new object[0])));
+                        }
+                        else
+                            cells.Add(text(walk(item, m)));
+                    }
+                    rows.Add(string.Join("|", cells.ToArray()));
+                }
+                return rows.ToArray();
+            });
+        }
+
+        /// <summary>A static method of a type of DSUI's assemblies ("MINOZA.FileFormat, MINOZA"), on the calling thread.</summary>
+        public string Static(string type, string method, params object[] args)
+        {
+            return text(call(Type.GetType(type, true), method, args));
         }
 
         // ---- the system config window

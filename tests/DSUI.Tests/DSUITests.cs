@@ -30,7 +30,11 @@ namespace DSUI.Tests
             Install = new DSUIInstall(Server.Port, "zh-TW", 3000);
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DSUITestHost.exe"), Path.Combine(Install.Dir, "DSUITestHost.exe"));
             File.Copy(Path.Combine(Install.Dir, "DSUI.exe.config"), Path.Combine(Install.Dir, "DSUITestHost.exe.config"));
-            ChannelServices.RegisterChannel(new TcpClientChannel("dsui-tests", null), false);
+            // A call to a DSUI whose process ended fails (after at most 5 minutes) instead of hanging.
+            System.Collections.Hashtable props = new System.Collections.Hashtable();
+            props["name"] = "dsui-tests";
+            props["timeout"] = 300000;
+            ChannelServices.RegisterChannel(new TcpClientChannel(props, null), false);
             start();
         }
 
@@ -48,6 +52,9 @@ namespace DSUI.Tests
             psi.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(Install.Dir, "home");
             process = Process.Start(psi);
             StreamWriter log = new StreamWriter(Path.Combine(Install.Dir, "dsui-host.log"), true) { AutoFlush = true };
+            Process exited = process;
+            process.EnableRaisingEvents = true;
+            process.Exited += delegate { lock (log) log.WriteLine("[DSUI's test host ended with " + exited.ExitCode + " at " + DateTime.Now.ToString("HH:mm:ss.fff") + "]"); };
             process.ErrorDataReceived += (s, e) => { lock (log) log.WriteLine(e.Data); };
             process.BeginErrorReadLine();
             string ready = process.StandardOutput.ReadLine();
@@ -81,9 +88,10 @@ namespace DSUI.Tests
 
         public void Dispose()
         {
-            DSUIInstall.Stop(process);
+            // The agents first: they hold DSUI's output, which the wait for DSUI's end reads to its end.
             foreach (int pid in Install.Agents().Keys)
                 DSUIInstall.Stop(Process.GetProcessById(pid));
+            DSUIInstall.Stop(process);
             Server.Dispose();
         }
     }

@@ -14,7 +14,7 @@ namespace DSUI.Tests
     /// and asks for a setting check at every first or second keep-alive (the server's ConfigList,
     /// which the client takes over at login).
     /// </summary>
-    public class LoginServer : IDisposable
+    public partial class LoginServer : IDisposable
     {
         public readonly int Port = Install.FreePort();
         public readonly string DataDir = Path.Combine(Path.GetTempPath(), "dlpserver-data-" + Path.GetRandomFileName());
@@ -118,6 +118,39 @@ namespace DSUI.Tests
         public void PutConfig5(string name, string text)
         {
             File.WriteAllText(Path.Combine(DataDir, "config5", name), text);
+        }
+
+        /// <summary>A file of the server's state folder ("logs/encryptfiles.txt", "requests.txt"); empty when missing.</summary>
+        public string State(string name)
+        {
+            string file = Path.Combine(StateTmp, "DLPServer-" + Port, name);
+            return File.Exists(file) ? File.ReadAllText(file) : "";
+        }
+
+        /// <summary>A servlet method called as the server's administrator pages would (AdminReview); its reply.</summary>
+        public string Post(string method, params string[] fields)
+        {
+            using (System.Net.WebClient client = new System.Net.WebClient())
+            {
+                System.Collections.Specialized.NameValueCollection form = new System.Collections.Specialized.NameValueCollection();
+                form["method"] = method;
+                for (int i = 0; i + 1 < fields.Length; i += 2)
+                    form[fields[i]] = fields[i + 1];
+                return System.Text.Encoding.UTF8.GetString(client.UploadValues("http://127.0.0.1:" + Port + "/DLP/servlet/SecurityFSSafeServlet", form));
+            }
+        }
+
+        /// <summary>Replaces the key's line of a data file ("update.txt", "smtp.txt"), or adds it.</summary>
+        public void SetData(string file, string key, string value)
+        {
+            string path = Path.Combine(DataDir, file);
+            List<string> lines = new List<string>(File.ReadAllLines(path));
+            int i = lines.FindIndex(l => l.StartsWith(key + "="));
+            if (i < 0)
+                lines.Add(key + "=" + value);
+            else
+                lines[i] = key + "=" + value;
+            File.WriteAllLines(path, lines.ToArray());
         }
 
         /// <summary>Queues a server event for the next keep-alive of a signed-in client.</summary>

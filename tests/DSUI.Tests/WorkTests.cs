@@ -1,0 +1,171 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using DSClient.Tests;
+using Xunit;
+
+namespace DSUI.Tests
+{
+    /// <summary>
+    /// A DSUI of its own (DSUIFixture), logged in by host ID once and kept logged in for the
+    /// work-job tests, whose jobs don't disturb each other.
+    /// </summary>
+    public class WorkFixture : DSUIFixture
+    {
+        /// <summary>The logged-in DSUI (logged in again when a new one had to be started).</summary>
+        public DSUIHost LoggedIn()
+        {
+            DSUIHost host = Host;
+            if (host.LoggedIn() == null)
+            {
+                Server.SetLoginMethod(2);
+                host.Click("loginMI");
+                DSUILoginTests.waitFor(() => host.LoggedIn() != null, 120000, "host login; dialogs: " + string.Join("; ", host.Dialogs()));
+            }
+            return host;
+        }
+
+        /// <summary>A folder of its own under the install for a test's files.</summary>
+        public string Folder(string name)
+        {
+            string dir = Path.Combine(Install.Dir, "work", name);
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+    }
+
+    [CollectionDefinition("DSUI work jobs")]
+    public class WorkCollection : ICollectionFixture<WorkFixture> { }
+
+    /// <summary>Issue 12's work jobs, each from its item of DSUI's tray menu once logged in.</summary>
+    [Collection("DSUI work jobs")]
+    public class DSUIWorkTests
+    {
+        private readonly WorkFixture dsui;
+        private readonly DSUIHost host;
+        private readonly LoginServer server;
+
+        public DSUIWorkTests(WorkFixture dsui)
+        {
+            this.dsui = dsui;
+            host = dsui.LoggedIn();
+            server = dsui.Server;
+        }
+
+        private static void waitFor(Func<bool> condition, int ms, string what)
+        {
+            DSUILoginTests.waitFor(condition, ms, what);
+        }
+
+        private string res(string key, params object[] args)
+        {
+            return string.Format(host.Res(key), args);
+        }
+
+        private bool secu(string file)
+        {
+            return host.Static("MINOZA.FileFormat, MINOZA", "IsSecuFileEx", file) == "True";
+        }
+
+        /// <summary>Plain files of the given texts in a folder of the test's own.</summary>
+        private string[] files(string folder, params string[] texts)
+        {
+            string dir = dsui.Folder(folder);
+            return texts.Select((t, i) => { string f = Path.Combine(dir, "f" + i + ".txt"); File.WriteAllText(f, t); return f; }).ToArray();
+        }
+
+        /// <summary>Files encrypted through DSUI's own MINOZA interface, as the encrypt job makes them.</summary>
+        private string[] encrypted(string folder, params string[] texts)
+        {
+            string[] f = files(folder, texts);
+            foreach (string file in f)
+                Assert.Equal("True", host.Call("GUICtrl", "minozaInterface.encryptFileEx", host.Get("GUICtrl", "netCtrl.sessionData.privateKey"), file, file, null));
+            return f;
+        }
+
+        // Job 1: two files chosen in the encrypt window become MINOZA files in place; the log of
+        // the action reaches the server.
+        [Fact]
+        public void EncryptMakesMinozaFilesAndLogsThem()
+        {
+            string[] f = files("encrypt", "plain a", "plain b");
+            host.Click("encryptDoMI");
+            Assert.True(host.WaitFor("EncryptForm", 30000));
+            host.Do("EncryptForm", "fileSelectPanel1.addSelectFile", (object)f);
+            waitFor(() => host.Get("EncryptForm", "encryptCtrl.encryptList.Count") == "2", 30000, "files listed");
+            host.Set("EncryptForm", "dstPathPanel1.sourceJC.Checked", "True");
+            host.Do("EncryptForm", "decryptJB.PerformClick");
+            Assert.Contains(host.Res("InfoMsg_EncryptForm_Msg8"), host.Answer("ConformMsgForm", null, true));
+            Assert.Contains(res("InfoMsg_EncryptCtrl_Msg7", 2, 0), host.Answer("InfoMsgForm", null, true));
+            Assert.True(secu(f[0]) && secu(f[1]));
+            waitFor(() => f.All(x => server.State("logs/encryptfiles.txt").Contains("|1|" + x + "|")), 30000, "LogEncryptFiles");
+            host.Do("EncryptForm", "closeJB.PerformClick");
+        }
+
+        // Job 2: an encrypted file of the user's write token is decrypted to a folder, identical
+        // to its plain text; one of another write token (another user's) is refused with the
+        // filter's message and stays encrypted.
+        [Fact]
+        public void DecryptRestoresTheUsersFileAndRefusesAnotherTokensFile()
+        {
+            string[] mine = encrypted("decrypt", "the user's text");
+            string other = Path.Combine(dsui.Folder("decrypt"), "other.txt");
+            File.WriteAllText(other, "another user's text");
+            int token = int.Parse(host.Call("GUICtrl", "minozaInterface.getUserWriteToken"));
+            Assert.Equal("True", host.Static("MINOZA.FileFormat, MINOZA", "EncryptFileEx", host.Get("GUICtrl", "netCtrl.sessionData.privateKey"), other, other, token + 1));
+            string dst = dsui.Folder("decrypt-out");
+
+            host.Click("decryptDoMI");
+            Assert.True(host.WaitFor("DecryptForm", 30000));
+            host.Do("DecryptForm", "fileSelectPanel1.addSelectFile", (object)new[] { mine[0], other });
+            waitFor(() => host.Get("DecryptForm", "decryptCtrl.decryptList.Count") == "2", 30000, "files listed");
+            string[] rows = host.Items("DecryptForm", "decryptCtrl.decryptList", "fileInfo.Name", "state", "getState()", "tooltip");
+            // The filter's state text and its tooltip naming the file's token and the user's.
+            Assert.Contains(rows, r => r.StartsWith("other.txt|-1|" + host.Res("Filter_Msg3") + "|" + res("FilterCtrl_Msg1", "", token + 1 - 1024)));
+            host.Set("DecryptForm", "dstPathPanel1.dstPathTA.Text", dst);
+            host.Do("DecryptForm", "decryptJB.PerformClick");
+            host.Answer("ConformMsgForm", null, true);
+            Assert.Contains(res("InfoMsg_DecryptCtrl_Msg7", 1, 1), host.Answer("InfoMsgForm", null, true));
+            Assert.Equal("the user's text", File.ReadAllText(Path.Combine(dst, "f0.txt")));
+            Assert.False(File.Exists(Path.Combine(dst, "other.txt")));
+            Assert.True(secu(other));
+            host.Do("DecryptForm", "closeJB.PerformClick");
+        }
+
+        // Job 3: a decryption request uploads the file and is listed by the query window; once the
+        // administrator approves it, the query shows it approved and decrypts it.
+        [Fact]
+        public void RequestDecryptIsListedApprovedAndDecrypted()
+        {
+            string[] f = encrypted("request-decrypt", "asked for");
+            host.Click("decryptRequestMI");
+            Assert.True(host.WaitFor("RequestDecryptForm", 30000));
+            waitFor(() => host.Get("RequestDecryptForm", "groupCB.DataSource") != null, 30000, "the groups");
+            host.Do("RequestDecryptForm", "fileSelectPanel1.addSelectFile", (object)f);
+            waitFor(() => host.Get("RequestDecryptForm", "decryptCtrl.requestList.Count") == "1", 30000, "file listed");
+            host.Set("RequestDecryptForm", "becauseTA.Text", "to send it out");
+            int uploads = server.Count("UploadFiles");
+            host.Do("RequestDecryptForm", "button1.PerformClick");
+            host.Answer("ConformMsgForm", null, true);
+            waitFor(() => !host.IsOpen("RequestDecryptForm"), 60000, "request sent");
+            string request = server.State("requests.txt").Split('\n').Single(l => l.Contains("|decrypt|user1|G1|"));
+            string task = request.Split('|')[0];
+
+            host.Click("decryptQueryMI");
+            Assert.True(host.WaitFor("QueryDecryptForm", 30000));
+            host.Do("QueryDecryptForm", "reloadJB.PerformClick");
+            waitFor(() => host.Items("QueryDecryptForm", "decryptCtrl.queryList", "taskID").Contains(task), 30000, "the request listed");
+            Assert.Equal("0\n1", server.Post("AdminReview", "task_id", task, "action", "approve"));
+            host.Do("QueryDecryptForm", "reloadJB.PerformClick");
+            waitFor(() => host.Items("QueryDecryptForm", "decryptCtrl.queryList", "taskID", "state").Contains(task + "|2"), 30000, "approved");
+            host.Do("QueryDecryptForm", "fileListView.SelectAll");
+            host.Do("QueryDecryptForm", "decryptJB.PerformClick");
+            Assert.Contains(res("InfoMsg_DecryptCtrl_Msg16", 1, 0), host.Answer("InfoMsgForm", null, true));
+            Assert.Equal("asked for", File.ReadAllText(f[0]));
+            host.Do("QueryDecryptForm", "Close");
+        }
+    }
+}
