@@ -29,7 +29,7 @@ namespace DSShared.com.lanmeno.dsclient.util
         }
 
         /// <summary>
-        /// The MD5 of the file as lower-case hex.
+        /// The MD5 of the file as upper-case hex.
         /// </summary>
         public String DSClib_GetFileMD5(String filename)
         {
