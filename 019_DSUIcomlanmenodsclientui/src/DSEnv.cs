@@ -48,7 +48,10 @@ namespace DSUI.com.lanmeno.dsclient.ui
             // value.
             if (Value_DSUserSid != null) return Value_DSUserSid;
 
-            Value_DSUserSid = WindowsIdentity.GetCurrent().User.Value;
+            try { Value_DSUserSid = WindowsIdentity.GetCurrent().User.Value; }
+            // Mono on Unix has no SIDs (User is not implemented; the token is the uid): the Unix
+            // user's SID in its S-1-22-1-<uid> form.
+            catch (NotImplementedException) { Value_DSUserSid = "S-1-22-1-" + WindowsIdentity.GetCurrent().Token; }
 
             return Value_DSUserSid;
         }

@@ -183,6 +183,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.alert
             // still holding alertLock.
             startAutoUnlock();
             fireAlertLockEvent(this, rule, alertLock);
+            email_notify();
 
             return false;
         }

@@ -28,6 +28,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.alert
             alertQueue.cleanQueue();
 
             fireAlertLockEvent(this, rule, alertLock);
+            email_notify();
 
             // When alert-and-block is on, return false and show no taskbar message; the alert is
             // already recorded, the queue cleared and listeners told.
