@@ -73,9 +73,36 @@ namespace DSUI.Tests
                 + ", splash seen " + splashShown + ", UI thread " + uiThread.ThreadState + ") " + startError);
         }
 
+        [System.Runtime.InteropServices.DllImport("libc")]
+        private static extern int getpid();
+
+        [System.Runtime.InteropServices.DllImport("libc")]
+        private static extern int kill(int pid, int sig);
+
+        /// <summary>Has Mono write every thread's stack to this process's output (dsui-host.log).</summary>
+        public void Dump()
+        {
+            kill(getpid(), 3);
+        }
+
+        /// <summary>How long a call waits for DSUI's UI thread before it fails.</summary>
+        public int UITimeout = 90000;
+
+        /// <summary>
+        /// Runs f on DSUI's UI thread. A UI thread that doesn't answer in time fails the call
+        /// (instead of the remoting call hanging) after Mono wrote every thread's stack (SIGQUIT)
+        /// to this process's output, which the fixture keeps in dsui-host.log.
+        /// </summary>
         private T OnUI<T>(Func<T> f)
         {
-            return (T)GUICtrl.getInstance().mainForm.Invoke(f);
+            Form1 form = GUICtrl.getInstance().mainForm;
+            IAsyncResult r = form.BeginInvoke(f);
+            if (!r.AsyncWaitHandle.WaitOne(UITimeout))
+            {
+                Dump();
+                throw new TimeoutException("DSUI's UI thread did not answer in " + UITimeout / 1000 + " s (thread stacks in dsui-host.log)");
+            }
+            return (T)form.EndInvoke(r);
         }
 
         private ToolStripMenuItem item(string name)

@@ -55,9 +55,18 @@ namespace DSUI.Tests
             server = dsui.Server;
         }
 
-        private static void waitFor(Func<bool> condition, int ms, string what)
+        /// <summary>Waits for the condition; when it doesn't come, DSUI's thread stacks go to dsui-host.log.</summary>
+        private void waitFor(Func<bool> condition, int ms, string what)
         {
-            DSUILoginTests.waitFor(condition, ms, what);
+            try
+            {
+                DSUILoginTests.waitFor(condition, ms, what);
+            }
+            catch (TimeoutException)
+            {
+                host.Dump();
+                throw new TimeoutException(what + "; dialogs: " + string.Join("; ", host.Dialogs()) + " (thread stacks in " + dsui.Install.Dir + "/dsui-host.log)");
+            }
         }
 
         private string res(string key, params object[] args)
@@ -68,6 +77,13 @@ namespace DSUI.Tests
         private bool secu(string file)
         {
             return host.Static("MINOZA.FileFormat, MINOZA", "IsSecuFileEx", file) == "True";
+        }
+
+        /// <summary>The hint a decryption with a success ends with (OK, without "don't show again").</summary>
+        private void afterDecryptHint()
+        {
+            string product = host.Call("GUICtrl", "getProductName");
+            Assert.Contains(res("InfoMsg_DecryptCtrl_Msg20", product, product), host.Answer("InfoMsgForm2", null, true));
         }
 
         /// <summary>Plain files of the given texts in a folder of the test's own.</summary>
@@ -125,10 +141,12 @@ namespace DSUI.Tests
             string[] rows = host.Items("DecryptForm", "decryptCtrl.decryptList", "fileInfo.Name", "state", "getState()", "tooltip");
             // The filter's state text and its tooltip naming the file's token and the user's.
             Assert.Contains(rows, r => r.StartsWith("other.txt|-1|" + host.Res("Filter_Msg3") + "|" + res("FilterCtrl_Msg1", "", token + 1 - 1024)));
+            host.Set("DecryptForm", "dstPathPanel1.isSelectDstJC.Checked", "True");
             host.Set("DecryptForm", "dstPathPanel1.dstPathTA.Text", dst);
             host.Do("DecryptForm", "decryptJB.PerformClick");
             host.Answer("ConformMsgForm", null, true);
             Assert.Contains(res("InfoMsg_DecryptCtrl_Msg7", 1, 1), host.Answer("InfoMsgForm", null, true));
+            afterDecryptHint();
             Assert.Equal("the user's text", File.ReadAllText(Path.Combine(dst, "f0.txt")));
             Assert.False(File.Exists(Path.Combine(dst, "other.txt")));
             Assert.True(secu(other));
@@ -163,7 +181,9 @@ namespace DSUI.Tests
             waitFor(() => host.Items("QueryDecryptForm", "decryptCtrl.queryList", "taskID", "state").Contains(task + "|2"), 30000, "approved");
             host.Do("QueryDecryptForm", "fileListView.SelectAll");
             host.Do("QueryDecryptForm", "decryptJB.PerformClick");
+            Assert.Contains(host.Res("InfoMsg_QueryDecryptForm_Msg4"), host.Answer("ConformMsgForm", null, true));
             Assert.Contains(res("InfoMsg_DecryptCtrl_Msg16", 1, 0), host.Answer("InfoMsgForm", null, true));
+            afterDecryptHint();
             Assert.Equal("asked for", File.ReadAllText(f[0]));
             host.Do("QueryDecryptForm", "Close");
         }

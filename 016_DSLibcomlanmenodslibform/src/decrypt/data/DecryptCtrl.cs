@@ -381,8 +381,10 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt.data
 		{
 			RequestDecryptForm requestForm = this.requestForm;
 			// The form is hidden while the request runs and shown again unless the request
-			// returned 0.
-			requestForm.Hide();
+			// returned 0. Hidden and shown on its own thread, as Windows does it for a window of
+			// another thread (Mono's X11 driver would wait on this thread for an unmap that only
+			// the form's thread receives).
+			requestForm.Invoke(new MethodInvoker(requestForm.Hide));
 			try
 			{
 				int num = decryptOwner.requestDecryptFiles(requestList, requestForm.groupID, requestForm.groupName, requestForm.startTimeLong, requestForm.becauseTA.Text, uploadID);
@@ -408,13 +410,13 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt.data
 						dsLib.showSystemMsgBox(msg2);
 					}
 				}
-				requestForm.Show();
+				requestForm.Invoke(new MethodInvoker(requestForm.Show));
 			}
 			catch (Exception ex)
 			{
 				string msg3 = string.Format(dsLib.getResString("ErrorMsg_Exception_Msg8"));
 				dsLib.showExceptionMsgBox(msg3, ex);
-				requestForm.Show();
+				requestForm.Invoke(new MethodInvoker(requestForm.Show));
 			}
 		}
 	}

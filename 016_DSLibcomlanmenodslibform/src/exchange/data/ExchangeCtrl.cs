@@ -367,7 +367,8 @@ namespace DSLib.com.lanmeno.dslib.form.exchange.data
         public void online_exchangeRequest_Do()
         {
             var reqForm = this.requestForm;
-            reqForm.Hide();
+            // On the form's own thread, as in the decryption request.
+            reqForm.Invoke( new System.Windows.Forms.MethodInvoker( reqForm.Hide ) );
             ExchangeLimitPanel_DataModel limit = requestForm.exchangeLimitPanel1.getInputData();
 
             string[] secuFileList = new string[limit.secuFileList.Count];
@@ -421,14 +422,14 @@ namespace DSLib.com.lanmeno.dslib.form.exchange.data
                             dsLib.showSystemMsgBox( msg );
                         }
                     }
-                    reqForm.Show();
+                    reqForm.Invoke( new System.Windows.Forms.MethodInvoker( reqForm.Show ) );
                 }
             }
             catch( Exception ex )
             {
                 string msg = string.Format( dsLib.getResString( "ErrorMsg_Exception_Msg8" ) );
                 dsLib.showExceptionMsgBox( msg, ex );
-                reqForm.Show();
+                reqForm.Invoke( new System.Windows.Forms.MethodInvoker( reqForm.Show ) );
             }
         }
 
