@@ -164,6 +164,7 @@ namespace DSUI.Tests
             File.WriteAllText(Path.Combine(cfg, "LogoutScript.do"), "CALL=/bin/sh=-c \"echo logout >> " + marks + "\"\n");
             File.WriteAllText(Path.Combine(cfg, "DSFixReg.reg"), "Windows Registry Editor Version 5.00\n\n[HKEY_CURRENT_USER\\Software\\DSUIWorkTests3]\n\"Fixed\"=\"at login\"\n");
             File.WriteAllText(Path.Combine(cfg, "RouteSetting.ini"), "(Text)\nLanmeno_RouteSetting_1.0\nnotepad.exe=10.1.2.3=127.0.0.1\n");
+            Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(@"Software\DSUIWorkTests3", false);
             Process deploy = startDeployService();
             try
             {
