@@ -433,6 +433,15 @@ namespace DSUI.Tests
                 return o;
             foreach (string name in path.Split('.'))
             {
+                int index;
+                if (o is System.Collections.IList && int.TryParse(name, out index))
+                {
+                    // "list.0": an item of a list
+                    o = ((System.Collections.IList)o)[index];
+                    if (o == null)
+                        return null;
+                    continue;
+                }
                 Type t = o.GetType();
                 FieldInfo f = null;
                 PropertyInfo p = null;
@@ -501,6 +510,23 @@ namespace DSUI.Tests
             });
         }
 
+        /// <summary>An argument of Do/Call taken from DSUI: the object at a path from the same window.</summary>
+        [Serializable]
+        public class At
+        {
+            public readonly string Path;
+
+            public At(string path)
+            {
+                Path = path;
+            }
+        }
+
+        private static object[] resolve(string type, object[] args)
+        {
+            return Array.ConvertAll(args, a => a is At ? walk(root(type), ((At)a).Path) : a);
+        }
+
         /// <summary>
         /// Calls the method at the end of a path ("fileSelectPanel1.addSelectFile", "OKJB.PerformClick")
         /// from DSUI's message loop, as a user's action comes, without waiting for what it starts.
@@ -512,6 +538,7 @@ namespace DSUI.Tests
                 int dot = path.LastIndexOf('.');
                 object o = walk(root(type), dot < 0 ? "" : path.Substring(0, dot));
                 string name = path.Substring(dot + 1);
+                args = resolve(type, args);
                 MethodInfo m = null;
                 foreach (MethodInfo c in o.GetType().GetMethods(All))
                 {
@@ -556,7 +583,7 @@ namespace DSUI.Tests
             {
                 int dot = path.LastIndexOf('.');
                 object o = walk(root(type), dot < 0 ? "" : path.Substring(0, dot));
-                return text(call(o, path.Substring(dot + 1), args));
+                return text(call(o, path.Substring(dot + 1), resolve(type, args)));
             });
         }
 
@@ -596,6 +623,14 @@ namespace DSUI.Tests
         public string Static(string type, string method, params object[] args)
         {
             return text(call(Type.GetType(type, true), method, args));
+        }
+
+        /// <summary>Members ("MaxOpenTimes", "ACL"...) of the custom payload of a MINOZA file's header (a free-view file's limits).</summary>
+        public string[] Payload(string file, params string[] members)
+        {
+            object format = Type.GetType("MINOZA.FileFormat, MINOZA", true).GetField("Default").GetValue(null);
+            object payload = call(format, "GetCustomPayload", new object[] { file });
+            return Array.ConvertAll(members, m => text(walk(payload, m)));
         }
 
         // ---- the system config window

@@ -187,5 +187,54 @@ namespace DSUI.Tests
             Assert.Equal("asked for", File.ReadAllText(f[0]));
             host.Do("QueryDecryptForm", "Close");
         }
+
+        // Job 4: EveryOne (the organisation tree's own node) chosen in the authorize window with
+        // its print box ticked: the file's header then holds the user's first role and EveryOne
+        // with that right, read back through MINOZA; the action is logged to the server.
+        [Fact]
+        public void AuthorizeWritesTheChosenRolesAndRightsIntoTheHeader()
+        {
+            string[] f = encrypted("authorize", "to share");
+            const string panel = "authorizeAdvanceInfoPanel1.";
+            host.Click("authroizeDoMI");
+            Assert.True(host.WaitFor("AuthorizeAdvanceForm", 30000));
+            host.Do("AuthorizeAdvanceForm", "addSelectFile", (object)f);
+            waitFor(() => host.Get("AuthorizeAdvanceForm", "authorizeCtrl.authorizeList.Count") == "1", 30000, "file listed");
+            host.Do("AuthorizeAdvanceForm", panel + "OnOrgTreeViewDoubleClick", new DSUIHost.At(panel + "rolePanel1.orgTreeView.Nodes.0"));
+            host.Do("AuthorizeAdvanceForm", panel + "acl_p_Col.AspectPutter.Invoke", new DSUIHost.At(panel + "authorizeDM.authorizeList.0"), true);
+            Assert.Equal(new[] { "EveryOne|1|512" }, host.Items("AuthorizeAdvanceForm", panel + "authorizeDM.authorizeList", "name", "roleID", "acl"));
+            host.Do("AuthorizeAdvanceForm", "okJB.PerformClick");
+            Assert.Contains(host.Res("AuthorizeForm_Msg5"), host.Answer("ConformMsgForm", null, true));
+            Assert.Contains(res("AuthorizeForm_Msg12", 1, 0), host.Answer("InfoMsgForm", null, true));
+            string firstRole = host.Get("GUICtrl", "netCtrl.sessionData.roleTokenList.0");
+            Assert.Equal(firstRole + "\n1", host.Call("GUICtrl", "minozaInterface.getFileRoleList", f[0]));
+            Assert.Equal("0\n" + (int.MinValue | 512), host.Call("GUICtrl", "minozaInterface.getFileAclList", f[0]));
+            waitFor(() => server.State("logs/setfileroletoken.txt").Contains(f[0]), 30000, "LogSetFileRoleToken");
+            host.Do("AuthorizeAdvanceForm", "cancelJB.PerformClick");
+        }
+
+        // Job 5: a free-view copy made in the exchange window with an open count and a password:
+        // its header holds those limits and the rights without print; the action is logged.
+        [Fact]
+        public void ExchangeMakesAFreeViewFileWithTheFormsLimits()
+        {
+            string[] f = encrypted("exchange", "for a partner");
+            string dst = dsui.Folder("exchange-out");
+            host.Click("exchangeDoMI");
+            Assert.True(host.WaitFor("ExchangeForm", 30000));
+            host.Do("ExchangeForm", "fileSelectPanel1.addSelectFile", (object)f);
+            waitFor(() => host.Get("ExchangeForm", "exchangeCtrl.exchangeList.Count") == "1", 30000, "file listed");
+            host.Set("ExchangeForm", "exchangeLimitPanel1.isOpenTimesCB.Checked", "True");
+            host.Set("ExchangeForm", "exchangeLimitPanel1.openTimesNum.Value", "3");
+            host.Set("ExchangeForm", "exchangeLimitPanel1.isSetPassword.Checked", "True");
+            host.Set("ExchangeForm", "exchangeLimitPanel1.setPasswordTA.Text", "open sesame");
+            host.Set("ExchangeForm", "dstPathPanel21.dstPathTA.Text", dst);
+            host.Do("ExchangeForm", "okJB.PerformClick");
+            Assert.Contains(host.Res("InfoMsg_ExchangeForm_Msg10"), host.Answer("ConformMsgForm", null, true));
+            Assert.Contains(res("InfoMsg_ExchangeCtrl_Msg3", 1, 0), host.Answer("InfoMsgForm", null, true));
+            Assert.Equal(new[] { "3", "True", "True", "4096" }, host.Payload(Path.Combine(dst, "f0.txt"), "MaxOpenTimes", "CheckOpenCount", "CheckOpenPasswd", "ACL"));
+            waitFor(() => server.State("logs/freeviewer.txt").Contains(f[0]), 30000, "LogFreeViewer");
+            host.Do("ExchangeForm", "cancelJB.PerformClick");
+        }
     }
 }
