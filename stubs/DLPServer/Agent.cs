@@ -63,9 +63,7 @@ namespace DLPServer
             lines.Add("False;False");                        // auto sync licence; config
             lines.Add("1");                                  // licence type: node lock
             lines.Add(IdleTimeOut());                        // idle time-out (ms)
-            lines.Add("0");                                  // alert rules: decrypt, delete, copy
-            lines.Add("0");
-            lines.Add("0");
+            lines.AddRange(AlertRules());                    // alert rules: decrypt, delete, copy (WorkC.cs)
 
             string dir = Path.Combine(stateDir, "methodfiles");
             Directory.CreateDirectory(dir);
