@@ -121,3 +121,39 @@ uint32_t DragQueryFileW(const void *hDrop, uint32_t iFile, WCHAR *lpszFile, uint
         index++;
     }
 }
+
+/* 019 DSUI (exchange mode's build client ID): ShellExecuteW opens a file or folder with its
+   program on Windows; there is no desktop shell here, so nothing is opened: the result is the
+   shell's success (above 32) for an existing path and SE_ERR_FNF (2) for a missing one. */
+#include <sys/stat.h>
+
+intptr_t ShellExecuteW(void *hwnd, const WCHAR *lpOperation, const WCHAR *lpFile, const WCHAR *lpParameters, const WCHAR *lpDirectory, int32_t nShowCmd)
+{
+    char path[4096];
+    size_t o = 0;
+    (void)hwnd; (void)lpOperation; (void)lpParameters; (void)lpDirectory; (void)nShowCmd;
+    if (lpFile == NULL)
+        return 2;
+    for (size_t i = 0; lpFile[i] != 0 && o + 4 < sizeof(path); i++)
+    {
+        unsigned c = lpFile[i];
+        if (c == '\\')
+            c = '/';
+        if (c < 0x80)
+            path[o++] = (char)c;
+        else if (c < 0x800)
+        {
+            path[o++] = (char)(0xC0 | (c >> 6));
+            path[o++] = (char)(0x80 | (c & 0x3F));
+        }
+        else
+        {
+            path[o++] = (char)(0xE0 | (c >> 12));
+            path[o++] = (char)(0x80 | ((c >> 6) & 0x3F));
+            path[o++] = (char)(0x80 | (c & 0x3F));
+        }
+    }
+    path[o] = 0;
+    struct stat st;
+    return stat(path, &st) == 0 ? 42 : 2;
+}
