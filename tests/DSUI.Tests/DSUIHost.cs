@@ -371,6 +371,38 @@ namespace DSUI.Tests
             return null;
         }
 
+        /// <summary>
+        /// Waits for an open window whose type name contains the text and that has an accept
+        /// button (Mono's folder browser...), presses that button; false when none came.
+        /// </summary>
+        public bool Accept(string type)
+        {
+            Stopwatch sw = Stopwatch.StartNew();
+            while (sw.ElapsedMilliseconds < 30000)
+            {
+                bool done = OnUI(() =>
+                {
+                    foreach (Form f in Application.OpenForms)
+                    {
+                        if (!f.Visible || !f.GetType().Name.Contains(type) || f.AcceptButton == null)
+                            continue;
+                        System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer() { Interval = 1 };
+                        timer.Tick += delegate { timer.Stop(); f.AcceptButton.PerformClick(); };
+                        timer.Start();
+                        return true;
+                    }
+                    return false;
+                });
+                if (done)
+                {
+                    Thread.Sleep(500);
+                    return true;
+                }
+                Thread.Sleep(200);
+            }
+            return false;
+        }
+
         private static void collect(Control c, List<TextBox> boxes)
         {
             foreach (Control child in c.Controls)

@@ -110,6 +110,26 @@ namespace DSUI.Tests
             }
         }
 
+        /// <summary>Sets one flag (0-based, users.txt's order: CanLogout;CanFreeViewer;...) of an account's user setting.</summary>
+        public void SetUserFlag(string account, int flag, bool on)
+        {
+            string file = Path.Combine(DataDir, "users.txt");
+            List<string> lines = new List<string>();
+            foreach (string line in File.ReadAllLines(file))
+            {
+                string[] f = line.Split('|');
+                if (f[0] == account && f.Length > 3)
+                {
+                    int comma = f[3].IndexOf(',');
+                    string[] flags = f[3].Substring(0, comma).Split(';');
+                    flags[flag] = on ? "1" : "0";
+                    f[3] = string.Join(";", flags) + f[3].Substring(comma);
+                }
+                lines.Add(string.Join("|", f));
+            }
+            File.WriteAllLines(file, lines.ToArray());
+        }
+
         public void AddPolicy(string line)
         {
             File.AppendAllText(Path.Combine(DataDir, "policys.txt"), line + "\n");

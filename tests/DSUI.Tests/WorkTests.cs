@@ -236,5 +236,165 @@ namespace DSUI.Tests
             waitFor(() => server.State("logs/freeviewer.txt").Contains(f[0]), 30000, "LogFreeViewer");
             host.Do("ExchangeForm", "cancelJB.PerformClick");
         }
+
+        // Job 5: once the server takes the user's free-viewer right away (the setting change
+        // shows the request items), a free-viewer request is uploaded and listed by the query
+        // window; after the administrator approves it, the query makes the free-view copy.
+        [Fact]
+        public void RequestExchangeIsListedApprovedAndMade()
+        {
+            string[] f = encrypted("request-exchange", "asked to share");
+            string dst = dsui.Folder("request-exchange-out");
+            server.SetUserFlag("user1", 1, false);
+            try
+            {
+                waitFor(() => host.Shown("exchangeWorkMI") && !host.Shown("exchangeDoMI"), 60000, "the request items");
+                host.Click("exchangeRequestMI");
+                Assert.True(host.WaitFor("RequestExchangeForm", 30000));
+                waitFor(() => host.Get("RequestExchangeForm", "groupCB.DataSource") != null, 30000, "the groups");
+                host.Do("RequestExchangeForm", "fileSelectPanel1.addSelectFile", (object)f);
+                waitFor(() => host.Get("RequestExchangeForm", "exchangeCtrl.requestList.Count") == "1", 30000, "file listed");
+                host.Set("RequestExchangeForm", "becauseTA.Text", "for a partner");
+                host.Do("RequestExchangeForm", "okJB.PerformClick");
+                Assert.Contains(host.Res("InfoMsg_RequestExchangeForm_Msg3"), host.Answer("ConformMsgForm", null, true));
+                waitFor(() => !host.IsOpen("RequestExchangeForm"), 60000, "request sent");
+                string task = server.State("requests.txt").Split('\n').Single(l => l.Contains("|freeviewer|user1|G1|")).Split('|')[0];
+
+                host.Click("exchangeQueryMI");
+                Assert.True(host.WaitFor("QueryExchangeForm", 30000));
+                waitFor(() => host.Items("QueryExchangeForm", "exchangeCtrl.queryList", "taskID").Contains(task), 30000, "the request listed");
+                Assert.Equal("0\n1", server.Post("AdminReview", "task_id", task, "action", "approve"));
+                host.Do("QueryExchangeForm", "reloadJB.PerformClick");
+                waitFor(() => host.Items("QueryExchangeForm", "exchangeCtrl.queryList", "taskID", "state").Contains(task + "|3"), 30000, "approved");
+                host.Do("QueryExchangeForm", "fileListView.SelectAll");
+                host.Set("QueryExchangeForm", "browseDirDialog.SelectedPath", dst);
+                host.Do("QueryExchangeForm", "decryptJB.PerformClick");
+                Assert.True(host.Accept("Folder"), "folder dialog; dialogs: " + string.Join("; ", host.Dialogs()));
+                Assert.Contains(res("InfoMsg_ExchangeCtrl_Msg16", 1, 0), host.Answer("InfoMsgForm", null, true));
+                Assert.Equal("True", host.Static("MINOZA.FVTool, MINOZA", "IsFreeViewFile", Path.Combine(dst, "f0.txt")));
+                host.Do("QueryExchangeForm", "Close");
+            }
+            finally
+            {
+                server.SetUserFlag("user1", 1, true);
+                waitFor(() => host.Shown("exchangeDoMI"), 60000, "the exchange item back");
+            }
+        }
+    }
+
+    /// <summary>
+    /// A logged-in DSUI whose server supports vaults (ConfigList IsSupportVault=1) with a vault
+    /// folder of the install's own (.config/VaultList.ini, read by the agent at its start), for
+    /// the out-of-vault jobs; a DSUI of its own so that the other work jobs run without a vault.
+    /// </summary>
+    public class VaultFixture : WorkFixture
+    {
+        public readonly string Vault;
+
+        public VaultFixture()
+        {
+            Vault = Folder("vault");
+            File.AppendAllText(Path.Combine(Server.DataDir, "config5", "ConfigList.ini"), "IsSupportVault=1\n");
+            File.WriteAllText(Path.Combine(Install.Dir, ".config", "VaultList.ini"), "(Text)\r\nLanmeno_VaultList_1.0\r\n" + Vault + "\r\n");
+        }
+    }
+
+    [CollectionDefinition("DSUI vault jobs")]
+    public class VaultCollection : ICollectionFixture<VaultFixture> { }
+
+    [Collection("DSUI vault jobs")]
+    public class DSUIVaultTests
+    {
+        private readonly VaultFixture dsui;
+        private readonly DSUIHost host;
+        private readonly LoginServer server;
+
+        public DSUIVaultTests(VaultFixture dsui)
+        {
+            this.dsui = dsui;
+            host = dsui.LoggedIn();
+            server = dsui.Server;
+        }
+
+        /// <summary>Takes the vault's file out through the out-of-vault window of the menu item into dst.</summary>
+        private void takeOut(string item, string file, string dst)
+        {
+            host.Click(item);
+            Assert.True(host.WaitFor("OutOfVaultForm", 30000));
+            host.Do("OutOfVaultForm", "fileSelectPanel1.addSelectFile", (object)new[] { file });
+            DSUILoginTests.waitFor(() => host.Get("OutOfVaultForm", "outofVaultCtrl.outofList.Count") == "1", 30000, "file listed");
+            host.Set("OutOfVaultForm", "dstPathPanel21.dstPathTA.Text", dst);
+            host.Do("OutOfVaultForm", "decryptJB.PerformClick");
+            Assert.NotNull(host.Answer("ConformMsgForm", null, true));
+            Assert.Contains(string.Format(host.Res("InfoMsg_OutOfVaultCtrl_Msg7"), 1, 0), host.Answer("InfoMsgForm", null, true));
+            host.Do("OutOfVaultForm", "closeJB.PerformClick");
+        }
+
+        // Job 6: a file of the vault taken out encrypted becomes a MINOZA file outside the vault,
+        // taken out plain it is copied as it is; both are logged (LogOutOfVault).
+        [Fact]
+        public void OutOfVaultEncryptsOrCopiesTheVaultsFileOut()
+        {
+            string file = Path.Combine(dsui.Vault, "kept.txt");
+            File.WriteAllText(file, "kept in the vault");
+            string encrypted = dsui.Folder("out-encrypted"), plain = dsui.Folder("out-plain");
+            takeOut("outofVaultMI", file, encrypted);
+            Assert.Equal("True", host.Static("MINOZA.FileFormat, MINOZA", "IsSecuFileEx", Path.Combine(encrypted, "kept.txt")));
+            takeOut("outofVaultDecryptMI", file, plain);
+            Assert.Equal("kept in the vault", File.ReadAllText(Path.Combine(plain, "kept.txt")));
+            DSUILoginTests.waitFor(() => server.State("logs/outofvault.txt").Split('\n').Count(l => l.Contains(file)) == 2, 30000, "LogOutOfVault");
+        }
+    }
+
+    /// <summary>DSUI in exchange mode (UI_Mode=1), logged in at its start, for building a client ID.</summary>
+    public class ExchangeModeFixture : DSUIFixture
+    {
+        public ExchangeModeFixture() : base("UI_Mode=1", true)
+        {
+        }
+    }
+
+    [CollectionDefinition("DSUI exchange mode")]
+    public class ExchangeModeCollection : ICollectionFixture<ExchangeModeFixture> { }
+
+    [Collection("DSUI exchange mode")]
+    public class DSUIExchangeModeTests
+    {
+        private readonly ExchangeModeFixture dsui;
+        private readonly DSUIHost host;
+
+        public DSUIExchangeModeTests(ExchangeModeFixture dsui)
+        {
+            this.dsui = dsui;
+            host = dsui.Host;
+        }
+
+        /// <summary>Builds a client ID file through the menu item, saved as file in its save dialog.</summary>
+        private void build(string file)
+        {
+            host.Click("buildClientIDMI");
+            host.Set("GUICtrl", "mainForm.buildClientIDDialog.fileNameComboBox.Text", file);
+            Assert.True(host.Accept("DialogForm"), "save dialog; dialogs: " + string.Join("; ", host.Dialogs()));
+        }
+
+        // Job 6: build client ID. Without the free viewer's machine ID the generator makes no file
+        // and DSUI says so; with it, the chosen .key file holds that ID (the key the exchange
+        // window reads for a client-bound free-view file).
+        [Fact]
+        public void BuildClientIDWritesTheMachinesKeyFile()
+        {
+            DSUILoginTests.waitFor(() => host.LoggedIn() != null && host.Shown("buildClientIDMI"), 60000, "exchange mode; dialogs: " + string.Join("; ", host.Dialogs()));
+            string dir = Path.Combine(dsui.Install.Dir, "work", "clientid");
+            Directory.CreateDirectory(dir);
+            string none = Path.Combine(dir, "none.key"), key = Path.Combine(dir, "vm.key");
+            build(none);
+            Assert.Contains(string.Format(host.Res("InfoMsg_CurrentMC_Msg8"), none), host.Answer("InfoMsgForm", null, true));
+            Assert.False(File.Exists(none));
+
+            host.Static("Microsoft.Win32.Registry, mscorlib", "SetValue", "HKEY_LOCAL_MACHINE\\SOFTWARE\\BelroVio", "FreeViewerMID", "0123456789ABCDEF");
+            build(key);
+            DSUILoginTests.waitFor(() => File.Exists(key), 30000, "the key file");
+            Assert.Equal("0123456789ABCDEF", host.Call("GUICtrl", "modeCtrl.exchangeCtrl.getKeyFromHostKeyFile", key));
+        }
     }
 }
