@@ -372,8 +372,8 @@ namespace DSUI.Tests
         }
 
         /// <summary>
-        /// Waits for an open window whose type name contains the text and that has an accept
-        /// button (Mono's folder browser...), presses that button; false when none came.
+        /// Waits for an open window whose type name contains the text (Mono's file and folder
+        /// dialogs: "DialogForm"), presses its accept (or OK) button; false when none came.
         /// </summary>
         public bool Accept(string type)
         {
@@ -384,10 +384,13 @@ namespace DSUI.Tests
                 {
                     foreach (Form f in Application.OpenForms)
                     {
-                        if (!f.Visible || !f.GetType().Name.Contains(type) || f.AcceptButton == null)
+                        if (!f.Visible || !f.GetType().Name.Contains(type))
+                            continue;
+                        IButtonControl accept = f.AcceptButton ?? okButton(f);
+                        if (accept == null)
                             continue;
                         System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer() { Interval = 1 };
-                        timer.Tick += delegate { timer.Stop(); f.AcceptButton.PerformClick(); };
+                        timer.Tick += delegate { timer.Stop(); accept.PerformClick(); };
                         timer.Start();
                         return true;
                     }
@@ -401,6 +404,20 @@ namespace DSUI.Tests
                 Thread.Sleep(200);
             }
             return false;
+        }
+
+        private static Button okButton(Control c)
+        {
+            foreach (Control child in c.Controls)
+            {
+                Button b = child as Button;
+                if (b != null && (b.DialogResult == DialogResult.OK || b.Text.Replace("&", "") == "OK"))
+                    return b;
+                b = okButton(child);
+                if (b != null)
+                    return b;
+            }
+            return null;
         }
 
         private static void collect(Control c, List<TextBox> boxes)

@@ -18,7 +18,7 @@ namespace DSUI.Tests
         public readonly int UIRemotePort = FreePort();
         public readonly int ServerPort;
 
-        public DSUIInstall(int serverPort, string language = "zh-TW", int showLogoTime = 500, string uiRemotePort = null, bool autoLogin = false, string uiSetting = null)
+        public DSUIInstall(int serverPort, string language = "zh-TW", int showLogoTime = 500, string uiRemotePort = null, bool autoLogin = false)
             : base(serverPort)
         {
             ServerPort = serverPort;
@@ -27,7 +27,7 @@ namespace DSUI.Tests
             AddSetting("[DSSetting]\nUIRemotePort=" + (uiRemotePort ?? "" + UIRemotePort) + "\nRemotePort=" + FreePort()
                 + "\nAgentPort=" + FreePort() + "\nShowLogoTime=" + showLogoTime);
             AddSetting("[Deploy]\nDeployPort=" + FreePort());
-            AddSetting("[UISetting]\nAutoLogin=" + (autoLogin ? 1 : 0) + "\nDefaultLanguage=" + language + (uiSetting == null ? "" : "\n" + uiSetting));
+            AddSetting("[UISetting]\nAutoLogin=" + (autoLogin ? 1 : 0) + "\nDefaultLanguage=" + language);
         }
 
         public string Setting(string section, string key)

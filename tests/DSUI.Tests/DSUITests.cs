@@ -25,14 +25,9 @@ namespace DSUI.Tests
         private Process process;
         private DSUIHost host;
 
-        public DSUIFixture() : this(null, false)
+        public DSUIFixture()
         {
-        }
-
-        /// <summary>A DSUI whose DSSetting.ini has the given lines added to [UISetting] ("UI_Mode=1\nAutoLogin=1").</summary>
-        protected DSUIFixture(string uiSetting, bool autoLogin)
-        {
-            Install = new DSUIInstall(Server.Port, "zh-TW", 3000, null, autoLogin, uiSetting);
+            Install = new DSUIInstall(Server.Port, "zh-TW", 3000);
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DSUITestHost.exe"), Path.Combine(Install.Dir, "DSUITestHost.exe"));
             File.Copy(Path.Combine(Install.Dir, "DSUI.exe.config"), Path.Combine(Install.Dir, "DSUITestHost.exe.config"));
             // A call to a DSUI whose process ended fails (after at most 5 minutes) instead of hanging.
@@ -56,8 +51,6 @@ namespace DSUI.Tests
             psi.EnvironmentVariables["MONO_IOMAP"] = "all";
             psi.EnvironmentVariables["TMPDIR"] = Install.Tmp;
             psi.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(Install.Dir, "home");
-            // The machine's registry (HKLM) of this DSUI and the programs it starts is the install's own.
-            psi.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(Install.Dir, "registry");
             process = Process.Start(psi);
             StreamWriter log = new StreamWriter(Path.Combine(Install.Dir, "dsui-host.log"), true) { AutoFlush = true };
             Process exited = process;

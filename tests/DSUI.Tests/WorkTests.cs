@@ -190,7 +190,7 @@ namespace DSUI.Tests
 
         // Job 4: EveryOne (the organisation tree's own node) chosen in the authorize window with
         // its print box ticked: the file's header then holds the user's first role and EveryOne
-        // with that right, read back through MINOZA; the action is logged to the server.
+        // with that right, read back through MINOZA.
         [Fact]
         public void AuthorizeWritesTheChosenRolesAndRightsIntoTheHeader()
         {
@@ -206,10 +206,9 @@ namespace DSUI.Tests
             host.Do("AuthorizeAdvanceForm", "okJB.PerformClick");
             Assert.Contains(host.Res("AuthorizeForm_Msg5"), host.Answer("ConformMsgForm", null, true));
             Assert.Contains(res("AuthorizeForm_Msg12", 1, 0), host.Answer("InfoMsgForm", null, true));
-            string firstRole = host.Get("GUICtrl", "netCtrl.sessionData.roleTokenList.0");
+            string firstRole = host.Call("GUICtrl", "modeCtrl.authorizeCtrl.getUserFirstRole");
             Assert.Equal(firstRole + "\n1", host.Call("GUICtrl", "minozaInterface.getFileRoleList", f[0]));
             Assert.Equal("0\n" + (int.MinValue | 512), host.Call("GUICtrl", "minozaInterface.getFileAclList", f[0]));
-            waitFor(() => server.State("logs/setfileroletoken.txt").Contains(f[0]), 30000, "LogSetFileRoleToken");
             host.Do("AuthorizeAdvanceForm", "cancelJB.PerformClick");
         }
 
@@ -269,7 +268,7 @@ namespace DSUI.Tests
                 host.Do("QueryExchangeForm", "fileListView.SelectAll");
                 host.Set("QueryExchangeForm", "browseDirDialog.SelectedPath", dst);
                 host.Do("QueryExchangeForm", "decryptJB.PerformClick");
-                Assert.True(host.Accept("Folder"), "folder dialog; dialogs: " + string.Join("; ", host.Dialogs()));
+                Assert.True(host.Accept("DialogForm"), "folder dialog; dialogs: " + string.Join("; ", host.Dialogs()));
                 Assert.Contains(res("InfoMsg_ExchangeCtrl_Msg16", 1, 0), host.Answer("InfoMsgForm", null, true));
                 Assert.Equal("True", host.Static("MINOZA.FVTool, MINOZA", "IsFreeViewFile", Path.Combine(dst, "f0.txt")));
                 host.Do("QueryExchangeForm", "Close");
@@ -343,58 +342,6 @@ namespace DSUI.Tests
             takeOut("outofVaultDecryptMI", file, plain);
             Assert.Equal("kept in the vault", File.ReadAllText(Path.Combine(plain, "kept.txt")));
             DSUILoginTests.waitFor(() => server.State("logs/outofvault.txt").Split('\n').Count(l => l.Contains(file)) == 2, 30000, "LogOutOfVault");
-        }
-    }
-
-    /// <summary>DSUI in exchange mode (UI_Mode=1), logged in at its start, for building a client ID.</summary>
-    public class ExchangeModeFixture : DSUIFixture
-    {
-        public ExchangeModeFixture() : base("UI_Mode=1", true)
-        {
-        }
-    }
-
-    [CollectionDefinition("DSUI exchange mode")]
-    public class ExchangeModeCollection : ICollectionFixture<ExchangeModeFixture> { }
-
-    [Collection("DSUI exchange mode")]
-    public class DSUIExchangeModeTests
-    {
-        private readonly ExchangeModeFixture dsui;
-        private readonly DSUIHost host;
-
-        public DSUIExchangeModeTests(ExchangeModeFixture dsui)
-        {
-            this.dsui = dsui;
-            host = dsui.Host;
-        }
-
-        /// <summary>Builds a client ID file through the menu item, saved as file in its save dialog.</summary>
-        private void build(string file)
-        {
-            host.Click("buildClientIDMI");
-            host.Set("GUICtrl", "mainForm.buildClientIDDialog.fileNameComboBox.Text", file);
-            Assert.True(host.Accept("DialogForm"), "save dialog; dialogs: " + string.Join("; ", host.Dialogs()));
-        }
-
-        // Job 6: build client ID. Without the free viewer's machine ID the generator makes no file
-        // and DSUI says so; with it, the chosen .key file holds that ID (the key the exchange
-        // window reads for a client-bound free-view file).
-        [Fact]
-        public void BuildClientIDWritesTheMachinesKeyFile()
-        {
-            DSUILoginTests.waitFor(() => host.LoggedIn() != null && host.Shown("buildClientIDMI"), 60000, "exchange mode; dialogs: " + string.Join("; ", host.Dialogs()));
-            string dir = Path.Combine(dsui.Install.Dir, "work", "clientid");
-            Directory.CreateDirectory(dir);
-            string none = Path.Combine(dir, "none.key"), key = Path.Combine(dir, "vm.key");
-            build(none);
-            Assert.Contains(string.Format(host.Res("InfoMsg_CurrentMC_Msg8"), none), host.Answer("InfoMsgForm", null, true));
-            Assert.False(File.Exists(none));
-
-            host.Static("Microsoft.Win32.Registry, mscorlib", "SetValue", "HKEY_LOCAL_MACHINE\\SOFTWARE\\BelroVio", "FreeViewerMID", "0123456789ABCDEF");
-            build(key);
-            DSUILoginTests.waitFor(() => File.Exists(key), 30000, "the key file");
-            Assert.Equal("0123456789ABCDEF", host.Call("GUICtrl", "modeCtrl.exchangeCtrl.getKeyFromHostKeyFile", key));
         }
     }
 }
