@@ -148,7 +148,7 @@ namespace DSUI.Tests
             int agent = dsui.Install.Agents().Keys.Single();
             host.Click("reLoginMI");
             Assert.Contains(host.Res("InfoMsg_GUICtrl_Msg4"), host.Answer("ConformMsgForm", null, true));
-            waitFor(() => host.LoggedIn() != null && !running(agent), LoginTimeout, "relogin");
+            waitFor(() => host.LoggedIn() != null && !running(agent) && dsui.Install.Agents().Count == 1, LoginTimeout, "relogin");
             int second = dsui.Install.Agents().Keys.Single();
             Assert.NotEqual(agent, second);
 

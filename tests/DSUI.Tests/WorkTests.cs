@@ -185,6 +185,8 @@ namespace DSUI.Tests
             Assert.Contains(res("InfoMsg_DecryptCtrl_Msg16", 1, 0), host.Answer("InfoMsgForm", null, true));
             afterDecryptHint();
             Assert.Equal("asked for", File.ReadAllText(f[0]));
+            // closed without its question, as the form's own Close() does (Do by name may pick Form.Close)
+            host.Set("QueryDecryptForm", "isConfirmClose", "False");
             host.Do("QueryDecryptForm", "Close");
         }
 
@@ -271,6 +273,8 @@ namespace DSUI.Tests
                 Assert.True(host.Accept("DialogForm"), "folder dialog; dialogs: " + string.Join("; ", host.Dialogs()));
                 Assert.Contains(res("InfoMsg_ExchangeCtrl_Msg16", 1, 0), host.Answer("InfoMsgForm", null, true));
                 Assert.Equal("True", host.Static("MINOZA.FVTool, MINOZA", "IsFreeViewFile", Path.Combine(dst, "f0.txt")));
+                // closed without its question, as the form's own Close() does (Do by name may pick Form.Close)
+                host.Set("QueryExchangeForm", "isConfirmClose", "False");
                 host.Do("QueryExchangeForm", "Close");
             }
             finally
