@@ -371,6 +371,55 @@ namespace DSUI.Tests
             return null;
         }
 
+        /// <summary>
+        /// Waits for an open window whose type name contains the text (Mono's file and folder
+        /// dialogs: "DialogForm"), presses its accept (or OK) button; false when none came.
+        /// </summary>
+        public bool Accept(string type)
+        {
+            Stopwatch sw = Stopwatch.StartNew();
+            while (sw.ElapsedMilliseconds < 30000)
+            {
+                bool done = OnUI(() =>
+                {
+                    foreach (Form f in Application.OpenForms)
+                    {
+                        if (!f.Visible || !f.GetType().Name.Contains(type))
+                            continue;
+                        IButtonControl accept = f.AcceptButton ?? okButton(f);
+                        if (accept == null)
+                            continue;
+                        System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer() { Interval = 1 };
+                        timer.Tick += delegate { timer.Stop(); accept.PerformClick(); };
+                        timer.Start();
+                        return true;
+                    }
+                    return false;
+                });
+                if (done)
+                {
+                    Thread.Sleep(500);
+                    return true;
+                }
+                Thread.Sleep(200);
+            }
+            return false;
+        }
+
+        private static Button okButton(Control c)
+        {
+            foreach (Control child in c.Controls)
+            {
+                Button b = child as Button;
+                if (b != null && (b.DialogResult == DialogResult.OK || b.Text.Replace("&", "") == "OK"))
+                    return b;
+                b = okButton(child);
+                if (b != null)
+                    return b;
+            }
+            return null;
+        }
+
         private static void collect(Control c, List<TextBox> boxes)
         {
             foreach (Control child in c.Controls)

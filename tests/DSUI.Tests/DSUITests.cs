@@ -34,7 +34,8 @@ namespace DSUI.Tests
             System.Collections.Hashtable props = new System.Collections.Hashtable();
             props["name"] = "dsui-tests";
             props["timeout"] = 300000;
-            ChannelServices.RegisterChannel(new TcpClientChannel(props, null), false);
+            if (ChannelServices.GetChannel("dsui-tests") == null)
+                ChannelServices.RegisterChannel(new TcpClientChannel(props, null), false);
             start();
         }
 
