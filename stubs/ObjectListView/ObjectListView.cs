@@ -20,6 +20,9 @@ namespace BrightIdeasSoftware
     public class ObjectListView : ListView, ISupportInitialize
     {
         private readonly List<object> objects = new List<object>();
+        // The collection handed to SetObjects: the list keeps it and BuildList reads it again, so a
+        // caller that refills that collection and rebuilds sees its new rows (as ObjectListView does).
+        private IEnumerable source;
         private readonly Dictionary<object, OLVListItem> itemOfModel = new Dictionary<object, OLVListItem>(new ReferenceComparer());
         private SortOrder lastSortOrder = SortOrder.Ascending;
         private bool showGroups = true;
@@ -279,6 +282,7 @@ namespace BrightIdeasSoftware
         {
             if (InvokeIfNeeded(() => SetObjects(collection)))
                 return;
+            source = collection;
             objects.Clear();
             if (collection != null)
                 objects.AddRange(collection.Cast<object>());
@@ -320,6 +324,11 @@ namespace BrightIdeasSoftware
         {
             if (InvokeIfNeeded(() => BuildList(shouldPreserveState)))
                 return;
+            if (source != null)
+            {
+                objects.Clear();
+                objects.AddRange(source.Cast<object>());
+            }
             RebuildColumns();
             IList previousSelection = shouldPreserveState ? SelectedObjects : new ArrayList();
             OLVListItem previousTop = shouldPreserveState ? GetTopItem() : null;
