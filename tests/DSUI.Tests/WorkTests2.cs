@@ -111,18 +111,39 @@ namespace DSUI.Tests
             host.Do("QueryJobListForm", "Close");
         }
 
-        // Job 9: the working-directory window writes the chosen folders to IncludeList.ini; the
-        // folders that exist go to AvailableList.ini, a missing one doesn't; the agent is told
-        // and loads the list (seen with its folder monitor's flag set, as its troubleshooting
-        // command sets it).
+        /// <summary>Logs in again (the tray's Log In Again) with the UI mode the server hands user1.</summary>
+        private void reloginInMode(int serverMode, string uiMode)
+        {
+            // The account's change reaches the session first, through the agent's setting check:
+            // the mode takes the server's UI mode (OnlineMC.syncServerSettingAfterLogin); the
+            // login again (once that is done) shows that mode's menu.
+            string change = host.SettingChange();
+            server.SetUIMode("user1", serverMode);
+            waitFor(() => host.SettingChange() != change && host.Get("GUICtrl", "modeCtrl.uiMode").EndsWith(uiMode), 60000, "setting change to " + uiMode);
+            Thread.Sleep(3000); // the rest of that setting change (policies, the agent told)
+            string mode = host.Call("GUICtrl", "modeCtrl.GetHashCode");
+            int agent = dsui.Install.Agents().Keys.Single();
+            host.Click("reLoginMI");
+            host.Answer("ConformMsgForm", null, true);
+            waitFor(() => host.LoggedIn() != null && host.Call("GUICtrl", "modeCtrl.GetHashCode") != mode && !DSUILoginTests.running(agent)
+                && dsui.Install.Agents().Count == 1 && host.Get("GUICtrl", "modeCtrl.uiMode").EndsWith(uiMode), 120000, "relogin in " + uiMode);
+            Thread.Sleep(3000); // the login's last steps (server events, log sync) after the logged-in menu
+        }
+
+        // Job 9: in the UI mode that has it (Advance, 3, handed by the server), the working
+        // directory window writes the chosen folders to IncludeList.ini; the folders that exist go
+        // to AvailableList.ini, a missing one doesn't; the agent is told and loads the list (seen
+        // with its folder monitor's flag set, as its troubleshooting command sets it).
         [Fact]
         public void WorkingDirectoryWritesTheListsAndTellsTheAgent()
         {
             string dir = dsui.Folder("workdir");
             string missing = Path.Combine(dsui.Folder("workdir-none"), "gone");
-            host.AgentCommand("monitor Enable true");
+            reloginInMode(3, "UIMode_Advance");
             try
             {
+                Assert.True(host.Shown("workDirMI"));
+                host.AgentCommand("monitor Enable true");
                 host.Click("workDirMI");
                 Assert.True(host.WaitFor("IncludeListForm", 30000));
                 host.Call("IncludeListForm", "includeListCtrl.addToIncludeList", dir);
@@ -131,18 +152,20 @@ namespace DSUI.Tests
                 Assert.True(host.WaitFor("IncludeListForm", 10000, false));
                 Assert.Equal(new[] { dir, missing }, File.ReadAllLines(host.UserSettingPath("IncludeList.ini")));
                 string available = host.UserSettingPath("AvailableList.ini");
-                waitFor(() => File.Exists(available) && File.ReadAllLines(available).Contains(dir) && !File.ReadAllLines(available).Contains(missing), 30000, "AvailableList.ini");
+                waitFor(() => File.Exists(available) && File.ReadAllLines(available).Contains(dir) && !File.ReadAllLines(available).Contains(missing), 60000, "AvailableList.ini");
                 string dump = Path.Combine(dsui.Folder("workdir-dump"), "dump.txt");
                 waitFor(() =>
                 {
                     File.Delete(dump);
                     host.AgentCommand("dump " + dump);
+                    Thread.Sleep(500);
                     return File.Exists(dump) && File.ReadAllText(dump).Contains("Local      " + dir);
                 }, 30000, "the agent's folder list");
             }
             finally
             {
                 host.AgentCommand("monitor Enable false");
+                reloginInMode(1, "UIMode_Full");
             }
         }
 

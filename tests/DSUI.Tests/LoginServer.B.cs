@@ -1,0 +1,24 @@
+using System;
+using System.IO;
+using System.Linq;
+
+namespace DSUI.Tests
+{
+    /// <summary>Helper B's additions (issue 12, jobs 7, 8, 9, 11).</summary>
+    public partial class LoginServer
+    {
+        /// <summary>The UI mode the server hands the account at its next login (users.txt, last field).</summary>
+        public void SetUIMode(string account, int mode)
+        {
+            string file = Path.Combine(DataDir, "users.txt");
+            File.WriteAllLines(file, File.ReadAllLines(file).Select(l =>
+            {
+                string[] f = l.Split('|');
+                if (f.Length != 6 || f[0] != account)
+                    return l;
+                f[5] = "" + mode;
+                return string.Join("|", f);
+            }).ToArray());
+        }
+    }
+}
