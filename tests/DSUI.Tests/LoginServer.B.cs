@@ -7,6 +7,30 @@ namespace DSUI.Tests
     /// <summary>Helper B's additions (issue 12, jobs 7, 8, 9, 11).</summary>
     public partial class LoginServer
     {
+        /// <summary>A group of the server (groups.txt: id|name|members|reviewers) while the returned object lives.</summary>
+        public IDisposable AddGroup(string line)
+        {
+            string file = Path.Combine(DataDir, "groups.txt");
+            string[] before = File.ReadAllLines(file);
+            File.AppendAllText(file, line + "\n");
+            return new Restore(() => File.WriteAllLines(file, before));
+        }
+
+        private class Restore : IDisposable
+        {
+            private readonly Action action;
+
+            public Restore(Action action)
+            {
+                this.action = action;
+            }
+
+            public void Dispose()
+            {
+                action();
+            }
+        }
+
         /// <summary>The UI mode the server hands the account at its next login (users.txt, last field).</summary>
         public void SetUIMode(string account, int mode)
         {

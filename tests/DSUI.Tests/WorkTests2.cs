@@ -83,32 +83,36 @@ namespace DSUI.Tests
         [Fact]
         public void JobListShowsWaitingRequestsAndReviewsThem()
         {
-            string info = host.ClientInfo();
-            string[] tasks = new[] { "job8-a.txt", "job8-b.txt" }.Select(name =>
+            // A group of its own for this test, so that its requests are the only ones of their group.
+            using (server.AddGroup("G8|Reviewers|user1|user1"))
             {
-                string json = "{\"mDemandDate\":0,\"mReason\":\"for review\",\"mStartGroup\":{\"mGroupID\":\"G1\",\"mGroupName\":\"Sales\"},"
-                    + "\"mRequestFileInfos\":[{\"mFilename\":\"C:\\\\" + name + "\",\"mFileMD5\":\"00\",\"mLength\":1}]}";
-                Assert.Equal("0\n0", server.Post("RequestDecryption", "client_info", info, "decryption_form_json", json));
-                return server.State("requests.txt").Split('\n').Single(l => l.EndsWith("|" + "C:\\" + name)).Split('|')[0];
-            }).ToArray();
+                string info = host.ClientInfo();
+                string[] tasks = new[] { "job8-a.txt", "job8-b.txt" }.Select(name =>
+                {
+                    string json = "{\"mDemandDate\":0,\"mReason\":\"for review\",\"mStartGroup\":{\"mGroupID\":\"G8\",\"mGroupName\":\"Reviewers\"},"
+                        + "\"mRequestFileInfos\":[{\"mFilename\":\"C:\\\\" + name + "\",\"mFileMD5\":\"00\",\"mLength\":1}]}";
+                    Assert.Equal("0\n0", server.Post("RequestDecryption", "client_info", info, "decryption_form_json", json));
+                    return server.State("requests.txt").Split('\n').Single(l => l.EndsWith("|" + "C:\\" + name)).Split('|')[0];
+                }).ToArray();
 
-            host.Click("jobListMI");
-            Assert.True(host.WaitFor("QueryJobListForm", 30000));
-            waitFor(() => tasks.All(t => host.Items("QueryJobListForm", "fileListView.Objects", "m_TaskID").Contains(t)), 30000, "the requests listed");
-            int reviews = server.Count("ReviewMultiForms");
-            foreach (var review in new[] { new { task = tasks[0], button = "decryptJB", ask = "InfoMsg_QueryJobListForm_Msg3", state = "2" },
-                new { task = tasks[1], button = "cleanJB", ask = "InfoMsg_QueryJobListForm_Msg4", state = "3" } })
-            {
-                host.SelectRows("QueryJobListForm", "fileListView", "m_TaskID", review.task);
-                host.Do("QueryJobListForm", review.button + ".PerformClick");
-                Assert.Contains(host.Res(review.ask), host.Answer("ConformMsgForm", null, true));
-                Assert.Contains(host.Res("InfoMsg_ReviewCtrl_Msg3"), host.Answer("InfoMsgForm", null, true));
-                Assert.Contains(review.task + "|decrypt|user1|G1|", server.State("requests.txt").Split('\n').Single(l => l.StartsWith(review.task + "|")));
-                Assert.Equal(review.state + "|user1", string.Join("|", server.State("requests.txt").Split('\n').Single(l => l.StartsWith(review.task + "|")).Split('|').Skip(5).Take(2)));
+                host.Click("jobListMI");
+                Assert.True(host.WaitFor("QueryJobListForm", 30000));
+                waitFor(() => tasks.All(t => host.Items("QueryJobListForm", "fileListView.Objects", "m_TaskID").Contains(t)), 30000, "the requests listed");
+                int reviews = server.Count("ReviewMultiForms");
+                foreach (var review in new[] { new { task = tasks[0], button = "decryptJB", ask = "InfoMsg_QueryJobListForm_Msg3", state = "2" },
+                    new { task = tasks[1], button = "cleanJB", ask = "InfoMsg_QueryJobListForm_Msg4", state = "3" } })
+                {
+                    host.SelectRows("QueryJobListForm", "fileListView", "m_TaskID", review.task);
+                    host.Do("QueryJobListForm", review.button + ".PerformClick");
+                    Assert.Contains(host.Res(review.ask), host.Answer("ConformMsgForm", null, true));
+                    Assert.Contains(host.Res("InfoMsg_ReviewCtrl_Msg3"), host.Answer("InfoMsgForm", null, true));
+                    Assert.Contains(review.task + "|decrypt|user1|G8|", server.State("requests.txt").Split('\n').Single(l => l.StartsWith(review.task + "|")));
+                    Assert.Equal(review.state + "|user1", string.Join("|", server.State("requests.txt").Split('\n').Single(l => l.StartsWith(review.task + "|")).Split('|').Skip(5).Take(2)));
+                }
+                Assert.Equal(reviews + 2, server.Count("ReviewMultiForms"));
+                waitFor(() => !host.Items("QueryJobListForm", "fileListView.Objects", "m_TaskID").Intersect(tasks).Any(), 30000, "the reviewed requests leave the list");
+                host.Do("QueryJobListForm", "Close");
             }
-            Assert.Equal(reviews + 2, server.Count("ReviewMultiForms"));
-            waitFor(() => !host.Items("QueryJobListForm", "fileListView.Objects", "m_TaskID").Intersect(tasks).Any(), 30000, "the reviewed requests leave the list");
-            host.Do("QueryJobListForm", "Close");
         }
 
         /// <summary>Logs in again (the tray's Log In Again) with the UI mode the server hands user1.</summary>
