@@ -95,23 +95,34 @@ namespace DSUI.Tests
                     return server.State("requests.txt").Split('\n').Single(l => l.EndsWith("|" + "C:\\" + name)).Split('|')[0];
                 }).ToArray();
 
-                host.Click("jobListMI");
-                Assert.True(host.WaitFor("QueryJobListForm", 30000));
-                waitFor(() => tasks.All(t => host.Items("QueryJobListForm", "fileListView.Objects", "m_TaskID").Contains(t)), 30000, "the requests listed");
-                int reviews = server.Count("ReviewMultiForms");
-                foreach (var review in new[] { new { task = tasks[0], button = "decryptJB", ask = "InfoMsg_QueryJobListForm_Msg3", state = "2" },
-                    new { task = tasks[1], button = "cleanJB", ask = "InfoMsg_QueryJobListForm_Msg4", state = "3" } })
+                try
                 {
-                    host.SelectRows("QueryJobListForm", "fileListView", "m_TaskID", review.task);
-                    host.Do("QueryJobListForm", review.button + ".PerformClick");
-                    Assert.Contains(host.Res(review.ask), host.Answer("ConformMsgForm", null, true));
-                    Assert.Contains(host.Res("InfoMsg_ReviewCtrl_Msg3"), host.Answer("InfoMsgForm", null, true));
-                    Assert.Contains(review.task + "|decrypt|user1|G8|", server.State("requests.txt").Split('\n').Single(l => l.StartsWith(review.task + "|")));
-                    Assert.Equal(review.state + "|user1", string.Join("|", server.State("requests.txt").Split('\n').Single(l => l.StartsWith(review.task + "|")).Split('|').Skip(5).Take(2)));
+                    host.Click("jobListMI");
+                    Assert.True(host.WaitFor("QueryJobListForm", 30000));
+                    waitFor(() => tasks.All(t => host.Items("QueryJobListForm", "fileListView.Objects", "m_TaskID").Contains(t)), 30000, "the requests listed");
+                    int reviews = server.Count("ReviewMultiForms");
+                    foreach (var review in new[] { new { task = tasks[0], button = "decryptJB", ask = "InfoMsg_QueryJobListForm_Msg3", state = "2" },
+                        new { task = tasks[1], button = "cleanJB", ask = "InfoMsg_QueryJobListForm_Msg4", state = "3" } })
+                    {
+                        host.SelectRows("QueryJobListForm", "fileListView", "m_TaskID", review.task);
+                        host.Do("QueryJobListForm", review.button + ".PerformClick");
+                        Assert.Contains(host.Res(review.ask), host.Answer("ConformMsgForm", null, true));
+                        Assert.Contains(host.Res("InfoMsg_ReviewCtrl_Msg3"), host.Answer("InfoMsgForm", null, true));
+                        Assert.Contains(review.task + "|decrypt|user1|G8|", server.State("requests.txt").Split('\n').Single(l => l.StartsWith(review.task + "|")));
+                        Assert.Equal(review.state + "|user1", string.Join("|", server.State("requests.txt").Split('\n').Single(l => l.StartsWith(review.task + "|")).Split('|').Skip(5).Take(2)));
+                    }
+                    Assert.Equal(reviews + 2, server.Count("ReviewMultiForms"));
+                    waitFor(() => !host.Items("QueryJobListForm", "fileListView.Objects", "m_TaskID").Intersect(tasks).Any(), 30000, "the reviewed requests leave the list");
+                    host.Do("QueryJobListForm", "Close");
                 }
-                Assert.Equal(reviews + 2, server.Count("ReviewMultiForms"));
-                waitFor(() => !host.Items("QueryJobListForm", "fileListView.Objects", "m_TaskID").Intersect(tasks).Any(), 30000, "the reviewed requests leave the list");
-                host.Do("QueryJobListForm", "Close");
+                finally
+                {
+                    // The requester's side is done with them (as its query window acks a file), so no
+                    // other job's query lists them.
+                    foreach (string t in tasks)
+                        server.Post("FireDecryptFileAck", "client_info", info, "fileitem_id",
+                            server.State("requests.txt").Split('\n').Single(l => l.StartsWith(t + "|")).Split('|')[4], "ack_type", "5");
+                }
             }
         }
 
