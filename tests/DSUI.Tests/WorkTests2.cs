@@ -126,23 +126,18 @@ namespace DSUI.Tests
             }
         }
 
-        /// <summary>Logs in again (the tray's Log In Again) with the UI mode the server hands user1.</summary>
-        private void reloginInMode(int serverMode, string uiMode)
+        /// <summary>
+        /// The UI mode the server hands user1, taken by the session at its next setting check (the
+        /// agent's keep-alive): OnlineMC.syncServerSettingAfterLogin makes the mode's UI mode the
+        /// server's, tells the agent, and applies that UI mode's menu (its working-directory item).
+        /// </summary>
+        private void serverUIMode(int serverMode, string uiMode, bool workDirShown)
         {
-            // The account's change reaches the session first, through the agent's setting check:
-            // the mode takes the server's UI mode (OnlineMC.syncServerSettingAfterLogin); the
-            // login again (once that is done) shows that mode's menu.
             string change = host.SettingChange();
             server.SetUIMode("user1", serverMode);
-            waitFor(() => host.SettingChange() != change && host.Get("GUICtrl", "modeCtrl.uiMode").EndsWith(uiMode), 60000, "setting change to " + uiMode);
-            Thread.Sleep(3000); // the rest of that setting change (policies, the agent told)
-            string mode = host.Call("GUICtrl", "modeCtrl.GetHashCode");
-            int agent = dsui.Install.Agents().Keys.Single();
-            host.Click("reLoginMI");
-            host.Answer("ConformMsgForm", null, true);
-            waitFor(() => host.LoggedIn() != null && host.Call("GUICtrl", "modeCtrl.GetHashCode") != mode && !DSUILoginTests.running(agent)
-                && dsui.Install.Agents().Count == 1 && host.Get("GUICtrl", "modeCtrl.uiMode").EndsWith(uiMode), 120000, "relogin in " + uiMode);
-            Thread.Sleep(3000); // the login's last steps (server events, log sync) after the logged-in menu
+            waitFor(() => host.SettingChange() != change && host.Get("GUICtrl", "modeCtrl.uiMode").EndsWith(uiMode)
+                && host.Shown("workDirMI") == workDirShown, 60000, "setting change to " + uiMode);
+            Thread.Sleep(2000); // the rest of that setting change
         }
 
         // Job 9: in the UI mode that has it (Advance, 3, handed by the server), the working
@@ -154,10 +149,9 @@ namespace DSUI.Tests
         {
             string dir = dsui.Folder("workdir");
             string missing = Path.Combine(dsui.Folder("workdir-none"), "gone");
-            reloginInMode(3, "UIMode_Advance");
+            serverUIMode(3, "UIMode_Advance", true);
             try
             {
-                Assert.True(host.Shown("workDirMI"));
                 host.AgentCommand("monitor Enable true");
                 host.Click("workDirMI");
                 Assert.True(host.WaitFor("IncludeListForm", 30000));
@@ -180,7 +174,7 @@ namespace DSUI.Tests
             finally
             {
                 host.AgentCommand("monitor Enable false");
-                reloginInMode(1, "UIMode_Full");
+                serverUIMode(1, "UIMode_Full", false);
             }
         }
 
