@@ -19,6 +19,17 @@ namespace DSDeploy.Tests
             return Hosts.WaitFor(() => { Application.DoEvents(); return done(); }, 30);
         }
 
+        // One backup of the file as BackupMgr makes it: a new connection each time, and one more
+        // try when the check answers -2 ("maybe retry": the FTP server's reply timed out).
+        private static int checkBackup(BackupFtpCtrl backup, string doc)
+        {
+            int ret = -2;
+            for (int i = 0; i < 2 && ret == -2; i++)
+                using (FtpClient client = backup.connectFtpClient())
+                    ret = new FtpFile_Meta(backup, doc).checkBackup(client);
+            return ret;
+        }
+
         [Fact]
         public void BrowsesConnectsDownloadsAndSavesTheIni()
         {
@@ -36,14 +47,11 @@ namespace DSDeploy.Tests
                 backup.ftpRoot = "/backup";
                 backup.BackupPlainText = backup.EnableMetaZip = backup.EnableMetaCrypto = true;
                 backup.VersionSize = 5;
-                using (FtpClient client = backup.connectFtpClient())
-                {
-                    File.WriteAllText(doc, "first plan");
-                    Assert.Equal(1, new FtpFile_Meta(backup, doc).checkBackup(client));
-                    File.WriteAllText(doc, "second plan");
-                    File.SetLastWriteTime(doc, DateTime.Now.AddMinutes(1));
-                    Assert.Equal(1, new FtpFile_Meta(backup, doc).checkBackup(client));
-                }
+                File.WriteAllText(doc, "first plan");
+                Assert.Equal(1, checkBackup(backup, doc));
+                File.WriteAllText(doc, "second plan");
+                File.SetLastWriteTime(doc, DateTime.Now.AddMinutes(1));
+                Assert.Equal(1, checkBackup(backup, doc));
 
                 string ini = Path.Combine(dir, "BackupServer.ini");
                 File.WriteAllText(ini, ftp.BackupServerIni("VersionSize=4\n").Replace("FtpPassword=" + FtpHost.Password, "FtpPassword=wrong"));
