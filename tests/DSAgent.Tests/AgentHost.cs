@@ -352,32 +352,15 @@ namespace DSAgent.Tests
 
         public ServerProcess(int port, string dataDir, string tempDir)
         {
-            Directory.CreateDirectory(tempDir);
-            ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + Path.Combine(ProgramRunner.OutDir, "DLPServer.exe") + "\" " + port + " \"" + dataDir + "\"");
-            psi.UseShellExecute = false;
-            psi.RedirectStandardOutput = true;
-            psi.EnvironmentVariables["MONO_IOMAP"] = "all";
-            psi.EnvironmentVariables["TMPDIR"] = tempDir;
-            server = Process.Start(psi);
-            server.StandardOutput.ReadLine(); // "DLPServer listening on ..."
-            new Thread(() => { while (server.StandardOutput.ReadLine() != null) { } }) { IsBackground = true }.Start();
+            server = DLPServerFixture.StartServer(port, dataDir, tempDir, new System.Collections.Generic.List<string>());
         }
 
         /// <summary>A copy of the stand-in's data folder (out/DLPServerData) to change.</summary>
         public static string CopyData()
         {
             string to = Path.Combine(Path.GetTempPath(), "dlpserver-data-" + Path.GetRandomFileName());
-            copy(Path.Combine(ProgramRunner.OutDir, "DLPServerData"), to);
+            Install.Copy(Path.Combine(ProgramRunner.OutDir, "DLPServerData"), to);
             return to;
-        }
-
-        private static void copy(string from, string to)
-        {
-            Directory.CreateDirectory(to);
-            foreach (string f in Directory.GetFiles(from))
-                File.Copy(f, Path.Combine(to, Path.GetFileName(f)));
-            foreach (string d in Directory.GetDirectories(from))
-                copy(d, Path.Combine(to, Path.GetFileName(d)));
         }
 
         public void Stop()

@@ -23,20 +23,7 @@ namespace DSAgent.Tests
 
         public JobServer Start()
         {
-            Directory.CreateDirectory(TempDir);
-            ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + Path.Combine(ProgramRunner.OutDir, "DLPServer.exe") + "\" " + Port + " \"" + Data + "\"");
-            psi.UseShellExecute = false;
-            psi.RedirectStandardOutput = true;
-            psi.EnvironmentVariables["MONO_IOMAP"] = "all";
-            psi.EnvironmentVariables["TMPDIR"] = TempDir;
-            server = Process.Start(psi);
-            server.StandardOutput.ReadLine(); // "DLPServer listening on ..."
-            new Thread(() =>
-            {
-                string line;
-                while ((line = server.StandardOutput.ReadLine()) != null)
-                    lock (Calls) Calls.Add(line);
-            }) { IsBackground = true }.Start();
+            server = DLPServerFixture.StartServer(Port, Data, TempDir, Calls);
             return this;
         }
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Threading;
 using DSClient.Tests;
 
 namespace DSUI.Tests
@@ -24,38 +23,16 @@ namespace DSUI.Tests
 
         public LoginServer()
         {
-            copy(Path.Combine(ProgramRunner.OutDir, "DLPServerData"), DataDir);
+            Install.Copy(Path.Combine(ProgramRunner.OutDir, "DLPServerData"), DataDir);
             File.AppendAllText(Path.Combine(DataDir, "config5", "ConfigList.ini"),
                 "CheckNetworkAliveInterval=1000\nPolicyCheckMinTimes=1\nPolicyCheckMaxTimes=2\n");
             Directory.CreateDirectory(StateTmp);
             Start();
         }
 
-        private static void copy(string from, string to)
-        {
-            Directory.CreateDirectory(to);
-            foreach (string f in Directory.GetFiles(from))
-                File.Copy(f, Path.Combine(to, Path.GetFileName(f)));
-            foreach (string d in Directory.GetDirectories(from))
-                copy(d, Path.Combine(to, Path.GetFileName(d)));
-        }
-
         public void Start()
         {
-            ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + Path.Combine(ProgramRunner.OutDir, "DLPServer.exe") + "\" " + Port + " \"" + DataDir + "\"");
-            psi.UseShellExecute = false;
-            psi.RedirectStandardOutput = true;
-            psi.EnvironmentVariables["MONO_IOMAP"] = "all";
-            psi.EnvironmentVariables["TMPDIR"] = StateTmp;
-            Process p = Process.Start(psi);
-            p.StandardOutput.ReadLine(); // "DLPServer listening on ..."
-            new Thread(() =>
-            {
-                string line;
-                while ((line = p.StandardOutput.ReadLine()) != null)
-                    lock (calls) calls.Add(line);
-            }) { IsBackground = true }.Start();
-            server = p;
+            server = DLPServerFixture.StartServer(Port, DataDir, StateTmp, calls);
         }
 
         public void Stop()

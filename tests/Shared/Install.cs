@@ -31,7 +31,8 @@ namespace DSClient.Tests
             Environment.SetEnvironmentVariable("TMPDIR", Tmp);
         }
 
-        private static void Copy(string from, string to)
+        /// <summary>Copies a folder with everything in it.</summary>
+        public static void Copy(string from, string to)
         {
             Directory.CreateDirectory(to);
             foreach (string f in Directory.GetFiles(from))
@@ -79,21 +80,31 @@ namespace DSClient.Tests
         /// <param name="dataDir">the server's data folder; null for out/DLPServerData</param>
         protected DLPServerFixture(string dataDir)
         {
-            Directory.CreateDirectory(TempDir);
-            ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + Path.Combine(ProgramRunner.OutDir, "DLPServer.exe") + "\" " + Port +
+            server = StartServer(Port, dataDir, TempDir, Calls);
+        }
+
+        /// <summary>
+        /// DLPServer.exe as README starts it, on the port, with the data folder (null for
+        /// out/DLPServerData) and its TMPDIR (made here); the methods it prints go to calls.
+        /// </summary>
+        public static Process StartServer(int port, string dataDir, string tempDir, List<string> calls)
+        {
+            Directory.CreateDirectory(tempDir);
+            ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + Path.Combine(ProgramRunner.OutDir, "DLPServer.exe") + "\" " + port +
                 (dataDir == null ? "" : " \"" + dataDir + "\""));
             psi.UseShellExecute = false;
             psi.RedirectStandardOutput = true;
             psi.EnvironmentVariables["MONO_IOMAP"] = "all";
-            psi.EnvironmentVariables["TMPDIR"] = TempDir;
-            server = Process.Start(psi);
+            psi.EnvironmentVariables["TMPDIR"] = tempDir;
+            Process server = Process.Start(psi);
             server.StandardOutput.ReadLine(); // "DLPServer listening on ..."
             new System.Threading.Thread(() =>
             {
                 string line;
                 while ((line = server.StandardOutput.ReadLine()) != null)
-                    lock (Calls) Calls.Add(line);
+                    lock (calls) calls.Add(line);
             }) { IsBackground = true }.Start();
+            return server;
         }
 
         public virtual void Dispose()
