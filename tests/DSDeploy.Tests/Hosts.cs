@@ -62,7 +62,8 @@ namespace DSDeploy.Tests
 
         public void Dispose()
         {
-            service.Kill();
+            if (!service.HasExited)
+                service.Kill();
             service.WaitForExit();
         }
     }
