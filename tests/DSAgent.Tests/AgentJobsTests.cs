@@ -102,7 +102,14 @@ namespace DSAgent.Tests
 
                 host.Login("user1");
                 host.StartOnline(3);
-                host.WaitForRemote(StartTimeout);
+                DSAgentInterface remote = host.WaitForRemote(StartTimeout);
+                // The folder's watcher is up (the agent's dump lists it as "Monitor") before the file comes.
+                string dump = Path.Combine(host.Install.Tmp, "dump.txt");
+                Assert.True(AgentHost.WaitUntil(() =>
+                {
+                    remote.ts_command("dump " + dump);
+                    return File.Exists(dump) && Array.Exists(File.ReadAllLines(dump), l => l.Contains("Monitor") && l.EndsWith(folder));
+                }, 30000), AgentLog(host));
 
                 string doc = Path.Combine(folder, "report.txt");
                 File.WriteAllText(doc, "plain report");
