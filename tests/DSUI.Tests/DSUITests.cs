@@ -25,9 +25,16 @@ namespace DSUI.Tests
         private Process process;
         private DSUIHost host;
 
-        public DSUIFixture()
+        public DSUIFixture() : this(null)
+        {
+        }
+
+        /// <param name="setUp">what the copy needs before DSUI starts (settings, files)</param>
+        protected DSUIFixture(Action<DSUIInstall> setUp)
         {
             Install = new DSUIInstall(Server.Port, "zh-TW", 3000);
+            if (setUp != null)
+                setUp(Install);
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DSUITestHost.exe"), Path.Combine(Install.Dir, "DSUITestHost.exe"));
             File.Copy(Path.Combine(Install.Dir, "DSUI.exe.config"), Path.Combine(Install.Dir, "DSUITestHost.exe.config"));
             // A call to a DSUI whose process ended fails (after at most 5 minutes) instead of hanging.
@@ -51,6 +58,8 @@ namespace DSUI.Tests
             psi.EnvironmentVariables["MONO_IOMAP"] = "all";
             psi.EnvironmentVariables["TMPDIR"] = Install.Tmp;
             psi.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(Install.Dir, "home");
+            // Mono's HKLM of this copy (the default, /etc/mono/registry, is the machine's)
+            psi.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(Install.Dir, "registry");
             process = Process.Start(psi);
             StreamWriter log = new StreamWriter(Path.Combine(Install.Dir, "dsui-host.log"), true) { AutoFlush = true };
             Process exited = process;

@@ -348,4 +348,70 @@ namespace DSUI.Tests
             DSUILoginTests.waitFor(() => server.State("logs/outofvault.txt").Split('\n').Count(l => l.Contains(file)) == 2, 30000, "LogOutOfVault");
         }
     }
+
+    /// <summary>
+    /// A DSUI in exchange mode ([UISetting] UI_Mode=1). Its login needs the config files that an
+    /// online login leaves in .config (ConfigCtrl.checkAllConfigExist): here the server's.
+    /// </summary>
+    public class ExchangeFixture : DSUIFixture
+    {
+        public ExchangeFixture() : base(install =>
+        {
+            string ini = Path.Combine(install.Dir, "DSSetting.ini");
+            File.WriteAllText(ini, File.ReadAllText(ini).Replace("[UISetting]\n", "[UISetting]\nUI_Mode=1\n"));
+            foreach (string f in Directory.GetFiles(Path.Combine(ProgramRunner.OutDir, "DLPServerData", "config5")))
+                File.Copy(f, Path.Combine(install.Dir, ".config", Path.GetFileName(f)), true);
+        })
+        {
+        }
+    }
+
+    [CollectionDefinition("DSUI exchange mode")]
+    public class ExchangeCollection : ICollectionFixture<ExchangeFixture> { }
+
+    [Collection("DSUI exchange mode")]
+    public class DSUIExchangeModeTests
+    {
+        private readonly ExchangeFixture dsui;
+
+        public DSUIExchangeModeTests(ExchangeFixture dsui)
+        {
+            this.dsui = dsui;
+        }
+
+        /// <summary>Build Client ID from the menu, the key file's name typed into the save dialog.</summary>
+        private void buildClientID(DSUIHost host, string key)
+        {
+            host.ClickNoWait("buildClientIDMI");
+            Assert.True(host.WaitFor("DialogForm", 30000));
+            host.Set("DialogForm", "owner.fileNameComboBox.Text", key);
+            Assert.True(host.Accept("DialogForm"));
+        }
+
+        // Job 6: logged in in exchange mode (DSUI starts DSAgent as client mode 1), Build Client ID
+        // saves the key file that ClientIDGenerator makes from this machine's free-viewer ID; without
+        // that ID no file is made and DSUI says so.
+        [Fact]
+        public void BuildClientIDSavesTheMachinesKeyFile()
+        {
+            DSUIHost host = dsui.Host;
+            host.Click("loginMI");
+            DSUILoginTests.waitFor(() => host.LoggedIn() != null, 120000, "exchange login");
+            Assert.StartsWith("ExchangeMC|", host.LoggedIn());
+            Assert.Equal(1, host.AgentClientMode());
+
+            string key = Path.Combine(dsui.Install.Tmp, "client.key");
+            buildClientID(host, key);
+            Assert.Contains(string.Format(host.Res("InfoMsg_CurrentMC_Msg8"), key), host.Answer("InfoMsgForm", null, true));
+            Assert.False(File.Exists(key));
+
+            host.Static("Microsoft.Win32.Registry", "SetValue", "HKEY_LOCAL_MACHINE\\SOFTWARE\\BelroVio", "FreeViewerMID", "0123456789ABCDEF");
+            // Mono writes a changed key to its file (values.xml) a few seconds later.
+            string registry = Path.Combine(dsui.Install.Dir, "registry");
+            DSUILoginTests.waitFor(() => Directory.GetFiles(registry, "values.xml", SearchOption.AllDirectories).Any(f => File.ReadAllText(f).Contains("FreeViewerMID")), 30000, "the registry written");
+            buildClientID(host, key);
+            DSUILoginTests.waitFor(() => File.Exists(key), 30000, "the key file");
+            Assert.Equal("0123456789ABCDEF", File.ReadAllText(key).Trim());
+        }
+    }
 }

@@ -7,6 +7,7 @@ using DSAgent.com.lanmeno.dsclient.agent.form;
 using DSAgent.com.lanmeno.dsclient.agent.hook;
 using DSAgent.com.lanmeno.dsclient.agent.log;
 using DSAgent.com.lanmeno.dsclient.agent.mode.ceo;
+using DSAgent.com.lanmeno.dsclient.agent.mode.current;
 using DSAgent.com.lanmeno.dsclient.agent.mode.idle;
 using DSAgent.com.lanmeno.dsclient.agent.mode.offline;
 using DSAgent.com.lanmeno.dsclient.agent.mode.online;
@@ -49,7 +50,7 @@ namespace DSAgent.com.lanmeno.dsclient.agent.mode
         }
 
         /// <summary>
-        /// Builds the agent of the client mode (0 online, 2 offline, 3 CEO, 5 online with licence)
+        /// Builds the agent of the client mode (0 online, 1 exchange, 2 offline, 3 CEO, 5 online with licence)
         /// and hands it the rest of the start arguments.
         /// </summary>
         public static void factoryAgentMgr(int clientMode, int uiMode, string[] args)
@@ -58,6 +59,9 @@ namespace DSAgent.com.lanmeno.dsclient.agent.mode
             {
                 case 0:
                     new OnlineAM(uiMode);
+                    break;
+                case 1:
+                    new CurrentAM(uiMode);
                     break;
                 case 2:
                     new OfflineAM(uiMode);
