@@ -156,7 +156,8 @@ namespace DSDeployService.com.lanmeno.deploy.backup
         }
 
         /// <summary>
-        /// Backs up the due files of the queue on one connection.
+        /// Backs up the due files of the queue on one connection. They leave the queue while they
+        /// are backed up, so a file triggered again meanwhile is queued anew and backed up again.
         /// </summary>
         protected void doBackup()
         {
@@ -174,28 +175,48 @@ namespace DSDeployService.com.lanmeno.deploy.backup
                         due.Add(bf);
                     }
                 }
+                foreach (BackupFile bf in due)
+                {
+                    queue.Remove(bf.filename);
+                }
             }
             if (due.Count == 0)
             {
                 return;
             }
 
-            using (FtpClient client = bfCtrl.connectFtpClient())
+            try
             {
-                foreach (BackupFile bf in due)
+                using (FtpClient client = bfCtrl.connectFtpClient())
                 {
-                    int ret = createFtpFile(bf.filename).checkBackup(client);
-                    lock (queue)
+                    while (due.Count > 0)
                     {
-                        if (ret == -2 && bf.failCount + 1 < bsIni.BackupFailRetryCount)
+                        BackupFile bf = due[0];
+                        int ret = createFtpFile(bf.filename).checkBackup(client);
+                        due.RemoveAt(0);
+                        lock (queue)
                         {
-                            bf.failCount++;
-                            bf.eventTime = DateTime.Now.AddMinutes(bsIni.BackupFailRetryInterval);
-                            Logger.getInstance().log("[BackupMgr] ({0}) backup failed, retry at {1}. (FailCount: {2})", bf.filename, bf.eventTime, bf.failCount);
+                            if (ret == -2 && bf.failCount + 1 < bsIni.BackupFailRetryCount && !queue.ContainsKey(bf.filename))
+                            {
+                                bf.failCount++;
+                                bf.eventTime = DateTime.Now.AddMinutes(bsIni.BackupFailRetryInterval);
+                                queue[bf.filename] = bf;
+                                Logger.getInstance().log("[BackupMgr] ({0}) backup failed, retry at {1}. (FailCount: {2})", bf.filename, bf.eventTime, bf.failCount);
+                            }
                         }
-                        else
+                    }
+                }
+            }
+            finally
+            {
+                // What an error left undone stays queued.
+                lock (queue)
+                {
+                    foreach (BackupFile bf in due)
+                    {
+                        if (!queue.ContainsKey(bf.filename))
                         {
-                            queue.Remove(bf.filename);
+                            queue[bf.filename] = bf;
                         }
                     }
                 }
