@@ -297,10 +297,12 @@ namespace DSAgent.Tests
                     host.StartOnline(0);
                     DSAgentInterface remote = host.WaitForRemote(StartTimeout);
 
+                    // The vault starts with the UI mode, after the remote service; the list is its last step.
+                    string list = host.UserFile("Setting", "AvailableVaultList.ini");
+                    Assert.True(AgentHost.WaitUntil(() => File.Exists(list) && File.ReadAllText(list).Contains(vault), 30000), AgentLog(host));
                     string log = AgentLog(host);
                     Assert.Contains("DSVault_SecuAppsAdd(notepad.exe)", log);
                     Assert.Contains("DSVault_ProtectPathAdd(" + vault + ")", log);
-                    Assert.Contains(vault, File.ReadAllText(host.UserFile("Setting", "AvailableVaultList.ini")));
                     Assert.Contains(remote.queryVaultList(), v => v.path == vault);
                     Assert.True(remote.isVaultPath(Path.Combine(vault, "plan.docx")));
                     Assert.False(remote.isVaultPath(Path.Combine(host.Install.Tmp, "plan.docx")));
