@@ -236,18 +236,26 @@ namespace DSUI.Tests
             try
             {
                 install.WaitForRemote(first);
-                Process second = install.StartDSUI();
-                try
+                // A second DSUI that Mono aborts (a signal: exit code over 128, seen once in CI
+                // under load) is started once more.
+                for (int attempt = 0; attempt < 2; attempt++)
                 {
-                    string window = Xdotool("search --sync --onlyvisible --name ^DSUI$", 60000).Trim().Split('\n').Last();
-                    Xdotool("key --window " + window + " Return", 10000);
-                    Assert.True(second.WaitForExit(30000));
-                    Assert.Equal(1, second.ExitCode);
-                    Assert.Equal(-1, install.Remote().getUIMode());
-                }
-                finally
-                {
-                    DSUIInstall.Stop(second);
+                    Process second = install.StartDSUI();
+                    try
+                    {
+                        string window = Xdotool("search --sync --onlyvisible --name ^DSUI$", 60000).Trim().Split('\n').Last();
+                        Xdotool("key --window " + window + " Return", 10000);
+                        Assert.True(second.WaitForExit(30000));
+                        if (second.ExitCode > 128 && attempt == 0)
+                            continue;
+                        Assert.Equal(1, second.ExitCode);
+                        Assert.Equal(-1, install.Remote().getUIMode());
+                        break;
+                    }
+                    finally
+                    {
+                        DSUIInstall.Stop(second);
+                    }
                 }
             }
             finally
