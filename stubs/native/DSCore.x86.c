@@ -5,15 +5,17 @@
    stream ":OSR__DS_FILE_HDR" whose bytes from 3072 on hold the DT header and the watermark, and
    the data stream's header ":OSR__DS_STREAM_HDR_" with the plain size. Everything else answers as
    a driver that is loaded and idle: it encrypts and decrypts nothing itself.
-   Paths come as Windows paths (UTF-16); like MONO_IOMAP=all, a drive letter is dropped and
-   backslashes are taken as '/'. Errors are Windows error codes (2 not found, 5 access denied,
+   Paths come as Windows paths (UTF-16); like MONO_IOMAP=all, a drive letter is dropped,
+   backslashes are taken as '/' and each part of the path is found ignoring case, as on Windows. Errors are Windows error codes (2 not found, 5 access denied,
    13 invalid data), negated where the result is a payload type.
    Built into out/libDSCore.x86.so; DSCore.x64.c includes this file. */
+#include <dirent.h>
 #include <errno.h>
 #include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
+#include <strings.h>
 #include <sys/stat.h>
 
 typedef uint16_t WCHAR;
@@ -30,6 +32,42 @@ typedef uint16_t WCHAR;
 #define DESCRIPTOR_SIZE 256
 #define NO_FILE_DATA 0x1000000000000001ULL
 #define DT_VERSION 5
+
+/* Windows' file system finds a part of a path whatever its case: a part that is not there as
+   written takes the spelling of the entry of its folder that differs only in case. */
+static void find_ignoring_case(char *s)
+{
+    struct stat st;
+    char *part = s;
+    while (*part != 0 && stat(s, &st) != 0)
+    {
+        while (*part == '/')
+            part++;
+        char *end = strchr(part, '/');
+        if (end != NULL)
+            *end = 0;
+        if (*part != 0 && lstat(s, &st) != 0)
+        {
+            char first = *part;
+            *part = 0;
+            DIR *d = opendir(part == s ? "." : s);
+            *part = first;
+            struct dirent *e;
+            while (d != NULL && (e = readdir(d)) != NULL)
+                if (strcasecmp(e->d_name, part) == 0)
+                {
+                    memcpy(part, e->d_name, strlen(part));
+                    break;
+                }
+            if (d != NULL)
+                closedir(d);
+        }
+        if (end == NULL)
+            break;
+        *end = '/';
+        part = end + 1;
+    }
+}
 
 static char *unix_path(const WCHAR *w)
 {
@@ -73,6 +111,7 @@ static char *unix_path(const WCHAR *w)
     *o = 0;
     if (((s[0] >= 'a' && s[0] <= 'z') || (s[0] >= 'A' && s[0] <= 'Z')) && s[1] == ':')
         memmove(s, s + 2, strlen(s + 2) + 1);
+    find_ignoring_case(s);
     return s;
 }
 
