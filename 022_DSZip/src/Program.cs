@@ -154,7 +154,7 @@ namespace DSZip
                 //以使用者所選取的當一個檔案或者資料夾, 決定新產生的zip檔案名稱及位置.
                 //選取的最上層資料夾名稱(或檔案名稱).zip
 
-                string zipDir = Path.GetDirectoryName(path_list[0]);
+                string zipDir = Path.GetDirectoryName(Path.GetFullPath(path_list[0]));
                 // Fallback name, kept only when no branch below overrides it.
                 string zipFilename = "D-Security.dsz";
 

@@ -709,7 +709,7 @@ namespace LorviTo.ContextMenu
             }
 
             var app_info = new ProcessStartInfo();
-            app_info.FileName = Path.Combine(DSRuntime.DSHome, "DSZip.exe");
+            app_info.FileName = Path.GetFullPath(Path.Combine(DSRuntime.DSHome, "DSZip.exe"));
             app_info.Arguments = string.Format("z \"{0}\"", temp_path);
 
             Process app_process = new Process();
