@@ -120,8 +120,8 @@ namespace DSZip.Tests
         {
             using (Process p = Start("z"))
             {
-                Assert.NotNull(WaitWindow(p, "SystemMsg_Title"));
-                ConfirmUntilExit(p, "SystemMsg_Title");
+                Assert.NotNull(WaitWindow(p, "System Message"));
+                ConfirmUntilExit(p, "System Message");
             }
             Assert.Contains("參數錯誤", Log);
         }

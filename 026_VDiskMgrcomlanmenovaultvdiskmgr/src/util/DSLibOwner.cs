@@ -8,7 +8,7 @@ namespace VDiskMgr.com.lanmeno.vault.vdiskmgr.util
 {
     /// <summary>
     /// Host callbacks for the shared form library (message boxes and the waiting form); the
-    /// program has no string or image resources of its own, so a string is shown as its name.
+    /// library's strings come from the program's resources, and it has no images of its own.
     /// </summary>
     public class DSLibOwner : I_DSFormLib_Owner, I_DSLib_Owner
     {
@@ -21,7 +21,7 @@ namespace VDiskMgr.com.lanmeno.vault.vdiskmgr.util
         public void writeException(Exception ex) { Console.WriteLine(ex); }
         public void logException(Exception ex) { Logger.getInstance().logException(ex); }
         public void logMsg(string msg) { Logger.getInstance().logMsg(msg); }
-        public string getResString(string name) { return name; }
+        public string getResString(string name) { return GUICtrl.getInstance().i18nMgr.GetString(name); }
         public Image getResImage(string name) { return null; }
         public String getProductName() { return "D-Security"; }
 

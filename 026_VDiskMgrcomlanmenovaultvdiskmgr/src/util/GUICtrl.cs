@@ -1,4 +1,5 @@
 using System;
+using System.Resources;
 using DSLib.com.lanmeno.dslib;
 using DSShared.com.lanmeno.dsclient.property;
 using VDiskMgr.com.lanmeno.vault.vdiskmgr.data;
@@ -7,7 +8,8 @@ using VDiskMgr.com.lanmeno.vault.vdiskmgr.form;
 namespace VDiskMgr.com.lanmeno.vault.vdiskmgr.util
 {
     /// <summary>
-    /// Single holder of the disk list, the settings file, the form library and the main window.
+    /// Single holder of the disk list, the settings file, the strings, the form library and the main
+    /// window.
     /// </summary>
     public class GUICtrl
     {
@@ -15,6 +17,7 @@ namespace VDiskMgr.com.lanmeno.vault.vdiskmgr.util
 
         public DataModel dataModel = new DataModel();
         public DSSettingCtrl dsSettingCtrl = new DSSettingCtrl();
+        public ResourceManager i18nMgr = new ResourceManager("VDiskMgr.com.lanmeno.vault.vdiskmgr.res.VDiskMgr", typeof(GUICtrl).Assembly);
         public DSFormLib dsFormLib = new DSFormLib(new DSLibOwner());
         public VDiskMgrForm mainForm;
 

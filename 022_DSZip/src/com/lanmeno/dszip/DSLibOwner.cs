@@ -57,12 +57,11 @@ namespace DSZip.com.lanmeno.dszip
         }
 
         /// <summary>
-        /// Returns the key itself, so library text appears as its resource key, not as localized
-        /// text.
+        /// The library's own strings (the message boxes' title) come from the program's resources.
         /// </summary>
         public string getResString(string name)
         {
-            return name;
+            return GUICtrl.getInstance().getResString(name);
         }
 
         public System.Drawing.Image getResImage(string name)
