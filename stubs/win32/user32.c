@@ -278,7 +278,7 @@ int32_t GetMenuStringW(void *hMenu, uint32_t uIDItem, WCHAR *lpString, int32_t c
    the root window, and the foreground window the focused top-level window or, with no window
    manager to give the focus, the topmost mapped one. One monitor: the root window. A layered
    window's bitmap (a GDI+ bitmap selected into a DC of the gdi32 stand-in, as Mono's
-   Bitmap.GetHbitmap makes it) is put on the window's X window, and the window is shaped to the
+   Bitmap.GetHbitmap makes it) is kept as the window's X background, and the window is shaped to the
    bitmap's non-transparent pixels, so what lies under the rest shows through (no compositing: a
    half-transparent pixel is drawn as its colour). Without a display every call answers as the
    empty desktop above did. ShowWindow maps and unmaps such windows. libX11 and libXext are
@@ -339,9 +339,13 @@ static struct {
     int (*PutImage)(void *, XID, void *, void *, int, int, int, int, unsigned int, unsigned int);
     int (*MoveResizeWindow)(void *, XWindow, int, int, unsigned int, unsigned int);
     int (*MapRaised)(void *, XWindow);
-    int (*MapSubwindows)(void *, XWindow);
+    int (*MapWindow)(void *, XWindow);
     int (*UnmapWindow)(void *, XWindow);
     void (*ShapeCombineRectangles)(void *, XWindow, int, int, int, XRect *, int, int, int);
+    XID (*CreatePixmap)(void *, XID, unsigned int, unsigned int, unsigned int);
+    int (*FreePixmap)(void *, XID);
+    int (*SetWindowBackgroundPixmap)(void *, XWindow, XID);
+    int (*ClearWindow)(void *, XWindow);
 } X;
 
 static void *dpy;
@@ -380,7 +384,8 @@ static void *desktop(void)
     XSYM(lib, GetWindowProperty); XSYM(lib, GetInputFocus); XSYM(lib, Free); XSYM(lib, Sync); XSYM(lib, Flush);
     XSYM(lib, SetErrorHandler); XSYM(lib, CreateImage); XSYM(lib, DestroyImage); XSYM(lib, CreateGC);
     XSYM(lib, FreeGC); XSYM(lib, PutImage); XSYM(lib, MoveResizeWindow); XSYM(lib, MapRaised);
-    XSYM(lib, MapSubwindows); XSYM(lib, UnmapWindow);
+    XSYM(lib, MapWindow); XSYM(lib, UnmapWindow); XSYM(lib, CreatePixmap); XSYM(lib, FreePixmap);
+    XSYM(lib, SetWindowBackgroundPixmap); XSYM(lib, ClearWindow);
     if (ext != NULL)
         XSYM(ext, ShapeCombineRectangles);
     if (X.OpenDisplay == NULL || X.QueryTree == NULL || X.GetWindowAttributes == NULL)
@@ -870,8 +875,10 @@ int32_t PhysicalToLogicalPointForPerMonitorDPI(void *hWnd, WinPoint *lpPoint)
     return 1;
 }
 
-/* SW_HIDE 0 unmaps the window's top-level X window; the other commands map it (with its
-   subwindows) on top. Answers whether it was visible before. */
+/* SW_HIDE 0 unmaps the window's top-level X window; the other commands map the window and the
+   X windows it lies in (a window made with a parent, as DSAgent's first watermark engine makes
+   its layered window, is an X child of that parent's window) and raise the top-level one. Answers
+   whether it was visible before. */
 static int32_t desktop_show_window(void *hWnd, int32_t nCmdShow)
 {
     XWinAttrs a;
@@ -885,7 +892,8 @@ static int32_t desktop_show_window(void *hWnd, int32_t nCmdShow)
             X.UnmapWindow(dpy, top);
         else
         {
-            X.MapSubwindows(dpy, top);
+            for (XWindow w = (XWindow)hWnd; w != top && w != 0; w = parent_of(w))
+                X.MapWindow(dpy, w);
             X.MapRaised(dpy, top);
         }
         X.Sync(dpy, 0);
@@ -917,7 +925,9 @@ typedef struct { int32_t X, Y, Width, Height; } GdipRect;
 
 /* Puts the source DC's bitmap (its part at src, size big) on the window at dst on the screen:
    the window's top-level X window moves there, is shaped to the bitmap's non-transparent pixels,
-   and the bitmap is drawn into it. */
+   and the bitmap becomes the window's background, so the X server draws it again wherever the
+   window is exposed or cleared (Windows keeps a layered window's image shown until the next
+   update; drawn once, it was painted over with the window's background colour). */
 static int32_t layered_update(void *hwnd, const WinPoint *dst, const int32_t *size, void *hdcSrc, const WinPoint *src)
 {
     MemoryDC *dc = (MemoryDC *)hdcSrc;
@@ -967,9 +977,13 @@ static int32_t layered_update(void *hwnd, const WinPoint *dst, const int32_t *si
             (char *)data.Scan0, (unsigned)size[0], (unsigned)size[1], 32, data.Stride);
         if (image != NULL)
         {
-            void *gc = X.CreateGC(dpy, win, 0, NULL);
-            X.PutImage(dpy, win, gc, image, 0, 0, 0, 0, (unsigned)size[0], (unsigned)size[1]);
+            XID pixmap = X.CreatePixmap(dpy, win, (unsigned)size[0], (unsigned)size[1], (unsigned)X.DefaultDepth(dpy, screen_no));
+            void *gc = X.CreateGC(dpy, pixmap, 0, NULL);
+            X.PutImage(dpy, pixmap, gc, image, 0, 0, 0, 0, (unsigned)size[0], (unsigned)size[1]);
             X.FreeGC(dpy, gc);
+            X.SetWindowBackgroundPixmap(dpy, win, pixmap);
+            X.FreePixmap(dpy, pixmap); /* the window keeps it as its background */
+            X.ClearWindow(dpy, win);
             *(char **)((char *)image + 4 * sizeof(int)) = NULL; /* image->data: the bitmap's, not the image's */
             X.DestroyImage(image);
             ok = 1;
