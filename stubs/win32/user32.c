@@ -281,7 +281,7 @@ int32_t GetMenuStringW(void *hMenu, uint32_t uIDItem, WCHAR *lpString, int32_t c
    Bitmap.GetHbitmap makes it) is kept as the window's X background, and the window is shaped to the
    bitmap's non-transparent pixels, so what lies under the rest shows through (no compositing: a
    half-transparent pixel is drawn as its colour). Without a display every call answers as the
-   empty desktop above did. ShowWindow maps and unmaps such windows. libX11 and libXext are
+   empty desktop above did. ShowWindow maps and unmaps such windows, SetWindowPos moves and raises them. libX11 and libXext are
    loaded when first needed. */
 #include <dlfcn.h>
 #include <pthread.h>
@@ -339,6 +339,7 @@ static struct {
     int (*PutImage)(void *, XID, void *, void *, int, int, int, int, unsigned int, unsigned int);
     int (*MoveResizeWindow)(void *, XWindow, int, int, unsigned int, unsigned int);
     int (*MapRaised)(void *, XWindow);
+    int (*RaiseWindow)(void *, XWindow);
     int (*MapWindow)(void *, XWindow);
     int (*UnmapWindow)(void *, XWindow);
     void (*ShapeCombineRectangles)(void *, XWindow, int, int, int, XRect *, int, int, int);
@@ -383,7 +384,7 @@ static void *desktop(void)
     XSYM(lib, QueryTree); XSYM(lib, GetWindowAttributes); XSYM(lib, TranslateCoordinates); XSYM(lib, InternAtom);
     XSYM(lib, GetWindowProperty); XSYM(lib, GetInputFocus); XSYM(lib, Free); XSYM(lib, Sync); XSYM(lib, Flush);
     XSYM(lib, SetErrorHandler); XSYM(lib, CreateImage); XSYM(lib, DestroyImage); XSYM(lib, CreateGC);
-    XSYM(lib, FreeGC); XSYM(lib, PutImage); XSYM(lib, MoveResizeWindow); XSYM(lib, MapRaised);
+    XSYM(lib, FreeGC); XSYM(lib, PutImage); XSYM(lib, MoveResizeWindow); XSYM(lib, MapRaised); XSYM(lib, RaiseWindow);
     XSYM(lib, MapWindow); XSYM(lib, UnmapWindow); XSYM(lib, CreatePixmap); XSYM(lib, FreePixmap);
     XSYM(lib, SetWindowBackgroundPixmap); XSYM(lib, ClearWindow);
     if (ext != NULL)
@@ -900,6 +901,29 @@ static int32_t desktop_show_window(void *hWnd, int32_t nCmdShow)
     }
     pthread_mutex_unlock(&desktop_lock);
     return was;
+}
+
+/* Moves and sizes a window's top-level X window (SWP_NOMOVE 2, SWP_NOSIZE 1 keep those) and, for
+   HWND_TOPMOST without SWP_NOZORDER (4), raises it above the others, as DSAgent's first watermark
+   engine keeps its layered window on top at each update. */
+int32_t SetWindowPos(void *hWnd, void *hWndInsertAfter, int32_t x, int32_t y, int32_t cx, int32_t cy, uint32_t uFlags)
+{
+    XWinAttrs a;
+    int32_t ok = 0;
+    pthread_mutex_lock(&desktop_lock);
+    if (hWnd != NULL && desktop() != NULL && is_window((XWindow)hWnd))
+    {
+        XWindow top = top_level_of((XWindow)hWnd);
+        if ((uFlags & 3) != 3 && X.GetWindowAttributes(dpy, top, &a))
+            X.MoveResizeWindow(dpy, top, (uFlags & 2) ? a.x : x, (uFlags & 2) ? a.y : y,
+                (unsigned)((uFlags & 1) ? a.width : cx), (unsigned)((uFlags & 1) ? a.height : cy));
+        if (!(uFlags & 4) && (intptr_t)hWndInsertAfter == -1)
+            X.RaiseWindow(dpy, top);
+        X.Sync(dpy, 0);
+        ok = 1;
+    }
+    pthread_mutex_unlock(&desktop_lock);
+    return ok;
 }
 
 /* The screen's DC: a token for the gdi32 stand-in, which has nothing to draw into. */

@@ -344,7 +344,8 @@ class WindowApp {
                     for (int x = 200; x < Width; x += 2)
                     {
                         System.Drawing.Color c = shot.GetPixel(x, y);
-                        if (c.R < 240 || c.G < 240 || c.B < 240)
+                        // The server's colour (200,0,0), not the window's background.
+                        if (c.R > 150 && c.G < 60 && c.B < 60)
                             marked++;
                     }
                 return marked;
