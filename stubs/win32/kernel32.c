@@ -18,6 +18,7 @@
 #include <stdlib.h>
 #include <string.h>
 #include <strings.h>
+#include <sys/stat.h>
 
 typedef uint16_t WCHAR;
 
@@ -38,11 +39,13 @@ static char *unix_path(const char *path)
     return p;
 }
 
-/* Reads the file; 0 when it can't be read (then ini is empty). */
+/* Reads the file; 0 when it can't be read or is no file, e.g. a folder (then ini is empty, and
+   ini_write fails on a folder too: the profile functions answer the default and 0 as Windows'). */
 static int ini_read(const char *path, IniFile *ini)
 {
     char *upath = unix_path(path);
-    FILE *f = fopen(upath, "rb");
+    struct stat st;
+    FILE *f = stat(upath, &st) == 0 && S_ISREG(st.st_mode) ? fopen(upath, "rb") : NULL;
     long len;
     char *data, *p, *start;
 

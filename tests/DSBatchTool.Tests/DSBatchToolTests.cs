@@ -142,6 +142,22 @@ namespace DSBatchTool.Tests
             Assert.Equal("alpha", File.ReadAllText(plain));
         }
 
+        // A job with no EndFile writes its end to the batch-end folder itself, which is no file: the
+        // next job still runs.
+        [Fact]
+        public void AfterAJobWithNoEndFileTheNextJobRuns()
+        {
+            string first = MakeFile("a/a.txt", "alpha");
+            string second = MakeFile("b/b.txt", "beta");
+            string ini = WriteIni("UIMode=false",
+                "[A]\nJobType=Encrypt\nPath=" + dir + "/a\n\n" +
+                "[B]\nJobType=Encrypt\nPath=" + dir + "/b\nEndFile=end.ini\n");
+            Run(ini, KEY);
+            Assert.True(FileFormat.IsSecuFileEx(first));
+            Assert.True(FileFormat.IsSecuFileEx(second));
+            Assert.Equal("1", EndValue("end.ini", "B", "Completed"));
+        }
+
         // A file under another key can't be decrypted: it stays as it is and the job still ends.
         [Fact]
         public void AFileThatFailsIsLeftAndTheJobEnds()
