@@ -108,7 +108,7 @@ namespace DSBatchTool.Tests
             string ini = WriteIni("UIMode=false",
                 "[Enc]\nJobType=Encrypt\nPath=" + dir + "/enc\nIncludePattern=*.txt\nEndFile=end.ini\n\n" +
                 "[SS]\nJobType=ShiftSeal3\nPath=" + dir + "/ss\nEndFile=end.ini\n\n" +
-                "[ChangeKey_1]\nJobType=ChangeKey\nPath=" + dir + "/ck\n\n" +
+                "[ChangeKey_1]\nJobType=ChangeKey\nPath=" + dir + "/ck\nEndFile=end.ini\n\n" +
                 "[Dec]\nJobType=Decrypt\nPath=" + dir + "/dec\nEndFile=end.ini\n\n" +
                 "[Fix]\nJobType=FixFreeViewerFile\nPath=" + dir + "/dec\nEndFile=end.ini\n\n" +
                 "[SAC]\nJobType=ScanAppConfig\nPath=" + dir + "/app\nAppName=notepad.exe\nEndFile=end.ini\n");
@@ -126,6 +126,7 @@ namespace DSBatchTool.Tests
             Assert.Equal("1", EndValue("end.ini", "Enc", "Completed"));
             Assert.Equal("1", EndValue("end.ini", "Enc", "EncryptSuccess"));
             Assert.Equal("1", EndValue("end.ini", "SS", "ShiftSeal3-Success"));
+            Assert.Equal("1", EndValue("end.ini", "ChangeKey_1", "ChangeKeySuccess"));
             Assert.Equal("1", EndValue("end.ini", "Dec", "DecryptSuccess"));
             Assert.Equal("1", EndValue("end.ini", "Fix", "DecryptSuccess"));
             Assert.Equal("1", EndValue("end.ini", "SAC", "ScanAppConfig_DecryptCount"));

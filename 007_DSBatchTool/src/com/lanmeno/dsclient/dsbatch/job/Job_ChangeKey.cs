@@ -2,8 +2,10 @@ using System;
 using System.IO;
 using DSShared.com.lanmeno.dsclient.@file;
 using DSBatchTool.com.lanmeno.dsclient.dsbatch.util;
+using DSShared.com.lanmeno.dsclient.util;
 using MINOZA;
 using MINOZA.Headers;
+using Logger = DSBatchTool.com.lanmeno.dsclient.dsbatch.util.Logger;
 
 namespace DSBatchTool.com.lanmeno.dsclient.dsbatch.job
 {
@@ -14,7 +16,35 @@ namespace DSBatchTool.com.lanmeno.dsclient.dsbatch.job
     /// </summary>
     public class Job_ChangeKey : Job_Base
     {
+        public string endFile;
+
         public int success;
+
+        public override void loadJobFromIni(string session, string filename)
+        {
+            base.loadJobFromIni(session, filename);
+
+            endFile = BatchIniCtrl.getInstance().iniApi.getPrivateProfileString(session, "EndFile", "", filename, 1024);
+        }
+
+        /// <summary>
+        /// Finished when the folder or working marker file has Completed=1.
+        /// </summary>
+        public override bool checkEnd()
+        {
+            if (base.checkEnd()) return true;
+
+            foreach (string endFilePath in new string[] { this.path + "\\" + this.endFile, Global.getWorkingBatchEndFile(this.endFile) })
+            {
+                if (System.IO.File.Exists(endFilePath) &&
+                    BatchIniCtrl.getInstance().iniApi.getPrivateProfileString(this.jobName, "Completed", "0", endFilePath, 1024) == "1")
+                {
+                    return true;
+                }
+            }
+
+            return false;
+        }
 
         public override bool countFile(FileData fileData)
         {
@@ -83,6 +113,16 @@ namespace DSBatchTool.com.lanmeno.dsclient.dsbatch.job
             }
 
             return 1;
+        }
+
+        /// <summary>
+        /// Records completion and the changed count in the working marker file.
+        /// </summary>
+        public override void doEndAction()
+        {
+            string endFilePath = Global.getWorkingBatchEndFile(this.endFile);
+            BatchIniCtrl.getInstance().iniApi.writePrivateProfileString(this.jobName, "Completed", "1", endFilePath);
+            BatchIniCtrl.getInstance().iniApi.writePrivateProfileString(this.jobName, "ChangeKeySuccess", success.ToString(), endFilePath);
         }
     }
 }
