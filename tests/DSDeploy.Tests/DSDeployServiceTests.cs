@@ -57,6 +57,20 @@ namespace DSDeploy.Tests
             }
         }
 
+        // 012's alive check answers the service's object while DSDeployService runs, null once it
+        // has ended.
+        [Fact]
+        public void TheAliveCheckAnswersWhileTheServiceRuns()
+        {
+            int port;
+            using (DeployService svc = new DeployService())
+            {
+                port = svc.Port;
+                Assert.NotNull(DSDeployUtil.getRemoteAliveObjWithTimeOut("127.0.0.1", "" + port, 10));
+            }
+            Assert.Null(DSDeployUtil.getRemoteAliveObjWithTimeOut("127.0.0.1", "" + port, 10));
+        }
+
         [Fact]
         public void KeepsOneMarkerFilePerProcessAndRemovesOrphans()
         {

@@ -10,6 +10,12 @@ namespace DSDeployShared.com.lanmeno.dsdeploy.deploy
     public interface DSDeployInterface : DSShared.com.lanmeno.dsclient.deploy.DSDeployInterface
     {
         /// <summary>
+        /// DSShared's isAlive, declared here too: Type.GetMethod on this interface (DSDeployUtil's
+        /// alive check) does not search the interfaces it inherits.
+        /// </summary>
+        new Boolean isAlive();
+
+        /// <summary>
         /// -1: refused (client_message says why), 1: the target already holds this file, 0: send
         /// the buffers to client_tmpFilename.
         /// </summary>
