@@ -275,7 +275,7 @@ namespace DSLib.com.lanmeno.dslib.form {
         }
 
         private void pictureBox1_Paint(object sender, PaintEventArgs e) {
-            DSLib.com.lanmeno.dslib.util.GUIUtil.PictureBox_Fix_DPI_Paint(sender, e);
+            GUIUtil.PictureBox_Fix_DPI_Paint(sender, e);
         }
     }
 }

@@ -196,7 +196,7 @@ namespace DSLib.com.lanmeno.dslib.form {
     }
 
     void pictureBox1_Paint(object sender, PaintEventArgs e) {
-      DSLib.com.lanmeno.dslib.util.GUIUtil.PictureBox_Fix_DPI_Paint(sender, e);
+      GUIUtil.PictureBox_Fix_DPI_Paint(sender, e);
     }
   }
 }

@@ -941,13 +941,13 @@ namespace DSLib.com.lanmeno.dslib.form.authorize
 		{
 			this.components = new System.ComponentModel.Container();
 
-			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(DSLib.com.lanmeno.dslib.form.authorize.AuthorizeForm));
+			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(AuthorizeForm));
 
 			this.splitContainer1 = new System.Windows.Forms.SplitContainer();
 
 			this.groupBox3 = new System.Windows.Forms.GroupBox();
 
-			this.rolePanel1 = new DSLib.com.lanmeno.dslib.form.common.RolePanel();
+			this.rolePanel1 = new RolePanel();
 
 			this.groupBox4 = new System.Windows.Forms.GroupBox();
 
@@ -991,11 +991,11 @@ namespace DSLib.com.lanmeno.dslib.form.authorize
 
 			this.groupBox2 = new System.Windows.Forms.GroupBox();
 
-			this.dstPathPanel1 = new DSLib.com.lanmeno.dslib.form.common.DstPathPanel();
+			this.dstPathPanel1 = new DstPathPanel();
 
 			this.groupBox1 = new System.Windows.Forms.GroupBox();
 
-			this.fileSelectPanel1 = new DSLib.com.lanmeno.dslib.form.common.FileSelectPanel();
+			this.fileSelectPanel1 = new FileSelectPanel();
 
 			this.tabPage2 = new System.Windows.Forms.TabPage();
 

@@ -16,7 +16,7 @@ namespace DSLib.com.lanmeno.dslib.form.authorize {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(AuthorizeInfoPanel));
             this.splitContainer1 = new System.Windows.Forms.SplitContainer();
             this.groupBox3 = new System.Windows.Forms.GroupBox();
-            this.rolePanel1 = new DSLib.com.lanmeno.dslib.form.common.RolePanel();
+            this.rolePanel1 = new global::DSLib.com.lanmeno.dslib.form.common.RolePanel();
             this.groupBox4 = new System.Windows.Forms.GroupBox();
             this.panel3 = new System.Windows.Forms.Panel();
             this.objectListView1 = new BrightIdeasSoftware.ObjectListView();
@@ -284,7 +284,7 @@ namespace DSLib.com.lanmeno.dslib.form.authorize {
         public System.Windows.Forms.ToolStripMenuItem newTemplateMI;
         public System.Windows.Forms.ToolStripMenuItem saveTemplateMI;
         public System.Windows.Forms.ToolStripMenuItem delTemplateMI;
-        public DSLib.com.lanmeno.dslib.form.common.RolePanel rolePanel1;
+        public global::DSLib.com.lanmeno.dslib.form.common.RolePanel rolePanel1;
         public System.Windows.Forms.Panel templatePanel;
     }
 }

@@ -34,7 +34,7 @@ namespace DSLib.com.lanmeno.dslib.form.authorize {
 
         private DSFormLib dsLib;
 
-        public void initAuthorizePanel(DSLib.com.lanmeno.dslib.form.DSFormLib lib, float dpi) {
+        public void initAuthorizePanel(DSFormLib lib, float dpi) {
             this.dsLib = lib;
             this.formDPI = dpi;
             // The handlers below and setData all use authorizeDM, so initAuthorizePanel must run
@@ -163,13 +163,13 @@ namespace DSLib.com.lanmeno.dslib.form.authorize {
         protected string getShowStr(Object obj)
         {
             // Other object types produce an empty tip line.
-            if (obj is DSLib.com.lanmeno.dslib.form.common.data.OrgTreeNode)
+            if (obj is OrgTreeNode)
             {
-                return ((DSLib.com.lanmeno.dslib.form.common.data.OrgTreeNode)obj).name;
+                return ((OrgTreeNode)obj).name;
             }
-            if (obj is DSLib.com.lanmeno.dslib.form.common.data.RoleData)
+            if (obj is RoleData)
             {
-                return ((DSLib.com.lanmeno.dslib.form.common.data.RoleData)obj).name;
+                return ((RoleData)obj).name;
             }
             return "";
         }
