@@ -108,7 +108,7 @@ namespace DSBatchTool.Tests
             string ini = WriteIni("UIMode=false",
                 "[Enc]\nJobType=Encrypt\nPath=" + dir + "/enc\nIncludePattern=*.txt\nEndFile=end.ini\n\n" +
                 "[SS]\nJobType=ShiftSeal3\nPath=" + dir + "/ss\nEndFile=end.ini\n\n" +
-                "[ChangeKey_1]\nJobType=ChangeKey\nPath=" + dir + "/ck\n\n" +
+                "[ChangeKey_1]\nJobType=ChangeKey\nPath=" + dir + "/ck\nEndFile=end.ini\n\n" +
                 "[Dec]\nJobType=Decrypt\nPath=" + dir + "/dec\nEndFile=end.ini\n\n" +
                 "[Fix]\nJobType=FixFreeViewerFile\nPath=" + dir + "/dec\nEndFile=end.ini\n\n" +
                 "[SAC]\nJobType=ScanAppConfig\nPath=" + dir + "/app\nAppName=notepad.exe\nEndFile=end.ini\n");
@@ -126,6 +126,7 @@ namespace DSBatchTool.Tests
             Assert.Equal("1", EndValue("end.ini", "Enc", "Completed"));
             Assert.Equal("1", EndValue("end.ini", "Enc", "EncryptSuccess"));
             Assert.Equal("1", EndValue("end.ini", "SS", "ShiftSeal3-Success"));
+            Assert.Equal("1", EndValue("end.ini", "ChangeKey_1", "ChangeKeySuccess"));
             Assert.Equal("1", EndValue("end.ini", "Dec", "DecryptSuccess"));
             Assert.Equal("1", EndValue("end.ini", "Fix", "DecryptSuccess"));
             Assert.Equal("1", EndValue("end.ini", "SAC", "ScanAppConfig_DecryptCount"));
@@ -140,6 +141,22 @@ namespace DSBatchTool.Tests
             string ini = WriteIni("UIMode=false", "[Enc]\nJobType=Encrypt\nPath=" + dir + "/enc\nEndFile=end.ini\n");
             Run(ini, KEY);
             Assert.Equal("alpha", File.ReadAllText(plain));
+        }
+
+        // A job with no EndFile writes its end to the batch-end folder itself, which is no file: the
+        // next job still runs.
+        [Fact]
+        public void AfterAJobWithNoEndFileTheNextJobRuns()
+        {
+            string first = MakeFile("a/a.txt", "alpha");
+            string second = MakeFile("b/b.txt", "beta");
+            string ini = WriteIni("UIMode=false",
+                "[A]\nJobType=Encrypt\nPath=" + dir + "/a\n\n" +
+                "[B]\nJobType=Encrypt\nPath=" + dir + "/b\nEndFile=end.ini\n");
+            Run(ini, KEY);
+            Assert.True(FileFormat.IsSecuFileEx(first));
+            Assert.True(FileFormat.IsSecuFileEx(second));
+            Assert.Equal("1", EndValue("end.ini", "B", "Completed"));
         }
 
         // A file under another key can't be decrypted: it stays as it is and the job still ends.
