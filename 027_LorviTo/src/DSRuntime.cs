@@ -8,6 +8,7 @@ using LorviTo.ContextMenu;
 using System.Diagnostics;
 using LorviTo.FileOP;
 using DSShared.com.lanmeno.dsclient.property.config;
+using DSShared.com.lanmeno.dsclient.sessionfile;
 
 namespace LorviTo
 {
@@ -81,6 +82,27 @@ namespace LorviTo
         static bool IsProcessExist(string processName, bool check_home, out int pid)
         {
             pid = 0;
+            // Under Mono another process shows as mono-sgen, with mono as its main module, and
+            // named mutexes don't cross processes: the candidates are the lock files
+            // DS_<NAME>.EXE_<pid>.mutex of the per-process mutexes (DSShared's MonoSessionMutex)
+            // in DSHome, the program folder, which stands for "runs from DSHome".
+            if (MonoSessionMutex.IsMono)
+            {
+                try
+                {
+                    string prefix = "DS_" + processName.ToUpper() + ".EXE_";
+                    foreach (string f in Directory.GetFiles(DSHome, prefix + "*.mutex"))
+                        if (int.TryParse(Path.GetFileNameWithoutExtension(f).Substring(prefix.Length), out pid)
+                            && SessionMutexUtil.getInstance().checkProcessMutex(processName + ".exe", pid))
+                            return true;
+                }
+                catch (Exception e)
+                {
+                    DebugMgr.Error(e);
+                }
+                pid = 0;
+                return false;
+            }
             Process[] ps = Process.GetProcessesByName(processName);
             foreach (Process p in ps)
             {

@@ -269,6 +269,11 @@ namespace DSShared.com.lanmeno.dsclient.util
         {
             try
             {
+                // Under Mono other processes show as mono-sgen and named mutexes don't cross
+                // processes: the agent's session mutex (its lock file, MonoSessionMutex) answers,
+                // as it does for DSUI.
+                if (MonoSessionMutex.IsMono)
+                    return SessionMutexUtil.getInstance().checkProcessSessionMutex(DSAgentExe, SessionMutexUtil.sid);
                 // GetProcessesByName takes the name without ".exe". Any exception while reading
                 // another process, such as access denied, makes the whole check return false.
                 Process[] processes = Process.GetProcessesByName(Global.DSAgentName);

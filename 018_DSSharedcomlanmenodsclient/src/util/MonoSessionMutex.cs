@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 
@@ -7,17 +8,19 @@ namespace DSShared.com.lanmeno.dsclient.sessionfile
     /// <summary>
     /// Under Mono a named mutex is seen only inside the process that made it. A session mutex
     /// (Global\DS_&lt;NAME&gt;_S&lt;sid&gt;), by which DSUI knows that its DSAgent runs and waits for
-    /// it to end, is therefore also held there as a lock on the file of that name in the program
-    /// folder (the folder of DSShared.dll: DS_&lt;NAME&gt;_S&lt;sid&gt;.mutex), which the other processes
-    /// of that installation test and wait for. The kernel drops the lock when the holding process
+    /// it to end, and a per-process mutex (Global\DS_&lt;NAME&gt;_&lt;pid&gt;), by which the tools and
+    /// the Explorer extension find DSUI and DSAgent, are therefore also held there as a lock on the
+    /// file of that name in the program folder (the folder of DSShared.dll:
+    /// DS_&lt;NAME&gt;_S&lt;sid&gt;.mutex, DS_&lt;NAME&gt;_&lt;pid&gt;.mutex), which the other processes of
+    /// that installation test and wait for. The kernel drops the lock when the holding process
     /// ends.
     /// </summary>
     public static class MonoSessionMutex
     {
         public static readonly bool IsMono = Type.GetType("Mono.Runtime") != null;
 
-        private static FileStream held;
-        private static string heldFile;
+        private static readonly List<FileStream> held = new List<FileStream>();
+        private static readonly List<string> heldFiles = new List<string>();
 
         private static string lockFile(string mutexName)
         {
@@ -33,8 +36,8 @@ namespace DSShared.com.lanmeno.dsclient.sessionfile
                 string file = lockFile(mutexName);
                 FileStream fs = new FileStream(file, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
                 fs.Lock(0, 1);
-                held = fs;
-                heldFile = file;
+                held.Add(fs);
+                heldFiles.Add(file);
             }
             catch (Exception ex)
             {
@@ -46,7 +49,7 @@ namespace DSShared.com.lanmeno.dsclient.sessionfile
         public static bool isHeld(string mutexName)
         {
             string file = lockFile(mutexName);
-            if (file == heldFile)
+            if (heldFiles.Contains(file))
                 return true;
             if (!File.Exists(file))
                 return false;

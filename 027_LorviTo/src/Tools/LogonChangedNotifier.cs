@@ -13,8 +13,20 @@ namespace LorviTo.Tools
         public static void FireLogonChanged(bool login)
         {
             LogonChangedDelegate handlers = LogonChanged;
-            if (handlers != null)
-                handlers(login);
+            if (handlers == null)
+                return;
+            // Each listener is told, whatever another one throws.
+            foreach (LogonChangedDelegate handler in handlers.GetInvocationList())
+            {
+                try
+                {
+                    handler(login);
+                }
+                catch (System.Exception e)
+                {
+                    DebugMgr.Error(e);
+                }
+            }
         }
     }
 }

@@ -1181,6 +1181,8 @@ namespace DSShared.com.lanmeno.dsclient.sessionfile
             // exactly the same string; both sides upper-case the name.
             String MutexName = "Global\\DS_" + pname.ToUpper() + "_" + currentProcess.Id;
             Global_Self_Mutex = createLocalMutex(MutexName);
+            if (MonoSessionMutex.IsMono)
+                MonoSessionMutex.hold(MutexName);
         }
 
         public void createGlobalSelfSessionMutex()
@@ -1201,6 +1203,8 @@ namespace DSShared.com.lanmeno.dsclient.sessionfile
             DateTime st = DateTime.Now;
             try
             {
+                if (MonoSessionMutex.IsMono)
+                    return MonoSessionMutex.isHeld("Global\\DS_" + processNameExe.ToUpper() + "_" + pid);
                 Mutex mt = Mutex.OpenExisting("Global\\DS_" + processNameExe.ToUpper() + "_" + pid);
                 // OpenExisting throws rather than returning null, so the catch below is the usual
                 // "not running" path.
