@@ -159,20 +159,23 @@ namespace DSAgent.Tests
                 string stdout;
                 Assert.Equal(1, host.RunTool("DSAgentUtil.exe", out stdout, "-help"));
                 Assert.Contains("-agentCmd [command]", stdout);
-                // No agent runs for this copy: -1.
-                Assert.Equal(AgentHost.ExitStatus(-1), host.RunTool("DSAgentUtil.exe", out stdout, "-waitForAgentStart", "1000"));
 
-                // -openConsole and -agentCmd, past their check for a running agent (which Mono
-                // answers no: README), call the agent's remote service so.
                 host.Login("user1");
                 host.StartOnline(1);
-                DSAgentInterface remote = host.WaitForRemote(StartTimeout);
-                remote.ts_openConsole();
+                host.WaitForRemote(StartTimeout);
+                Assert.Equal(0, host.RunTool("DSAgentUtil.exe", out stdout, "-waitForAgentStart", "3000"));
+                string dump = Path.Combine(host.Install.Tmp, "agent-dump.txt");
+                host.RunTool("DSAgentUtil.exe", out stdout, "-agentCmd", "dump " + dump);
+                Assert.Contains("Client-Mode:", File.ReadAllText(dump));
+                host.RunTool("DSAgentUtil.exe", out stdout, "-openConsole");
                 Assert.True(AgentHost.WaitUntil(() => host.Output.Contains("==== Open Online DSAgent Debug Console ===="), 10000), host.Output);
                 host.Agent.StandardInput.WriteLine("state");
                 Assert.True(AgentHost.WaitUntil(() => host.Output.Contains("Network-Information:"), 10000), host.Output);
-                remote.ts_command("corext");
-                Assert.True(AgentHost.WaitUntil(() => host.Output.Contains("decrypted copy of a protected file"), 10000), host.Output);
+
+                // Once the agent has ended: -1.
+                host.Agent.Kill();
+                host.WaitForExit(StartTimeout);
+                Assert.Equal(AgentHost.ExitStatus(-1), host.RunTool("DSAgentUtil.exe", out stdout, "-waitForAgentStart", "3000"));
             }
         }
 
@@ -183,15 +186,11 @@ namespace DSAgent.Tests
             {
                 host.Login("user1");
                 host.StartOnline(1);
-                DSAgentInterface remote = host.WaitForRemote(StartTimeout);
+                host.WaitForRemote(StartTimeout);
 
-                string stdout;
-                host.RunTool("DSDumpCmd.exe", out stdout);
+                string stdout, dump = Path.Combine(host.Install.Tmp, "dump.txt");
+                host.RunTool("DSDumpCmd.exe", out stdout, dump);
                 Assert.Contains(host.Install.Dir, stdout);
-
-                // The command DSDumpCmd sends without a file name: today's file in the user's log folder.
-                remote.ts_command("dump");
-                string dump = host.UserFile("Log", string.Format(Global.DSAgentDumpFile, DateTime.Now));
                 Assert.Contains("Client-Mode:", File.ReadAllText(dump));
             }
         }

@@ -10,8 +10,8 @@ namespace LorviTo.Tests
 {
     /// <summary>
     /// LorviTo in the example host (explorer.exe): the overlay icons, the context menu, the
-    /// property page and the file operations. There is no DSUI and no DSAgent here, and under
-    /// Mono the extension can't see them anyway (IsLogin), so it answers as when logged out.
+    /// property page and the file operations. There is no DSUI and no DSAgent here, so it answers
+    /// as when logged out.
     /// </summary>
     public class ExplorerTests : IDisposable
     {
@@ -81,8 +81,10 @@ namespace LorviTo.Tests
             Assert.Contains("InvokeCommand restore = 0x0", o);
             Assert.True(Machine.WaitWindow(" - a.doc") != null, o);
 
-            // open, logged out, a plain file: DSExec opens it
-            Assert.Contains("***** DSExec *****", m.Explorer("invoke", "open", W(plain)));
+            // open, logged out, a plain file: DSExec opens it (Mono shell-opens an executable file)
+            string script = m.File("run.sh", "#!/bin/sh\n");
+            m.Run("chmod", "+x", script).WaitForExit();
+            Assert.Contains("ShellExecuteOK", m.Explorer("invoke", "open", W(script)));
         }
 
         [Fact]

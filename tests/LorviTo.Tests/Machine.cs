@@ -22,12 +22,15 @@ namespace LorviTo.Tests
     {
         public const string Key = "0123456789abcdef0123456789abcdef";
         public const string ClientKey = "fedcba9876543210fedcba9876543210";
-        public readonly Install Install = new Install(Install.FreePort());
+        /// <summary>The port of the management server that DSSetting.ini names.</summary>
+        public readonly int ServerPort = Install.FreePort();
+        public readonly Install Install;
         public readonly string Home, Work, ProgramFiles;
         private readonly System.Collections.Generic.List<Process> started = new System.Collections.Generic.List<Process>();
 
         public Machine()
         {
+            Install = new Install(ServerPort);
             Home = Path.Combine(Install.Dir, "home");
             Work = Path.Combine(Install.Dir, "work");
             ProgramFiles = Path.Combine(Install.Dir, "pf");
