@@ -7,10 +7,10 @@ namespace DSShared.com.lanmeno.dsclient.sessionfile
 {
     /// <summary>
     /// Under Mono a named mutex is seen only inside the process that made it. A session mutex
-    /// (Global\DS_&lt;NAME&gt;_S&lt;sid&gt;), by which DSUI knows that its DSAgent runs and waits for
-    /// it to end, and a per-process mutex (Global\DS_&lt;NAME&gt;_&lt;pid&gt;), by which the tools and
-    /// the Explorer extension find DSUI and DSAgent, are therefore also held there as a lock on the
-    /// file of that name in the program folder (the folder of DSShared.dll:
+    /// (Global\DS_&lt;NAME&gt;_S&lt;sid&gt;), by which DSUI and the agent tools know that DSAgent runs
+    /// and DSUI waits for it to end, and a per-process mutex (Global\DS_&lt;NAME&gt;_&lt;pid&gt;), by
+    /// which the Explorer extension finds DSUI and DSAgent, are therefore also held there as a lock
+    /// on the file of that name in the program folder (the folder of DSShared.dll:
     /// DS_&lt;NAME&gt;_S&lt;sid&gt;.mutex, DS_&lt;NAME&gt;_&lt;pid&gt;.mutex), which the other processes of
     /// that installation test and wait for. The kernel drops the lock when the holding process
     /// ends.
