@@ -199,9 +199,10 @@ namespace DSUI.com.lanmeno.dsclient.ui
                     mainForm.initIconForm(dsSettingCtrl, uiSettingCtrl);
                 });
 
-                // The splash is ended on the thread that owns it (a window hidden from another
-                // thread never returns under Mono); the login's own startHide then finds it done.
-                mainForm.Invoke((MethodInvoker)mainForm.startHide);
+                // The splash's time is waited out on this thread, so the UI thread draws it; startHide
+                // hides it on the thread that owns it (a window hidden from another thread never
+                // returns under Mono).
+                mainForm.startHide();
 
                 if (dsSettingCtrl.isAutoLogin())
                 {

@@ -157,6 +157,12 @@ namespace DSUI
                 if (sleepTime > 0) {
                     Thread.Sleep(sleepTime);
                 }
+                // Called from another thread (GUICtrl's), the wait is over there and the UI thread
+                // has drawn the splash meanwhile; the hide runs on the thread that owns the window.
+                if (this.InvokeRequired) {
+                    this.Invoke((MethodInvoker)startHide);
+                    return;
+                }
 
                 this.Hide();
                 GUICtrl.getInstance().dsFormLib.hideTaskbarMsg();
