@@ -677,9 +677,13 @@ namespace DSUI.com.lanmeno.dsclient.ui.broker
                 catch (Exception e)
                 {
                     Logger.getInstance().logException(e);
-                    // On a failed stop request the watcher reference is kept and no join happens.
-                    // isWork is already false, so a later agent exit will not close the client.
-                    return -1;
+                    // The agent ends inside the stop request, which then fails with its connection
+                    // closed. The next agent listens on the same remote port, so the agent started
+                    // here is waited for until its process has ended. One that doesn't end in time
+                    // keeps the watcher reference and no join happens; isWork is already false, so
+                    // a later agent exit will not close the client.
+                    if (startedAgent == null || !startedAgent.WaitForExit(ConfigListCtrl.getInstance().WaitForDSAgentStartTimeout))
+                        return -1;
                 }
             }
 
