@@ -131,7 +131,8 @@ namespace DLPServer
 
         /// <summary>
         /// "0" (keep the session; "1" when the client is not signed in), the time the user's
-        /// session data last changed (Java ms), then the queued events or "null".
+        /// session data, the policies or a config file last changed (Java ms), then the queued
+        /// events or "null".
         /// </summary>
         private string KeepAliveWithEvents2(string version, NameValueCollection form)
         {
@@ -142,6 +143,18 @@ namespace DLPServer
             DateTime policyChanged = File.GetLastWriteTimeUtc(Path.Combine(dataDir, "policys.txt"));
             if (policyChanged > changed)
                 changed = policyChanged;
+            // A changed config file (config5/, as /ap/<app>.ini, and fs/DLPClientConfig5/) is a
+            // changed setting too.
+            foreach (string dir in new[] { Path.Combine(dataDir, "config5"), Path.Combine(dataDir, "fs", "DLPClientConfig5") })
+            {
+                if (!Directory.Exists(dir))
+                    continue;
+                foreach (string file in Directory.GetFiles(dir, "*", SearchOption.AllDirectories))
+                {
+                    if (File.GetLastWriteTimeUtc(file) > changed)
+                        changed = File.GetLastWriteTimeUtc(file);
+                }
+            }
             long javaTime = (long)(changed - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds;
 
             List<string> events = new List<string>();
