@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -315,6 +316,34 @@ namespace DSUI.Tests
                 }
                 return l.ToArray();
             });
+        }
+
+        /// <summary>
+        /// Closes the dialogs a failed test left open, as their close box does (a failed login's
+        /// message keeps the tray menu disabled until it is closed); waits until none is left.
+        /// </summary>
+        public void CloseDialogs()
+        {
+            Stopwatch sw = Stopwatch.StartNew();
+            while (Dialogs().Length > 0 && sw.ElapsedMilliseconds < 30000)
+            {
+                OnUI(() =>
+                {
+                    System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer() { Interval = 1 };
+                    timer.Tick += delegate
+                    {
+                        timer.Stop();
+                        foreach (Form f in new List<Form>(Application.OpenForms.Cast<Form>()))
+                        {
+                            if (f != GUICtrl.getInstance().mainForm && f.Visible && !f.GetType().Name.Contains("Notifier"))
+                                f.Close();
+                        }
+                    };
+                    timer.Start();
+                    return 0;
+                });
+                Thread.Sleep(500);
+            }
         }
 
         private static List<string> texts(Control c)

@@ -164,6 +164,22 @@ namespace DSUI.Tests
             Assert.Equal("InitIcon", host.TrayIcon("InitIcon", "OnlineIcon", "OfflineIcon"));
         }
 
+        // Issue 23: Log Out then Log In at once: the logout has waited for its agent's end, and
+        // the new agent takes the remote port the old one listened on and answers.
+        [Fact]
+        public void LoginRightAfterLogoutStartsItsAgent()
+        {
+            loginByHost();
+            int agent = dsui.Install.Agents().Keys.Single();
+            host.Click("logoutMI");
+            host.Answer("ConformMsgForm", null, true);
+            waitFor(() => host.LoggedIn() == null, 60000, "logout");
+            Assert.False(running(agent));
+            loginByHost();
+            Assert.Equal(0, host.AgentClientMode());
+            logout();
+        }
+
         // Job 4: with the server gone the agent reports the broken connection (retry shown); with
         // the server back, retry connects again.
         [Fact]

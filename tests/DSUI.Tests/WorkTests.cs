@@ -15,12 +15,16 @@ namespace DSUI.Tests
     /// </summary>
     public class WorkFixture : DSUIFixture
     {
-        /// <summary>The logged-in DSUI (logged in again when a new one had to be started).</summary>
+        /// <summary>
+        /// The logged-in DSUI: logged in again when a new one had to be started or a test left it
+        /// logged out (the dialogs left open closed first).
+        /// </summary>
         public DSUIHost LoggedIn()
         {
             DSUIHost host = Host;
             if (host.LoggedIn() == null)
             {
+                host.CloseDialogs();
                 Server.SetLoginMethod(2);
                 host.Click("loginMI");
                 DSUILoginTests.waitFor(() => host.LoggedIn() != null, 120000, "host login; dialogs: " + string.Join("; ", host.Dialogs()));
