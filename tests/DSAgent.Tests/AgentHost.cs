@@ -103,6 +103,7 @@ namespace DSAgent.Tests
             psi.RedirectStandardInput = true;
             psi.EnvironmentVariables["MONO_IOMAP"] = "all";
             psi.EnvironmentVariables["TMPDIR"] = Install.Tmp;
+            psi.EnvironmentVariables["TEMP"] = Install.Tmp;
             psi.EnvironmentVariables["XDG_CONFIG_HOME"] = Home;
             foreach (var v in ExtraEnvironment)
                 psi.EnvironmentVariables[v.Key] = v.Value;
@@ -175,6 +176,7 @@ namespace DSAgent.Tests
             psi.RedirectStandardInput = true;
             psi.EnvironmentVariables["MONO_IOMAP"] = "all";
             psi.EnvironmentVariables["TMPDIR"] = Install.Tmp;
+            psi.EnvironmentVariables["TEMP"] = Install.Tmp;
             psi.EnvironmentVariables["XDG_CONFIG_HOME"] = Home;
             using (Process p = Process.Start(psi))
             {
