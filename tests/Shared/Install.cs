@@ -52,14 +52,22 @@ namespace DSClient.Tests
             return ProgramRunner.Run(Path.Combine(Dir, program), out stdout, args);
         }
 
-        /// <summary>A loopback port that nothing listens on.</summary>
+        private static readonly HashSet<int> givenPorts = new HashSet<int>();
+
+        /// <summary>A loopback port that nothing listens on, never the same twice in a test run (a
+        /// released port can come back at once: an agent's AgentPort and DeployPort were one).</summary>
         public static int FreePort()
         {
-            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
+            lock (givenPorts)
+                while (true)
+                {
+                    TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+                    l.Start();
+                    int port = ((IPEndPoint)l.LocalEndpoint).Port;
+                    l.Stop();
+                    if (givenPorts.Add(port))
+                        return port;
+                }
         }
     }
 
