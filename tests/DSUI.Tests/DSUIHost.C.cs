@@ -13,7 +13,8 @@ namespace DSUI.Tests
         /// <summary>
         /// The session's alert rules of one type (AlertMgr.AlertType_*), each as the server's
         /// session data lists it ("type,unit,duration,overTime"), taken up as a setting change
-        /// takes them (AlertMgr.init_SettingChange). The stand-in's session data has no rules.
+        /// takes them (AlertMgr.init_SettingChange), in place of those of the stand-in's session data
+        /// (data/alertrules.txt: no decrypt rule, delete and copy "2,M,1,10" and "3,M,1,10").
         /// </summary>
         public void SetAlertRules(int type, params string[] rules)
         {

@@ -56,6 +56,7 @@ namespace DSUI.Tests
             psi.RedirectStandardOutput = true;
             psi.EnvironmentVariables["MONO_IOMAP"] = "all";
             psi.EnvironmentVariables["TMPDIR"] = tmp ?? Tmp;
+            psi.EnvironmentVariables["TEMP"] = tmp ?? Tmp;
             psi.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(Dir, "home");
             Process p = Process.Start(psi);
             p.OutputDataReceived += delegate { };

@@ -57,6 +57,7 @@ namespace DSUI.Tests
             psi.RedirectStandardError = true;
             psi.EnvironmentVariables["MONO_IOMAP"] = "all";
             psi.EnvironmentVariables["TMPDIR"] = Install.Tmp;
+            psi.EnvironmentVariables["TEMP"] = Install.Tmp;
             psi.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(Install.Dir, "home");
             // Mono's HKLM of this copy (the default, /etc/mono/registry, is the machine's)
             psi.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(Install.Dir, "registry");

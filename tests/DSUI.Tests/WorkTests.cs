@@ -206,7 +206,8 @@ namespace DSUI.Tests
             Assert.True(host.WaitFor("AuthorizeAdvanceForm", 30000));
             host.Do("AuthorizeAdvanceForm", "addSelectFile", (object)f);
             waitFor(() => host.Get("AuthorizeAdvanceForm", "authorizeCtrl.authorizeList.Count") == "1", 30000, "file listed");
-            host.Do("AuthorizeAdvanceForm", panel + "OnOrgTreeViewDoubleClick", new DSUIHost.At(panel + "rolePanel1.orgTreeView.Nodes.0"));
+            // The tree's roots: Groups and UserList of the server's orgtree.json, then EveryOne (loadSpeicalNode adds it last).
+            host.Do("AuthorizeAdvanceForm", panel + "OnOrgTreeViewDoubleClick", new DSUIHost.At(panel + "rolePanel1.orgTreeView.Nodes.2"));
             host.Do("AuthorizeAdvanceForm", panel + "acl_p_Col.AspectPutter.Invoke", new DSUIHost.At(panel + "authorizeDM.authorizeList.0"), true);
             Assert.Equal(new[] { "EveryOne|1|512" }, host.Items("AuthorizeAdvanceForm", panel + "authorizeDM.authorizeList", "name", "roleID", "acl"));
             host.Do("AuthorizeAdvanceForm", "okJB.PerformClick");

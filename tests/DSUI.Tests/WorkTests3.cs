@@ -87,7 +87,7 @@ namespace DSUI.Tests
             }
             finally
             {
-                host.SetAlertRules(3);
+                host.SetAlertRules(3, "3,M,1,10");
                 smtp.Kill();
             }
         }
