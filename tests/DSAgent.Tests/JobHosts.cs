@@ -136,8 +136,9 @@ namespace DSAgent.Tests
         {
             string home = Path.Combine(host.Install.Dir, "deployhome");
             Directory.CreateDirectory(home);
-            ProcessStartInfo psi = new ProcessStartInfo("mono-service", "-l:\"" + Path.Combine(host.Install.Dir, "deploy.lock") + "\" -d:\"" +
-                host.Install.Dir + "\" -m:DSDeployService --no-daemon DSDeployService.exe");
+            // Its output (a crash report, an unhandled exception) goes to deploy.out in the copy.
+            ProcessStartInfo psi = new ProcessStartInfo("/bin/sh", "-c 'exec mono-service -l:\"" + Path.Combine(host.Install.Dir, "deploy.lock") + "\" -d:\"" +
+                host.Install.Dir + "\" -m:DSDeployService --no-daemon DSDeployService.exe >\"" + Path.Combine(host.Install.Dir, "deploy.out") + "\" 2>&1'");
             psi.UseShellExecute = false;
             psi.EnvironmentVariables["MONO_IOMAP"] = "all";
             psi.EnvironmentVariables["TMPDIR"] = host.Install.Tmp;

@@ -30,8 +30,9 @@ namespace DSDeploy.Tests
             for (int i = 0; i + 1 < configFiles.Length; i += 2)
                 File.WriteAllText(ConfigFile(configFiles[i]), configFiles[i + 1]);
 
-            ProcessStartInfo psi = new ProcessStartInfo("mono-service", "-l:\"" + Path.Combine(Install.Dir, "service.lock") + "\" -d:\"" +
-                Install.Dir + "\" -m:DSDeployService --no-daemon DSDeployService.exe");
+            // Its output (a crash report, an unhandled exception) goes to service.out for a failing test's message.
+            ProcessStartInfo psi = new ProcessStartInfo("/bin/sh", "-c 'exec mono-service -l:\"" + Path.Combine(Install.Dir, "service.lock") + "\" -d:\"" +
+                Install.Dir + "\" -m:DSDeployService --no-daemon DSDeployService.exe >\"" + Path.Combine(Install.Dir, "service.out") + "\" 2>&1'");
             psi.UseShellExecute = false;
             psi.EnvironmentVariables["MONO_IOMAP"] = "all";
             psi.EnvironmentVariables["TMPDIR"] = Install.Tmp;
@@ -49,11 +50,12 @@ namespace DSDeploy.Tests
             return Path.Combine(Install.Dir, ".config", name);
         }
 
-        /// <summary>The service's own log, for a failing test's message.</summary>
+        /// <summary>The service's own log and its output (its end, a crash report), for a failing test's message.</summary>
         public string Log()
         {
             string dir = Path.Combine(Home, "Lanmeno", "DS", "Log");
-            string text = "";
+            string output = Path.Combine(Install.Dir, "service.out");
+            string text = (service.HasExited ? "DSDeployService ended (" + service.ExitCode + ")\n" : "") + (File.Exists(output) ? File.ReadAllText(output) : "");
             if (Directory.Exists(dir))
                 foreach (string f in Directory.GetFiles(dir))
                     text += File.ReadAllText(f);
