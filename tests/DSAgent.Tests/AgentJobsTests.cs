@@ -153,7 +153,7 @@ namespace DSAgent.Tests
                     {
                         remote.ts_command("backup now");
                         return File.Exists(ftp.Repo(bak)) && File.Exists(ftp.Repo(enc));
-                    }, 60000), AgentLog(host));
+                    }, 60000), AgentLog(host) + File.ReadAllText(Path.Combine(host.Install.Dir, "deploy.out")));
                     Assert.Equal("to back up", File.ReadAllText(ftp.Repo(bak)));
                 }
                 finally
