@@ -308,7 +308,7 @@ namespace DSUI.Tests
             return OnUI(() =>
             {
                 List<string> l = new List<string>();
-                foreach (Form f in Application.OpenForms)
+                foreach (Form f in openForms())
                 {
                     if (f == GUICtrl.getInstance().mainForm || !f.Visible || f.GetType().Name.Contains("Notifier"))
                         continue;
@@ -333,7 +333,7 @@ namespace DSUI.Tests
                     timer.Tick += delegate
                     {
                         timer.Stop();
-                        foreach (Form f in new List<Form>(Application.OpenForms.Cast<Form>()))
+                        foreach (Form f in openForms())
                         {
                             if (f != GUICtrl.getInstance().mainForm && f.Visible && !f.GetType().Name.Contains("Notifier"))
                                 f.Close();
@@ -369,7 +369,7 @@ namespace DSUI.Tests
             {
                 string text = OnUI(() =>
                 {
-                    foreach (Form f in Application.OpenForms)
+                    foreach (Form f in openForms())
                     {
                         if (f.GetType().Name != type || !f.Visible)
                             continue;
@@ -411,7 +411,7 @@ namespace DSUI.Tests
             {
                 bool done = OnUI(() =>
                 {
-                    foreach (Form f in Application.OpenForms)
+                    foreach (Form f in openForms())
                     {
                         if (!f.Visible || !f.GetType().Name.Contains(type))
                             continue;
@@ -474,9 +474,27 @@ namespace DSUI.Tests
 
         // ---- the work jobs' windows, reached by reflection
 
+        /// <summary>
+        /// The open forms, read again while another thread opens or closes one (DSLib's request
+        /// forms run on threads of their own: enumerating the list then throws).
+        /// </summary>
+        private static List<Form> openForms()
+        {
+            while (true)
+            {
+                try
+                {
+                    return Application.OpenForms.Cast<Form>().ToList();
+                }
+                catch (InvalidOperationException)
+                {
+                }
+            }
+        }
+
         private static Form openForm(string type)
         {
-            foreach (Form f in Application.OpenForms)
+            foreach (Form f in openForms())
             {
                 if (f.GetType().Name == type && f.Visible && !f.IsDisposed)
                     return f;

@@ -33,6 +33,9 @@ namespace DSUI.Tests
             // The system config test changes the server's port: the login goes to this server.
             if (dsui.Install.Setting("PolicyServer", "PORT0") != "" + server.Port)
                 host.SysConfigSave("127.0.0.1", "" + server.Port);
+            // A test that failed logged in is not the next one's failure.
+            host.CloseDialogs();
+            logout();
             Assert.Null(host.LoggedIn());
         }
 
