@@ -6,8 +6,9 @@
    the data stream's header ":OSR__DS_STREAM_HDR_" with the plain size. Everything else answers as
    a driver that is loaded and idle: it encrypts and decrypts nothing itself.
    Paths come as Windows paths (UTF-16); like MONO_IOMAP=all, a drive letter is dropped,
-   backslashes are taken as '/' and each part of the path is found ignoring case, as on Windows. Errors are Windows error codes (2 not found, 5 access denied,
-   13 invalid data), negated where the result is a payload type.
+   backslashes are taken as '/' and each part of the path is found ignoring case, as on Windows.
+   Errors are Windows error codes (2 not found, 5 access denied, 13 invalid data), negated where
+   the result is a payload type.
    Built into out/libDSCore.x86.so; DSCore.x64.c includes this file. */
 #include <dirent.h>
 #include <errno.h>

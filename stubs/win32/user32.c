@@ -281,8 +281,8 @@ int32_t GetMenuStringW(void *hMenu, uint32_t uIDItem, WCHAR *lpString, int32_t c
    Bitmap.GetHbitmap makes it) is kept as the window's X background, and the window is shaped to the
    bitmap's non-transparent pixels, so what lies under the rest shows through (no compositing: a
    half-transparent pixel is drawn as its colour). Without a display every call answers as the
-   empty desktop above did. ShowWindow maps and unmaps such windows, SetWindowPos moves and raises them. libX11 and libXext are
-   loaded when first needed. */
+   empty desktop above did. ShowWindow maps and unmaps such windows, SetWindowPos moves and raises
+   them. libX11 and libXext are loaded when first needed. */
 #include <dlfcn.h>
 #include <pthread.h>
 #include <stdio.h>

@@ -28,10 +28,10 @@ namespace DSAgent.Tests
 
         public readonly Install Install;
         public readonly int ServerPort;
-        public readonly int RemotePort = LowPort();
-        public readonly int AgentPort = LowPort();
-        public readonly int UIRemotePort = LowPort();
-        public readonly int DeployPort = LowPort();
+        public readonly int RemotePort = DSClient.Tests.Install.LowPort();
+        public readonly int AgentPort = DSClient.Tests.Install.LowPort();
+        public readonly int UIRemotePort = DSClient.Tests.Install.LowPort();
+        public readonly int DeployPort = DSClient.Tests.Install.LowPort();
         public readonly string HostID = Guid.NewGuid().ToString("D");
         public readonly string Home;
         public Process Agent;
@@ -47,17 +47,6 @@ namespace DSAgent.Tests
                 "\nUIRemotePort=" + UIRemotePort + "\n[Deploy]\nDeployPort=" + DeployPort);
             Home = Path.Combine(Install.Dir, "home");
             Directory.CreateDirectory(Home);
-        }
-
-        /// <summary>A free loopback port below 50000 (the agent's socket service takes no higher one).</summary>
-        public static int LowPort()
-        {
-            while (true)
-            {
-                int port = DSClient.Tests.Install.FreePort();
-                if (port < 50000)
-                    return port;
-            }
         }
 
         public string ConfigFile(string name)

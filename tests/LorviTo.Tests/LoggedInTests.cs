@@ -21,7 +21,7 @@ namespace LorviTo.Tests
 
         public LoggedInMachine()
         {
-            Install.AddSetting("[DSSetting]\nUIRemotePort=" + Install.FreePort() + "\nRemotePort=" + LowPort() + "\nAgentPort=" + LowPort()
+            Install.AddSetting("[DSSetting]\nUIRemotePort=" + Install.FreePort() + "\nRemotePort=" + Install.LowPort() + "\nAgentPort=" + Install.LowPort()
                 + "\n[Deploy]\nDeployPort=" + Install.FreePort() + "\n[UISetting]\nAutoLogin=1");
             string data = Path.Combine(Install.Dir, "serverdata");
             Install.Copy(Path.Combine(ProgramRunner.OutDir, "DLPServerData"), data);
@@ -38,17 +38,6 @@ namespace LorviTo.Tests
             Stopwatch sw = Stopwatch.StartNew();
             while (!Explorer("menu", Win(plain)).Contains(" verb encrypt "))
                 Assert.True(sw.ElapsedMilliseconds < 180000 && !dsui.HasExited, "the extension does not see the login");
-        }
-
-        /// <summary>A free loopback port below 50000 (the agent's socket service takes no higher one).</summary>
-        private static int LowPort()
-        {
-            while (true)
-            {
-                int port = Install.FreePort();
-                if (port < 50000)
-                    return port;
-            }
         }
     }
 

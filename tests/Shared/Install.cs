@@ -69,6 +69,17 @@ namespace DSClient.Tests
                         return port;
                 }
         }
+
+        /// <summary>A free loopback port below 50000 (the agent's socket service takes no higher one).</summary>
+        public static int LowPort()
+        {
+            while (true)
+            {
+                int port = FreePort();
+                if (port < 50000)
+                    return port;
+            }
+        }
     }
 
     /// <summary>The management-server stand-in, started as README starts it, on a free loopback port.</summary>
