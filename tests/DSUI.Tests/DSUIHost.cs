@@ -251,10 +251,10 @@ namespace DSUI.Tests
                 : GUICtrl.getInstance().modeCtrl.settingChangeTime.Ticks + "|" + GUICtrl.getInstance().modeCtrl.settingChangeInfo);
         }
 
-        /// <summary>The server events DSUI received, "type|message", and whether its history window lists them.</summary>
-        public string[] EventHistory(out int historyFormRows)
+        /// <summary>The server events DSUI received, "type|message", and the messages its history window lists (null: no window).</summary>
+        public string[] EventHistory(out string[] historyFormRows)
         {
-            int rows = -1;
+            string[] rows = null;
             string[] list = OnUI(() =>
             {
                 List<string> l = new List<string>();
@@ -263,7 +263,7 @@ namespace DSUI.Tests
                     foreach (ServerEvent e in r.getServerEventCtrl().historyList)
                         l.Add(e.eventType + "|" + e.getEventMsg() + "|" + e.eventState);
                 if (GUICtrl.getInstance().historySEForm != null)
-                    rows = GUICtrl.getInstance().historySEForm.eventListView.Items.Count;
+                    rows = GUICtrl.getInstance().historySEForm.eventListView.Items.Cast<ListViewItem>().Select(i => i.SubItems[2].Text).ToArray();
                 return l.ToArray();
             });
             historyFormRows = rows;

@@ -279,7 +279,7 @@ namespace DSUI.Tests
         }
 
         // Job 8: an event the server hands out at keep-alive reaches DSUI through the agent, runs
-        // (its taskbar pop-up) and is listed in the event history window.
+        // (its taskbar pop-up) and is listed in the event history window, also after a relogin.
         [Fact]
         public void ServerEventReachesTheHistory()
         {
@@ -288,11 +288,17 @@ namespace DSUI.Tests
             {
                 string msg = "message " + Guid.NewGuid();
                 server.QueueEvent(0, msg);
-                int rows = 0;
-                waitFor(() => host.EventHistory(out rows).Contains("0|" + msg + "|2") && rows == 1, 60000, "server event");
+                string[] rows = null;
+                waitFor(() => host.EventHistory(out rows).Contains("0|" + msg + "|2") && rows != null && rows.Length == 1, 60000, "server event");
                 host.Click("systemEventMI");
                 host.EventHistory(out rows);
-                Assert.Equal(1, rows);
+                Assert.Equal(new[] { msg }, rows);
+                // The window stays open: after a relogin it lists the new session's events.
+                logout();
+                loginByHost();
+                string msg2 = "message " + Guid.NewGuid();
+                server.QueueEvent(0, msg2);
+                waitFor(() => { host.EventHistory(out rows); return rows != null && rows.SequenceEqual(new[] { msg2 }); }, 60000, "event after relogin in the open window");
                 host.CloseHistory();
             }
             finally

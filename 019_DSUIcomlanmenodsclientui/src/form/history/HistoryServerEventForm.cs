@@ -47,7 +47,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.form.history
                 if (se != null)
                 {
                     se.eventAction();
-                    reloadHistory();
+                    reloadHistory(seCtrl);
                 }
             };
             Controls.Add(eventListView);
@@ -65,8 +65,10 @@ namespace DSUI.com.lanmeno.dsclient.ui.form.history
             setupFormFlashCtrl();
         }
 
-        public void reloadHistory()
+        public void reloadHistory(ServerEventCtrl ctrl)
         {
+            // Lists the events of the controller that reloads it (a relogin makes a new one).
+            seCtrl = ctrl;
             List<ServerEvent> list = new List<ServerEvent>(seCtrl.historyList);
             list.Reverse();
             eventListView.SetObjects(list);

@@ -288,7 +288,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.mode.online.server
                     GUICtrl.getInstance().historySEForm = new HistoryServerEventForm();
                     GUICtrl.getInstance().historySEForm.initForm(this);
                 }
-                GUICtrl.getInstance().historySEForm.reloadHistory();
+                GUICtrl.getInstance().historySEForm.reloadHistory(this);
                 GUICtrl.getInstance().historySEForm.formFlashCtrl.ShowForm();
             }
             catch (Exception ex)
@@ -311,7 +311,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.mode.online.server
                     GUICtrl.getInstance().historySEForm = new HistoryServerEventForm();
                     GUICtrl.getInstance().historySEForm.initForm(this);
                 }
-                GUICtrl.getInstance().historySEForm.reloadHistory();
+                GUICtrl.getInstance().historySEForm.reloadHistory(this);
                 GUICtrl.getInstance().historySEForm.formFlashCtrl.NotifyForm();
             }
             catch (Exception ex)
