@@ -80,18 +80,25 @@ namespace LorviTo.Tests
         }
 
         [Fact]
-        public void EncryptTwoFilesThenDecryptOne()
+        public void EncryptThenDecryptAFolderOfTwoFiles()
         {
-            string a = m.File("enc-a.txt", "first plain text"), b = m.File("enc-b.txt", "second plain text");
+            string dir = Path.Combine(m.Work, "folder"), a = Path.Combine(dir, "a.txt"), bak = Path.Combine(dir, ".wnjbk");
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(a, "first plain text");
+            File.WriteAllText(Path.Combine(dir, "b.txt"), "second plain text");
             byte[] plainA = File.ReadAllBytes(a);
 
-            m.Explorer("-wait", "2", "invoke", "encrypt", Machine.Win(a), Machine.Win(b));
+            m.Explorer("-wait", "2", "invoke", "encrypt", Machine.Win(dir));
             Assert.NotNull(Machine.WaitWindow("Encryption finished: 2 succeeded"));
-            Assert.True(FileFormat.IsSecuFileEx(a) && FileFormat.IsSecuFileEx(b));
+            Assert.True(FileFormat.IsSecuFileEx(a));
+            // The backups the encryption wrote stay as written: the folder's decryption skips .wnjbk.
+            Func<string> backups = () => string.Join("|", Directory.GetFiles(bak).OrderBy(f => f).Select(f => f + " " + Convert.ToBase64String(File.ReadAllBytes(f))));
+            string written = backups();
 
-            m.Explorer("-wait", "2", "invoke", "decrypt", Machine.Win(a));
-            Assert.NotNull(Machine.WaitWindow("Decryption finished: 1 succeeded"));
+            m.Explorer("-wait", "2", "invoke", "decrypt", Machine.Win(dir));
+            Assert.NotNull(Machine.WaitWindow("Decryption finished: 2 succeeded"));
             Assert.Equal(plainA, File.ReadAllBytes(a));
+            Assert.Equal(written, backups());
         }
 
         [Fact]

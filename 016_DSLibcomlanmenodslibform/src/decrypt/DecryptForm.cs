@@ -102,12 +102,12 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt
 
 		bool ctrl.IFileSelectOwner.checkIsInFileList(ctrl.IData data, WaitingCancelForm wf) {
 			// As in EncryptForm: a path already listed (ordinal, case-sensitive), a path inside a
-			// "\.wnjbk\" folder and filtered data all count as present, so they are not added.
+			// ".wnjbk" folder and filtered data all count as present, so they are not added.
 			foreach ( ctrl.IData listed in decryptCtrl.decryptList ) {
 				if ( listed.fileInfo.FullName.Equals(data.fileInfo.FullName) )
 					return true;
 			}
-			return data.fileInfo.FullName.IndexOf("\\.wnjbk\\") >= 0 || this.decryptCtrl.decryptOwner.isFilterData(data);
+			return data.fileInfo.FullName.IndexOf(System.IO.Path.DirectorySeparatorChar + ".wnjbk" + System.IO.Path.DirectorySeparatorChar) >= 0 || this.decryptCtrl.decryptOwner.isFilterData(data);
 		}
 
 		protected override bool checkDecryptJB() {

@@ -195,9 +195,9 @@ namespace DSLib.com.lanmeno.dslib.form.encrypt
                     return true;
                 }
             }
-            // Paths inside a "\.wnjbk\" folder and filtered data are reported as already present,
+            // Paths inside a ".wnjbk" folder and filtered data are reported as already present,
             // so they are never added.
-            if ( loadData.fileInfo.FullName.IndexOf("\\.wnjbk\\")>=0 ) {
+            if ( loadData.fileInfo.FullName.IndexOf(Path.DirectorySeparatorChar + ".wnjbk" + Path.DirectorySeparatorChar)>=0 ) {
                 return true;
             }
             if ( this.encryptCtrl.encryptOwner.isFilterData(data) )
