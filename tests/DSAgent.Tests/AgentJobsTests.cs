@@ -335,7 +335,7 @@ namespace DSAgent.Tests
                     File.WriteAllText(host.ConfigFile("ScreenListEx.ini"), screenList);
                     JobSetup.ConfigList(host, server, "ScreenWatermarkMode=" + engine);
                     server.Start();
-                    Assert.Equal(0, notepad.MarkedPixels());
+                    Assert.Equal(0, notepad.MarkedPixels(true));
 
                     host.Login("user1");
                     host.StartOnline(1);
@@ -349,7 +349,8 @@ namespace DSAgent.Tests
                         string dump = Path.Combine(host.Install.Tmp, "dump.txt");
                         remote.ts_command("dump " + dump);
                         Assert.Contains("Text:(tester " + GUtilCtrl.getInstance().getComputerName() + " ", File.ReadAllText(dump));
-                        Assert.True(AgentHost.WaitUntil(() => notepad.MarkedPixels() > 50, 30000), "engine " + engine + ": no mark on the window\n" + AgentLog(host));
+                        Assert.True(AgentHost.WaitUntil(() => notepad.MarkedPixels(true) > 50, 30000), "engine " + engine + ": no mark on the window\n" + AgentLog(host));
+                        Assert.Equal(0, notepad.MarkedPixels(false));
                     }
                 }
             }

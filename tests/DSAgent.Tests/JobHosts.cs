@@ -280,7 +280,7 @@ namespace DSAgent.Tests
     /// </summary>
     public class WindowApp : IDisposable
     {
-        public const int X = 100, Y = 100, Width = 600, Height = 400;
+        public const int X = 520, Y = 420, Width = 600, Height = 400;
         private static readonly string Source = @"
 using System; using System.Drawing; using System.Runtime.InteropServices; using System.Windows.Forms;
 class WindowApp {
@@ -331,22 +331,22 @@ class WindowApp {
         }
 
         /// <summary>
-        /// The pixels of the app's window on the screen (a screenshot) that are not its white
-        /// background, right of the agent's notifier corner.
+        /// The pixels of the screen (a screenshot) in the server's colour (200,0,0), inside the
+        /// app's window or outside it.
         /// </summary>
-        public int MarkedPixels()
+        public int MarkedPixels(bool inside)
         {
-            using (System.Drawing.Bitmap shot = new System.Drawing.Bitmap(Width, Height))
+            System.Drawing.Rectangle screen = System.Windows.Forms.Screen.PrimaryScreen.Bounds, window = new System.Drawing.Rectangle(X, Y, Width, Height);
+            using (System.Drawing.Bitmap shot = new System.Drawing.Bitmap(screen.Width, screen.Height))
             {
                 using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(shot))
-                    g.CopyFromScreen(X, Y, 0, 0, shot.Size);
+                    g.CopyFromScreen(0, 0, 0, 0, shot.Size);
                 int marked = 0;
-                for (int y = 0; y < Height; y += 2)
-                    for (int x = 200; x < Width; x += 2)
+                for (int y = 0; y < screen.Height; y += 2)
+                    for (int x = 0; x < screen.Width; x += 2)
                     {
                         System.Drawing.Color c = shot.GetPixel(x, y);
-                        // The server's colour (200,0,0), not the window's background.
-                        if (c.R > 150 && c.G < 60 && c.B < 60)
+                        if (c.R > 150 && c.G < 60 && c.B < 60 && window.Contains(x, y) == inside)
                             marked++;
                     }
                 return marked;

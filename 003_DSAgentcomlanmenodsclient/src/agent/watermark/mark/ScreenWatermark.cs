@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Drawing.Drawing2D;
 using DSAgent.com.lanmeno.dsclient.agent.mode;
 using DSAgent.com.lanmeno.dsclient.agent.watermark2.target;
 using DSAgent.com.lanmeno.dsclient.debug;
@@ -43,10 +44,15 @@ namespace DSAgent.com.lanmeno.dsclient.agent.watermark.mark
                         {
                             continue;
                         }
+                        // The painters draw from (0,0): the surface is moved to this part and clipped to it.
+                        GraphicsState state = paintG.Save();
+                        paintG.TranslateTransform(sr.clientList[i].X - _rScreen.X, sr.clientList[i].Y - _rScreen.Y);
+                        paintG.SetClip(new Rectangle(Point.Empty, sr.clientList[i].Size), CombineMode.Intersect);
                         foreach (FrameSW fsw in info.getPaintInstanceList())
                         {
                             fsw.PerformPaint_Watermark(paintG, paintG, sr, _rScreen, sr.clientList[i], false, isFore ? Color.Red : Color.Green);
                         }
+                        paintG.Restore(state);
                     }
                 }
                 catch (Exception e)

@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Drawing.Drawing2D;
 using DSAgent.com.lanmeno.dsclient.agent.mode;
 using DSAgent.com.lanmeno.dsclient.agent.platform;
 using DSAgent.com.lanmeno.dsclient.agent.watermark.mark;
@@ -143,10 +144,15 @@ namespace DSAgent.com.lanmeno.dsclient.agent.watermark2.target
                 return;
             }
             Rectangle client = Rectangle.Intersect(targetRectangle, swMain.getWnRectangle());
+            // The painters draw from (0,0): the buffer is moved to the window and clipped to it.
+            GraphicsState state = wmImageBufferG.Save();
+            wmImageBufferG.TranslateTransform(client.X - _rScreen.X, client.Y - _rScreen.Y);
+            wmImageBufferG.SetClip(new Rectangle(Point.Empty, client.Size), CombineMode.Intersect);
             foreach (FrameSW fsw in swInfo.getPaintInstanceList())
             {
                 fsw.PerformPaint_Watermark(paintG, wmImageBufferG, swInfo.policyProcess, _rScreen, client, !passBuffer, swMain.debugColor);
             }
+            wmImageBufferG.Restore(state);
         }
 
         public virtual void PerformViewPoint(ScreenWatermark sw, Graphics paintG, Graphics wmImageBufferG, Rectangle _rScreen, int animateTime)
