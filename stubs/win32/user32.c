@@ -1,17 +1,8 @@
-/* Plain stand-in for Windows' user32.dll: the window-lookup entry points that the project's
-   programs call, answering as a desktop that has no such window. Built into out/libuser32.so. */
+/* Plain stand-in for Windows' user32.dll: the window entry points that the project's programs
+   call, over the desktop's windows (the section "the desktop's windows" below). Built into
+   out/libuser32.so. */
 #include <stddef.h>
 #include <stdint.h>
-
-void *FindWindow(const void *lpClassName, const void *lpWindowName)
-{
-    return NULL;
-}
-
-void *FindWindowEx(void *hwndParent, void *hwndChildAfter, const void *lpszClass, const void *lpszWindow)
-{
-    return NULL;
-}
 
 /* 003 DSAgent: a window of the desktop's X display answers its process (see the section "the
    desktop's windows" below); no window, 0. */
@@ -280,8 +271,8 @@ int32_t GetMenuStringW(void *hMenu, uint32_t uIDItem, WCHAR *lpString, int32_t c
    window's bitmap (a GDI+ bitmap selected into a DC of the gdi32 stand-in, as Mono's
    Bitmap.GetHbitmap makes it) is kept as the window's X background, and the window is shaped to the
    bitmap's non-transparent pixels, so what lies under the rest shows through (no compositing: a
-   half-transparent pixel is drawn as its colour). Without a display every call answers as the
-   empty desktop above did. ShowWindow maps and unmaps such windows, SetWindowPos moves and raises
+   half-transparent pixel is drawn as its colour). Without a display every call answers as an
+   empty desktop. ShowWindow maps and unmaps such windows, SetWindowPos moves and raises
    them. libX11 and libXext are loaded when first needed. */
 #include <dlfcn.h>
 #include <pthread.h>
@@ -559,6 +550,31 @@ int32_t GetClassName(void *hWnd, char *lpClassName, int32_t nMaxCount)
         copy_text("", lpClassName, nMaxCount);
     pthread_mutex_unlock(&desktop_lock);
     return n;
+}
+
+/* 001 CheckReady, 005 DSAux: the first window, top first, whose class (see GetClassName) is
+   lpszClass, among hwndParent's children or, for NULL, the top-level windows. The callers pass the
+   class as an ANSI string (UTF-8 under Mono), no title and no hwndChildAfter. */
+void *FindWindowEx(void *hwndParent, void *hwndChildAfter, const char *lpszClass, const char *lpszWindow)
+{
+    XWindow r, p, *children = NULL, found = 0;
+    unsigned int n = 0;
+    char name[256];
+    pthread_mutex_lock(&desktop_lock);
+    if (desktop() != NULL)
+        X.QueryTree(dpy, hwndParent != NULL ? (XWindow)hwndParent : root_window, &r, &p, &children, &n);
+    pthread_mutex_unlock(&desktop_lock);
+    for (unsigned int i = n; i-- > 0 && found == 0;)
+        if (GetClassName((void *)children[i], name, sizeof(name)) > 0 && strcmp(name, lpszClass) == 0)
+            found = children[i];
+    if (children != NULL)
+        X.Free(children);
+    return (void *)found;
+}
+
+void *FindWindow(const char *lpClassName, const char *lpWindowName)
+{
+    return FindWindowEx(NULL, NULL, lpClassName, lpWindowName);
 }
 
 static char *window_text(XWindow w)
