@@ -106,6 +106,8 @@ namespace DSLib.com.lanmeno.dslib.form
             MaximizeBox = false;
             MinimizeBox = false;
             ControlBox = false;
+            // Changing ShowInTaskbar made a new native window, which Mono shows: hidden here.
+            Hide();
 
 
             initMsgQueueThread();
@@ -354,6 +356,9 @@ namespace DSLib.com.lanmeno.dslib.form
         {
             this.taskbarState = TaskbarStates.hidden;
             base.Hide();
+            // 0 is SW_HIDE: the window that ShowWindow showed is hidden the same way (Mono's form
+            // does not know it was shown, so base.Hide leaves it on screen).
+            ShowWindow(this.Handle, 0);
             // The queue thread is released only while a message is displayed; other callers just
             // hide the window.
             if (currentMsg != null)
