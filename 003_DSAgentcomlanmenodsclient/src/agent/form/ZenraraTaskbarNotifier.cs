@@ -143,6 +143,8 @@ namespace DSAgent.com.lanmeno.dsclient.agent.form {
             MaximizeBox = false;
             MinimizeBox = false;
             ControlBox = false;
+            // Changing ShowInTaskbar made a new native window, which Mono shows: hidden here.
+            Hide();
 
             Microsoft.Win32.SystemEvents.PowerModeChanged += new Microsoft.Win32.PowerModeChangedEventHandler(OnPowerChange);
         }
@@ -376,6 +378,9 @@ namespace DSAgent.com.lanmeno.dsclient.agent.form {
             // for the animation loop to stop.
             taskbarState = TaskbarStates.hidden;
             base.Hide();
+            // 0 is SW_HIDE: the window that ShowWindow showed is hidden the same way (Mono's form
+            // does not know it was shown, so base.Hide leaves it on screen).
+            ShowWindow(Handle, 0);
         }
         #endregion Hide
 
