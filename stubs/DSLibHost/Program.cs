@@ -153,6 +153,7 @@ namespace DSLibHost
                     {
                         ExchangeCtrl ctrl = new ExchangeCtrl(dsLib, owner);
                         ctrl.online_exchangeDo();
+                        if (files.Length > 0) ctrl.exchangeForm.fileSelectPanel1.addSelectFile(files);
                         run(ctrl.exchangeForm);
                         break;
                     }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading;
 
 namespace Cmd
 {
@@ -17,7 +18,21 @@ namespace Cmd
         static int Main(string[] args)
         {
             string file = Path.Combine(Path.GetDirectoryName(typeof(Program).Assembly.Location.Replace('\\', '/')), "routes.txt");
-            List<string> routes = new List<string>(File.Exists(file) ? File.ReadAllLines(file) : new string[0]);
+            FileStream stream = new FileStream(file, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
+            // DSUI asks for several routes at once: holds routes.txt alone, waiting while another run holds it.
+            while (true)
+            {
+                try
+                {
+                    stream.Lock(0, long.MaxValue);
+                    break;
+                }
+                catch (IOException)
+                {
+                    Thread.Sleep(10);
+                }
+            }
+            List<string> routes = new List<string>(new StreamReader(stream).ReadToEnd().Split(new string[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries));
             if (args.Length == 7 && args[0].ToLower() == "/c" && args[1] == "route" && args[2] == "add" && args[4] == "mask")
             {
                 routes.Add(args[3] + " mask " + args[5] + " " + args[6]);
@@ -30,7 +45,13 @@ namespace Cmd
             {
                 return 1;
             }
-            File.WriteAllLines(file, routes.ToArray());
+            stream.SetLength(0);
+            StreamWriter writer = new StreamWriter(stream);
+            foreach (string route in routes)
+            {
+                writer.WriteLine(route);
+            }
+            writer.Close();
             Console.WriteLine("route " + args[2] + " " + args[3]);
             return 0;
         }
