@@ -106,7 +106,10 @@ namespace DSLibHost
                     }
                 case "taskbar":
                     dsLib.showTaskbarMsg("D-Security", msg);
-                    Thread.Sleep(6000);
+                    // The pop-up paints through this thread's message loop: run it for the 6 s.
+                    System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 6000, Enabled = true };
+                    timer.Tick += delegate { Application.ExitThread(); };
+                    Application.Run();
                     dsLib.hideTaskbarMsg();
                     Environment.Exit(0);
                     break;
@@ -161,6 +164,7 @@ namespace DSLibHost
                     {
                         ExchangeCtrl ctrl = new ExchangeCtrl(dsLib, owner);
                         ctrl.online_exchangeRequest();
+                        if (files.Length > 0) ctrl.requestForm.fileSelectPanel1.addSelectFile(files);
                         run(ctrl.requestForm);
                         break;
                     }
