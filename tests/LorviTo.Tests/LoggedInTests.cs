@@ -64,6 +64,12 @@ namespace LorviTo.Tests
             return Machine.Xdotool("search", "--name", ".", "getwindowname", "%@").Split('\n');
         }
 
+        /// <summary>The window of the title (xdotool's search matches no title beyond ASCII).</summary>
+        private static string window(string title)
+        {
+            return Machine.Xdotool("search", "--name", ".").Split('\n').First(w => w != "" && Machine.Xdotool("getwindowname", w) == title + "\n");
+        }
+
         [Fact]
         public void MenuOffersTheLoggedInVerbs()
         {
@@ -80,7 +86,7 @@ namespace LorviTo.Tests
         }
 
         [Fact]
-        public void EncryptThenDecryptAFolderOfTwoFiles()
+        public void EncryptAuthorizeThenDecryptAFolderOfTwoFiles()
         {
             string dir = Path.Combine(m.Work, "folder"), a = Path.Combine(dir, "a.txt"), bak = Path.Combine(dir, ".wnjbk");
             Directory.CreateDirectory(dir);
@@ -94,6 +100,23 @@ namespace LorviTo.Tests
             // The backups the encryption wrote stay as written: the folder's decryption skips .wnjbk.
             Func<string> backups = () => string.Join("|", Directory.GetFiles(bak).OrderBy(f => f).Select(f => f + " " + Convert.ToBase64String(File.ReadAllBytes(f))));
             string written = backups();
+
+            // Authorized to EveryOne, the two files only (not their backups in .wnjbk), into a folder
+            // of its own so that they stay the user's to decrypt: its box (27,505) and path (368,502)
+            // in the form, then Authorize (631,560) asks whom first and shows that tab, where
+            // EveryOne's node (122,152) is double-clicked.
+            string authorized = Path.Combine(m.Work, "authorized");
+            Directory.CreateDirectory(authorized);
+            m.Explorer("-wait", "3", "invoke", "authorize", Machine.Win(dir));
+            Assert.True(Machine.Eventually(() => windowNames().Contains(" 檔案授權 ")));
+            string form = window(" 檔案授權 ");
+            Machine.Xdotool("mousemove", "--window", form, "27", "505", "click", "1", "mousemove", "--window", form, "368", "502", "click", "1", "type", authorized);
+            Machine.Xdotool("mousemove", "--window", form, "631", "560", "click", "1");
+            Machine.Xdotool("key", "--window", Machine.WaitWindow("Select whom to authorize first."), "Return");
+            Machine.Xdotool("mousemove", "--window", form, "122", "152", "click", "--repeat", "2", "1", "mousemove", "--window", form, "631", "560", "click", "1");
+            Machine.Xdotool("key", "--window", Machine.WaitWindow("Authorize these files?"), "Return");
+            Assert.NotNull(Machine.WaitWindow("Authorization finished: 2 succeeded"));
+            Assert.Equal(written, backups());
 
             m.Explorer("-wait", "2", "invoke", "decrypt", Machine.Win(dir));
             Assert.NotNull(Machine.WaitWindow("Decryption finished: 2 succeeded"));
@@ -109,6 +132,10 @@ namespace LorviTo.Tests
             m.Explorer("-wait", "3", "invoke", "requestdecrypt", Machine.Win(f));
             m.Explorer("-wait", "3", "invoke", "authorize", Machine.Win(f));
             Assert.True(Machine.Eventually(() => windowNames().Contains(" 申請解密 ") && windowNames().Contains(" 檔案授權 ")), string.Join("|", windowNames()));
+            // The authorize window closes again (Close at 716,560, then its question), so that a later
+            // authorization opens its own.
+            Machine.Xdotool("mousemove", "--window", window(" 檔案授權 "), "716", "560", "click", "1");
+            Machine.Xdotool("key", "--window", Machine.WaitWindow("Some files are not encrypted yet"), "Return");
         }
 
         [Fact]

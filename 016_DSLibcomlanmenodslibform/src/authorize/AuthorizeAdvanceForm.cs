@@ -158,7 +158,7 @@ namespace DSLib.com.lanmeno.dslib.form.authorize
                 }
             }
             //不能加密加密包
-            if (decryptFile.fileInfo.FullName.IndexOf("\\.wnjbk\\") >= 0) {
+            if (decryptFile.fileInfo.FullName.IndexOf(Path.DirectorySeparatorChar + ".wnjbk" + Path.DirectorySeparatorChar) >= 0) {
                 return true;
             }
 

@@ -146,7 +146,7 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt {
 
 		/// <summary>
 		/// True means the file is skipped: already listed (ordinal, case-sensitive path match),
-		/// under a \.wnjbk\ folder, or filtered by the owner.
+		/// under a ".wnjbk" folder, or filtered by the owner.
 		/// </summary>
 		bool IFileSelectOwner.checkIsInFileList(IData data, WaitingCancelForm wf) {
 			RequestDecryptFile file = (RequestDecryptFile)data;
@@ -157,7 +157,7 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt {
 				}
 			}
 
-			if (file.fileInfo.FullName.IndexOf("\\.wnjbk\\") >= 0) {
+			if (file.fileInfo.FullName.IndexOf(Path.DirectorySeparatorChar + ".wnjbk" + Path.DirectorySeparatorChar) >= 0) {
 				return true;
 			}
 

@@ -279,7 +279,7 @@ namespace DSLib.com.lanmeno.dslib.form.exchange
             }
             // Any path containing this folder segment is reported as already listed, so it is
             // never added.
-            if (data2.fileInfo.FullName.IndexOf(@"\.wnjbk\") >= 0)
+            if (data2.fileInfo.FullName.IndexOf(Path.DirectorySeparatorChar + ".wnjbk" + Path.DirectorySeparatorChar) >= 0)
             {
                 return true;
             }

@@ -210,7 +210,7 @@ namespace DSLib.com.lanmeno.dslib.form.vault.outofvault
             //
             //判斷是不是系統檔案?
             //
-            if (tf.fileInfo.FullName.IndexOf("\\.wnjbk\\") >= 0)
+            if (tf.fileInfo.FullName.IndexOf(Path.DirectorySeparatorChar + ".wnjbk" + Path.DirectorySeparatorChar) >= 0)
             {
                 return true;
             }
