@@ -22,7 +22,7 @@ namespace CheckReady
         [DllImport("user32.dll", EntryPoint = "GetWindowThreadProcessId", SetLastError = true)]
         private static extern uint GetWindowThreadProcessId(IntPtr hWnd, out uint lpdwProcessId);
         /// <summary>
-        /// Exit codes are 1 for a wrong argument count, 2 when no top-level window is found, 3 when
+        /// Exit codes are 1 for a wrong argument count, 2 when no window on the path is found, 3 when
         /// another process owns it, and 0 otherwise.
         /// </summary>
         static int Main(string[] args)
@@ -66,6 +66,11 @@ namespace CheckReady
                 // Each step searches only the direct children of the previous handle and takes the
                 // first match.
                 hObject = FindWindowEx(hObject, IntPtr.Zero, aryWinodwTree[i], null);
+                if (hObject == IntPtr.Zero)
+                {
+                    Console.WriteLine("找不到子視窗 {0}", aryWinodwTree[i]);
+                    return 2;
+                }
             }
 
             Console.WriteLine("成功");
