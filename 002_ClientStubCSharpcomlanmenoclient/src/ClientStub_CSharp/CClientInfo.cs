@@ -26,11 +26,12 @@ namespace ClientStub_CSharp
             String str = "";
             if (HostIDsLmt != null && HostIDsLmt.Length > 0)
             {
-                // This loop walks the string one character at a time, putting a '|' after each
-                // character.
-                for (int i = 0; i < HostIDsLmt.Length; i++)
+                // This loop walks the host ids one at a time, putting a '|' after each
+                // host id.
+                String[] hostIds = HostIDsLmt.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
+                for (int i = 0; i < hostIds.Length; i++)
                 {
-                    str += HostIDsLmt[i].ToString() + "|";
+                    str += hostIds[i] + "|";
                 }
             }
             if (str.Equals(""))
