@@ -1747,24 +1747,33 @@ namespace ClientStub_CSharp
 			Stream postData = GetPostStream(filenames, nvc, boundary);
 			request.ContentLength = postData.Length;
 			Stream requestStream = request.GetRequestStream();
-			postData.Position = 0;
-			byte[] buffer = new byte[1024];
-			int bytesRead = 0;
-			while ((bytesRead = postData.Read(buffer, 0, buffer.Length)) != 0)
+			try
 			{
-				requestStream.Write(buffer, 0, bytesRead);
+				postData.Position = 0;
+				byte[] buffer = new byte[1024];
+				int bytesRead = 0;
+				while ((bytesRead = postData.Read(buffer, 0, buffer.Length)) != 0)
+				{
+					requestStream.Write(buffer, 0, bytesRead);
+				}
 			}
-			postData.Close();
-			requestStream.Close();
+			finally
+			{
+				postData.Close();
+				requestStream.Close();
+			}
 
 			// upload and receive response
-			StreamReader sr = new StreamReader(request.GetResponse().GetResponseStream());
-			String response = sr.ReadToEnd();
-			if ((response == null) || (response.Equals("")) || (response.Equals("1")))
+			using (System.Net.WebResponse webResponse = request.GetResponse())
+			using (StreamReader sr = new StreamReader(webResponse.GetResponseStream()))
 			{
-				throw(new Exception("Upload failed!"));
+				String response = sr.ReadToEnd();
+				if ((response == null) || (response.Equals("")) || (response.Equals("1")))
+				{
+					throw(new Exception("Upload failed!"));
+				}
+				return response;
 			}
-			return response;
 		}
 
 		private static Stream GetPostStream(String[] filePaths, NameValueCollection formData, String boundary)
