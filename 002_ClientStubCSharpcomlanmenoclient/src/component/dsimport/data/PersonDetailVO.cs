@@ -17,11 +17,11 @@ namespace ClientStub_CSharp.com.lanmeno.clientstub.component.dsimport.data
         
         public override String ToString()
         {
-            // String.Join on a null array throws ArgumentNullException, and the group arrays are
-            // null when the record had "@NULL@".
+            // The group arrays are null when the record had "@NULL@"; they are then written as
+            // empty text.
             return mSysID + "," + mAccount + "," + mUserName + "," +
                    mUserPasswd + "," + mStatus.ToString() + "," + mIsImport.ToString() + "," + mEMail + "," +
-                   String.Join( "&", mGroupIDs ) + "," + String.Join( "&", mSupervisedGroupIDs );
+                   String.Join( "&", mGroupIDs ?? new String[0] ) + "," + String.Join( "&", mSupervisedGroupIDs ?? new String[0] );
         }
 
         public void deserializePersonDetailVO( String userObjStr )
