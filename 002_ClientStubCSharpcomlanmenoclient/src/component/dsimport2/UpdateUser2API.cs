@@ -30,7 +30,7 @@ namespace ClientStub_CSharp.com.lanmeno.clientstub.component.dsimport2
         {
             string[] ret = resultPV.GetResultMsg().Split(",".ToCharArray());
             retCode = System.Convert.ToInt32(ret[0]);
-            sysID = ret[1];
+            sysID = ret.Length > 1 ? ret[1] : null;
         }
     }
 }
