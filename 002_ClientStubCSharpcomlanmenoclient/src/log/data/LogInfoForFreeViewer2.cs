@@ -14,10 +14,7 @@ namespace ClientStub_CSharp.com.lanmeno.clientstub.log.data
             string lmtHostIDsStr = "";
             if (HostIDsLmt != null && HostIDsLmt.Length > 0)
             {
-                for (int i = 0; i < HostIDsLmt.Length; i++)
-                {
-                    lmtHostIDsStr += HostIDsLmt[i].ToString() + ";";
-                }
+                lmtHostIDsStr = HostIDsLmt + ";";
             }
             // When there are no host limits, the marker "@NULL@" fills the field so that it is
             // never empty.
