@@ -30,9 +30,8 @@ namespace ClientStub_CSharp.com.lanmeno.clientstub.monitor
             {
                 throw new Exception("DLP method(ListDSJMonitor) return < 0.(retCode:" + retCode + ")");
             }
-            // An empty record list after the comma still yields one empty entry.
-            // DSMonitorInfo.Parse then throws on it.
-            String[] resultAry = result.Substring(idx + 1).Split("|".ToCharArray());
+            // Empty entries are dropped, so an empty record list after the comma yields an empty array.
+            String[] resultAry = result.Substring(idx + 1).Split("|".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
             infoAry = new DSMonitorInfo[resultAry.Length];
             int i = 0;
             foreach (String r in resultAry)
