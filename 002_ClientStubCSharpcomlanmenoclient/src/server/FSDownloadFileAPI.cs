@@ -42,9 +42,8 @@ namespace ClientStub_CSharp.com.lanmeno.clientstub.server
 		// code. An empty message throws IndexOutOfRangeException here.
 		if(resultStr.ToCharArray()[0] == '0')
 		{			
-			// RemoveEmptyEntries shifts the field positions if any field is empty, so a blank
-			// webRoot would move filename into index 2.
-			String[] strArr = resultStr.Split(",".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+			// Empty fields are kept so the field positions stay fixed even when webRoot is blank.
+			String[] strArr = resultStr.Split(",".ToCharArray(), StringSplitOptions.None);
 			
 			this.retCode = Int32.Parse(strArr[0]);
 			this.fileSize = Int64.Parse(strArr[1]);
