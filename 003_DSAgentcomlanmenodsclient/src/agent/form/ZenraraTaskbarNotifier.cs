@@ -258,7 +258,7 @@ namespace DSAgent.com.lanmeno.dsclient.agent.form {
                 // This mirrors the close button horizontally for right-to-left layout. For
                 // example, with a width of 300, a setting X of 270 and a button width of 20, X
                 // becomes 10.
-                int x_ = BackgroundBitmap_Width - CloseBitmapLocation_Setting.X - CloseBitmapSize.Width;
+                int x_ = (int)(BackgroundBitmap_Width / winFormScale) - CloseBitmapLocation_Setting.X - CloseBitmapSize.Width;
                 CloseBitmapLocation = new Point(x_, CloseBitmapLocation_Setting.Y);
             } else {
                 CloseBitmapLocation = CloseBitmapLocation_Setting;
@@ -313,6 +313,7 @@ namespace DSAgent.com.lanmeno.dsclient.agent.form {
                 CalculateMouseRectangles();
             }
 
+            this.Invoke((MethodInvoker)delegate {
             lock (windowLock) {
                 // Calculate the number of times the popup window will increment
                 int showingTimes = toShow / showSpeed;
@@ -366,6 +367,7 @@ namespace DSAgent.com.lanmeno.dsclient.agent.form {
                         break;
                 }
             }
+            });
 
             // This is signalled after both locks are released. It wakes run(), which animates only
             // while the state is not hidden.
@@ -388,6 +390,7 @@ namespace DSAgent.com.lanmeno.dsclient.agent.form {
         public void start() {
             isWork = true;
             threadInstance = new Thread(run);
+            threadInstance.IsBackground = true;
             threadInstance.Start();
         }
         public void stop() {
@@ -413,6 +416,7 @@ namespace DSAgent.com.lanmeno.dsclient.agent.form {
 
         public void runTaskbarMsg() {
             while (isWork && taskbarState != TaskbarStates.hidden) {
+                this.Invoke((MethodInvoker)delegate {
                 lock (windowLock) {
                     switch (taskbarState) {
                         case TaskbarStates.appearing:
@@ -483,6 +487,7 @@ namespace DSAgent.com.lanmeno.dsclient.agent.form {
                     }
 
                 } // lock
+                });
 
                 // This is the frame delay. A Set from a new message or from stop() cuts the wait
                 // short. Because the event auto-resets, that Set is consumed here and does not
@@ -516,7 +521,7 @@ namespace DSAgent.com.lanmeno.dsclient.agent.form {
             Rectangle tmpTitleRect_ = HighDpiHelper.ScaleRectangle(TitleRectangle, winFormScale);
 
             // Text taller than its slot is clipped to the slot height. The title keeps its slot's
-            // left edge, while the content is centred below.
+            // left edge, while the content keeps its near edge and is centred vertically below.
             if (titleSize.Height > tmpTitleRect_.Height) {
                 RealTitleRectangle = new Rectangle(
                     tmpTitleRect_.Left,
@@ -537,19 +542,20 @@ namespace DSAgent.com.lanmeno.dsclient.agent.form {
             RealTitleRectangle.Inflate(0, 2);
 
             Rectangle tmpContentRect_ = HighDpiHelper.ScaleRectangle(ContentRectangle, winFormScale);
+            int contentLeft = isRTLMode ? tmpContentRect_.Right - (int)contentSize.Width : tmpContentRect_.Left;
 
             if (contentSize.Height > tmpContentRect_.Height) {
                 RealContentRectangle = new Rectangle(
-                        (tmpContentRect_.Width - (int)contentSize.Width) / 2 + tmpContentRect_.Left,
+                        contentLeft,
                         tmpContentRect_.Top,
                         (int)contentSize.Width,
                         tmpContentRect_.Height
                     );
             } else {
-                // This centres the measured text in its slot. For example, a 200x60 slot with
-                // 150x20 text gives offsets of 25 and 20.
+                // This centres the measured text vertically in its slot, at its near edge. For
+                // example, a 200x60 slot with 150x20 text gives a vertical offset of 20.
                 RealContentRectangle = new Rectangle(
-                        (tmpContentRect_.Width - (int)contentSize.Width) / 2 + tmpContentRect_.Left,
+                        contentLeft,
                         (tmpContentRect_.Height - (int)contentSize.Height) / 2 + tmpContentRect_.Top,
                         (int)contentSize.Width,
                         (int)contentSize.Height
@@ -741,6 +747,8 @@ namespace DSAgent.com.lanmeno.dsclient.agent.form {
                     DrawText(grfx2);
 
                     grfx.DrawImage(windowBitmap, 0, 0);
+                    grfx2.Dispose();
+                    windowBitmap.Dispose();
                 } catch (Exception e) {
                     Logger.getInstance().logException(e);
                 }
