@@ -484,6 +484,7 @@ namespace DSAgent.com.lanmeno.dsclient.agent.watermark
                 CreateWindowOnly();
             }
 
+            this.isShown = true;
             // Blend does not go through AnimateWindow. It is stepped by hand through the layered
             // window's constant alpha.
             if ((flag & 0x00080000) != 0)
@@ -494,6 +495,7 @@ namespace DSAgent.com.lanmeno.dsclient.agent.watermark
             {
                 User32.AnimateWindow(Handle, time, flag);
             }
+            startViewPoint();
         }
 
         public virtual void ShowAnimate(int x, int y, AnimateMode mode, uint time)
