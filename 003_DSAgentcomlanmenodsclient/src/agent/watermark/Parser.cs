@@ -28,7 +28,7 @@ namespace DSAgent.com.lanmeno.dsclient.agent.watermark
             // The value is computed once, so every occurrence of the tag in str gets the same
             // text.
             String value = getPatternValue(pp);
-            while (str.IndexOf(tag) != -1)
+            if (str.IndexOf(tag) != -1)
             {
                 replaced = true;
                 // Matching is case-sensitive, so %MM% (month) and %mm% (minute), or %YY% and %yy%,
