@@ -15,6 +15,7 @@ namespace DSAgent.com.lanmeno.dsclient.agent.watermark.mark {
         }
 
         public override void PerformPaint(Graphics paintG, Rectangle _rScreen) {
+            Graphics g1 = null;
             try {
 
                 if (_rScreen.Width <= 0 || _rScreen.Height <= 0)
@@ -33,7 +34,7 @@ namespace DSAgent.com.lanmeno.dsclient.agent.watermark.mark {
                     }
                 }
 
-                Graphics g1 = Graphics.FromImage(bitmap1);
+                g1 = Graphics.FromImage(bitmap1);
                 // SourceCopy lets the transparent fill overwrite the previous frame's pixels
                 // instead of blending over them.
                 g1.CompositingMode = CompositingMode.SourceCopy;
@@ -76,6 +77,10 @@ namespace DSAgent.com.lanmeno.dsclient.agent.watermark.mark {
             } catch (Exception e) {
                 DebugConsole.writeException(e);
                 DSShared.com.lanmeno.dsclient.util.Logger.getInstance().logException(e);
+            } finally {
+                if (g1 != null) {
+                    g1.Dispose();
+                }
             }
         }
     }
