@@ -148,6 +148,10 @@ namespace DSAgent.com.lanmeno.dsclient.agent.watermark.paint_mode
                 }
                 y += gr_height; // -2 是舊的行為, 但是會造成, 繪圖還未完, 畫布就將 hheight 截掉.
             }
+            if ( !object.ReferenceEquals( resizedBitmap, watermarkImage ) )
+            {
+                resizedBitmap.Dispose();
+            }
         }
     }
 }
