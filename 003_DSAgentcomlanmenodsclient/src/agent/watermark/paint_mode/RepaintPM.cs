@@ -16,6 +16,8 @@ namespace DSAgent.com.lanmeno.dsclient.agent.watermark.paint_mode
         {
             int hwidth = (int)System.Convert.ToInt32( _gp.GetBounds().Size.Width );
             int hheight = (int)System.Convert.ToInt32( _gp.GetBounds().Size.Height );
+            if ( hwidth <= 0 || hheight <= 0 )
+                return;
             int y = 0; // -2 是舊的行為, 但是會造成, 繪圖還未完, 畫布就將 hheight 截掉.
             Matrix mTy = new Matrix();
             // The tile step equals the path's bounding size, so neighbouring copies touch without
