@@ -87,12 +87,12 @@ namespace DSAgent.com.lanmeno.dsclient.agent.watermark2.viewpoint
                 g.FillRectangle(Brushes.Transparent, rect);
                 Color c1 = Color.Black;
                 Color c2 = Color.Transparent;
-                LinearGradientBrush lgb1 = new LinearGradientBrush(new Point(1, 0), new Point(1, deta), c1, c2);
+                LinearGradientBrush lgb1 = new LinearGradientBrush(new Point(1, rect.Y), new Point(1, rect.Y + deta), c1, c2);
                 lgb1.GammaCorrection = true;
-                LinearGradientBrush lgb2 = new LinearGradientBrush(new Point(1, rect.Height - deta), new Point(1, rect.Height), c2, c1);
+                LinearGradientBrush lgb2 = new LinearGradientBrush(new Point(1, rect.Bottom - deta), new Point(1, rect.Bottom), c2, c1);
                 lgb2.GammaCorrection = true;
                 g.FillRectangle(lgb1, new Rectangle(rect.X, rect.Y, rect.Width, deta));
-                g.FillRectangle(lgb2, new Rectangle(rect.X, rect.Height - deta, rect.Width, rect.Height));
+                g.FillRectangle(lgb2, new Rectangle(rect.X, rect.Bottom - deta, rect.Width, deta));
             }
         }
 
