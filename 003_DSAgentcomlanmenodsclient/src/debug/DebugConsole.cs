@@ -79,6 +79,8 @@ namespace DSAgent.com.lanmeno.dsclient.debug {
 						String err = (new System.ComponentModel.Win32Exception(Marshal.GetLastWin32Error())).Message;
 						Logger.getInstance().logMsg("GetStdHandle failed.(" + Marshal.GetLastWin32Error() + ")(" + err + ")");
 						MessageBox.Show("開啟 Debug Console 時發生錯誤. (GetStdHandle failed)(LastError:" + NativeMethods.GetLastError() + ")");
+						consoleHandle = IntPtr.Zero;
+						return;
 					}
 					// Console.Out is rebound to the new window's handle, because the process's
 					// existing Console.Out is not attached to the console that AllocConsole just
