@@ -82,6 +82,7 @@ namespace DSAgent.com.lanmeno.dsclient.filemapping {
 		/// </summary>
 		public void releaseByFMSMgr() {
 			try {
+				isWork = false;
 				if (fileHandlerEvent != null) {
 					fileHandlerEvent.Close();
 					#region work around for FxCop violation: RemoveFinalizeOnIDisposable {
@@ -179,8 +180,8 @@ namespace DSAgent.com.lanmeno.dsclient.filemapping {
 			waitHandles[0] = fileHandlerEvent;
 		   
 			while (isWork) {
-				WaitHandle.WaitAny(waitHandles, handler_timeout_interval, false);
 				try {
+					WaitHandle.WaitAny(waitHandles, handler_timeout_interval, false);
 					int rvalue = fileCmd.doCmdByState();
 					if (rvalue != 0) {
 						if (rvalue == 1) {
