@@ -93,6 +93,7 @@ namespace DSAgent.com.lanmeno.dsclient.monitor.ds
                 catch (Exception)
                 {
                 }
+                this.lockStream = null;
                 // The low 16 bits of the HRESULT are the Win32 error code. For example, 0x80070020
                 // gives 32, which is ERROR_SHARING_VIOLATION.
                 int errorCode = System.Runtime.InteropServices.Marshal.GetHRForException(ex) & ((1 << 16) - 1);
@@ -131,6 +132,7 @@ namespace DSAgent.com.lanmeno.dsclient.monitor.ds
                     this.lockStream.Close();
                 }
                 catch (Exception) { }
+                this.lockStream = null;
                 int errorCode = System.Runtime.InteropServices.Marshal.GetHRForException(ex) & ((1 << 16) - 1);
                 if (errorCode == ERROR_SHARING_VIOLATION || errorCode == ERROR_LOCK_VIOLATION)
                 {
