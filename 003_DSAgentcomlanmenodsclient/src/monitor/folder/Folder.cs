@@ -36,7 +36,7 @@ namespace DSAgent.com.lanmeno.dsclient.monitor.folder
         }
 
         /// <summary>
-        /// This is a plain prefix test, so C:\data also matches C:\database\x.
+        /// The prefix must end at a path separator, so C:\data does not match C:\database\x.
         /// </summary>
         public bool isTargeFileByFilename(String filename)
         {
@@ -44,7 +44,11 @@ namespace DSAgent.com.lanmeno.dsclient.monitor.folder
             {
                 return false;
             }
-            if (filename.ToLower().StartsWith(low_workingPath))
+            String low_filename = filename.ToLower();
+            if (low_filename.StartsWith(low_workingPath)
+                && (low_filename.Length == low_workingPath.Length
+                    || low_workingPath.EndsWith("\\") || low_workingPath.EndsWith("/")
+                    || low_filename[low_workingPath.Length] == '\\' || low_filename[low_workingPath.Length] == '/'))
             {
                 return true;
             }
