@@ -191,11 +191,11 @@ namespace DSAgent.com.lanmeno.dsclient.monitor.folder
             if (ali.readFromFile())
             {
                 List<Folder> newFolderList = new List<Folder>();
-                // A path listed twice is added twice, and both entries refer to the same reused
-                // Folder once it exists.
+                // A path listed twice is added twice, and both entries refer to the same
+                // Folder.
                 foreach (String pwd in ali.availableList)
                 {
-                    Folder f = getFolderByPath(pwd);
+                    Folder f = getFolderByPath(pwd) ?? newFolderList.Find(x => x.workingPath == pwd);
                     if (f == null)
                     {
                         f = new Folder(pwd);
