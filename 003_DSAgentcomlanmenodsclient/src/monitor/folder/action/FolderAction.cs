@@ -131,7 +131,7 @@ namespace DSAgent.com.lanmeno.dsclient.monitor.folder.action
             String f_jlockFilename = f_filename + ".wnjlck";
             // If the .wnjlck file cannot be removed, another process still has it open, so the
             // action is retried later instead of run now.
-            File.Delete(f_jlockFilename);
+            try { File.Delete(f_jlockFilename); } catch (IOException) { }
             if (File.Exists(f_jlockFilename))
             {
                 log(2, "[重試] [{0}] ({1}) 偵測到 .wnjlck 檔案. (檔案正被 ds-client 使用中)", getActionName(), f_filename);
