@@ -14,6 +14,7 @@ using DSShared.com.lanmeno.dsclient.sessionfile;
 using DSShared.com.lanmeno.dsclient.remote;
 using DSShared.com.lanmeno.dsclient.util;
 using System.Runtime.Remoting.Channels.Ipc;
+using System.Security.Principal;
 
 namespace DSAgent.com.lanmeno.dsclient.remote.channel
 {
@@ -41,7 +42,7 @@ namespace DSAgent.com.lanmeno.dsclient.remote.channel
                 IDictionary ipcDict = new Hashtable();
                 ipcDict["name"] = ("DSAgentIpcChannel_" + sid);
                 ipcDict["portName"] = (basePortStr + "" + "_" + sid);
-                ipcDict["authorizedGroup"] = "Everyone";
+                ipcDict["authorizedGroup"] = WindowsIdentity.GetCurrent().Name;
                 ipcDict["exclusiveAddressUse"] = "false";
 
                 this.ipcChannel = new IpcServerChannel(ipcDict, serverProvider);
