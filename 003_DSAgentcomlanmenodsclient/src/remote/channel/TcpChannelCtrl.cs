@@ -42,6 +42,7 @@ namespace DSAgent.com.lanmeno.dsclient.remote.channel
                 int tcpPort = (port + sid);
 
                 tcpDict["port"] = tcpPort;
+                tcpDict["rejectRemoteRequests"] = true;
 
                 this.tcpChannel = new TcpChannel(tcpDict, null, serverProvider);
                 ChannelServices.RegisterChannel(this.tcpChannel, false);
