@@ -115,8 +115,13 @@ namespace DSAgent.com.lanmeno.dsclient.socket {
 		
 		public byte[] Struct2Bytes<T>(T obj) {
 			byte[] buff = new byte[Marshal.SizeOf(obj)];
-			IntPtr p = Marshal.UnsafeAddrOfPinnedArrayElement(buff, 0);
-			Marshal.StructureToPtr(obj, p, true);
+			GCHandle handle = GCHandle.Alloc(buff, GCHandleType.Pinned);
+			try {
+				IntPtr p = handle.AddrOfPinnedObject();
+				Marshal.StructureToPtr(obj, p, true);
+			} finally {
+				handle.Free();
+			}
 			return buff;
 		}
 		
@@ -124,7 +129,12 @@ namespace DSAgent.com.lanmeno.dsclient.socket {
 			if (bytes == null || bytes.Length < Marshal.SizeOf(typeof(T))) {
 				throw new ArgumentException("buffer too small for " + typeof(T).Name);
 			}
-			return (T)Marshal.PtrToStructure(Marshal.UnsafeAddrOfPinnedArrayElement(bytes, 0), typeof(T));
+			GCHandle handle = GCHandle.Alloc(bytes, GCHandleType.Pinned);
+			try {
+				return (T)Marshal.PtrToStructure(handle.AddrOfPinnedObject(), typeof(T));
+			} finally {
+				handle.Free();
+			}
 		}
 	}
 }
