@@ -61,8 +61,13 @@ namespace DSAgent.com.lanmeno.dsclient.socket.command {
 
 		public byte[] Struct2Bytes<T>(T obj) {
 			byte[] buff = new byte[Marshal.SizeOf(obj)];
-			IntPtr p = Marshal.UnsafeAddrOfPinnedArrayElement(buff, 0);
-			Marshal.StructureToPtr(obj, p, true);
+			GCHandle h = GCHandle.Alloc(buff, GCHandleType.Pinned);
+			try {
+				IntPtr p = h.AddrOfPinnedObject();
+				Marshal.StructureToPtr(obj, p, true);
+			} finally {
+				h.Free();
+			}
 			return buff;
 		}
 
@@ -70,7 +75,12 @@ namespace DSAgent.com.lanmeno.dsclient.socket.command {
 			if (bytes == null || bytes.Length < Marshal.SizeOf(typeof(T))) {
 				throw new ArgumentException("buffer too small for " + typeof(T).Name);
 			}
-			return (T)Marshal.PtrToStructure(Marshal.UnsafeAddrOfPinnedArrayElement(bytes, 0), typeof(T));
+			GCHandle h = GCHandle.Alloc(bytes, GCHandleType.Pinned);
+			try {
+				return (T)Marshal.PtrToStructure(h.AddrOfPinnedObject(), typeof(T));
+			} finally {
+				h.Free();
+			}
 		}
 		
 		public virtual void doCommand(SocketHandler handler, BinaryReader reader, BinaryWriter writer) {
