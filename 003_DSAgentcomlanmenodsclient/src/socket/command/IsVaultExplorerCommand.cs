@@ -41,9 +41,16 @@ namespace DSAgent.com.lanmeno.dsclient.socket.command {
         {
             PaketTail tail = this.createPaketTail();
 
-            // GetProcessById throws for a pid that does not exist, rather than returning null, and
-            // nothing here catches it. The null branch below cannot be reached through this call.
-            p = System.Diagnostics.Process.GetProcessById(pid);
+            // GetProcessById throws for a pid that does not exist, rather than returning null, so
+            // that case is caught here and p is left null for the branch below.
+            try
+            {
+                p = System.Diagnostics.Process.GetProcessById(pid);
+            }
+            catch (ArgumentException)
+            {
+                p = null;
+            }
 
             if (null == p)
             {
