@@ -19,7 +19,7 @@ namespace DSAux
 
         public static int Run(string[] args)
         {
-            // Exit codes: 1 bad arguments, 2 main window not found, 3 owned by another process, 0
+            // Exit codes: 1 bad arguments, 2 main or child window not found, 3 owned by another process, 0
             // success.
             if (args.Length != 2)
             {
@@ -55,6 +55,11 @@ namespace DSAux
             for (int i = 1; i < clses.Length; i++)
             {
                 hWnd = FindWindowEx(hWnd, IntPtr.Zero, clses[i], null);
+                if (hWnd == IntPtr.Zero)
+                {
+                    Console.WriteLine("找不到視窗 {0}", clses[i]);
+                    return 2;
+                }
             }
 
             Console.WriteLine("成功");
