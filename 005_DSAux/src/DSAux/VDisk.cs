@@ -270,6 +270,26 @@ namespace DSAux
                 }
                 DeleteDisk(args[1], args[2]);
             }
+            else if (args[0] == "Mount")
+            {
+                if (args.Length != 3)
+                {
+                    Console.WriteLine(@"DSAux.exe VDisk Mount <dsv_path> <driver_letter>");
+                    Console.WriteLine(@"DSAux.exe VDisk Mount C:\DSVault.dsv R");
+                    return -1;
+                }
+                MountDisk(args[1], args[2]);
+            }
+            else if (args[0] == "Unmount")
+            {
+                if (args.Length != 2)
+                {
+                    Console.WriteLine(@"DSAux.exe VDisk Unmount <driver_letter>");
+                    Console.WriteLine(@"DSAux.exe VDisk Unmount R");
+                    return -1;
+                }
+                UnmountDisk(args[1]);
+            }
             else
             {
                 // An unknown subcommand prints usage but still returns 0.
