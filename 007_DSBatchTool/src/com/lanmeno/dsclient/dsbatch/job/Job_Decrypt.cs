@@ -26,8 +26,8 @@ namespace DSBatchTool.com.lanmeno.dsclient.dsbatch.job
 
         /// <summary>
         /// Turns a '|' separated wildcard list into one regex, e.g. "*.doc|a?.txt" becomes
-        /// "^.*\.doc$|^a.?\.txt$". Dots are escaped first so the dots added for '*' are not escaped
-        /// again.
+        /// "^.*\.doc$|^a.?\.txt$". Regex characters are escaped first so the dots added for '*' are
+        /// not escaped again.
         /// </summary>
         private string convertToRegString(string srcString)
         {
@@ -42,11 +42,11 @@ namespace DSBatchTool.com.lanmeno.dsclient.dsbatch.job
                 for (int i = 0; i < buf.Length; i++)
                 {
                     string pattern = buf[i];
-                    pattern = pattern.Replace(".", "\\.");
-                    pattern = pattern.Replace("*", ".*");
-                    pattern = pattern.Replace("+", ".+");
+                    pattern = Regex.Escape(pattern);
+                    pattern = pattern.Replace("\\*", ".*");
+                    pattern = pattern.Replace("\\+", ".+");
                     // '?' becomes ".?", so it matches zero or one character, not exactly one.
-                    pattern = pattern.Replace("?", ".?");
+                    pattern = pattern.Replace("\\?", ".?");
 
                     result += "^" + pattern + "$";
 
