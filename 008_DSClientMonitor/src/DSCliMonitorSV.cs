@@ -204,7 +204,9 @@ namespace DSClientMonitor {
         /// </summary>
         private void StartEncService() {
             try {
-                mEncryptQueue.Clear();
+                lock (mEncryptQueue) {
+                    mEncryptQueue.Clear();
+                }
                 mEncryptBadQueue.Clear();
                 loadGlobalSettings();
                 LogEncDebug("enc filter", encFilter);
@@ -231,7 +233,9 @@ namespace DSClientMonitor {
                     try {
                         int ret = EncHelper.IsSecuFile(file.FullName);
                         if (ret != EncHelper.SECUFILE_DEFAULT) {
-                            mEncryptQueue.Enqueue(file.FullName);
+                            lock (mEncryptQueue) {
+                                mEncryptQueue.Enqueue(file.FullName);
+                            }
                         }
                     } catch (Exception) {
                     }
@@ -300,8 +304,10 @@ namespace DSClientMonitor {
             if (!wf.IsMatchRule(fileName, encFilter)) {
                 return;
             }
-            if (!mEncryptQueue.Contains(fullPath)) {
-                mEncryptQueue.Enqueue(fullPath);
+            lock (mEncryptQueue) {
+                if (!mEncryptQueue.Contains(fullPath)) {
+                    mEncryptQueue.Enqueue(fullPath);
+                }
             }
         }
 
@@ -386,8 +392,12 @@ namespace DSClientMonitor {
                         Thread.Sleep(300);
                         continue;
                     }
-                    while (mEncryptQueue.Count > 0) {
-                        string filename = mEncryptQueue.Dequeue();
+                    while (true) {
+                        string filename;
+                        lock (mEncryptQueue) {
+                            if (mEncryptQueue.Count == 0) break;
+                            filename = mEncryptQueue.Dequeue();
+                        }
                         if (!File.Exists(filename)) {
                             continue;
                         }
@@ -414,8 +424,10 @@ namespace DSClientMonitor {
                     Thread.Sleep(1000);
                     while (mEncryptBadQueue.Count > 0) {
                         string filename = mEncryptBadQueue.Dequeue();
-                        if (!mEncryptQueue.Contains(filename)) {
-                            mEncryptQueue.Enqueue(filename);
+                        lock (mEncryptQueue) {
+                            if (!mEncryptQueue.Contains(filename)) {
+                                mEncryptQueue.Enqueue(filename);
+                            }
                         }
                     }
 
