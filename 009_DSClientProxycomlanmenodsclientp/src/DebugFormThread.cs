@@ -14,10 +14,10 @@ namespace DSClientProxy.com.lanmeno.dsclient.proxy.form
         private static int WM_QUIT = 0x0012;
         private struct MSG
         {
-            public int hwmd;
+            public IntPtr hwmd;
             public int message;
-            public int wParam;
-            public int lParam;
+            public IntPtr wParam;
+            public IntPtr lParam;
             public int time;
             public POINTAPI pt;
         }
