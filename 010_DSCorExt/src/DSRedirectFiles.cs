@@ -26,9 +26,9 @@ namespace DSCorExt
 
         private string GeneratePath(string fullname)
         {
-            // The name is the current tick count in hex, at least 8 digits, and keeps the original
+            // The name is a new unique identifier in hex and keeps the original
             // extension.
-            return mRDR + DateTime.Now.Ticks.ToString("X8") + Path.GetExtension(fullname);
+            return mRDR + Guid.NewGuid().ToString("N") + Path.GetExtension(fullname);
         }
 
         public string GetRedirectName(string fullname)
