@@ -166,6 +166,7 @@ namespace DSDeployService.com.lanmeno.deploy.process
         public void startProcessMgr() {
             Logger.getInstance().logMsg("ProcessMgr.startMgr()");
             isWork = true;
+            stopEvent.Reset();
             threadInstance = new Thread(new ThreadStart(this.run));
             threadInstance.Start();
         }
