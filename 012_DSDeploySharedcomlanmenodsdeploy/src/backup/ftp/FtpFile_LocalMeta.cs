@@ -46,9 +46,7 @@ namespace DSDeployShared.com.lanmeno.dsdeploy.backup.ftp {
 							fs.Read(buf, 0, (int)fs.Length);
 							ms.Write(buf, 0, (int)fs.Length);
 						}
-						// GetBuffer returns the whole internal buffer, which can be longer than
-						// the bytes written.
-						string sb = Encoding.UTF8.GetString(ms.GetBuffer());
+						string sb = Encoding.UTF8.GetString(ms.GetBuffer(), 0, (int)ms.Length);
 
 						metaFile = MetaFile.toMetaFile(sb);
 					}
@@ -84,7 +82,7 @@ namespace DSDeployShared.com.lanmeno.dsdeploy.backup.ftp {
 				MemoryStream ms = new MemoryStream();
 				ftpClient.Download(ms, MetaFilePath, null);
 
-				string json = Encoding.UTF8.GetString(ms.GetBuffer());
+				string json = Encoding.UTF8.GetString(ms.GetBuffer(), 0, (int)ms.Length);
 				metaFile = MetaFile.toMetaFile(json);
 				if (bfCtrl.Trace) { BackupFtpCtrl.log("[Meta] [{0}] ({1}) (Ver: {2}) 同步 MetaFile. ({3})", getActionName(), clientFilePath, metaFile.currentVer.ver, MetaFilePath); }
 			} else {
