@@ -60,7 +60,7 @@ namespace DSDeployShared.com.lanmeno.dsdeploy.backup.ftp {
             // Only a local copy newer by more than 1000 ms is uploaded, so timestamp rounding on
             // the server does not cause repeat uploads; e.g. local 10:00:01.500 against server
             // 10:00:00 uploads, against 10:00:00.800 it does not.
-            if ((fi.LastWriteTime - serverLastWriteTime).TotalMilliseconds > 1000) {
+            if ((fi.LastWriteTimeUtc - serverLastWriteTime).TotalMilliseconds > 1000) {
                 if (this.bfCtrl.Trace) {
                     BackupFtpCtrl.log("[Backup] [{0}] ({1}) 修改時間異動, 備一份上去. (Server: {2}, Client: {3})", this.getActionName(), clientFilePath, serverLastWriteTime.ToString(), fi.LastWriteTime.ToString());
                 }
