@@ -143,6 +143,7 @@ namespace DSDeployShared.com.lanmeno.dsdeploy.property
 				NativeMethods.writePrivateProfileString("PolicyServer", "PORT"+i, ip.port+"", iniFilename);
 				i++;
 			}
+			NativeMethods.writePrivateProfileString("PolicyServer", "IP"+i, "", iniFilename);
 
 		}
 		
