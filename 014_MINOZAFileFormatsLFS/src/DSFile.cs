@@ -380,6 +380,7 @@ namespace MINOZA.FileFormats.LFS
 				byte[] header = new byte[128];
 				MemoryStream ms = new MemoryStream(header);
 				FileHeader.Write(ms);
+				mFileHeaderStream.ResetData();
 				mFileHeaderStream.Write(header, 0, header.Length);
 				mFileHeaderStream.WriteZero(1920);
 		

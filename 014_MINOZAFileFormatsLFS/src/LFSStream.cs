@@ -289,6 +289,7 @@ namespace MINOZA.FileFormats.LFS
 		{
 			// The descriptor's stored counts are not touched here.
 			ExtentList.Clear();
+			mCurrentStreamPos = 0;
 			mCurrentFilePos = 0;
 		}
 	}
