@@ -76,8 +76,10 @@ namespace MINOZA.FileFormats.LFS
 			if(Transform!=null)
 			{
 				byte[] buffer = null;
-				Transform(TransformDirection.UP, null, array, ref buffer, mCurrentPos);
-				Array.Copy(buffer, array, size);
+				byte[] data = new byte[size];
+				Array.Copy(array, offset, data, 0, size);
+				Transform(TransformDirection.UP, null, data, ref buffer, mCurrentPos);
+				Array.Copy(buffer, 0, array, offset, size);
 			}
 
 			mCurrentPos += nTransSize;
@@ -96,8 +98,10 @@ namespace MINOZA.FileFormats.LFS
 			if(Transform!=null)
 			{
 				byte[] buffer = null;
-				Transform(TransformDirection.DOWN, null, array, ref buffer, mCurrentPos);
-				Array.Copy(buffer, array, size);
+				byte[] data = new byte[size];
+				Array.Copy(array, offset, data, 0, size);
+				Transform(TransformDirection.DOWN, null, data, ref buffer, mCurrentPos);
+				Array.Copy(buffer, 0, array, offset, size);
 			}
 
 			//
@@ -302,6 +306,7 @@ namespace MINOZA.FileFormats.LFS
 				MemoryStream ms = new MemoryStream(dt_hdr);
 				mHeader.Write(ms);
 				ms.Close();
+				mHeaderStream.ResetData();
 				mHeaderStream.Write(dt_hdr, 0, dt_hdr.Length);
 				mHeaderStream.WriteZero(1920);
 
@@ -315,7 +320,7 @@ namespace MINOZA.FileFormats.LFS
 				//
 				// ユーザーヘッダ
 				//
-				byte[] dt_user_header = new byte[128];
+				byte[] dt_user_header = new byte[Math.Max(128, UserHeader.Length)];
 				Array.Copy(UserHeader, dt_user_header, UserHeader.Length);
 				mHeaderStream.Write(dt_user_header, 0, dt_user_header.Length);
 				mHeaderStream.WriteZero(1920);
