@@ -93,6 +93,7 @@ namespace MINOZA.FileFormats.LFS
 			catch (Exception)
 			{
 				mDSFile.Close();
+				throw;
 			}
 		}
 
