@@ -142,6 +142,12 @@ namespace MINOZA.FileFormats.LFS
 		{
 			try
 			{
+				if( !RealStream.CanWrite )
+				{
+					mFileStream.Close();
+					return;
+				}
+
 				// Built first because it fills each descriptor's extent fields, which the
 				// descriptor table written next must carry.
 				byte[] extentData = MakeupExtentRegion();
