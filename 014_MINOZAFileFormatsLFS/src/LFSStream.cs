@@ -132,8 +132,8 @@ namespace MINOZA.FileFormats.LFS
 			{
 				long left = mCurrentExtent.LeftStreamCount(mCurrentStreamPos);
 				int length = (int)Math.Min(left,(long)(count-read));
-				// Data lands at array[read]; the offset argument is not applied.
-				int rd = RealStream.Read( array, read, length );
+				// Data lands at array[offset + read].
+				int rd = RealStream.Read( array, offset + read, length );
 				if( rd <= 0 )
 					break;
 				mCurrentStreamPos += rd;
@@ -181,7 +181,7 @@ namespace MINOZA.FileFormats.LFS
 				ext.FileOffset = (ulong)(mCurrentFilePos);
 				ext.FileLength =  (uint)(length);
 				mExtentList.Add( ext );
-				RealStream.Write( array, written, length );
+				RealStream.Write( array, offset + written, length );
 				mCurrentStreamPos += length;
 				mCurrentFilePos += length;
 				written += length;
