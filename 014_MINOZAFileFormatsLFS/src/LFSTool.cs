@@ -148,7 +148,7 @@ namespace MINOZA.FileFormats.LFS
 			for (ulong offset = 0; offset < wjstream.Size; )
 			{
 				byte[] buffer = new byte[DEFAULT_BLOCK_SIZE];
-				int read_size = (int)Math.Min(DEFAULT_BLOCK_SIZE, (int)(wjstream.Size - offset));
+				int read_size = (int)Math.Min((ulong)DEFAULT_BLOCK_SIZE, wjstream.Size - offset);
 
 				read_size = wjstream.Read(buffer, 0, read_size);
 
@@ -182,7 +182,7 @@ namespace MINOZA.FileFormats.LFS
 			for (ulong offset = 0; offset < wjstream.Size; )
 			{
 				byte[] buffer = new byte[DEFAULT_BLOCK_SIZE];
-				int read_size = (int)Math.Min(DEFAULT_BLOCK_SIZE, (int)(wjstream.Size - offset));
+				int read_size = (int)Math.Min((ulong)DEFAULT_BLOCK_SIZE, wjstream.Size - offset);
 
 				read_size = wjstream.Read(buffer, 0, read_size);
 
@@ -223,6 +223,11 @@ namespace MINOZA.FileFormats.LFS
 			SecuEncryptor encryptor = new SecuEncryptor(targetKey, targetKey);
 
 			WJFile wsource = new WJFile(source, LFS_ACCESS_MODE.READ);
+			if (wsource.Header.PrivateKey != sourceKey)
+			{
+				wsource.Close();
+				throw new MINOZAWarning(I18N.GetLang().MINOZA_UnmatchPrivateKey);
+			}
 			WJFile wtarget = new WJFile(target, LFS_ACCESS_MODE.CREATE);
 			wsource.Transform += new TransformCallback(decryptor.Transform);
 			wtarget.Transform += new TransformCallback(encryptor.Transform);
@@ -237,7 +242,7 @@ namespace MINOZA.FileFormats.LFS
 			for (ulong offset = 0; offset < wjSource.Size; )
 			{
 				byte[] buffer = new byte[max_extent_size];
-				int read_size = (int)Math.Min(max_extent_size, (int)(wjSource.Size - offset));
+				int read_size = (int)Math.Min((ulong)max_extent_size, wjSource.Size - offset);
 
 				read_size = wjSource.Read(buffer, 0, read_size);
 				wjtarget.Write(buffer, 0, read_size);
