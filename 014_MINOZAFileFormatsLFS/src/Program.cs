@@ -81,6 +81,7 @@ namespace MINOZA.FileFormats.LFS
 				dtheader.Payload = user.GetBytes();
 				dtheader.PayloadType = DT_PAYLOAD_TYPE.FREEVIEW;
 
+				wjfile.Header.PrivateKey = dtheader.PrivateKey;
 				wjfile.CustomHeader = user;
 
 				wjfile.Close();
