@@ -146,10 +146,9 @@ namespace MINOZAEncDec5
                 if (tokenid != "" && tokenid != (header.TokenId + ""))
                     return SECUFILE_DIFFTOKENACL;
 
-                if (roletokenid == "")
-                    return SECUFILE_DEFAULT;
-
                 DS_ACE[] aceList = payload.ACLEntries;
+                if (roletokenid == "")
+                    aceList = null;
                 String[] roleArray = roletokenid.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
                 if (roleArray != null && roleArray.Length > 0)
                 {
@@ -849,9 +848,9 @@ namespace MINOZAEncDec5
                 {
                     if (roleTokenId.Equals(""))
                     {
-                        if (header2.ACLEntries != null && header2.ACLEntries.Length > 0)
+                        if (aceList != null && aceList.Length > 0)
                         {
-                            DS_ACE ace = header2.ACLEntries[0];
+                            DS_ACE ace = aceList[0];
                             DS_ACE[] list = new DS_ACE[1];
                             list[0] = ace;
                             header2.ACLEntries = list;
@@ -869,9 +868,9 @@ namespace MINOZAEncDec5
                         {
                             DS_ACE ace = new DS_ACE();
                             ace.RoleID = -1;
-                            if (header2.ACLEntries != null && header2.ACLEntries.Length > 0)
+                            if (aceList != null && aceList.Length > 0)
                             {
-                                ace = header2.ACLEntries[0];
+                                ace = aceList[0];
                             }
 
                             DS_ACE[] list = new DS_ACE[roleArray.Length + 1];
@@ -952,13 +951,13 @@ namespace MINOZAEncDec5
                 }
 
                 DS55Header header2 = new DS55HeaderW();
-                if (roleTokenId != null && (!keepRoleToken || header2.ACLEntries == null || header2.ACLEntries.Length == 0))
+                if (roleTokenId != null && (!keepRoleToken || aceList == null || aceList.Length == 0))
                 {
                     if (roleTokenId.Equals(""))
                     {
-                        if (header2.ACLEntries != null && header2.ACLEntries.Length > 0)
+                        if (aceList != null && aceList.Length > 0)
                         {
-                            DS_ACE ace = header2.ACLEntries[0];
+                            DS_ACE ace = aceList[0];
                             DS_ACE[] list = new DS_ACE[1];
                             list[0] = ace;
                             header2.ACLEntries = list;
@@ -976,9 +975,9 @@ namespace MINOZAEncDec5
                         {
                             DS_ACE ace = new DS_ACE();
                             ace.RoleID = -1;
-                            if (header2.ACLEntries != null && header2.ACLEntries.Length > 0)
+                            if (aceList != null && aceList.Length > 0)
                             {
-                                ace = header2.ACLEntries[0];
+                                ace = aceList[0];
                             }
 
                             DS_ACE[] list = new DS_ACE[roleArray.Length + 1];
