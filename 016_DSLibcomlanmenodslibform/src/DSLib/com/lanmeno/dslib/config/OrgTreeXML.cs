@@ -79,6 +79,7 @@ namespace DSLib.com.lanmeno.dslib.config
             try
             {
                 xmlDoc = new XmlDocument();
+                xmlUserList = null;
                 XmlElement orgTreeNode = xmlDoc.CreateElement("OrgTree");
                 xmlDoc.AppendChild(orgTreeNode);
                 Newtonsoft.Json.Linq.JObject json = Newtonsoft.Json.Linq.JObject.Parse(System.IO.File.ReadAllText(dsLib.getOwner().getProgramConfigPath(OrgTreeJson_Name)));
@@ -126,7 +127,8 @@ namespace DSLib.com.lanmeno.dslib.config
         }
 
         /// <summary>
-        /// Built on the first call and cached, so later calls return the same list. Only the first
+        /// Built on the first call after each load and cached, so later calls return the same list
+        /// until the next load. Only the first
         /// matching element's children are read. This needs loadJson to have run first.
         /// </summary>
         public List<UserNode> listUserList()
