@@ -66,6 +66,7 @@ namespace DSLib.com.lanmeno.dslib.form
         {
             dsFormLib = lib;
             threadInstance = new Thread(new ThreadStart(run));
+            threadInstance.IsBackground = true;
             threadInstance.Start();
         }
 
