@@ -118,7 +118,11 @@ namespace DSLib.com.lanmeno.dslib.form {
                 return;
             msgSetTime = System.DateTime.Now;
             msg = m;
-            msgTF.Text = msg;
+            if (msgTF.InvokeRequired) {
+                msgTF.BeginInvoke(new MethodInvoker(delegate { msgTF.Text = m; }));
+            } else {
+                msgTF.Text = msg;
+            }
         }
 
         public void setMsg(string format, params object[] args) {
@@ -128,7 +132,11 @@ namespace DSLib.com.lanmeno.dslib.form {
         public void setMsgDontSkip(string m) {
             msgSetTime = System.DateTime.Now;
             msg = m;
-            msgTF.Text = msg;
+            if (msgTF.InvokeRequired) {
+                msgTF.BeginInvoke(new MethodInvoker(delegate { msgTF.Text = m; }));
+            } else {
+                msgTF.Text = msg;
+            }
         }
 
         public void setMsgDontSkip(string format, params object[] args) {
@@ -160,8 +168,11 @@ namespace DSLib.com.lanmeno.dslib.form {
                 // Under the lock, a prior close request means the dialog is never shown. Otherwise
                 // setting showEvent commits CloseWaitingForm to wait for it and close it.
                 lock (lockObj) {
-                    if (closeEvent.WaitOne(0))
+                    if (closeEvent.WaitOne(0)) {
+                        isShown = true;
+                        isClosed = true;
                         return;
+                    }
                     showEvent.Set();
                 }
                 if (WaitingForm.RunsOwnLoop) {
@@ -186,8 +197,8 @@ namespace DSLib.com.lanmeno.dslib.form {
         }
 
         /// <summary>
-        /// Pumps messages until Shown fires or the show thread fails. There is no timeout and no
-        /// close check.
+        /// Pumps messages until Shown fires, or the show thread fails or skips the dialog for a
+        /// close. There is no timeout.
         /// </summary>
         public void TriggerShowNow() {
             lock (lockObj) {
