@@ -128,7 +128,11 @@ namespace DSLib.com.lanmeno.dslib.form {
                 return;
             msgSetTime = System.DateTime.Now;
             msg = m;
-            msgTF.Text = msg;
+            if (msgTF.InvokeRequired) {
+                msgTF.BeginInvoke(new MethodInvoker(delegate { msgTF.Text = m; }));
+            } else {
+                msgTF.Text = msg;
+            }
         }
 
         public void setMsg(string format, params object[] args) {
@@ -138,7 +142,11 @@ namespace DSLib.com.lanmeno.dslib.form {
         public void setMsgDontSkip(string m) {
             msgSetTime = System.DateTime.Now;
             msg = m;
-            msgTF.Text = msg;
+            if (msgTF.InvokeRequired) {
+                msgTF.BeginInvoke(new MethodInvoker(delegate { msgTF.Text = m; }));
+            } else {
+                msgTF.Text = msg;
+            }
         }
 
         public void setMsgDontSkip(string format, params object[] args) {
@@ -179,7 +187,7 @@ namespace DSLib.com.lanmeno.dslib.form {
                 if (isCloseWaitingForm)
                     return;
             }
-            while (!isShown) {
+            while (!isShown && !isCloseWaitingForm) {
                 Application.DoEvents();
                 Thread.Sleep(100);
             }
