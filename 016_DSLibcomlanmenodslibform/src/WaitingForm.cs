@@ -76,7 +76,12 @@ namespace DSLib.com.lanmeno.dslib.form {
       }
       msgSetTime = DateTime.Now;
       this.msg = m;
-      this.msgTF.Text = msg;
+      if (this.InvokeRequired) {
+        String text = m;
+        this.BeginInvoke((MethodInvoker)delegate { this.msgTF.Text = text; });
+      } else {
+        this.msgTF.Text = msg;
+      }
     }
 
     public void setMsg(String format, params Object[] args) {
@@ -115,6 +120,8 @@ namespace DSLib.com.lanmeno.dslib.form {
         // or sees showEvent set and waits for the dialog.
         lock (lockObj) {
           if (this.closeEvent.WaitOne(0)) {
+            isShown = true;
+            isClosed = true;
             return;
           }
           this.showEvent.Set();
