@@ -69,7 +69,12 @@ namespace DSLib.com.lanmeno.dslib.form {
       }
       msgSetTime = DateTime.Now;
       this.msg = m;
-      this.msgTF.Text = msg;
+      if (this.msgTF.InvokeRequired) {
+        MethodInvoker inv = delegate { this.msgTF.Text = m; };
+        this.msgTF.BeginInvoke(inv);
+      } else {
+        this.msgTF.Text = msg;
+      }
     }
 
     public void setMsg(String format, params Object[] args) {
@@ -114,8 +119,8 @@ namespace DSLib.com.lanmeno.dslib.form {
           return;
         }
       }
-      // Pumps messages every 100 ms until the Shown handler runs.
-      while (!isShown) {
+      // Pumps messages every 100 ms until the Shown handler runs or a close is requested.
+      while (!isShown && !isCloseWaitingForm) {
         Application.DoEvents();
         Thread.Sleep(100);
       }
