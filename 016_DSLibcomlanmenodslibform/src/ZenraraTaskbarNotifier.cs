@@ -155,6 +155,7 @@ namespace DSLib.com.lanmeno.dslib.form
             {
                 isQueueWork = true;
                 doMsgQueueThread = dsFormLib.newThread(doInQueueMsg);
+                doMsgQueueThread.IsBackground = true;
                 doMsgQueueThread.Start();
                 CloseClickable = true;
                 TitleClickable = true;
@@ -261,7 +262,7 @@ namespace DSLib.com.lanmeno.dslib.form
             {
                 // RTL mirrors the button horizontally. At scale 1, a 300 px background, setting X
                 // 270 and a 20 px button give 300 - 270 - 20 = 10.
-                int leftLocation = BackgroundBitmap_Width - CloseBitmapLocation_Setting.X - CloseBitmapSize.Width;
+                int leftLocation = (int)(BackgroundBitmap_Width / winFormScale) - CloseBitmapLocation_Setting.X - CloseBitmapSize.Width;
                 CloseBitmapLocation = new Point(leftLocation, CloseBitmapLocation_Setting.Y);
             }
             else
@@ -303,6 +304,7 @@ namespace DSLib.com.lanmeno.dslib.form
                 CalculateMouseRectangles();
             }
 
+            this.Invoke((MethodInvoker)delegate {
             lock (windowLock)
             {
                 // Each step moves nIncrementShow pixels every showSpeed ms. With a height of 120,
@@ -342,6 +344,7 @@ namespace DSLib.com.lanmeno.dslib.form
                         break;
                 }
             }
+            });
             // Wakes run() so the animation starts now instead of after the 10 s wait.
             notifyEvent.Set();
             return;
@@ -388,6 +391,7 @@ namespace DSLib.com.lanmeno.dslib.form
         {
             isWork = true;
             this.threadInstance = new Thread(run);
+            this.threadInstance.IsBackground = true;
             this.threadInstance.Start();
         }
 
@@ -422,6 +426,7 @@ namespace DSLib.com.lanmeno.dslib.form
         {
             while (isWork && this.taskbarState != TaskbarStates.hidden)
             {
+                this.Invoke((MethodInvoker)delegate {
                 lock (windowLock)
                 {
                     switch (this.taskbarState)
@@ -489,6 +494,7 @@ namespace DSLib.com.lanmeno.dslib.form
                             break;
                     }
                 }
+                });
                 // Waiting on notifyEvent rather than sleeping lets showMsg or stop cut the step
                 // delay short.
                 notifyEvent.WaitOne(showSpeed);
@@ -511,7 +517,8 @@ namespace DSLib.com.lanmeno.dslib.form
             graph.Dispose();
             Rectangle RealTitleRectangle_t = HighDpiHelper.ScaleRectangle(TitleRectangle, winFormScale);
             // Text taller than the box keeps the box size. Otherwise the title area shrinks to the
-            // text from the box's top-left, and the content area is centred in its box.
+            // text from the box's top-left, and the content area sits at the box's near edge,
+            // centred vertically.
             if (orgTextSize_Title.Height > RealTitleRectangle_t.Height)
             {
                 this.RealTitleRectangle = new Rectangle(RealTitleRectangle_t.Left, RealTitleRectangle_t.Top, RealTitleRectangle_t.Width, RealTitleRectangle_t.Height);
@@ -524,13 +531,14 @@ namespace DSLib.com.lanmeno.dslib.form
             this.RealTitleRectangle.Inflate(0, 2);
 
             Rectangle RealContentRectangle_t = HighDpiHelper.ScaleRectangle(ContentRectangle, winFormScale);
+            int contentLeft = isRTLMode ? RealContentRectangle_t.Right - (Int32)orgTextSize_Content.Width : RealContentRectangle_t.Left;
             if (orgTextSize_Content.Height > RealContentRectangle_t.Height)
             {
-                this.RealContentRectangle = new Rectangle((RealContentRectangle_t.Width - (Int32)orgTextSize_Content.Width) / 2 + RealContentRectangle_t.Left, RealContentRectangle_t.Top, (Int32)orgTextSize_Content.Width, RealContentRectangle_t.Height);
+                this.RealContentRectangle = new Rectangle(contentLeft, RealContentRectangle_t.Top, (Int32)orgTextSize_Content.Width, RealContentRectangle_t.Height);
             }
             else
             {
-                this.RealContentRectangle = new Rectangle((RealContentRectangle_t.Width - (Int32)orgTextSize_Content.Width) / 2 + RealContentRectangle_t.Left, (RealContentRectangle_t.Height - (Int32)orgTextSize_Content.Height) / 2 + RealContentRectangle_t.Top, (Int32)orgTextSize_Content.Width, (Int32)orgTextSize_Content.Height);
+                this.RealContentRectangle = new Rectangle(contentLeft, (RealContentRectangle_t.Height - (Int32)orgTextSize_Content.Height) / 2 + RealContentRectangle_t.Top, (Int32)orgTextSize_Content.Width, (Int32)orgTextSize_Content.Height);
             }
             this.RealContentRectangle.Inflate(0, 2);
         }
@@ -708,6 +716,8 @@ namespace DSLib.com.lanmeno.dslib.form
                     DrawText(grfx);
 
                     graph.DrawImage(offScreenBmp, 0, 0);
+                    grfx.Dispose();
+                    offScreenBmp.Dispose();
                 }
                 catch (Exception e)
                 {
