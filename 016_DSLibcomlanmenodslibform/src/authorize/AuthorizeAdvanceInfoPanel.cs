@@ -227,7 +227,10 @@ namespace DSLib.com.lanmeno.dslib.form.authorize
             objectListView1.BuildList(true);
             objectListView1.SelectObjects(objs);
             objectListView1.Select();
-            objectListView1.EnsureModelVisible(objs[0]);
+            if (objs.Count != 0)
+            {
+                objectListView1.EnsureModelVisible(objs[0]);
+            }
         }
 
         public void OnOrgTreeViewSelectNode(IList list)
