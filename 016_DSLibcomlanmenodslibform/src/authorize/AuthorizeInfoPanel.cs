@@ -135,7 +135,10 @@ namespace DSLib.com.lanmeno.dslib.form.authorize {
             this.objectListView1.SelectObjects(selRow);
 			// 自動將焦點移至已授權角色列表並移至該行
 			this.objectListView1.Select();
-			this.objectListView1.EnsureModelVisible(selRow[0]);
+            if (selRow.Count != 0)
+            {
+                this.objectListView1.EnsureModelVisible(selRow[0]);
+            }
         }
 
         public void OnOrgTreeViewSelectNode(System.Collections.IList list)
