@@ -185,7 +185,7 @@ namespace DSLib.com.lanmeno.dslib.form.common
         private void fileListView_CanDrop(object sender, OlvDropEventArgs e)
         {
             // DataObject is tested first. Other IDataObject sources are read through the
-            // "FileName" format instead of the file drop list.
+            // "FileName" format, falling back to the file drop list.
             if (e.DataObject != null && e.DataObject is DataObject && (e.DataObject as DataObject).GetDataPresent(DataFormats.FileDrop))
             {
                 e.Effect = DragDropEffects.Copy | DragDropEffects.Move;
@@ -211,7 +211,7 @@ namespace DSLib.com.lanmeno.dslib.form.common
             }else if (e.DataObject!=null && e.DataObject is IDataObject && (e.DataObject as IDataObject).GetDataPresent(DataFormats.FileDrop))
             {
                 e.Effect = DragDropEffects.Copy | DragDropEffects.Move;
-                Array files = (e.DataObject as IDataObject).GetData("FileName") as Array;
+                Array files = ((e.DataObject as IDataObject).GetData("FileName") ?? (e.DataObject as IDataObject).GetData(DataFormats.FileDrop)) as Array;
                 string info = "";
                 int index = 0;
                 foreach (string i in files)
@@ -258,7 +258,7 @@ namespace DSLib.com.lanmeno.dslib.form.common
                 new FileSelectCtrl(owner.getIFileSelectOwner(), (string[])(e.DataObject as DataObject).GetData(DataFormats.FileDrop, false), fileListView).addSelectFileUI();
             }else if (e.DataObject != null && e.DataObject is IDataObject && (e.DataObject as IDataObject).GetDataPresent(DataFormats.FileDrop))
             {
-                Array files = (e.DataObject as IDataObject).GetData("FileName") as Array;
+                Array files = ((e.DataObject as IDataObject).GetData("FileName") ?? (e.DataObject as IDataObject).GetData(DataFormats.FileDrop)) as Array;
                 // FileSelectCtrl takes a string array, so the untyped Array is copied element by
                 // element.
                 string[] temp = new string[files.Length];
