@@ -181,12 +181,13 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt {
 		/// checkDecryptJB, and a repeated ID makes Hashtable.Add throw.
 		/// </summary>
 		public void updateGroupRun() {
+			GroupInfo[] groups = decryptCtrl.decryptOwner.listUserGroup();
+			MethodInvoker apply = delegate {
 			groupTable = new System.Collections.Hashtable();
 			list = new System.Data.DataTable();
 			list.Columns.Add(new System.Data.DataColumn("Name", typeof(string)));
 			list.Columns.Add(new System.Data.DataColumn("Id", typeof(string)));
 
-			GroupInfo[] groups = decryptCtrl.decryptOwner.listUserGroup();
 			if (groups != null && groups.Length > 0) {
 				int i = 0;
 				foreach (GroupInfo info in groups) {
@@ -212,6 +213,16 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt {
 				} else {
 					groupCB.DataSource = null;
 				}
+			}
+			};
+			if (this.InvokeRequired) {
+				try {
+					this.Invoke(apply);
+				} catch (InvalidOperationException) {
+					// The form was closed while the list loaded.
+				}
+			} else {
+				apply();
 			}
 		}
 
