@@ -380,8 +380,8 @@ namespace DSLib.com.lanmeno.dslib.form.exchange
         private void RequestDecryptForm_Shown(object sender, EventArgs e)
         {
             dsLib.formShown(this);
-            // On first show, the group list is fetched on a separate thread. The refresh button
-            // runs the same method on the UI thread.
+            // On first show, the group list update is started from a separate thread and passed
+            // back to the UI thread. The refresh button runs the same method on the UI thread.
             dsLib.newThread(new ThreadStart(this.updateGroupRun)).Start();
         }
 
@@ -395,6 +395,11 @@ namespace DSLib.com.lanmeno.dslib.form.exchange
         /// </summary>
         public void updateGroupRun()
         {
+            if (InvokeRequired)
+            {
+                BeginInvoke(new MethodInvoker(updateGroupRun));
+                return;
+            }
             // The tables are rebuilt on every call, so a refresh fully replaces the earlier
             // groups.
             groupTable = new Hashtable();
