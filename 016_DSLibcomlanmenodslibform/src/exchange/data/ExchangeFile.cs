@@ -235,7 +235,7 @@ namespace DSLib.com.lanmeno.dslib.form.exchange.data
 
             var newDstPath = dst
                 + ( this.checkSecuIDFile == null ? ""
-                : this.checkSecuIDFile.fileInfo.Name.TrimEnd( this.checkSecuIDFile.fileInfo.Extension.ToCharArray() ) + "\\");
+                : Path.GetFileNameWithoutExtension( this.checkSecuIDFile.fileInfo.Name ) + "\\");
             return new FileInfo( newDstPath + fileInfo.Name );
         }
 
