@@ -91,8 +91,8 @@ namespace DSLib.com.lanmeno.dslib.form.propgrid
            set
            {
                objValue = value;
-               // Equals is called on the new value, so assigning null throws here.
-               if (objValue.Equals(objDefaultValue))
+               // The new value is compared with the default; either may be null.
+               if (object.Equals(objValue, objDefaultValue))
                {
                    isModify = false;
                }
