@@ -28,9 +28,9 @@ namespace DSLib.com.lanmeno.dslib.form.propgrid
 
        public override Type ComponentType
        {
-           // Both types come from the current value, so a property whose value is null throws when
-           // the grid asks for them.
-           get { return m_Property.Value.GetType(); }
+           // Both types come from the current value; a property whose value is null reports
+           // object for them.
+           get { return m_Property.Value == null ? typeof(object) : m_Property.Value.GetType(); }
        }
 
        public override object GetValue(object component)
@@ -82,7 +82,7 @@ namespace DSLib.com.lanmeno.dslib.form.propgrid
 
        public override Type PropertyType
        {
-           get { return this.m_Property.Value.GetType(); }
+           get { return this.m_Property.Value == null ? typeof(object) : this.m_Property.Value.GetType(); }
        }
 
        #endregion
