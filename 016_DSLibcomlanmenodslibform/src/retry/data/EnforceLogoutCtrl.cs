@@ -114,20 +114,24 @@ namespace DSLib.com.lanmeno.dslib.form.retry.data
                try
                {
                    displayTime = exitTime - timer;
-                   (thisForm as IEnforceForm).setTimeLabel(displayTime);
-                   // The hidden form returns once the remaining time drops to the requested
-                   // reminder point.
-                   if (reNotifyTime >= displayTime)
+                   Form form = thisForm;
+                   form.Invoke((MethodInvoker)delegate
                    {
-                       thisForm.Show();
-                       reNotifyTime = -1;
-                   }
-                   // Since timer moves in whole seconds from a whole-minute exitTime, this is true
-                   // once per minute, starting at the first pass.
-                   if ((displayTime % 60000) == 0)
-                   {
-                       dsLib.getGUtilCtrl().flashWindow(thisForm.Handle, true);
-                   }
+                       (form as IEnforceForm).setTimeLabel(displayTime);
+                       // The hidden form returns once the remaining time drops to the requested
+                       // reminder point.
+                       if (reNotifyTime >= displayTime)
+                       {
+                           form.Show();
+                           reNotifyTime = -1;
+                       }
+                       // Since timer moves in whole seconds from a whole-minute exitTime, this is true
+                       // once per minute, starting at the first pass.
+                       if ((displayTime % 60000) == 0)
+                       {
+                           dsLib.getGUtilCtrl().flashWindow(form.Handle, true);
+                       }
+                   });
                }
                catch (Exception ex)
                {
