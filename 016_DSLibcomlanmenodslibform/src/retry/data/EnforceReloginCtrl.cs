@@ -99,19 +99,22 @@ namespace DSLib.com.lanmeno.dslib.form.retry.data
                try
                {
                    displayTime = exitTime - timer;
-                   thisForm.setTimeLabel(displayTime);
-                   // Brings the hidden form back once the remaining time reaches the reminder
-                   // point.
-                   if (reNotifyTime >= displayTime)
+                   thisForm.Invoke((MethodInvoker)delegate
                    {
-                       thisForm.Show();
-                       reNotifyTime = -1;
-                   }
-                   // True once per whole minute remaining, including the first pass.
-                   if ((displayTime % 60000) == 0)
-                   {
-                       dsLib.getGUtilCtrl().flashWindow(thisForm.Handle, true);
-                   }
+                       thisForm.setTimeLabel(displayTime);
+                       // Brings the hidden form back once the remaining time reaches the reminder
+                       // point.
+                       if (reNotifyTime >= displayTime)
+                       {
+                           thisForm.Show();
+                           reNotifyTime = -1;
+                       }
+                       // True once per whole minute remaining, including the first pass.
+                       if ((displayTime % 60000) == 0)
+                       {
+                           dsLib.getGUtilCtrl().flashWindow(thisForm.Handle, true);
+                       }
+                   });
                }
                catch (Exception ex)
                {
@@ -120,11 +123,12 @@ namespace DSLib.com.lanmeno.dslib.form.retry.data
                Thread.Sleep(1000);
                timer += 1000;
            }
-           // Here the form is closed but the fields and thisForm keep their values, unlike the
+           // Here the form is closed and thisForm cleared but the fields keep their values, unlike the
            // logout path, which calls cancelCtrl.
            if (isWork)
            {
                thisForm.CloseEnforceReloginForm();
+               thisForm = null;
                owner.enforceRelogin();
            }
        }
