@@ -203,6 +203,7 @@ namespace DSShared.com.lanmeno.dsclient.property.config
             try
             {
                 String output = inputStr;
+                List<String> replacedKeys = new List<String>();
                 // Walks each %NAME% pair; system variables win, and Env rows from the file are
                 // only used when the system leaves the token unchanged.
                 int pos = output.IndexOf('%');
@@ -234,8 +235,9 @@ namespace DSShared.com.lanmeno.dsclient.property.config
                         }
                     }
 
-                    if (valus != key)
+                    if (valus != key && !replacedKeys.Contains(key))
                     {
+                        replacedKeys.Add(key);
                         if (toLong)
                         {
                             valus = EnvRow.ToLongPathName(valus);
@@ -332,6 +334,7 @@ namespace DSShared.com.lanmeno.dsclient.property.config
             String val = fc.readLineSource();
             if (val == null)
             {
+                fc.close();
                 return -1;
             }
             String appName = null;
