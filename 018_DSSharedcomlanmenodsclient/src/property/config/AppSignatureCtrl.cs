@@ -64,11 +64,13 @@ namespace DSShared.com.lanmeno.dsclient.property.config
             String line = fileCtrl.readLineSource();
             if (line == null)
             {
+                fileCtrl.close();
                 return -1;
             }
 
             if (line != Global.AppSignature_Version)
             {
+                fileCtrl.close();
                 return -1;
             }
 
@@ -184,13 +186,13 @@ namespace DSShared.com.lanmeno.dsclient.property.config
             catch (Exception e)
             {
                 Logger.getInstance().logException(e);
-                reason = "驗証時有 exception, 不驗証了 (" + e.Message + ")";
+                reason = "驗証時有 exception, 驗証未通過 (" + e.Message + ")";
                 if (appCache != null)
                 {
                     appCache.validateState = AppCache.ValidateState_NotPass;
                     appCache.validateReason = reason;
                 }
-                return true;
+                return false;
             }
         }
     }
