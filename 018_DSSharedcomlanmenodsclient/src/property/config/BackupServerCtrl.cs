@@ -240,10 +240,12 @@ namespace DSShared.com.lanmeno.dsclient.property.config
             String thisLine = fileCtrl.readLineSource();
             if (thisLine == null)
             {
+                fileCtrl.close();
                 return -1;
             }
             if (thisLine != Global.BackupServer_Version)
             {
+                fileCtrl.close();
                 return -1;
             }
             // The first line is read with readLineSource and the rest with readLine; the version
