@@ -213,7 +213,7 @@ namespace DSShared.com.lanmeno.dsclient.property.config
                 {
                     if (hashTable.ContainsKey(row.path))
                     {
-                        int ret = regExpCheckPath(row.path, appName, filename);
+                        int ret = testRegExpCheckPath(row.path, appName, filename, ref matchAppName, ref matchRow);
                         if (ret != 0)
                             return ret;
                     }
