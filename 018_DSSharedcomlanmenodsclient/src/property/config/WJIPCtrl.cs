@@ -142,11 +142,13 @@ namespace DSShared.com.lanmeno.dsclient.property.config
 			string line;
 			line = fileCtrl.readLineSource ();
 			if (line == null) {
+				fileCtrl.close ();
 				return -1;
 			}
 			// A missing or different version header rejects the whole file and leaves the defaults
 			// in place.
 			if (line != Global.WJIP_Version) {
+				fileCtrl.close ();
 				return -1;
 			}
 			line = fileCtrl.readLine ();
@@ -212,6 +214,13 @@ namespace DSShared.com.lanmeno.dsclient.property.config
 			this.configList = new List<ConfigNameClass> ();
 			this.configList.Add (new ConfigNameClass ("EnableWJIP", EnableWJIP.ToString ()));
 			this.configList.Add (new ConfigNameClass ("WJIPUrl", WJIPUrl));
+			this.configList.Add (new ConfigNameClass ("RESTTrace", RESTTrace.ToString ()));
+			this.configList.Add (new ConfigNameClass ("Trace", Trace.ToString ()));
+			this.configList.Add (new ConfigNameClass ("WJIPThreadCheckInterval", WJIPThreadCheckInterval.ToString ()));
+			this.configList.Add (new ConfigNameClass ("WJIPFailRetryCount", WJIPFailRetryCount.ToString ()));
+			this.configList.Add (new ConfigNameClass ("WJIPFailRetryInterval", WJIPFailRetryInterval.ToString ()));
+			this.configList.Add (new ConfigNameClass ("WJIPBatchUploadSize", WJIPBatchUploadSize.ToString ()));
+			this.configList.Add (new ConfigNameClass ("CheckWJIPLabelTimeout", CheckWJIPLabelTimeout.ToString ()));
 			foreach (string pattern in this.RawIncludePatterns) {
 				this.configList.Add (new ConfigNameClass ("IncludePattern", pattern ?? ""));
 			}
