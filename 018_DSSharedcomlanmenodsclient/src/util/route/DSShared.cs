@@ -377,9 +377,9 @@ namespace DSShared.com.lanmeno.dsclient.threadpool
             // Blocks until a slot is free. The slot is counted as taken from here on, even if the
             // returned thread is never started.
             _pool.WaitOne();
-            // workThread is changed with ++ and -- outside any lock, so concurrent creators and
-            // releasers can race on the count.
-            this.workThread++;
+            // workThread is changed atomically, so concurrent creators and releasers keep the
+            // count exact.
+            Interlocked.Increment(ref this.workThread);
             return (new Thread(ts));
         }
 
@@ -388,7 +388,7 @@ namespace DSShared.com.lanmeno.dsclient.threadpool
             // Each call must pair with one createThread. An extra Release beyond the maximum count
             // throws SemaphoreFullException.
             _pool.Release();
-            this.workThread--;
+            Interlocked.Decrement(ref this.workThread);
         }
 
         public void joinThread()
@@ -573,8 +573,16 @@ namespace DSShared.com.lanmeno.dsclient.sessionfile
 
         public override string getProcessNameByPID(int pid)
         {
-            // GetProcessById throws for a missing pid instead of returning null.
-            Process proc = System.Diagnostics.Process.GetProcessById(pid);
+            // GetProcessById throws for a missing pid; that case returns null.
+            Process proc = null;
+            try
+            {
+                proc = System.Diagnostics.Process.GetProcessById(pid);
+            }
+            catch (ArgumentException)
+            {
+                return null;
+            }
             if (proc == null)
             {
                 return null;
@@ -1271,9 +1279,16 @@ namespace DSShared.com.lanmeno.dsclient.sessionfile
         {
             if (MonoSessionMutex.IsMono)
                 return MonoSessionMutex.waitFor("Global\\DS_" + processNameExe.ToUpper() + "_S" + sid, dwMilliseconds);
-            // OpenExisting throws when no such mutex exists, so the null check below never runs. A
-            // missing session mutex reaches the caller as an exception, not as a return of 0.
-            Mutex mt = Mutex.OpenExisting("Global\\DS_" + processNameExe.ToUpper() + "_S" + sid);
+            // OpenExisting throws when no such mutex exists; a missing session mutex returns 0.
+            Mutex mt = null;
+            try
+            {
+                mt = Mutex.OpenExisting("Global\\DS_" + processNameExe.ToUpper() + "_S" + sid);
+            }
+            catch (WaitHandleCannotBeOpenedException)
+            {
+                return 0;
+            }
             if (mt == null)
             {
                 return 0;
