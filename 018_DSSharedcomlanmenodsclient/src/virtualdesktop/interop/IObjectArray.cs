@@ -13,6 +13,6 @@ namespace DSShared.com.lanmeno.dsclient.virtualdesktop.interop
     public interface IObjectArray
     {
         UInt32 GetCount();
-        object GetAt(UInt32 iIndex, ref Guid riid, [MarshalAs(UnmanagedType.Interface)] out object ppvObject);
+        void GetAt(UInt32 iIndex, ref Guid riid, [MarshalAs(UnmanagedType.Interface)] out object ppvObject);
     }
 }
