@@ -32,7 +32,8 @@ namespace DSUI.com.lanmeno.dsclient.ui
         }
         public static string GetDSPrivateKey()
         {
-            // Unlike the write token, this has no null check on the session data.
+            // With no session data this returns null instead of failing.
+            if (NetCtrl.getInstance().sessionData == null) return null;
             return NetCtrl.getInstance().sessionData.privateKey;
         }
         public static string GetDSWriteToken()
