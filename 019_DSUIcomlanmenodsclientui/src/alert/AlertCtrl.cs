@@ -141,7 +141,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.alert
             {
                 DSDebug.getInstance().logDebug("AlertCtrl.init_SettingChange", "Alert-Rule: duration:" + item.duration + ", overtimes:" + item.overTime);
                 GUICtrl.getInstance().agent_Debug("[AlertCtrl.init_SettingChange()] Alert-Rule: duration: {0}, overtimes: {1}", new object[] { item.duration, item.overTime });
-                ruleList.Add(new AlertRule(item.type, item.duration, item.overTime));
+                ruleList.Add(new AlertRule(item.type, item.durationTimeUnit, item.duration, item.overTime));
             }
 
             int max = 0;
@@ -274,23 +274,29 @@ namespace DSUI.com.lanmeno.dsclient.ui.alert
         /// </summary>
         public void startAutoUnlock()
         {
-            if (autoUnlockThread != null) // 已經啟動了auto unlock 計時
+            lock (alertLock)
             {
-                return;
+                if (autoUnlockThread != null) // 已經啟動了auto unlock 計時
+                {
+                    return;
+                }
+                autoUnlockThread = new Thread(autoUnlock);
+                autoUnlockThread.Start();
             }
-            autoUnlockThread = new Thread(autoUnlock);
-            autoUnlockThread.Start();
         }
 
         public void autoUnlock()
         {
             // Waits autoUnlockTime milliseconds, or less if stopAlertCtrl signals.
             waitEvent.WaitOne(alertMgr.autoUnlockTime);
-            if (alertLock.isLock)
+            lock (alertLock)
             {
-                alertUnlockNow();
+                if (alertLock.isLock)
+                {
+                    alertUnlockNow();
+                }
+                autoUnlockThread = null;
             }
-            autoUnlockThread = null;
         }
 
         /// <summary>
