@@ -165,6 +165,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.broker
         public int connectToAliveAgent()
         {
 
+            UISettingCtrl.DSAgent_Exit_Code = 0;
             Process process = findDSAgent();
 
             if (process == null)
