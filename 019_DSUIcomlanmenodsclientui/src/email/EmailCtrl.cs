@@ -27,19 +27,29 @@ namespace DSUI.com.lanmeno.dsclient.ui.email
             mailMessage.IsBodyHtml = false;
             mailMessage.BodyEncoding = System.Text.Encoding.GetEncoding(email.Encoding_BodyEncoding);  //邮件内容编码    
             mailMessage.Priority = MailPriority.Normal;                     //邮件优先级    
-            // The attachment keeps the file open until the message is disposed, and this method
-            // never disposes it.
+            // The attachment keeps the file open until the message is disposed, which this method
+            // does once the send finishes or throws.
             Attachment attach = new Attachment(attachFile);
             mailMessage.Attachments.Add(attach);
-            // The port is stored as text and parsed here, so a non-numeric value throws
-            // FormatException.
-            SmtpClient smtpClient = new SmtpClient(smtp.Smtp_IP, System.Convert.ToInt32(smtp.Smtp_Port));
-            // Credentials are set only for a non-empty account; otherwise the client sends without
-            // authenticating.
-            if (smtp.Smtp_Account != null && smtp.Smtp_Account.Length > 0)
-                smtpClient.Credentials = new NetworkCredential(smtp.Smtp_Account, smtp.Smtp_Password);
-            smtpClient.EnableSsl = smtp.Smtp_EnableSsl;
-            smtpClient.Send(mailMessage);
+            try
+            {
+                // The port is stored as text and parsed here, so a non-numeric value throws
+                // FormatException.
+                SmtpClient smtpClient = new SmtpClient(smtp.Smtp_IP, System.Convert.ToInt32(smtp.Smtp_Port));
+                using (smtpClient)
+                {
+                    // Credentials are set only for a non-empty account; otherwise the client sends without
+                    // authenticating.
+                    if (smtp.Smtp_Account != null && smtp.Smtp_Account.Length > 0)
+                        smtpClient.Credentials = new NetworkCredential(smtp.Smtp_Account, smtp.Smtp_Password);
+                    smtpClient.EnableSsl = smtp.Smtp_EnableSsl;
+                    smtpClient.Send(mailMessage);
+                }
+            }
+            finally
+            {
+                mailMessage.Dispose();
+            }
         }
 
         /// <summary>
