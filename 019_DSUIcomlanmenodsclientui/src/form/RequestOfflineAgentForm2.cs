@@ -103,17 +103,26 @@ namespace DSUI.com.lanmeno.dsclient.ui.form {
         }
 
         /// <summary>
-        /// Rebuilds the group list from scratch on each call. It runs on a new thread when the form
-        /// is shown, and on the UI thread from the refresh button. Hashtable.Add throws if two
+        /// Rebuilds the group list from scratch on each call. The groups are fetched on a new thread
+        /// when the form is shown, and on the UI thread from the refresh button; the list itself is
+        /// always filled on the UI thread. Hashtable.Add throws if two
         /// groups share an ID. An empty list shows a message, while a null result clears the combo
         /// box without any message.
         /// </summary>
         public void updateGroupRun() {
+            DSGroup[] groups = NetCtrl.getInstance().listUserGroup();
+            if (InvokeRequired) {
+                BeginInvoke(new MethodInvoker(delegate { fillGroups(groups); }));
+                return;
+            }
+            fillGroups(groups);
+        }
+
+        private void fillGroups(DSGroup[] groups) {
             groupTable = new Hashtable();
             list = new DataTable();
             list.Columns.Add(new DataColumn("Name", typeof(string)));
             list.Columns.Add(new DataColumn("Id", typeof(string)));
-            DSGroup[] groups = NetCtrl.getInstance().listUserGroup();
             if (groups != null && groups.Length != 0) {
                 int i = 0;
                 foreach (DSGroup g in groups) {
