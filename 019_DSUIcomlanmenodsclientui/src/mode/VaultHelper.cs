@@ -78,7 +78,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.mode {
                 var length = 1024;
 
                 if (WNetGetConnection(root, gcsb, ref length) == 0) {
-                    String realDriver = gcsb.ToString().ToLower();
+                    String realDriver = gcsb.ToString().ToLower() + path.Substring(2);
 
                     foreach (Vault vault in vaultList) {
                         if ( realDriver.StartsWith(vault.lowPath)) {
