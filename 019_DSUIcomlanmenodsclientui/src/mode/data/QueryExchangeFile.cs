@@ -181,13 +181,13 @@ namespace DSUI.com.lanmeno.dsclient.ui.mode.data
         {
             itemID = token[0];
             taskID = token[1];
-            // Convert.ToInt32 parses into a 32-bit value, so a token outside int range throws and
+            // Convert.ToInt64 parses into a 64-bit value, so a token outside 64-bit range throws and
             // the line is dropped by readFromFile.
-            long time = System.Convert.ToInt32(token[2]);
+            long time = System.Convert.ToInt64(token[2]);
             requestTime = DSShared.com.lanmeno.dsclient.util.GUtilCtrl.getInstance().convertCToDateTime(time);
-            startTimeL = System.Convert.ToInt32(token[3]);
+            startTimeL = System.Convert.ToInt64(token[3]);
             startTime = DSShared.com.lanmeno.dsclient.util.GUtilCtrl.getInstance().convertCToDateTime(startTimeL);
-            endTimeL = System.Convert.ToInt32(token[4]);
+            endTimeL = System.Convert.ToInt64(token[4]);
             endTime = DSShared.com.lanmeno.dsclient.util.GUtilCtrl.getInstance().convertCToDateTime(endTimeL);
 
             // "-" marks no host restriction. Otherwise the key file paths are separated by '|'.
