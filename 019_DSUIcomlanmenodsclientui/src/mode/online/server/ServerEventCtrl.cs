@@ -193,7 +193,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.mode.online.server
 
         /// <summary>
         /// Returns the first queued event still in state 0 without removing it. If there is none,
-        /// it waits for a pulse and returns null so the caller loops and checks isWork again.
+        /// it waits for a pulse while isWork is set and returns null so the caller loops and checks isWork again.
         /// </summary>
         private ServerEvent peekInitEventFromQueue()
         {
@@ -207,7 +207,10 @@ namespace DSUI.com.lanmeno.dsclient.ui.mode.online.server
                     }
                 }
                 // Wait releases the lock, so producers can add events while the worker sleeps.
-                System.Threading.Monitor.Wait(this.eventQueueLock);
+                if (this.isWork)
+                {
+                    System.Threading.Monitor.Wait(this.eventQueueLock);
+                }
                 return null;
             }
         }
