@@ -9,6 +9,7 @@ using System.Runtime.Remoting.Channels.Ipc;
 using DSShared.com.lanmeno.dsclient.sessionfile;
 using System.Windows.Forms;
 using DSShared.com.lanmeno.dsclient.util;
+using System.Security.Principal;
 
 namespace DSUI.com.lanmeno.dsclient.ui.remote.channel {
 	public class IpcChannelCtrl : IChannelCtrl {
@@ -22,7 +23,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.remote.channel {
 				Hashtable ht = new Hashtable();
 				ht["name"] = "DSUIIpcChannel_" + _sid;
 				ht["portName"] = basePortStr + "_" + _sid;
-				ht["authorizedGroup"] = "Everyone";
+				ht["authorizedGroup"] = WindowsIdentity.GetCurrent().Name;
 				ht["exclusiveAddressUse"] = "false";
 				ChannelServices.RegisterChannel(new IpcServerChannel(ht, sp), false);
 				RemotingConfiguration.RegisterWellKnownServiceType(
