@@ -21,6 +21,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.remote.channel {
 				Hashtable ht = new Hashtable();
 				ht["name"] = "tcp_RemoteServer";
 				ht["port"] = Convert.ToInt32(basePortStr) + _sid;
+				ht["rejectRemoteRequests"] = true;
 				ChannelServices.RegisterChannel(new TcpChannel(ht, null, sp), false);
 				RemotingConfiguration.RegisterWellKnownServiceType(
 					typeof(CysatoDSImplements), "CysatoDSInterface", WellKnownObjectMode.Singleton
