@@ -12,10 +12,15 @@ namespace DSZip.com.lanmeno.dszip.util
         public static extern Boolean FlashWindow(IntPtr hwnd, Boolean bInvert);
 
         [DllImport("user32.Dll")]
-        public static extern IntPtr RemoveMenu(Int32 hMenu, Int32 nPosition, Int64 wFlags);
+        public static extern IntPtr RemoveMenu(Int32 hMenu, Int32 nPosition, Int32 wFlags);
 
-        [DllImport("user32.Dll")]
-        public static extern IntPtr EnableMenuItem(Int32 hMenu, Int32 nPosition, Int64 wFlags);
+        [DllImport("user32.Dll", EntryPoint = "EnableMenuItem")]
+        private static extern IntPtr EnableMenuItemNative(Int32 hMenu, Int32 nPosition, Int32 wFlags);
+
+        public static IntPtr EnableMenuItem(Int32 hMenu, Int32 nPosition, Int64 wFlags)
+        {
+            return EnableMenuItemNative(hMenu, nPosition, unchecked((Int32)wFlags));
+        }
 
         [DllImport("User32.Dll")]
         public static extern IntPtr GetSystemMenu(int hWnd, bool bRevert);
