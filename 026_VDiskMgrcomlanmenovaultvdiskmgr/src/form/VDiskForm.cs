@@ -59,6 +59,12 @@ namespace VDiskMgr.com.lanmeno.vault.vdiskmgr.form
 
         public VDiskItem createVDiskItem()
         {
+            if (this.InvokeRequired)
+            {
+                VDiskItem created = null;
+                this.Invoke(new MethodInvoker(delegate { created = this.createVDiskItem(); }));
+                return created;
+            }
             VDiskItem newItem = new VDiskItem();
             newItem.label = this.driveCB.Text.Trim();
             // The box holds megabytes, so 15000 becomes 15000 * 1024 * 1024 = 15,728,640,000
@@ -190,7 +196,7 @@ namespace VDiskMgr.com.lanmeno.vault.vdiskmgr.form
             {
                 Logger.getInstance().logException(exp);
                 GUICtrl.getInstance().dsFormLib.closeWaitingForm(form);
-                GUICtrl.getInstance().dsFormLib.showExceptionMsgBox(this, exp);
+                this.Invoke(new MethodInvoker(delegate { GUICtrl.getInstance().dsFormLib.showExceptionMsgBox(this, exp); }));
                 // Routes a thrown failure to the branch that re-enables OK, after the waiting form
                 // has been closed here.
                 res = -1;
@@ -208,11 +214,11 @@ namespace VDiskMgr.com.lanmeno.vault.vdiskmgr.form
                 GUICtrl.getInstance().event_reloadVDiskList();
 
                 this.isOK = true;
-                this.Close();
+                this.Invoke(new MethodInvoker(delegate { this.Close(); }));
             }
             else
             {
-                this.okJB.Enabled = true;
+                this.Invoke(new MethodInvoker(delegate { this.okJB.Enabled = true; }));
             }
         }
 
@@ -232,7 +238,7 @@ namespace VDiskMgr.com.lanmeno.vault.vdiskmgr.form
             {
                 Logger.getInstance().logException(exp);
                 GUICtrl.getInstance().dsFormLib.closeWaitingForm(form);
-                GUICtrl.getInstance().dsFormLib.showExceptionMsgBox(this, exp);
+                this.Invoke(new MethodInvoker(delegate { GUICtrl.getInstance().dsFormLib.showExceptionMsgBox(this, exp); }));
                 res = -1;
             }
 
@@ -246,11 +252,11 @@ namespace VDiskMgr.com.lanmeno.vault.vdiskmgr.form
                 GUICtrl.getInstance().event_reloadVDiskList();
 
                 this.isOK = true;
-                this.Close();
+                this.Invoke(new MethodInvoker(delegate { this.Close(); }));
             }
             else
             {
-                this.okJB.Enabled = true;
+                this.Invoke(new MethodInvoker(delegate { this.okJB.Enabled = true; }));
             }
         }
     }
