@@ -278,10 +278,10 @@ namespace LorviTo.ContextMenu
                         {
                             DebugMgr.Trace("[開啟檔案]未登入開啟密文 {0}", filename_fixed);
 
-                            // Runs synchronously here rather than through LoginAndLaunch, so later
-                            // files wait while the prompt is shown and during up to about a minute
-                            // of polling.
-                            LoginAndLaunchRun(filename_fixed);
+                            // Runs on its own thread through LoginAndLaunch, so later files do not
+                            // wait while the prompt is shown or during up to about a minute of
+                            // polling.
+                            LoginAndLaunch(filename_fixed);
                         }
                         else
                         {
