@@ -92,7 +92,7 @@ namespace LorviTo.ContextMenu
                     // file and skips it.
                     File.Copy(filename, outfilename);
 
-                    if (DSCoreAPI.IsSecuFile(outfilename))
+                    if (false == DSCoreAPI.IsSecuFile(outfilename))
                     {
                         String targetfile = outfilename;
                         DebugMgr.Info("{0} 為明文，需先進行加密。", targetfile);
@@ -107,10 +107,11 @@ namespace LorviTo.ContextMenu
                     // means level 3.
                     int currentLevel = HEADER.TokenId >> 24;
 
-                    // The new-name copy has already been made at this point, so skipping leaves it
-                    // next to the original.
+                    // The new-name copy has already been made at this point, so skipping removes it
+                    // and keeps the original.
                     if (currentLevel == this.Level)
                     {
+                        File.Delete(outfilename);
                         DSMessageBox.Show(String.Format("{0} 已經是{1}了，無需處理。", filename, this.Name), DSRuntime.ProductName);
                         continue;
                     }
