@@ -35,7 +35,8 @@ namespace LorviTo.ContextMenu
         private static void SetLogonCallback(bool login)
         {
             LoadConfig();
-            DeleteTree(new DirectoryInfo(mWebDavRDR));
+            if (Directory.Exists(mWebDavRDR))
+                DeleteTree(new DirectoryInfo(mWebDavRDR));
         }
 
         public static void LoadConfig()
