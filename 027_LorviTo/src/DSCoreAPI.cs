@@ -269,8 +269,8 @@ namespace LorviTo
                 ret = DSCoreAPI.x64.GetRealSize(fullname, out size_high);
             }
             // The native call returns one part of the size and fills the other through size_high.
-            // The two are added here as int values before being widened to long.
-            return (size_high + ret);
+            // The high part is shifted into the upper 32 bits and the low part is taken as unsigned.
+            return (((long)size_high << 32) | (uint)ret);
         }
 
         public static long GetRawSize(String fullname)
@@ -287,7 +287,7 @@ namespace LorviTo
             }
             
             // Combined the same way as in GetRealSize, from the returned value and size_high.
-            return (size_high + ret);
+            return (((long)size_high << 32) | (uint)ret);
         } //GetRawSize
 
         public static bool IsSecuFile(String fullname)
