@@ -327,7 +327,7 @@ namespace LorviTo.FileOP
                 }
                 string src = source_prefix + "\\" + f.Name;
                 DebugMgr.Info("[刪除檔案]src={0}", src);
-                Log(LOG_TYPE_DELETE, src, null);
+                Log(LOG_TYPE_DELETE, src, null, f.FullName);
             }
         }
 
@@ -354,7 +354,7 @@ namespace LorviTo.FileOP
                     else
                     {
                         DebugMgr.Info("[刪除檔案]src={0}", src);
-                        Log(LOG_TYPE_DELETE, src, null);
+                        Log(LOG_TYPE_DELETE, src, null, dst);
                     }
                 }
                 else if (is_dir)
@@ -412,11 +412,18 @@ namespace LorviTo.FileOP
 
         public static void Log(int type, string src, string dst)
         {
+            // The destination is checked when there is one, since after a move or copy only it
+            // exists.
+            Log(type, src, dst, dst != null ? dst : src);
+        }
+
+        /// <summary>
+        /// targetFile is the path that exists now and is used for the existence and payload checks.
+        /// </summary>
+        private static void Log(int type, string src, string dst, string targetFile)
+        {
             try
             {
-                // The destination is checked when there is one, since after a move or copy only it
-                // exists.
-                string targetFile = dst != null ? dst : src;
                 if (targetFile.Contains("\\.wnjbk\\"))
                 {
                     DebugMgr.Trace("skip .wnjbk -- " + targetFile);
