@@ -118,8 +118,15 @@ namespace LorviTo.FileOP
         public static string GetFileName(IShellItem item)
         {
             IntPtr pidl = IntPtr.Zero;
-            // Get the name.
-            item.GetDisplayName(SIGDN.FILESYSPATH, out pidl);
+            // Get the name. Items without a file system path give null.
+            try
+            {
+                item.GetDisplayName(SIGDN.FILESYSPATH, out pidl);
+            }
+            catch (Exception)
+            {
+                return null;
+            }
             string filePath = Marshal.PtrToStringAuto(pidl);
             Marshal.FreeCoTaskMem(pidl);
             return filePath;
@@ -133,7 +140,7 @@ namespace LorviTo.FileOP
             string source = GetFileName(psiItem);
 
             // skip vault path
-            if (Vault.IsVaultPath(source) && !Vault.IsVaultPath(filePath))
+            if (source != null && Vault.IsVaultPath(source) && (filePath == null || !Vault.IsVaultPath(filePath)))
             {
                 DebugMgr.Trace("{0} to {1}IsVaultPath 路徑，不處理", source, filePath);
                 return;
@@ -155,7 +162,7 @@ namespace LorviTo.FileOP
 
 
             // skip vault path
-            if (Vault.IsVaultPath(source) && !Vault.IsVaultPath(filePath))
+            if (source != null && Vault.IsVaultPath(source) && (filePath == null || !Vault.IsVaultPath(filePath)))
             {
                 DebugMgr.Trace("{0} to {1}IsVaultPath 路徑，不處理", source, filePath);
                 return;
