@@ -302,11 +302,14 @@ namespace LorviTo.FileOP
 
                 if (MINOZA.FileFormat.IsSecuFileEx(src))
                 {
-                    // Any existing target is removed before decrypting, so DecryptFileEx always
-                    // writes a new file.
+                    // Any existing target is moved aside before decrypting, so DecryptFileEx always
+                    // writes a new file. It is put back if decryption fails.
+                    string backup = null;
                     if (File.Exists(dst))
                     {
                         DebugMgr.Warning("[CypherCopy()]dst exist. DELETE!!!");
+                        backup = dst + ".wnjbak";
+                        File.Copy(dst, backup, true);
                         File.Delete(dst);
 
                     }
@@ -317,12 +320,19 @@ namespace LorviTo.FileOP
                     {
                         //成功，解密到保密櫃(solidworks path)
                         DebugMgr.Warning("[CypherCopy()]DecryptFileEx OK");
+                        if (backup != null)
+                            File.Delete(backup);
 
                         return (int)ExitCode.ForceOK;
                     }
                     else
                     {
                         DebugMgr.Warning("[CypherCopy()]DecryptFileEx FAIL");
+                        if (backup != null)
+                        {
+                            File.Copy(backup, dst, true);
+                            File.Delete(backup);
+                        }
 
                         return (int)ExitCode.Fail;
                     }
@@ -482,11 +492,16 @@ namespace LorviTo.FileOP
         {
             ThreadStart thread_proc = new ThreadStart(delegate()
             {
+                bool added = false;
                 try
                 {
 
                     DebugMgr.Info("add queue " + target);
-                    _service_queue.Add(target, target);
+                    lock (_service_queue)
+                    {
+                        _service_queue.Add(target, target);
+                        added = true;
+                    }
 
                     // When the OS version is 6.1, the thread waits until the copy dialog is no
                     // longer the foreground window, then waits 300 ms more so the copy can release
@@ -546,8 +561,12 @@ namespace LorviTo.FileOP
                 }
                 finally
                 {
-                    DebugMgr.Info("remove queue " + target);
-                    _service_queue.Remove(target);
+                    if (added)
+                    {
+                        DebugMgr.Info("remove queue " + target);
+                        lock (_service_queue)
+                            _service_queue.Remove(target);
+                    }
                 }
             });
             Thread run_thread = new Thread(thread_proc);
@@ -594,7 +613,10 @@ namespace LorviTo.FileOP
                 // the source file name.
                 string target = Path.Combine(dst, Path.GetFileName(src));
 
-                if (_service_queue.ContainsKey(target))
+                bool queued;
+                lock (_service_queue)
+                    queued = _service_queue.ContainsKey(target);
+                if (queued)
                 {
                     DebugMgr.Info("正在加密處理中... 離開，避免同時多次加密");
                     return;
