@@ -79,8 +79,7 @@ namespace LorviTo.OverlayIcon {
         }
 
         /// <summary>
-        /// Returns 0 for skipped extensions, 255 on error, and 1 otherwise, including payload type
-        /// -1.
+        /// Returns 0 for skipped extensions and payload type -1, 255 on error, and 1 otherwise.
         /// </summary>
         public static int GetSecuTypeFromFile(FileInfo info) {
             if (PathInfo.IsSkipExt(info)) {
@@ -93,7 +92,7 @@ namespace LorviTo.OverlayIcon {
                     DebugMgr.Warning("[GetSecuTypeFromFile]{0}, error={1}", info.FullName, -payload_type);
                     return 255;
                 }
-                return 1;
+                return (payload_type == -1) ? 0 : 1;
             } catch (Exception e) {
                 DebugMgr.Error(e);
                 return 255;
