@@ -15,6 +15,7 @@ namespace LorviTo.OverlayIcon
     class FileChangeListener
     {
         private static FileChangeListener mInstance;
+        private static readonly object mInstanceLock = new object();
 
         bool mRefreshThreadFinish = false;
 
@@ -54,23 +55,28 @@ namespace LorviTo.OverlayIcon
 
         public static void StartListening()
         {
-            if (mInstance == null)
+            lock (mInstanceLock)
             {
-                mInstance = new FileChangeListener();
+                if (mInstance == null)
+                {
+                    mInstance = new FileChangeListener();
+                }
             }
         }
 
         /// <summary>
-        /// There is no lock here, so two threads calling at once could each create an instance and
-        /// start a refresh thread.
+        /// Creation is done under a lock, so only one instance and one refresh thread are started.
         /// </summary>
         public static FileChangeListener GetInstance()
         {
-            if (mInstance == null)
+            lock (mInstanceLock)
             {
-                mInstance = new FileChangeListener();
+                if (mInstance == null)
+                {
+                    mInstance = new FileChangeListener();
+                }
+                return mInstance;
             }
-            return mInstance;
         }
         class FileChangeNotify
         {
