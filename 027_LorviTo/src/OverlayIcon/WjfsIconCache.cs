@@ -18,9 +18,15 @@ namespace LorviTo.OverlayIcon
       if (!IconAux.ShouldCheckOverlayIcon(name))
         return IconType.NONE;
 
-      if (mIconCache.ContainsKey(name))
+      int cached;
+      bool found;
+      lock (mIconCache)
       {
-        return (IconType)mIconCache[name];
+        found = mIconCache.TryGetValue(name, out cached);
+      }
+      if (found)
+      {
+        return (IconType)cached;
       }
       else
       {
@@ -69,11 +75,11 @@ namespace LorviTo.OverlayIcon
             if (PathInfo.IsNetworkPath(name))
             {
               if (DSRuntime.CacheNetworkIcon)
-                mIconCache.Add(name, result);
+                mIconCache[name] = result;
             }
             else
             {
-              mIconCache.Add(name, result);
+              mIconCache[name] = result;
             }
           }
           return (IconType)result;
@@ -89,12 +95,9 @@ namespace LorviTo.OverlayIcon
       if (!DSCoreAPI.FileExists(filename))
       {
         // A file that no longer exists loses its entry and reports UNKNOWN.
-        if (mIconCache.ContainsKey(name))
+        lock (mIconCache)
         {
-          lock (mIconCache)
-          {
-            mIconCache.Remove(name);
-          }
+          mIconCache.Remove(name);
         }
         return IconType.UNKNOWN;
       }
