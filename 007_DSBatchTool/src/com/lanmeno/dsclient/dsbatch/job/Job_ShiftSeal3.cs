@@ -39,10 +39,10 @@ namespace DSBatchTool.com.lanmeno.dsclient.dsbatch.job
                 for (int i = 0; i < buf.Length; i++)
                 {
                     string pattern = buf[i];
-                    pattern = pattern.Replace(".", "\\.");
-                    pattern = pattern.Replace("*", ".*");
-                    pattern = pattern.Replace("+", ".+");
-                    pattern = pattern.Replace("?", ".?");
+                    pattern = Regex.Escape(pattern);
+                    pattern = pattern.Replace("\\*", ".*");
+                    pattern = pattern.Replace("\\+", ".+");
+                    pattern = pattern.Replace("\\?", ".?");
 
                     result += "^" + pattern + "$";
 
