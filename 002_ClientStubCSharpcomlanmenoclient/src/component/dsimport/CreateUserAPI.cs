@@ -32,11 +32,10 @@ namespace ClientStub_CSharp.com.lanmeno.clientstub.component.dsimport
 
         public override void handleResult( ProtocolVerifier resultPV )
         {
-            // The reply is expected as "code,sysID"; a reply without a comma makes resultArray[1]
-            // throw IndexOutOfRangeException.
+            // The reply is expected as "code,sysID"; a bare code leaves sysID null.
             String[] resultArray = resultPV.GetResultMsg().Split( ",".ToCharArray() );
             retCode = Convert.ToInt32(resultArray[0]);
-            sysID = resultArray[1];
+            sysID = resultArray.Length > 1 ? resultArray[1] : null;
         }
     }
 }
