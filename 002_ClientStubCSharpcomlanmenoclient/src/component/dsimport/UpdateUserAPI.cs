@@ -30,10 +30,10 @@ namespace ClientStub_CSharp.com.lanmeno.clientstub.component.dsimport
 
         public override void handleResult( ProtocolVerifier resultPV )
         {
-            // The reply is expected as "code,sysID", and index 1 must exist.
+            // The reply is expected as "code,sysID"; a bare code leaves sysID null.
             String[] resultArray = resultPV.GetResultMsg().Split( ",".ToCharArray() );
             retCode = Convert.ToInt32(resultArray[0]);
-            sysID = resultArray[1];
+            sysID = resultArray.Length > 1 ? resultArray[1] : null;
         }
     }
 }
