@@ -48,6 +48,28 @@ namespace CheckReady.Tests
             }
         }
 
+        // The window of the given process is found, but it has no child of the given class.
+        [Fact]
+        public void MissingChildWindowExits2()
+        {
+            string name = "checkreadychild" + Process.GetCurrentProcess().Id;
+            using (Process xmessage = Process.Start("xmessage", "-name " + name + " CheckReady"))
+            {
+                try
+                {
+                    for (int i = 0; i < 300 && Tool("xprop", "-name " + name + " -f _NET_WM_PID 32c -set _NET_WM_PID " + xmessage.Id) != 0; i++)
+                        Thread.Sleep(100);
+                    string output;
+                    Assert.Equal(2, ProgramRunner.Run("CheckReady.exe", out output, xmessage.Id.ToString(), "Xmessage\\NoSuchChild"));
+                    Assert.Contains("找不到子視窗 NoSuchChild", output);
+                }
+                finally
+                {
+                    xmessage.Kill();
+                }
+            }
+        }
+
         private static int Tool(string program, string args)
         {
             ProcessStartInfo psi = new ProcessStartInfo(program, args);
