@@ -171,6 +171,16 @@ namespace DSBatchTool.Tests
             Assert.Equal("0", EndValue("end.ini", "Dec", "DecryptSuccess"));
         }
 
+        // Parentheses in a wildcard pattern stand for themselves.
+        [Fact]
+        public void AnIncludePatternWithParenthesesPicksItsFiles()
+        {
+            string copy = MakeSecuFile("dec/d (1).txt", "copy", KEY);
+            string ini = WriteIni("UIMode=false", "[Dec]\nJobType=Decrypt\nPath=" + dir + "/dec\nIncludePattern=* (1).txt\nEndFile=end.ini\n");
+            Run(ini, KEY);
+            Assert.Equal("copy", File.ReadAllText(copy));
+        }
+
         [Fact]
         public void WithOneArgumentItEndsWithoutWork()
         {
