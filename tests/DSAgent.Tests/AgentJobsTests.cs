@@ -83,6 +83,10 @@ namespace DSAgent.Tests
                     client.Send(Commands.InitProcess, Commands.InitProcessRequest(other.Id, "calc.exe"), 4);
                     Assert.Equal(-1, BitConverter.ToInt32(client.Send(Commands.GetProcessPolicy, Commands.PolicyRequest(other.Id), Commands.PolicyReplySize), 0));
                     Assert.Equal(-1, BitConverter.ToInt32(client.Send(Commands.GetProcessPolicy2, Commands.Policy2Request(other.Id, "", "/usr/bin/calc"), 12), 0));
+                    // A process that has already ended is no vault explorer: -1.
+                    Process ended = Process.Start(new ProcessStartInfo("true") { UseShellExecute = false });
+                    ended.WaitForExit();
+                    Assert.Equal(-1, BitConverter.ToInt32(client.Send(Commands.IsVaultExplorer, Commands.PolicyRequest(ended.Id), 4), 0));
                 }
             }
         }

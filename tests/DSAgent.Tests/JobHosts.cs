@@ -372,6 +372,8 @@ class WindowApp {
         public CommandClient(int port)
         {
             client = new TcpClient("127.0.0.1", port);
+            // A reply that never comes fails the test instead of hanging it.
+            client.ReceiveTimeout = 60000;
             reader = new BinaryReader(client.GetStream());
             writer = new BinaryWriter(client.GetStream());
         }
@@ -594,6 +596,7 @@ class WindowApp {
         public const int LogIO = 104;
         public const int Trigger = 105;
         public const int GetProcessPolicy2 = 116;
+        public const int IsVaultExplorer = 113;
 
         /// <summary>GetProcessPolicyCommand.PaketTail: mode, acl, policyMode, ext[8192], extLen, ...</summary>
         public const int PolicyReplySize = 12 + 8192 + 4 + 260 + 260 + 8 + 400 + 4 + 1024 + 16 + 256 + 12 + 1024 + 4;
