@@ -260,6 +260,17 @@ namespace MINOZA.Tests
             Assert.Equal("0:False", EncDec(ARG0, "canfvfile", file));
         }
 
+        // addencfilelmt with keepRoleToken true leaves the roles the file already has.
+        [Fact]
+        public void EncDecFileLimitsKeepTheRoles()
+        {
+            string file = MakeFile("doc.bin", 9000);
+            EncDec(ARG0, "encrypt", file, KEY, "0", "3|4", "false");
+
+            Assert.Equal("0:", EncDec(ARG0, "addencfilelmt", file, "5", "true", "20240101", "20301231", "5", "512", "@NULL@", "pw", "false"));
+            Assert.Equal("0:1", EncDec(ARG0, "issecufile", "0", "4|3", "20240101", "20301231", "5", "512", "@NULL@", "pw", file));
+        }
+
         [Fact]
         public void EncDecArgumentErrors()
         {
