@@ -163,6 +163,32 @@ namespace DSLib.Tests
         }
 
         [Fact]
+        public void WaitingFormTakesProgressFromTheWorkerThread()
+        {
+            WaitingForm wf = dsLib.showWaitingForm("step 1");
+            wf.TriggerShowNow();
+            Label msgTF = (Label)typeof(WaitingForm).GetField("msgTF", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(wf);
+            bool check = Control.CheckForIllegalCrossThreadCalls;
+            Control.CheckForIllegalCrossThreadCalls = true;
+            try
+            {
+                wf.setMsg("step 2");
+                string text = null;
+                for (int i = 0; i < 30 && text != "step 2"; i++)
+                {
+                    Thread.Sleep(100);
+                    text = (string)wf.Invoke(new Func<string>(() => msgTF.Text));
+                }
+                Assert.Equal("step 2", text);
+            }
+            finally
+            {
+                Control.CheckForIllegalCrossThreadCalls = check;
+                dsLib.closeWaitingForm(wf);
+            }
+        }
+
+        [Fact]
         public void ConfigFilesAreReadFromTheProgramConfigPath()
         {
             File.WriteAllText(Path.Combine(dir, "tokens.xml"), "<Tokens><Token id=\"1025\">General</Token></Tokens>");
