@@ -6,7 +6,9 @@ using System.Windows.Forms;
 using DSLib.com.lanmeno.dslib;
 using DSLib.com.lanmeno.dslib.config;
 using DSLib.com.lanmeno.dslib.form;
+using DSLib.com.lanmeno.dslib.form.authorize;
 using DSLib.com.lanmeno.dslib.form.authorize.data;
+using DSLib.com.lanmeno.dslib.form.common.data;
 using DSLib.com.lanmeno.dslib.form.ctrl;
 using DSLib.com.lanmeno.dslib.form.decrypt.data;
 using DSLib.com.lanmeno.dslib.form.encrypt.data;
@@ -150,6 +152,36 @@ namespace DSLib.Tests
             for (int i = 0; i < 30 && logout.reason == null; i++) { Application.DoEvents(); Thread.Sleep(100); }
             Assert.False(ctrl.isAlreadyWork());
             Assert.Equal(ctrl.getEnforceReason(), logout.reason);
+        }
+
+        [Fact]
+        public void AuthorizeSelectWithNothingChosenKeepsTheList()
+        {
+            AuthorizeCtrl authorize = new AuthorizeCtrl(dsLib, owner);
+            authorize.online_authorizeDo();
+            Application.DoEvents();
+            AuthorizeAdvanceInfoPanel panel = (AuthorizeAdvanceInfoPanel)authorize.authorizeForm.GetType()
+                .GetField("authorizeAdvanceInfoPanel1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(authorize.authorizeForm);
+            // The search list's Select menu item with no row chosen hands over an empty list.
+            panel.OnSearchListViewSelectItem(new System.Collections.ArrayList());
+            authorize.authorizeForm.Dispose();
+        }
+
+        [Fact]
+        public void ExchangeWithAnIdFileCopiesIntoTheFolderNamedAfterIt()
+        {
+            string src = Path.Combine(dir, "r.txt");
+            File.WriteAllText(src, "x");
+            string sid = Path.Combine(dir, "adis.sid");
+            File.WriteAllText(sid, "k");
+            string dst = Path.Combine(dir, "dst") + Path.DirectorySeparatorChar;
+            // The owner makes the folder of the ID file before it copies, as DSUI does.
+            Directory.CreateDirectory(Path.Combine(dst, "adis"));
+            ExchangeFile file = new ExchangeFile(dsLib, owner, src);
+            bool forAll = false, overwrite = false, cancel = false;
+            Assert.True(file.exchangeFile(0, 0, 0, "", "", true, new System.Collections.Generic.List<IData> { new SecuIDFile(dsLib, null, sid) },
+                dst, "", 0, "", null, ref forAll, ref overwrite, ref cancel));
+            Assert.True(File.Exists(Path.Combine(dst, "adis", "r.txt")));
         }
 
         [Fact]
