@@ -63,7 +63,6 @@ namespace DSShared.com.lanmeno.dsclient.property.config
         /// <returns>-1失败，0成功</returns>
         public int readIni(FileCtrl fileCtrl)
         {
-            // Every early return below leaves the file open when initForRead succeeded.
             if (fileCtrl.initForRead(this.iniFileName) != 0)
             {
                 return -1;
@@ -74,11 +73,13 @@ namespace DSShared.com.lanmeno.dsclient.property.config
             String val = fileCtrl.readLineSource();
             if (val == null)
             {
+                fileCtrl.close();
                 return -1;
             }
             // The first raw line must equal the version tag exactly, otherwise nothing is loaded.
             if (val != Global.AlertConfig_Version)
             {
+                fileCtrl.close();
                 return -1;
             }
             val = fileCtrl.readLine();
