@@ -185,6 +185,7 @@ namespace DSShared.com.lanmeno.dsclient.property.config
             String val = fc.readLineSource();
             if (val == null)
             {
+                fc.close();
                 return -1;
             }
             String appName = null;
