@@ -31,9 +31,9 @@ namespace DSShared.com.lanmeno.dsclient.property.config
             fileType = fileCtrl.fileType; 
             mappingList = new List<DMRow>();
             String line = fileCtrl.readLineSource();    // 第二列為原始碼
-            if (line == null) return -1;
+            if (line == null) { fileCtrl.close(); return -1; }
 
-            if(line != Global.DnsMapping_Version) return -1;
+            if(line != Global.DnsMapping_Version) { fileCtrl.close(); return -1; }
 
             line = fileCtrl.readLine();
             while (line != null)
