@@ -56,8 +56,8 @@ namespace DSShared.com.lanmeno.dsclient.property.config
 
 
             String line = fileCtrl.readLineSource();    // 第二列為原始碼
-            if (line == null) return -1;
-            if (line != Global.EnvList_Version) return -1;
+            if (line == null) { fileCtrl.close(); return -1; }
+            if (line != Global.EnvList_Version) { fileCtrl.close(); return -1; }
 
             line = fileCtrl.readLine();
             while (line != null)
