@@ -56,8 +56,8 @@ namespace DSShared.com.lanmeno.dsclient.property.config
             if (fileCtrl.initForRead(iniFileName) != 0) return -1;
             fileType = fileCtrl.fileType;
             String line = fileCtrl.readLineSource();    // 第二列為原始碼
-            if (line == null) return -1;
-            if (line != Global.FileServerVaultList_Version) return -1;
+            if (line == null) { fileCtrl.close(); return -1; }
+            if (line != Global.FileServerVaultList_Version) { fileCtrl.close(); return -1; }
             fsVaultList.Clear();
 
             line = fileCtrl.readLine();
