@@ -67,12 +67,14 @@ namespace DSShared.com.lanmeno.dsclient.property.config
             String readLine = fileCtrl.readLineSource();
             if (readLine == null)
             {
+                fileCtrl.close();
                 return -1;
             }
             // A missing or mismatched version header returns -1 before the table is cleared, so
             // earlier entries survive a bad reload.
             if (readLine != Global.PolicyExt_Version)
             {
+                fileCtrl.close();
                 return -1;
             }
             extTable.Clear();
