@@ -59,10 +59,12 @@ namespace DSShared.com.lanmeno.dsclient.property.config
             String readLine = fileCtrl.readLineSource();
             if (readLine == null)
             {
+                fileCtrl.close();
                 return -1;
             }
             if (readLine != Global.ReturnList_Version)
             {
+                fileCtrl.close();
                 return -1;
             }
 
