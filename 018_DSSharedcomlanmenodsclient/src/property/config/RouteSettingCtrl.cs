@@ -60,12 +60,14 @@ namespace DSShared.com.lanmeno.dsclient.property.config
             String readLine = fileCtrl.readLineSource();
             if (readLine == null)
             {
+                fileCtrl.close();
                 return -1;
             }
             // The version check comes before the clear, so a rejected file keeps the previous
             // routes.
             if (readLine != Global.RouteSettng_Version)
             {
+                fileCtrl.close();
                 return -1;
             }
 
