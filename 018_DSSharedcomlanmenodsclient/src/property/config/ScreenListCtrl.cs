@@ -149,10 +149,12 @@ namespace DSShared.com.lanmeno.dsclient.property.config
             String readLine = fileCtrl.readLineSource();
             if (readLine == null)
             {
+                fileCtrl.close();
                 return -1;
             }
             if (readLine != Global.ScreenList_Version)
             {
+                fileCtrl.close();
                 return -1;
             }
 
