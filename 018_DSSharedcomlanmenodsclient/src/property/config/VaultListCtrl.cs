@@ -57,10 +57,12 @@ namespace DSShared.com.lanmeno.dsclient.property.config
             String readLine = fileCtrl.readLineSource();
             if (readLine == null)
             {
+                fileCtrl.close();
                 return -1;
             }
             if (readLine != Global.VaultList_Version)
             {
+                fileCtrl.close();
                 return -1;
             }
             fsVaultList.Clear();
