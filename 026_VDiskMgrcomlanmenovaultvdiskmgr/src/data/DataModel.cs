@@ -137,13 +137,13 @@ namespace VDiskMgr.com.lanmeno.vault.vdiskmgr.data {
             // form before showing its message, then returns -1 without creating anything.
             if (fi.Exists) {
                 GUICtrl.getInstance().dsFormLib.closeWaitingForm(wForm);
-                GUICtrl.getInstance().dsFormLib.showSystemMsgBox(owner, "The file is exist. (" + path + ")");
+                owner.Invoke(new MethodInvoker(delegate { GUICtrl.getInstance().dsFormLib.showSystemMsgBox(owner, "The file is exist. (" + path + ")"); }));
                 return -1;
             }
             VDiskItem vo = DataModel.getInstance().getVDiskByPath(path);
             if (vo != null) {
                 GUICtrl.getInstance().dsFormLib.closeWaitingForm(wForm);
-                GUICtrl.getInstance().dsFormLib.showSystemMsgBox(owner, "該路徑("+path+") 已經被指派到 (" + vo.label + ")");
+                owner.Invoke(new MethodInvoker(delegate { GUICtrl.getInstance().dsFormLib.showSystemMsgBox(owner, "該路徑("+path+") 已經被指派到 (" + vo.label + ")"); }));
                 return -1;
             }
 
