@@ -132,6 +132,23 @@ namespace DSShared.Tests
         }
 
         [Fact]
+        public void AVariableThatHoldsItsOwnNameIsExpandedOnce()
+        {
+            // a user variable that extends itself, as PATH-like variables do
+            Environment.SetEnvironmentVariable("DSTEST_TOOLS", "/opt/tools;%DSTEST_TOOLS%");
+            AppConfigCtrl c = new AppConfigCtrl();
+            c.iniFileName = Path.Combine(NewDir(), "AppConfig.ini");
+            File.WriteAllText(c.iniFileName, "(Text)\r\nLanmeno_AppConfig_1.0\r\n*\\notepad.exe\r\n+Config=%DSTEST_TOOLS%\\*.cfg\r\n");
+
+            Thread read = new Thread(() => c.readIni(new FileCtrl())) { IsBackground = true };
+            read.Start();
+            Assert.True(read.Join(30000), "reading AppConfig.ini never ended");
+            PathTable config = (PathTable)c.pathTable[AppConfigCtrl.PathType_Config];
+            PathRow row = (PathRow)((System.Collections.ArrayList)config.hashTable["*\\NOTEPAD.EXE"])[0];
+            Assert.Equal("/opt/tools;%DSTEST_TOOLS%\\*.cfg", row.longPath);
+        }
+
+        [Fact]
         public void OfflineLicenceFileIsReadBackOnlyForItsHost()
         {
             string file = Path.Combine(NewDir(), "PolicyLicenseFile.plf");
