@@ -835,16 +835,15 @@ namespace DSUI.com.lanmeno.dsclient.ui.mode.data
 
     /// <summary>
     /// Field order: item ID, task ID, request time, demand date, host ID, reason, start group,
-    /// reviewer, state, signature, and file name. The times go through Convert.ToInt32, so values
-    /// outside the int range throw.
+    /// reviewer, state, signature, and file name.
     /// </summary>
     public QueryDecryptFile(String[] token)
     {
       itemID = token[0];
       taskID = token[1];
-      long reqTime = Convert.ToInt32(token[2]);
+      long reqTime = Convert.ToInt64(token[2]);
       requestTime = GUtilCtrl.getInstance().convertCToDateTime(reqTime);
-      long dDate = Convert.ToInt32(token[3]);
+      long dDate = Convert.ToInt64(token[3]);
       demandDate = GUtilCtrl.getInstance().convertCToDateTime(dDate);
       hostID = token[4];
       reason = token[5];
