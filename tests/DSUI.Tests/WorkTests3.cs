@@ -92,6 +92,26 @@ namespace DSUI.Tests
             }
         }
 
+        // Job 10: a copy rule in hours that a setting change brings ("1 time in 2 hours") keeps its
+        // unit: the rule that the second copy hits spans 120 minutes.
+        [Fact]
+        public void AlertRuleInHoursFromASettingChangeSpansItsHours()
+        {
+            try
+            {
+                host.SetAlertRules(3, "3,H,2,1");
+                CysatoDSInterface remote = dsui.Install.Remote();
+                Assert.True(remote.canDoCopy());
+                string json = null;
+                Assert.True(remote.canDoCopy(ref json));
+                Assert.Contains("\"duration\":120,", json);
+            }
+            finally
+            {
+                host.SetAlertRules(3, "3,M,1,10");
+            }
+        }
+
         /// <summary>Logs out from the tray menu (the agent ends), then in again by host ID.</summary>
         private void relogin()
         {
