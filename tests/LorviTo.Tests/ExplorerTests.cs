@@ -88,6 +88,17 @@ namespace LorviTo.Tests
         }
 
         [Fact]
+        public void OpeningASecuredFileLoggedOutAsksWithoutHoldingTheShell()
+        {
+            string ds = m.DSFile("a.doc");
+
+            // The login prompt stays open while the host's own thread goes on and ends the run.
+            string o = m.Explorer("-wait", "3", "invoke", "open", W(ds));
+            Assert.Contains("InvokeCommand open = 0x0", o);
+            Assert.Contains("window D-Security", o);
+        }
+
+        [Fact]
         public void PropertyPageShowsTheHeader()
         {
             string ds = m.DSFile("a.doc"), fv = m.FVFile("b.doc");
