@@ -6,10 +6,10 @@ using DSAgent.com.lanmeno.dsclient.debug;
 namespace DSAgent {
 	public class WinMsgHandleThread {
 		private struct MSG {
-			public int hwmd;
+			public IntPtr hwmd;
 			public int message;
-			public int wParam;
-			public int lParam;
+			public IntPtr wParam;
+			public IntPtr lParam;
 			public int time;
 			public POINTAPI pt;
 		}
