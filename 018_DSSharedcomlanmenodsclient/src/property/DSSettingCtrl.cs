@@ -323,6 +323,7 @@ namespace DSShared.com.lanmeno.dsclient.property
                 NativeMethods.writePrivateProfileString("PolicyServer", "PORT" + index, "" + server.port, iniFilename);
                 index++;
             }
+            NativeMethods.writePrivateProfileString("PolicyServer", "IP" + index, "", iniFilename);
             NativeMethods.writePrivateProfileString("PolicyServer", "PROTOCOL", init_Protocol, iniFilename);
             
         }
