@@ -145,7 +145,7 @@ namespace DSAgent.com.lanmeno.dsclient.agent.vault
 
             if (WNetGetConnection(drive, share, ref size) == 0)
             {
-                String lowShare = share.ToString().ToLower();
+                String lowShare = share.ToString().ToLower() + lowPath.Substring(2);
 
                 foreach (Vault v in this.vaultMgr.vaultList)
                 {
