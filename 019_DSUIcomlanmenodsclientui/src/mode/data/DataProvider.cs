@@ -482,9 +482,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.mode.data
       String targetPath = dst;
       if (secuID != null)
       {
-        // TrimEnd removes any trailing characters that belong to the extension's character set,
-        // not the exact suffix. For example, "fox.x" with extension ".x" becomes "fo", not "fox".
-        targetPath += secuID.fileInfo.Name.TrimEnd(secuID.fileInfo.Extension.ToCharArray()) + "\\";
+        targetPath += Path.GetFileNameWithoutExtension(secuID.fileInfo.Name) + "\\";
       }
       DirectoryInfo dstPath = new DirectoryInfo(targetPath);
       dstPath.Create();
