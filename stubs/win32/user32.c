@@ -34,7 +34,7 @@ intptr_t GetMenuItemCount(int32_t hMenu)
     return -1;
 }
 
-intptr_t EnableMenuItem(int32_t hMenu, int32_t uIDEnableItem, int64_t uEnable)
+intptr_t EnableMenuItem(int32_t hMenu, int32_t uIDEnableItem, uint32_t uEnable)
 {
     return -1;
 }

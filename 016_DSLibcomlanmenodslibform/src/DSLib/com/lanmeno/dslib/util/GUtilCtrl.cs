@@ -15,7 +15,7 @@ namespace DSLib.com.lanmeno.dslib.util
         public static extern Boolean FlashWindow(IntPtr hwnd, Boolean bInvert);
 
         [DllImport("user32.dll")]
-        public static extern IntPtr EnableMenuItem(Int32 hMenu, Int32 nPosition, Int64 wFlags);
+        public static extern IntPtr EnableMenuItem(Int32 hMenu, Int32 nPosition, Int32 wFlags);
 
         [DllImport("user32.dll")]
         public static extern IntPtr GetSystemMenu(int hWnd, bool bRevert);
