@@ -594,8 +594,8 @@ namespace ClientStub_CSharp
                 RequestTime = long.Parse(datanames[2]);
                 StartTime = long.Parse(datanames[3]);
                 EndTime = long.Parse(datanames[4]);
-                String data_1 = datanames[5];
-                if (data_1.Equals("@NULL@"))
+                String hostIdsLmt = datanames[5];
+                if (hostIdsLmt.Equals("@NULL@"))
                 {
                     HostIDsLmt = null;
                 }
@@ -603,7 +603,7 @@ namespace ClientStub_CSharp
                 {
                     // Empty entries are dropped, so a trailing separator such as "h1|h2|" gives
                     // two ids.
-                    HostIDsLmt = data_1.Split(new String[] { "|" },
+                    HostIDsLmt = hostIdsLmt.Split(new String[] { "|" },
                         StringSplitOptions.RemoveEmptyEntries);
                 }
                 OpenTimesLmt = int.Parse(datanames[6]);
@@ -642,14 +642,14 @@ namespace ClientStub_CSharp
                 RequestTime = long.Parse(datanames[2]);
                 StartTime = long.Parse(datanames[3]);
                 EndTime = long.Parse(datanames[4]);
-                String data_1 = datanames[5];
-                if (data_1.Equals("@NULL@"))
+                String hostIdsLmt = datanames[5];
+                if (hostIdsLmt.Equals("@NULL@"))
                 {
                     HostIDsLmt = null;
                 }
                 else
                 {
-                    HostIDsLmt = data_1.Split(new String[] { ";" },
+                    HostIDsLmt = hostIdsLmt.Split(new String[] { ";" },
                         StringSplitOptions.RemoveEmptyEntries);
                 }
 
@@ -694,14 +694,14 @@ namespace ClientStub_CSharp
                 RequestTime = long.Parse(datanames[2]);
                 StartTime = long.Parse(datanames[3]);
                 EndTime = long.Parse(datanames[4]);
-                String data_1 = datanames[5];
-                if (data_1.Equals("@NULL@"))
+                String hostIdsLmt = datanames[5];
+                if (hostIdsLmt.Equals("@NULL@"))
                 {
                     HostIDsLmt = null;
                 }
                 else
                 {
-                    HostIDsLmt = data_1.Split(new String[] { ";" },
+                    HostIDsLmt = hostIdsLmt.Split(new String[] { ";" },
                         StringSplitOptions.RemoveEmptyEntries);
                 }
 
