@@ -24,8 +24,7 @@ namespace ClientStub_CSharp.com.lanmeno.clientstub.manager
         public override void handleResult(ProtocolVerifier resultPV)
         {
             // The reply is returned as JSON text. It is not parsed or checked here.
-            String result = resultPV.GetResultMsg();
-            jsonStr = result;
+            jsonStr = resultPV.GetResultMsg();
         }
     }
 }

@@ -16,9 +16,8 @@ namespace ClientStub_CSharp.com.lanmeno.clientstub.server
 	
 	public override void handleResult(ProtocolVerifier resultPV) 
 	{		
-		String resultStr = resultPV.GetResultMsg();
 		// Negative values mean a fatal error. A null message gives 0.
-		this.retCode = Convert.ToInt32(resultStr);
+		this.retCode = Convert.ToInt32(resultPV.GetResultMsg());
 	}
 	
 }

@@ -22,8 +22,7 @@ namespace ClientStub_CSharp.com.lanmeno.clientstub.user
 
 		override public void handleResult(ProtocolVerifier resultPV)
 		{
-			int result = Convert.ToInt32(resultPV.GetResultMsg());
-            this.canAuthorizeFiles = result == 1;
+            this.canAuthorizeFiles = Convert.ToInt32(resultPV.GetResultMsg()) == 1;
 		}
 	}
 }

@@ -22,8 +22,7 @@ namespace ClientStub_CSharp.com.lanmeno.clientstub.user
 
 		override public void handleResult(ProtocolVerifier resultPV)
 		{
-			int result = Convert.ToInt32(resultPV.GetResultMsg());
-            this.isDccMember = result == 1;
+            this.isDccMember = Convert.ToInt32(resultPV.GetResultMsg()) == 1;
 		}
 	}
 }

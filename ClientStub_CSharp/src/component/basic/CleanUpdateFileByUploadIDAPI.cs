@@ -26,8 +26,7 @@ namespace ClientStub_CSharp.com.lanmeno.clientstub.component.basic
 
         public override void handleResult(ProtocolVerifier resultPV)
         {
-            string retMsg = resultPV.GetResultMsg();
-            retCode = System.Convert.ToInt32(retMsg);
+            retCode = System.Convert.ToInt32(resultPV.GetResultMsg());
         }
     }
 }
