@@ -27,7 +27,7 @@ namespace ClientStub_CSharp.com.lanmeno.clientstub.client.form
                 // totalBytesToUpload must be set first. While it is 0 the float division gives
                 // infinity or NaN, and casting that to int gives an undefined value. For example,
                 // 512 of 2048 bytes gives 25.
-                progressPercentage = (int)((float)bytesUploads / (float)totalBytesToUpload * 100);
+                progressPercentage = (int)((float)bytesUploads / totalBytesToUpload * 100);
             }
         }
     }
