@@ -960,7 +960,7 @@ namespace ClientStub_CSharp
         /// </summary>
         public int useClientStubProtocolVer()
         {
-            return 1018;
+            return ClientStub.ClientStubProtocolVersion;
         }
     }
 

@@ -1057,7 +1057,7 @@ namespace ClientStub_CSharp {
 		public static int AdminLogin(String ip, int port, String webPath, String username, String passwd, CClientInfo clientInfo) {
 			// The last constructor argument is fixed at 0 for every admin login made through this
 			// method.
-			AdminLoginAPI api = new AdminLoginAPI(ip, port, webPath, username, passwd, clientInfo, 0);
+			AdminLoginAPI api = new AdminLoginAPI(ip, port, webPath, username, passwd, clientInfo, AdminLoginAPI.ToolType_Common);
 			api.doPost();
 			return api.retCode;
 		}
