@@ -14,13 +14,13 @@ namespace ClientStub_CSharp.com.lanmeno.clientstub.log.ad
         public string captureProcessName = "";
         public long time = 0;
 
-        public ADForCaptureSoftware(CClientInfo clientInfo, int type, List<LogProcessInfo> infos, int cPid, string cPN, long t)
+        public ADForCaptureSoftware(CClientInfo clientInfo, int type, List<LogProcessInfo> infos, int capturePID, string captureProcessName, long t)
         {
             this.CInfo = clientInfo;
             this.logType = type;
             this.pInfos = infos;
-            this.capturePID = cPid;
-            this.captureProcessName = cPN;
+            this.capturePID = capturePID;
+            this.captureProcessName = captureProcessName;
             this.time = t;
         }
 

@@ -13,14 +13,14 @@ namespace ClientStub_CSharp.com.lanmeno.clientstub.log.ad
         public int targetWriteToken = 0;
         public long time = 0;
 
-        public ADForCopyPaste(CClientInfo clientInfo, int type, LogProcessInfo sInfo, int sWT, LogProcessInfo tInfo, int tWT, long t)
+        public ADForCopyPaste(CClientInfo clientInfo, int type, LogProcessInfo srcInfo, int srcWriteToken, LogProcessInfo targetInfo, int targetWriteToken, long t)
         {
             this.CInfo = clientInfo;
             this.logType = type;
-            this.srcInfo = sInfo;
-            this.srcWriteToken = sWT;
-            this.targetInfo = tInfo;
-            this.targetWriteToken = tWT;
+            this.srcInfo = srcInfo;
+            this.srcWriteToken = srcWriteToken;
+            this.targetInfo = targetInfo;
+            this.targetWriteToken = targetWriteToken;
             this.time = t;
         }
 

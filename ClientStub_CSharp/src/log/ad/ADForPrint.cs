@@ -12,12 +12,12 @@ namespace ClientStub_CSharp.com.lanmeno.clientstub.log.ad
         public string printer = "";
         public long time = 0;
 
-        public ADForPrint(CClientInfo clientInfo, int type, LogProcessInfo info, string pr, long t)
+        public ADForPrint(CClientInfo clientInfo, int type, LogProcessInfo info, string printer, long t)
         {
             this.CInfo = clientInfo;
             this.logType = type;
             this.pInfo = info;
-            this.printer = pr;
+            this.printer = printer;
             this.time = t;
         }
 
