@@ -144,17 +144,17 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt.data
 		public bool online_decryptDo_decrypt()
 		{
 			DecryptForm decryptForm = this.decryptForm;
-			bool flag = decryptForm.dstPathPanel1.isSourceDecrypt();
-			string text = "";
-			if (!flag)
+			bool isSourceDecrypt = decryptForm.dstPathPanel1.isSourceDecrypt();
+			string dst = "";
+			if (!isSourceDecrypt)
 			{
-				text = decryptForm.dstPathPanel1.getDstPath();
-				if (text.Length == 0)
+				dst = decryptForm.dstPathPanel1.getDstPath();
+				if (dst.Length == 0)
 				{
 					dsLib.showSystemMsgBox(dsLib.getResString("InfoMsg_DecryptCtrl_Msg1"));
 					return false;
 				}
-				DirectoryInfo directoryInfo = new DirectoryInfo(text);
+				DirectoryInfo directoryInfo = new DirectoryInfo(dst);
 				if (!directoryInfo.Exists)
 				{
 					dsLib.showSystemMsgBox(dsLib.getResString("InfoMsg_DecryptCtrl_Msg2"));
@@ -162,12 +162,12 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt.data
 				}
 				// FullName normalises a relative path, and the trailing backslash lets callers
 				// append a file name directly.
-				text = directoryInfo.FullName;
-				if (!text.EndsWith("\\"))
+				dst = directoryInfo.FullName;
+				if (!dst.EndsWith("\\"))
 				{
-					text += "\\";
+					dst += "\\";
 				}
-				if (decryptOwner.isInVault(text))
+				if (decryptOwner.isInVault(dst))
 				{
 					dsLib.showSystemMsgBox(dsLib.getResString("InfoMsg_DecryptCtrl_Msg21"));
 					return false;
@@ -186,32 +186,32 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt.data
 			}
 			decryptForm.fileSelectPanel1.fileListView.BuildList();
 			WaitingCancelForm waitingCancelForm = dsLib.showWaitingCancelForm(decryptForm, "");
-			int num = 0;
-			int num2 = 0;
-			int num3 = 0;
+			int successCount = 0;
+			int errorCount = 0;
+			int currentIndex = 0;
 			string privateKey = decryptOwner.getPrivateKey();
 			bool checkForAll = false;
 			bool isOverwrite = false;
 			bool isCancel = false;
-			foreach (DecryptFile decrypt2 in decryptList)
+			foreach (DecryptFile decrypt in decryptList)
 			{
 				if (waitingCancelForm.isCancel)
 				{
 					break;
 				}
 				// The counter starts at 1, so the message reads like "3 of 10".
-				string msg = string.Format(dsLib.getResString("InfoMsg_DecryptCtrl_Msg5"), ++num3, decryptForm.fileSelectPanel1.fileListView.Items.Count, decrypt2.fileInfo.FullName);
+				string msg = string.Format(dsLib.getResString("InfoMsg_DecryptCtrl_Msg5"), ++currentIndex, decryptForm.fileSelectPanel1.fileListView.Items.Count, decrypt.fileInfo.FullName);
 				waitingCancelForm.setMsg(msg);
-				decrypt2.setDecryptForm(decryptForm);
+				decrypt.setDecryptForm(decryptForm);
 				// Files not in state 1, such as filtered ones, count as failures and are never
 				// sent to decryptFile.
-				if (decrypt2.state == 1 && decrypt2.decryptFile(flag, text, privateKey, waitingCancelForm, ref isOverwrite, ref checkForAll, ref isCancel))
+				if (decrypt.state == 1 && decrypt.decryptFile(isSourceDecrypt, dst, privateKey, waitingCancelForm, ref isOverwrite, ref checkForAll, ref isCancel))
 				{
-					num++;
+					successCount++;
 				}
 				else
 				{
-					num2++;
+					errorCount++;
 				}
 				// Set when the user cancels in the overwrite prompt. Copying it to the waiting
 				// form makes the summary below take the cancelled path.
@@ -222,34 +222,34 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt.data
 				}
 			}
 			decryptForm.fileSelectPanel1.fileListView.BuildList();
-			bool isCancel2 = waitingCancelForm.isCancel;
+			bool isWorkCancel = waitingCancelForm.isCancel;
 			dsLib.closeWaitingCancelForm(waitingCancelForm);
 			decryptOwner.triggerSyncLogToServer();
-			if (isCancel2)
+			if (isWorkCancel)
 			{
 				// The third count is files never reached. For example, 10 listed with 4 done and 1
 				// failed gives 5 skipped.
-				string text2 = string.Format(dsLib.getResString("InfoMsg_DecryptCtrl_Msg6"), num, num2, decryptForm.fileSelectPanel1.fileListView.Items.Count - num - num2);
-				decryptOwner.debug(text2 + " [" + (long)waitingCancelForm.workTime.TotalMilliseconds + " ms]");
-				dsLib.showSystemMsgBox(decryptForm, text2, MessageBoxIcon.Asterisk);
+				string info = string.Format(dsLib.getResString("InfoMsg_DecryptCtrl_Msg6"), successCount, errorCount, decryptForm.fileSelectPanel1.fileListView.Items.Count - successCount - errorCount);
+				decryptOwner.debug(info + " [" + (long)waitingCancelForm.workTime.TotalMilliseconds + " ms]");
+				dsLib.showSystemMsgBox(decryptForm, info, MessageBoxIcon.Asterisk);
 			}
 			else
 			{
-				string text3 = string.Format(dsLib.getResString("InfoMsg_DecryptCtrl_Msg7"), num, num2);
-				decryptOwner.debug(text3 + " [" + (long)waitingCancelForm.workTime.TotalMilliseconds + " ms]");
-				dsLib.showSystemMsgBox(decryptForm, text3, MessageBoxIcon.Asterisk);
+				string info = string.Format(dsLib.getResString("InfoMsg_DecryptCtrl_Msg7"), successCount, errorCount);
+				decryptOwner.debug(info + " [" + (long)waitingCancelForm.workTime.TotalMilliseconds + " ms]");
+				dsLib.showSystemMsgBox(decryptForm, info, MessageBoxIcon.Asterisk);
 				// This extra prompt appears only after a complete run with at least one success;
 				// ticking the option stores 1 so it is not shown again.
-				if ((num > 0) && decryptOwner.UISetting_isDontShowDecryptMsg() == false && decryptOwner.UIMode_isShowAfterDecryptMsg())
+				if ((successCount > 0) && decryptOwner.UISetting_isDontShowDecryptMsg() == false && decryptOwner.UIMode_isShowAfterDecryptMsg())
 				{
-					text3 = string.Format(dsLib.getResString("InfoMsg_DecryptCtrl_Msg20"), dsLib.getOwner().getProductName(), dsLib.getOwner().getProductName());
-					if (dsLib.showSystemMsgBox2(decryptForm, text3, MessageBoxIcon.Asterisk))
+					info = string.Format(dsLib.getResString("InfoMsg_DecryptCtrl_Msg20"), dsLib.getOwner().getProductName(), dsLib.getOwner().getProductName());
+					if (dsLib.showSystemMsgBox2(decryptForm, info, MessageBoxIcon.Asterisk))
 					{
 						decryptOwner.UISetting_setDontShowDecryptMsg(1);
 					}
 				}
 			}
-			return !(num2 > 0 || decryptForm.fileSelectPanel1.fileListView.Items.Count - num - num2 > 0);
+			return !(errorCount > 0 || decryptForm.fileSelectPanel1.fileListView.Items.Count - successCount - errorCount > 0);
 		}
 
 		public bool online_decryptRequest_hasWorkingForm()
@@ -326,35 +326,35 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt.data
 				}
 				requestForm.fileSelectPanel1.fileListView.BuildList();
 				WaitingCancelForm waitingCancelForm = dsLib.showWaitingCancelForm(requestForm, "");
-				int num = 0;
-				foreach (RequestDecryptFile request2 in requestList)
+				int currentIndex = 0;
+				foreach (RequestDecryptFile request in requestList)
 				{
 					if (waitingCancelForm.isCancel)
 					{
 						break;
 					}
-					string msg = string.Format(dsLib.getResString("InfoMsg_DecryptCtrl_Msg8"), ++num, requestForm.fileSelectPanel1.fileListView.Items.Count, request2.fileInfo.FullName);
+					string msg = string.Format(dsLib.getResString("InfoMsg_DecryptCtrl_Msg8"), ++currentIndex, requestForm.fileSelectPanel1.fileListView.Items.Count, request.fileInfo.FullName);
 					waitingCancelForm.setMsg(msg);
-					request2.setRequestDecryptForm(requestForm, this);
-					if (request2.state == 1)
+					request.setRequestDecryptForm(requestForm, this);
+					if (request.state == 1)
 					{
-						request2.uploadFile(waitingCancelForm);
+						request.uploadFile(waitingCancelForm);
 					}
 				}
 				requestForm.fileSelectPanel1.fileListView.BuildList();
 				bool isCancel = waitingCancelForm.isCancel;
 				dsLib.closeWaitingCancelForm(waitingCancelForm);
 				decryptOwner.debug("Upload for Decrypt. (Count: " + requestList.Count + ") [" + (long)waitingCancelForm.workTime.TotalMilliseconds + " ms]");
-				bool flag = true;
-				foreach (RequestDecryptFile request3 in requestList)
+				bool isAllUploaded = true;
+				foreach (RequestDecryptFile request in requestList)
 				{
-					if (!request3.isUploadOK())
+					if (!request.isUploadOK())
 					{
-						flag = false;
+						isAllUploaded = false;
 						break;
 					}
 				}
-				if (!flag)
+				if (!isAllUploaded)
 				{
 					dsLib.showSystemMsgBox(requestForm, dsLib.getResString("InfoMsg_DecryptCtrl_Msg9"));
 				}
@@ -387,26 +387,26 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt.data
 			requestForm.Invoke(new MethodInvoker(requestForm.Hide));
 			try
 			{
-				int num = decryptOwner.requestDecryptFiles(requestList, requestForm.groupID, requestForm.groupName, requestForm.startTimeLong, requestForm.becauseTA.Text, uploadID);
+				int result = decryptOwner.requestDecryptFiles(requestList, requestForm.groupID, requestForm.groupName, requestForm.startTimeLong, requestForm.becauseTA.Text, uploadID);
 				// 0 means the request was accepted: the form closes and a tray balloon confirms
 				// it.
-				if (num == 0)
+				if (result == 0)
 				{
 					requestForm.Close();
 					decryptOwner.setNotifyIconBalloonTip(dsLib.getResString("InfoMsg_DecryptCtrl_Msg10"));
 					return;
 				}
 				// For general error codes no message is shown here; the form simply reappears.
-				if (!decryptOwner.isGeneralErrorCode(num))
+				if (!decryptOwner.isGeneralErrorCode(result))
 				{
-					if (num == 1)
+					if (result == 1)
 					{
-						string msg = string.Format(dsLib.getResString("ErrorMsg_Exception_Msg5"), num);
+						string msg = string.Format(dsLib.getResString("ErrorMsg_Exception_Msg5"), result);
 						dsLib.showSystemMsgBox(msg);
 					}
 					else
 					{
-						string msg2 = string.Format(dsLib.getResString("InfoMsg_DecryptCtrl_Msg11"), num);
+						string msg2 = string.Format(dsLib.getResString("InfoMsg_DecryptCtrl_Msg11"), result);
 						dsLib.showSystemMsgBox(msg2);
 					}
 				}
