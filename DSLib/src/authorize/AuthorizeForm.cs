@@ -483,23 +483,23 @@ namespace DSLib.com.lanmeno.dslib.form.authorize
 				// three names: five items give three names and a "..." line.
 				IList list = (e.DataObject as DataObject).GetData((e.DataObject as DataObject).GetFormats()[0]) as IList;
 				e.Effect = DragDropEffects.Copy;
-				string text = "";
-				int num = 0;
+				string hint = "";
+				int count = 0;
 				foreach (object obj in list)
 				{
-					if (num < 3)
+					if (count < 3)
 					{
-						text = text + this.getShowStr(obj) + "\n";
+						hint = hint + this.getShowStr(obj) + "\n";
 					}
 					else
 					{
-						text += "...\n";
+						hint += "...\n";
 						break;
 					}
-					num++;
+					count++;
 				}
 
-				e.InfoMessage = text;
+				e.InfoMessage = hint;
 			}
 			catch (Exception)
 			{
@@ -617,14 +617,14 @@ namespace DSLib.com.lanmeno.dslib.form.authorize
 		{
 			try
 			{
-				string[] array = (string[])((DataObject)e.DataObject).GetData(DataFormats.FileDrop, false);
+				string[] files = (string[])((DataObject)e.DataObject).GetData(DataFormats.FileDrop, false);
 
-				if (array == null || array.Length != 1)
+				if (files == null || files.Length != 1)
 				{
 					return;
 				}
 
-                string filepath = array[0];
+                string filepath = files[0];
 
 				// Dropping a file copies that file's current roles into the list, replacing the
 				// present selection.

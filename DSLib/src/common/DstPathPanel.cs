@@ -122,12 +122,12 @@ namespace DSLib.com.lanmeno.dslib.form.common
 		/// </summary>
 		public string getDstPath()
 		{
-			string text = this.dstPathTA.Text.Trim();
-			if (!text.EndsWith("\\"))
+			string dstPath = this.dstPathTA.Text.Trim();
+			if (!dstPath.EndsWith("\\"))
 			{
-				text += "\\";
+				dstPath += "\\";
 			}
-			return text;
+			return dstPath;
 		}
 
 		/// <summary>

@@ -12,13 +12,13 @@ namespace DSLib.com.lanmeno.dslib.form.ctrl
 	{
 		protected override object CreateDataObject(BrightIdeasSoftware.ObjectListView olv)
 		{
-			string[] array = new string[olv.SelectedObjects.Count];
-			int num = 0;
+			string[] files = new string[olv.SelectedObjects.Count];
+			int index = 0;
 			foreach (IData selectedObject in olv.SelectedObjects)
 			{
-				array[num++] = selectedObject.fileInfo.FullName;
+				files[index++] = selectedObject.fileInfo.FullName;
 			}
-			return new DataObject(DataFormats.FileDrop, array);
+			return new DataObject(DataFormats.FileDrop, files);
 		}
 
 		public override DragDropEffects GetAllowedEffects(object data)

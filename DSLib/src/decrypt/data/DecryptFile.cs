@@ -204,8 +204,8 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt.data
 				return false;
 			}
 			// 0 from the owner means success; any other value is treated as an error.
-			int num = decryptOwner.decryptFile_UserMode(this, fileInfo, isSourceDecrypt, dst, privateKey);
-			if (num == 0)
+			int ret = decryptOwner.decryptFile_UserMode(this, fileInfo, isSourceDecrypt, dst, privateKey);
+			if (ret == 0)
 			{
 				state = 3;
 				decryptOwner.logClientDecryptFiles_Success(fileInfo.FullName, dstFilename);

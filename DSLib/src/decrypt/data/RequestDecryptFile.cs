@@ -254,8 +254,8 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt.data
 				else
 				{
 					// -1 means there is no size limit.
-					long num = decryptOwner.maxUploadFileSize();
-					if (num != -1 && fileInfo.Length > num)
+					long maxUploadSize = decryptOwner.maxUploadFileSize();
+					if (maxUploadSize != -1 && fileInfo.Length > maxUploadSize)
 					{
 						state = 8;
 						requestDecForm.fileSelectPanel1.fileListView.RefreshObject(this);
@@ -279,8 +279,8 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt.data
 						}
 						else
 						{
-							int num2 = decryptOwner.uploadFilesByUploadID(this, fileInfo.FullName, decryptCtrl.uploadID);
-							if (num2 == 0)
+							int ret = decryptOwner.uploadFilesByUploadID(this, fileInfo.FullName, decryptCtrl.uploadID);
+							if (ret == 0)
 							{
 								state = 6;
 								tooltip = null;
