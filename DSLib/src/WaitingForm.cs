@@ -77,8 +77,7 @@ namespace DSLib.com.lanmeno.dslib.form {
       msgSetTime = DateTime.Now;
       this.msg = m;
       if (this.InvokeRequired) {
-        String text = m;
-        this.BeginInvoke((MethodInvoker)delegate { this.msgTF.Text = text; });
+        this.BeginInvoke((MethodInvoker)delegate { this.msgTF.Text = m; });
       } else {
         this.msgTF.Text = msg;
       }

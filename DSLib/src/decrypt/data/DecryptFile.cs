@@ -62,8 +62,7 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt.data
 		/// </summary>
 		public void resetToInit()
 		{
-			int num = state;
-			if (num == -1)
+			if (state == -1)
 			{
 				return;
 			}

@@ -224,9 +224,7 @@ namespace DSLib.com.lanmeno.dslib.form.include.data
 
 		public bool isWildCharPath(string path)
 		{
-			int num = path.IndexOfAny(Global.WildCharAry);
-
-			if (num != -1)
+			if (path.IndexOfAny(Global.WildCharAry) != -1)
 				return true;
 
 			return false;
