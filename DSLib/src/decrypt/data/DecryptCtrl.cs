@@ -82,7 +82,7 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt.data
 			}
 			foreach (DecryptFile decrypt in decryptList)
 			{
-				if (decrypt.state == 1)
+				if (decrypt.state == DecryptFile.State_Init)
 				{
 					return true;
 				}
@@ -205,7 +205,7 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt.data
 				decrypt.setDecryptForm(decryptForm);
 				// Files not in state 1, such as filtered ones, count as failures and are never
 				// sent to decryptFile.
-				if (decrypt.state == 1 && decrypt.decryptFile(isSourceDecrypt, dst, privateKey, waitingCancelForm, ref isOverwrite, ref checkForAll, ref isCancel))
+				if (decrypt.state == DecryptFile.State_Init && decrypt.decryptFile(isSourceDecrypt, dst, privateKey, waitingCancelForm, ref isOverwrite, ref checkForAll, ref isCancel))
 				{
 					successCount++;
 				}
@@ -269,7 +269,7 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt.data
 			}
 			foreach (RequestDecryptFile request in requestList)
 			{
-				if (request.state == 1)
+				if (request.state == RequestDecryptFile.State_Init)
 				{
 					return true;
 				}
@@ -336,7 +336,7 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt.data
 					string msg = string.Format(dsLib.getResString("InfoMsg_DecryptCtrl_Msg8"), ++currentIndex, requestForm.fileSelectPanel1.fileListView.Items.Count, request.fileInfo.FullName);
 					waitingCancelForm.setMsg(msg);
 					request.setRequestDecryptForm(requestForm, this);
-					if (request.state == 1)
+					if (request.state == RequestDecryptFile.State_Init)
 					{
 						request.uploadFile(waitingCancelForm);
 					}

@@ -54,7 +54,7 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt.data
 		private IDecryptFormOwner decryptOwner;
 		public DecryptForm decryptForm;
 
-		public int state = 1;
+		public int state = State_Init;
 
 		/// <summary>
 		/// A filtered file (state -1) stays filtered across runs; any other state returns to 1 and
@@ -62,11 +62,11 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt.data
 		/// </summary>
 		public void resetToInit()
 		{
-			if (state == -1)
+			if (state == State_Filter)
 			{
 				return;
 			}
-			state = 1;
+			state = State_Init;
 			tooltip = null;
 			exInfo = null;
 		}
@@ -74,7 +74,7 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt.data
 		public override Color getStateColor()
 		{
 			int num = state;
-			if (num == -1 || num == 4)
+			if (num == State_Filter || num == State_Decrypt_Error)
 			{
 				return Color.Red;
 			}
@@ -179,17 +179,17 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt.data
 		/// </summary>
 		public bool decryptFile(bool isSourceDecrypt, string dst, string privateKey, WaitingCancelForm wcForm, ref bool checkForAll, ref bool isOverwrite, ref bool isCancel)
 		{
-			state = 2;
+			state = State_Decrypting;
             if( decryptOwner.canDo(this) == false)
             {
                 tooltip = decryptOwner.getAlertLockReason() ;
-                state = 4 ;
+                state = State_Decrypt_Error ;
                 return false ;
             }
 			if (!File.Exists(fileInfo.FullName))
 			{
 				tooltip = dsLib.getResString("ErrorMsg_Exception_Msg6");
-				state = 4;
+				state = State_Decrypt_Error;
 				decryptOwner.logClientDecryptFiles_Fail(fileInfo.FullName);
 				return false;
 			}
@@ -198,7 +198,7 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt.data
 			if (!isSourceDecrypt && !checkOverwrite(wcForm, dst, ref checkForAll, ref isOverwrite, ref isCancel))
 			{
 				tooltip = dsLib.getResString("ErrorMsg_Exception_Msg7");
-				state = 4;
+				state = State_Decrypt_Error;
 				decryptOwner.logClientDecryptFiles_Fail(fileInfo.FullName);
 				return false;
 			}
@@ -206,11 +206,11 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt.data
 			int ret = decryptOwner.decryptFile_UserMode(this, fileInfo, isSourceDecrypt, dst, privateKey);
 			if (ret == 0)
 			{
-				state = 3;
+				state = State_Decrypt_Success;
 				decryptOwner.logClientDecryptFiles_Success(fileInfo.FullName, dstFilename);
 				return true;
 			}
-			state = 4;
+			state = State_Decrypt_Error;
 			decryptOwner.logClientDecryptFiles_Fail(fileInfo.FullName);
 			return false;
 		}

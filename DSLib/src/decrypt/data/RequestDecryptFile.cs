@@ -53,7 +53,7 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt.data
 		public RequestDecryptForm requestDecForm;
 		public DecryptCtrl decryptCtrl;
 
-		public int state = 1;
+		public int state = State_Init;
 
 		private DateTime actionStartTime = DateTime.MinValue;
 
@@ -68,11 +68,11 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt.data
 		/// </summary>
 		public void resetToInit()
 		{
-			if (state == -1)
+			if (state == State_Filter)
 			{
 				return;
 			}
-			state = 1;
+			state = State_Init;
 			tooltip = null;
 			exInfo = null;
 		}
@@ -80,7 +80,7 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt.data
 		public bool isUploadOK()
 		{
 			int num = state;
-			if (num == 6 || num == 8)
+			if (num == State_Upload_Success || num == State_Upload_OverMaxUploadSize)
 			{
 				return true;
 			}
@@ -90,7 +90,7 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt.data
 		public override Color getStateColor()
 		{
 			int num = state;
-			if (num == -1 || num == 7)
+			if (num == State_Filter || num == State_Upload_Error)
 			{
 				return Color.Red;
 			}
@@ -231,12 +231,12 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt.data
 			this.wcForm = wcForm;
 			actionStartTime = DateTime.Now;
 			firstRefresh = false;
-			state = 5;
+			state = State_Uploading;
 			refreshObject();
 			if (!File.Exists(fileInfo.FullName))
 			{
 				tooltip = dsLib.getResString("ErrorMsg_Exception_Msg6");
-				state = 7;
+				state = State_Upload_Error;
 				requestDecForm.fileSelectPanel1.fileListView.RefreshObject(this);
 			}
 			else
@@ -247,7 +247,7 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt.data
 				if (fileMD5 == null || !(fileMD5 != ""))
 				{
 					tooltip = "無法計算出該檔案的 HashCode.";
-					state = 7;
+					state = State_Upload_Error;
 					requestDecForm.fileSelectPanel1.fileListView.RefreshObject(this);
 				}
 				else
@@ -256,7 +256,7 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt.data
 					long maxUploadSize = decryptOwner.maxUploadFileSize();
 					if (maxUploadSize != -1 && fileInfo.Length > maxUploadSize)
 					{
-						state = 8;
+						state = State_Upload_OverMaxUploadSize;
 						requestDecForm.fileSelectPanel1.fileListView.RefreshObject(this);
 					}
 					else
@@ -268,11 +268,11 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt.data
 							decryptCtrl.uploadID = decryptOwner.uploadFiles(this, fileInfo.FullName);
 							if (decryptCtrl.uploadID == null)
 							{
-								state = 7;
+								state = State_Upload_Error;
 							}
 							else
 							{
-								state = 6;
+								state = State_Upload_Success;
 								tooltip = null;
 							}
 						}
@@ -281,12 +281,12 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt.data
 							int ret = decryptOwner.uploadFilesByUploadID(this, fileInfo.FullName, decryptCtrl.uploadID);
 							if (ret == 0)
 							{
-								state = 6;
+								state = State_Upload_Success;
 								tooltip = null;
 							}
 							else
 							{
-								state = 7;
+								state = State_Upload_Error;
 							}
 						}
 						refreshObject();
