@@ -62,8 +62,8 @@ namespace DSAgent.com.lanmeno.dsclient.agent.watermark.paint_mode
         {
             // Convert.ToInt32 rounds the float bounds to the nearest integer, with halves going to
             // even, rather than truncating.
-            int hwidth = (int)System.Convert.ToInt32( _gp.GetBounds().Size.Width );
-            int hheight = (int)System.Convert.ToInt32( _gp.GetBounds().Size.Height );
+            int hwidth = System.Convert.ToInt32( _gp.GetBounds().Size.Width );
+            int hheight = System.Convert.ToInt32( _gp.GetBounds().Size.Height );
 
             int x, y;
 

@@ -18,8 +18,8 @@ namespace DSAgent.com.lanmeno.dsclient.agent.watermark.paint_mode
          */
         public override void paint( DSAgent.com.lanmeno.dsclient.agent.watermark.mark.FrameSW watermark, System.Drawing.Graphics g, System.Drawing.SolidBrush _brush, System.Drawing.Drawing2D.GraphicsPath _gp, System.Drawing.Rectangle showRectangle )
         {
-            int hwidth = (int)System.Convert.ToInt32( _gp.GetBounds().Size.Width );
-            int hheight = (int)System.Convert.ToInt32( _gp.GetBounds().Size.Height );
+            int hwidth = System.Convert.ToInt32( _gp.GetBounds().Size.Width );
+            int hheight = System.Convert.ToInt32( _gp.GetBounds().Size.Height );
 
             // Cell size is truncated, e.g. 1920 / 3 gives 640 and 1080 / 4 gives 270.
             int gr_width = showRectangle.Width / watermark.gridX;
@@ -50,8 +50,8 @@ namespace DSAgent.com.lanmeno.dsclient.agent.watermark.paint_mode
 
             // Bounds are measured again after scaling to centre the mark in the cell. In the
             // example above, y_align = (270 - 160) / 2 = 55.
-            hwidth = (int)System.Convert.ToInt32( _gp.GetBounds().Size.Width );
-            hheight = (int)System.Convert.ToInt32( _gp.GetBounds().Size.Height );
+            hwidth = System.Convert.ToInt32( _gp.GetBounds().Size.Width );
+            hheight = System.Convert.ToInt32( _gp.GetBounds().Size.Height );
             int x_align = ( gr_width - hwidth ) / 2;
             int y_align = ( gr_height - hheight ) / 2;
             Matrix m3 = new Matrix();

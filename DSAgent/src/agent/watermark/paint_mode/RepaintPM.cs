@@ -14,8 +14,8 @@ namespace DSAgent.com.lanmeno.dsclient.agent.watermark.paint_mode
     {
         public override void paint( DSAgent.com.lanmeno.dsclient.agent.watermark.mark.FrameSW watermark, System.Drawing.Graphics g, System.Drawing.SolidBrush _brush, System.Drawing.Drawing2D.GraphicsPath _gp, System.Drawing.Rectangle showRectangle )
         {
-            int hwidth = (int)System.Convert.ToInt32( _gp.GetBounds().Size.Width );
-            int hheight = (int)System.Convert.ToInt32( _gp.GetBounds().Size.Height );
+            int hwidth = System.Convert.ToInt32( _gp.GetBounds().Size.Width );
+            int hheight = System.Convert.ToInt32( _gp.GetBounds().Size.Height );
             if ( hwidth <= 0 || hheight <= 0 )
                 return;
             int y = 0; // -2 是舊的行為, 但是會造成, 繪圖還未完, 畫布就將 hheight 截掉.
