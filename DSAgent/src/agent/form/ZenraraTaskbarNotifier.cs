@@ -526,7 +526,7 @@ namespace DSAgent.com.lanmeno.dsclient.agent.form {
                 RealTitleRectangle = new Rectangle(
                     tmpTitleRect_.Left,
                     tmpTitleRect_.Top,
-                    (int)tmpTitleRect_.Width,
+                    tmpTitleRect_.Width,
                     tmpTitleRect_.Height
                     );
             } else {

@@ -337,7 +337,7 @@ namespace DSAgent.com.lanmeno.dsclient.agent.policy
 				{
 					this.processName,
 					this.pid,
-					Global.getACLDebugStr((long)this.acl)
+					Global.getACLDebugStr(this.acl)
 				});
 			}
 			else
@@ -347,7 +347,7 @@ namespace DSAgent.com.lanmeno.dsclient.agent.policy
 				{
 					this.processName,
 					this.pid,
-					Global.getACLDebugStr((long)this.acl)
+					Global.getACLDebugStr(this.acl)
 				});
 			}
 			// The change time is updated before the acl change is reported, so listeners read the

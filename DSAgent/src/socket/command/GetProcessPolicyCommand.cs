@@ -244,7 +244,7 @@ namespace DSAgent.com.lanmeno.dsclient.socket.command {
                 }
             }
 
-            sm.Struct2Pointer<GetProcessPolicyCommand.PaketTail>(outs, (Int64)0);
+            sm.Struct2Pointer<GetProcessPolicyCommand.PaketTail>(outs, 0);
         }
     }
 }

@@ -187,7 +187,7 @@ namespace DSAgent.com.lanmeno.dsclient.socket.command {
                 }
             }
 
-            sm.Struct2Pointer<GetProcessPolicyCommand2.PaketTail>(outs, (Int64)0);
+            sm.Struct2Pointer<GetProcessPolicyCommand2.PaketTail>(outs, 0);
         }
     }
 }

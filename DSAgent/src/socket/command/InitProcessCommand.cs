@@ -85,7 +85,7 @@ namespace DSAgent.com.lanmeno.dsclient.socket.command {
                         encode.GetString(head.processName, 0, head.strLen), head.pid);
             }
 
-            sm.Struct2Pointer<InitProcessCommand.PaketTail>(handleCommand(handler, head, encode), (Int64)0);
+            sm.Struct2Pointer<InitProcessCommand.PaketTail>(handleCommand(handler, head, encode), 0);
         }
     }
 }
