@@ -31,7 +31,7 @@ namespace DSCorExt
             StringBuilder result = new StringBuilder();
             string cmd = this.Cmd + "|" + string.Join("|", args.ToArray());
             int ret = Commander.ProcessCmd(cmd, result);
-            AgentUtil.WriteConsole(ret == 0 ? ConsoleColor.Green : ConsoleColor.Red, "({0}) {1}", new object[] { ret, result.ToString() });
+            AgentUtil.WriteConsole(ret == Commander.Ret_OK ? ConsoleColor.Green : ConsoleColor.Red, "({0}) {1}", new object[] { ret, result.ToString() });
         }
     }
 
