@@ -41,8 +41,7 @@ namespace DSCorExt
             if (!MINOZA.FileFormat.IsSecuFileEx(fullname))
                 return fullname;
             string fpath = GeneratePath(fullname);
-            string key2 = MINOZA.FileFormat.GetHeaderEx(fullname).PrivateKey;
-            MINOZA.FileFormat.DecryptFileEx(key2, fullname, fpath);
+            MINOZA.FileFormat.DecryptFileEx(MINOZA.FileFormat.GetHeaderEx(fullname).PrivateKey, fullname, fpath);
             // Cached only after decryption returns, so a failed decryption leaves no entry and is
             // retried next call.
             mRedirects.Add(key, fpath);
