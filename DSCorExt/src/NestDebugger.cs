@@ -35,16 +35,16 @@ namespace DSCorExt
             {
                 // Takes the first argument as the name; the rest of the queue goes to the
                 // sub-command. Matching is case-sensitive and the first match wins.
-                string text = args.Dequeue();
-                foreach (ConsoleDebugger debugger2 in this.SubDebuggers)
+                string name = args.Dequeue();
+                foreach (ConsoleDebugger debugger in this.SubDebuggers)
                 {
-                    if (text != debugger2.Cmd)
+                    if (name != debugger.Cmd)
                     {
                         continue;
                     }
                     try
                     {
-                        debugger2.Run(args);
+                        debugger.Run(args);
                     }
                     catch (Exception exception)
                     {
@@ -54,7 +54,7 @@ namespace DSCorExt
                     return;
                 }
                 // Reached only when no sub-command matched.
-                AgentUtil.WriteConsole(ConsoleColor.Red, "unsupported cmd '{0}'", new object[] { text });
+                AgentUtil.WriteConsole(ConsoleColor.Red, "unsupported cmd '{0}'", new object[] { name });
             }
         }
     }
