@@ -9,7 +9,7 @@ using DSShared.com.lanmeno.dsclient.util;
 using DSShared.com.lanmeno.dsclient.property.config;
 
 namespace DSAgent {
-	public class MF : IMessageFilter {
+	public class CloseMessageFilter : IMessageFilter {
 		bool IMessageFilter.PreFilterMessage(ref Message m) {
 			if (m.Msg == 0x10) { //WM_CLOSE
 				return true;
@@ -120,7 +120,7 @@ namespace DSAgent {
 				}
 			}
 			
-			Application.AddMessageFilter(new MF());
+			Application.AddMessageFilter(new CloseMessageFilter());
 			Application.Run(new MyApplicationContext());
 		}
 		
