@@ -650,7 +650,7 @@ namespace LorviTo.ContextMenu
                             {
                                 FreeViewHeader3 fvh = (FreeViewHeader3)(header.Payload);
                                 AddFreeViewProperties(fvh);
-                                AddListItem(mLang.ACL, GetACLString(((FreeViewHeaderACL)fvh).ACL));
+                                AddListItem(mLang.ACL, GetACLString(fvh.ACL));
                                 AddListItem(mLang.LastClientVersion, string.Format("{0}.{1}.{2}.{3}",
                                     fvh.MajorVersion, fvh.MinorVersion, fvh.RevisionVersion, fvh.BuildVersion));
                             }

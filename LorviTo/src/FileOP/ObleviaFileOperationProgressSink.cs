@@ -234,7 +234,7 @@ namespace LorviTo.FileOP
 
                     DebugMgr.Trace("PreMoveItem::{0} to {1} IsVaultPath 路徑，不處理",
                         srcpath, dstpath);
-                    mCancelMsg = Constants.MSG_VAULT_PROTECTION[(int)DSRuntime.LocaleId];
+                    mCancelMsg = Constants.MSG_VAULT_PROTECTION[DSRuntime.LocaleId];
                     DebugMgr.Warning(this.ToString());
                     denied = true;
                     // Throwing E_ACCESS_DENIED makes the shell refuse this item. The catch below
@@ -373,7 +373,7 @@ namespace LorviTo.FileOP
                     DebugMgr.Trace("PreCopyItem::{0} to {1}IsVaultPath 路徑，不處理",
                         srcpath, dstpath);
 
-                    mCancelMsg = Constants.MSG_VAULT_PROTECTION[(int)DSRuntime.LocaleId];
+                    mCancelMsg = Constants.MSG_VAULT_PROTECTION[DSRuntime.LocaleId];
                     DebugMgr.Warning(this.ToString());
                     denied = true;
                     throw new COMException("Vault protection", E_ACCESS_DENIED);
@@ -798,12 +798,12 @@ namespace LorviTo.FileOP
 
         public static string AlertMassCopyFiles
         {
-            get { return mAlertMassCopyFiles[(int)DSRuntime.LocaleId]; }
+            get { return mAlertMassCopyFiles[DSRuntime.LocaleId]; }
         }
 
         public static string AlertMassDeleteFiles
         {
-            get { return mAlertMassDeleteFiles[(int)DSRuntime.LocaleId]; }
+            get { return mAlertMassDeleteFiles[DSRuntime.LocaleId]; }
         }
         private static string[] mComCopyAlert = { 
                           "Copy Alert",
@@ -821,11 +821,11 @@ namespace LorviTo.FileOP
                       };
         public static string ComCopyAlert
         {
-            get { return mComCopyAlert[(int)DSRuntime.LocaleId]; }
+            get { return mComCopyAlert[DSRuntime.LocaleId]; }
         }
         public static string ComDeleteAlert
         {
-            get { return mComDeleteAlert[(int)DSRuntime.LocaleId]; }
+            get { return mComDeleteAlert[DSRuntime.LocaleId]; }
         }
     }
 

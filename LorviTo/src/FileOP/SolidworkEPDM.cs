@@ -286,7 +286,7 @@ namespace LorviTo.FileOP
             if (IsSolidworkPath(src.ToUpper()) && IsSolidworkPath(dst.ToUpper()))
             {
                 DebugMgr.Warning("[CypherCopy()] both src and dst are SolidworkPath, RAW copy ...");
-                return (int)ExitCode.RequestRawCopy;
+                return ExitCode.RequestRawCopy;
             }
 
             //客戶端explorer檔案，copy進保密櫃(sw path)的狀況
@@ -297,7 +297,7 @@ namespace LorviTo.FileOP
                 {
                     //目標資料夾內的.wnjbk暫存檔處理，需要放行
                     DebugMgr.Warning("Skip .wnjbk ...");
-                    return (int)ExitCode.ForceOK;
+                    return ExitCode.ForceOK;
                 }
 
                 if (MINOZA.FileFormat.IsSecuFileEx(src))
@@ -323,7 +323,7 @@ namespace LorviTo.FileOP
                         if (backup != null)
                             File.Delete(backup);
 
-                        return (int)ExitCode.ForceOK;
+                        return ExitCode.ForceOK;
                     }
                     else
                     {
@@ -334,7 +334,7 @@ namespace LorviTo.FileOP
                             File.Delete(backup);
                         }
 
-                        return (int)ExitCode.Fail;
+                        return ExitCode.Fail;
                     }
 
                 }
@@ -342,7 +342,7 @@ namespace LorviTo.FileOP
                 {
                     //放行raw copy
                     DebugMgr.Warning("[CypherCopy()]SolidworkPath, but source not encrypted file.");
-                    return (int)ExitCode.RequestRawCopy;
+                    return ExitCode.RequestRawCopy;
                 }
             }
             else if (IsSolidworkPath(src.ToUpper()))
@@ -351,7 +351,7 @@ namespace LorviTo.FileOP
                 if (!File.Exists(dst))
                 {
                     DebugMgr.Warning("[CypherCopy()]dst exist. EXIST !!!");
-                    return (int)ExitCode.Fail;
+                    return ExitCode.Fail;
                 }
 
                 // Encryption runs on another thread so the shell is not blocked while the copy
@@ -359,14 +359,14 @@ namespace LorviTo.FileOP
                 EncryptByThread(dst);
 
                 //放行
-                return (int)ExitCode.ForceOK;
+                return ExitCode.ForceOK;
             }
             else
             {
                 //放行raw copy
                 //非solidworksPath，不理會、繼續copy動作
                 DebugMgr.Warning("[CypherCopy()]src/dst are not SolidworkPath, RAW copy ...");
-                return (int)ExitCode.RequestRawCopy;
+                return ExitCode.RequestRawCopy;
             }
         }
 
