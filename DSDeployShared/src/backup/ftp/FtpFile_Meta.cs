@@ -244,7 +244,7 @@ namespace DSDeployShared.com.lanmeno.dsdeploy.backup.ftp
             prepareUploadCurrentFile();
             try
             {
-                ftpClient.UploadFile2(UploadTmpPath, ftpRepoPath, exist, existKnown, FtpRemoteExists.Overwrite, false, FtpVerify.None, (IProgress<double>)null);
+                ftpClient.UploadFile2(UploadTmpPath, ftpRepoPath, exist, existKnown, FtpRemoteExists.Overwrite, false, FtpVerify.None, null);
             }
             finally
             {

@@ -28,7 +28,7 @@ namespace DSDeployShared.com.lanmeno.dsdeploy.backup.ftp {
         override public void uploadCurrentFile(FtpClient ftpClient, bool exist, bool existKnown) {
             this.prepareUploadCurrentFile();
             try {
-                ftpClient.UploadFile2(UploadTmpPath, ftpRepoPath, exist, existKnown, FtpRemoteExists.Overwrite, false, FtpVerify.None, (IProgress<double>)null);
+                ftpClient.UploadFile2(UploadTmpPath, ftpRepoPath, exist, existKnown, FtpRemoteExists.Overwrite, false, FtpVerify.None, null);
             } finally {
                 if (File.Exists(UploadTmpPath)) {
                     File.Delete(UploadTmpPath);
