@@ -121,7 +121,7 @@ namespace LorviTo.FileOP
         /// Replaces the last path segment with name, for example "C:\a\b.txt" and "c.txt" give
         /// "C:\a\c.txt". With no backslash the name is returned unchanged.
         /// </summary>
-        private string GetTongBei(string fullname, string name)
+        private string GetSiblingPath(string fullname, string name)
         {
             int lastidx = fullname.LastIndexOf("\\");
             if (lastidx == -1)

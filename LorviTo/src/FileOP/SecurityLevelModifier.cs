@@ -148,7 +148,7 @@ namespace LorviTo.FileOP
             {
                 StreamReader reader = new StreamReader(TORTOISE_PROP);
                 string s;
-                string str2 = null;
+                string value = null;
                 while ((s = reader.ReadLine()) != null)
                 {
                     if (s.IndexOf(prop) == 0)
@@ -156,17 +156,17 @@ namespace LorviTo.FileOP
                         string[] strArray = s.Split('=');
                         if (strArray.Length < 2)
                         {
-                            str2 = "";
+                            value = "";
                         }
                         else
                         {
-                            str2 = strArray[1];
+                            value = strArray[1];
                         }
                         break;
                     }
                 }
                 reader.Close();
-                return str2;
+                return value;
             }
             catch (System.Exception)
             {
@@ -201,11 +201,11 @@ namespace LorviTo.FileOP
                 {
                     
                     string prop = "SecurityLevel_" + strArray[i];
-                    string str3 = ReadProps(prop);
-                    if ((str3 != null) && (str3.Length != 0))
+                    string rules = ReadProps(prop);
+                    if ((rules != null) && (rules.Length != 0))
                     {
                         SecurityLevelMatcher item = new SecurityLevelMatcher(strArray[i]);
-                        if (item.ParseRules(str3))
+                        if (item.ParseRules(rules))
                         {
                             mMatchers.Add(item);
                         }

@@ -195,7 +195,7 @@ namespace LorviTo.OverlayIcon {
 
             // If volume root directory, add trailing backslash.
             //   ex. "Z:" ==> "Z:\"
-            if (StringUtil.CompareWWc("?:", name, true)) {
+            if (StringUtil.CompareWildcard("?:", name, true)) {
                 mDirName += "\\";
                 DebugMgr.Info("根目錄，加上最後的反斜線 {0}", mDirName);
             }
