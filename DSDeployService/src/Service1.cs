@@ -61,21 +61,21 @@ namespace DSDeployService
                     }
                     break;
                 case ServiceCmd_DoLogonScript:
-                    string logonScriptFile1 = Global.getWorkingConfigDirFile(Global.DSLogonScript_Admin);
+                    string logonScriptFile = Global.getWorkingConfigDirFile(Global.DSLogonScript_Admin);
                     // The script file is only checked for existence here; ScriptMgr picks the file
                     // to run itself.
-                    if (File.Exists(logonScriptFile1))
+                    if (File.Exists(logonScriptFile))
                     {
-                        Logger.getInstance().logMsg("[DSDeployService] (OnCustomCommand) - do Global.ServiceCmd_DoLogonScript. (" + logonScriptFile1 + ")");
+                        Logger.getInstance().logMsg("[DSDeployService] (OnCustomCommand) - do Global.ServiceCmd_DoLogonScript. (" + logonScriptFile + ")");
                         ScriptMgr scMgr = new ScriptMgr();
                         scMgr.doLogonScript();
                     }
                     break;
                 case ServiceCmd_DoLogoutScript:
-                    string logoutScriptFile1 = Global.getWorkingConfigDirFile(Global.DSLogoutScript_Admin);
-                    if (File.Exists(logoutScriptFile1))
+                    string logoutScriptFile = Global.getWorkingConfigDirFile(Global.DSLogoutScript_Admin);
+                    if (File.Exists(logoutScriptFile))
                     {
-                        Logger.getInstance().logMsg("[DSDeployService] (OnCustomCommand) - do Global.ServiceCmd_DoLogoutScript. (" + logoutScriptFile1 + ")");
+                        Logger.getInstance().logMsg("[DSDeployService] (OnCustomCommand) - do Global.ServiceCmd_DoLogoutScript. (" + logoutScriptFile + ")");
                         ScriptMgr scMgr = new ScriptMgr();
                         scMgr.doLogoutScript();
                     }
