@@ -40,7 +40,7 @@ namespace DSClientMonitor {
         /// While this is true both worker loops only sleep. It starts true, so nothing is encrypted
         /// until StartEncService has succeeded.
         /// </summary>
-        bool mConvertThreadFinish = true;
+        bool mEncryptPaused = true;
         
 
         List<WatchFolder> mFolderSettings;
@@ -216,7 +216,7 @@ namespace DSClientMonitor {
                 LogMessageWithException(LogLevel.Fatal, "", "", "讀取設定檔發生錯誤，請檢查CliMonitorList.ini是否有誤", ex);
                 return;
             }
-            mConvertThreadFinish = false;
+            mEncryptPaused = false;
         }
 
         /// <summary>
@@ -314,7 +314,7 @@ namespace DSClientMonitor {
         private void ThreadMonitor() {
             try {
                 while (true) {
-                    if (mConvertThreadFinish) {
+                    if (mEncryptPaused) {
                         Thread.Sleep(300);
                         continue;
                     }
@@ -353,7 +353,7 @@ namespace DSClientMonitor {
         /// watchers keep queueing events.
         /// </summary>
         protected override void OnStop() {
-            mConvertThreadFinish = true;
+            mEncryptPaused = true;
         }
 
         protected override void OnCustomCommand(int command) {
@@ -388,7 +388,7 @@ namespace DSClientMonitor {
             // failing file is retried once per pass.
             try {
                 while (true) {
-                    if (mConvertThreadFinish) {
+                    if (mEncryptPaused) {
                         Thread.Sleep(300);
                         continue;
                     }
