@@ -231,8 +231,7 @@ namespace DSClientMonitor {
                 if (this.IsFileHiddenLike(file)) continue;
                 if (wf.IsMatchRule(file.Name, encFilter)) {
                     try {
-                        int ret = EncHelper.IsSecuFile(file.FullName);
-                        if (ret != EncHelper.SECUFILE_DEFAULT) {
+                        if (EncHelper.IsSecuFile(file.FullName) != EncHelper.SECUFILE_DEFAULT) {
                             lock (mEncryptQueue) {
                                 mEncryptQueue.Enqueue(file.FullName);
                             }
@@ -408,8 +407,7 @@ namespace DSClientMonitor {
                             owner = File.GetAccessControl(filename).GetOwner(typeof(System.Security.Principal.NTAccount)).ToString();
                             // Rechecked because the file may have been encrypted since it was
                             // queued. Files already in the default format are dropped.
-                            int ret = EncHelper.IsSecuFile(filename);
-                            if (ret == EncHelper.SECUFILE_DEFAULT) {
+                            if (EncHelper.IsSecuFile(filename) == EncHelper.SECUFILE_DEFAULT) {
                                 continue;
                             }
                             EncHelper.EncryptFile(filename, privateKey, writeTokenId);

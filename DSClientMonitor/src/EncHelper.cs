@@ -78,8 +78,7 @@ namespace DSClientMonitor {
             if (!File.Exists(filename)) {
                 throw new Exception("File not exist!");
             }
-            bool isLocked = EncHelper.TryOpen(filename);
-            if (!isLocked) {
+            if (!EncHelper.TryOpen(filename)) {
                 throw new Exception("File is locked!");
             }
             MINOZA.FileFormat ff = MINOZA.FileFormat.GetFileFormatEx(filename);
