@@ -50,8 +50,7 @@ namespace DSAgentUtil
 
             // A nonzero result from creating the remote channel means no proxy can be fetched, so
             // null is returned instead.
-            int createRet = DSShared.com.lanmeno.dsclient.remote.DSAgentUtil.createRemoteChannel(ctrl);
-            if (createRet != 0)
+            if (DSShared.com.lanmeno.dsclient.remote.DSAgentUtil.createRemoteChannel(ctrl) != 0)
             {
                 return null;
             }
