@@ -74,9 +74,7 @@ namespace DSDumpCmd.com.lanmeno.debug.dump
 
                 // Global.DSAgentDumpFile is a format string whose placeholder is filled with the
                 // current time.
-                String fn = String.Format(Global.DSAgentDumpFile, DateTime.Now);
-
-                return GUtilCtrl.getInstance().getUserLogPath(fn);
+                return GUtilCtrl.getInstance().getUserLogPath(String.Format(Global.DSAgentDumpFile, DateTime.Now));
 
             }
             else
