@@ -57,8 +57,7 @@ namespace DSShared.com.lanmeno.dsclient.deploy
             }
             Type DSDeployObjType = typeof(DSDeployInterface);
             int remotePort = Convert.ToInt32(remotePortStr);
-            object remoteObj = Activator.GetObject(DSDeployObjType, "tcp://" + remoteIP + ":" + remotePort + "/DSDeployInterface");
-            return remoteObj;
+            return Activator.GetObject(DSDeployObjType, "tcp://" + remoteIP + ":" + remotePort + "/DSDeployInterface");
         }
 
         public static object getRemoteAliveObjWithTimeOut(String remoteIP, String remotePortStr,int timeout_sec)
@@ -141,8 +140,7 @@ namespace DSShared.com.lanmeno.dsclient.deploy
                 fileReader.Close();
                 fileStream.Close();
             }
-            int endRet = dsInterface.receiveFile_End(targetFilename, filename);
-            return endRet;
+            return dsInterface.receiveFile_End(targetFilename, filename);
         }
 
         public static int receiveFile(DSDeployInterface dsInterface, String client_filename, String local_filename)

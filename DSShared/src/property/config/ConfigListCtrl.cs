@@ -1195,8 +1195,7 @@ namespace DSShared.com.lanmeno.dsclient.property.config
             {
                 if (current.name == name)
                 {
-                    int result = Convert.ToInt32(current.value);
-                    return result;
+                    return Convert.ToInt32(current.value);
                 }
             }
             return defaultValue;
@@ -1212,8 +1211,7 @@ namespace DSShared.com.lanmeno.dsclient.property.config
             {
                 if (current.name == name)
                 {
-                    long result = Convert.ToInt64(current.value);
-                    return result;
+                    return Convert.ToInt64(current.value);
                 }
             }
             return defaultValue;
@@ -1229,8 +1227,7 @@ namespace DSShared.com.lanmeno.dsclient.property.config
             {
                 if (current.name == name)
                 {
-                    string value = current.value;
-                    return value;
+                    return current.value;
                 }
             }
             return defaultValue;

@@ -78,8 +78,7 @@ namespace DSShared.com.lanmeno.dsclient.property.config
                 }
             }
 
-            PropNameClass pio2 = new PropNameClass(name + "=" + value);
-            propList.Add(pio2);
+            propList.Add(new PropNameClass(name + "=" + value));
         }
 
         /// <summary>
