@@ -127,7 +127,7 @@ namespace DSShared.com.lanmeno.dsclient.deploy
                 Byte[] fileBuff = fileReader.ReadBytes(1024 * 1024);
                 while (fileBuff.Length != 0)
                 {
-                    int retSize = dsInterface.receiveFile_SendBuff(targetFilename, fileBuff, (int)fileBuff.Length);
+                    int retSize = dsInterface.receiveFile_SendBuff(targetFilename, fileBuff, fileBuff.Length);
                     if (retSize != fileBuff.Length)
                     {
                         return -1;
@@ -159,7 +159,7 @@ namespace DSShared.com.lanmeno.dsclient.deploy
             FileStream fs = File.Create(local_filename);
             long readed = 0;
             while (readed < file_len) {
-                int readSize=(int)Math.Min(1024 * 1024, (int)(file_len - readed));
+                int readSize=Math.Min(1024 * 1024, (int)(file_len - readed));
                 byte[] readBuff = dsInterface.sendFile_SendBuff(client_filename, (int)readed, readSize);
                 if (readBuff == null)
                 {

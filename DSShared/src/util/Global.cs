@@ -392,7 +392,7 @@ namespace DSShared.com.lanmeno.dsclient.util
             // The order of these checks fixes the order of the letters in the output. For example,
             // 0x300 (COPY_PASTE | PRINT) gives "acl:(0x300, CP,P)". A value of 0 gives
             // "acl:(0x0)".
-            if ((acl & (long)ACL_DECRYPT_ONLY) != 0)
+            if ((acl & ACL_DECRYPT_ONLY) != 0)
             {
                 if (outS.Length != 0) outS += ",";
                 outS += "D";
@@ -486,7 +486,7 @@ namespace DSShared.com.lanmeno.dsclient.util
                 return "acl:(-1)";
             }
 
-            if ((acl & (long)ACL_DECRYPT_ONLY) != 0)
+            if ((acl & ACL_DECRYPT_ONLY) != 0)
             {
                 if (outS.Length != 0) outS += ",";
                 outS += "D";
