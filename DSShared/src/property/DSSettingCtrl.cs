@@ -577,7 +577,7 @@ namespace DSShared.com.lanmeno.dsclient.property
         }
         public bool isSupportMultiSession()
         {
-            if (this.init_SessionType  == 1)
+            if (this.init_SessionType  == Global.SessionType_Multi)
             {
                 return true;
             }

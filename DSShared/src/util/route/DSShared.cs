@@ -681,7 +681,7 @@ namespace DSShared.com.lanmeno.dsclient.sessionfile
         {
             // Modes 1 and 5 use the live process list instead of marker files in the session
             // directory.
-            if (ui_mode == 1 || ui_mode == 5)
+            if (ui_mode == util.Global.UIMode_Current || ui_mode == util.Global.UIMode_Adp)
             {
                 return new SessionFileMgr_ProcessList(ui_mode);
             }
