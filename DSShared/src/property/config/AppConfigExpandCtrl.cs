@@ -83,10 +83,10 @@ namespace DSShared.com.lanmeno.dsclient.property.config
 
         public void debugDump(String type,String appName)
         {
-            PathTableExpand ppp = this.pathTable[type] as PathTableExpand;
-            if (ppp != null)
+            PathTableExpand table = this.pathTable[type] as PathTableExpand;
+            if (table != null)
             {
-                ppp.debugDump(appName);
+                table.debugDump(appName);
             }
         }
 

@@ -88,11 +88,11 @@ namespace DSShared.com.lanmeno.dsclient.property.config
             ArrayList pathList = (ArrayList)hashTable[appName];
             if (pathList != null)
             {
-                foreach (PathRow nRow_ in pathList)
+                foreach (PathRow nRow in pathList)
                 {
 
-                    String outLong = nRow_.toExpendLongString();
-                    String outShort = nRow_.toExpendShortString();
+                    String outLong = nRow.toExpendLongString();
+                    String outShort = nRow.toExpendShortString();
 
                     fileCtrl.writeLine(outLong);
 

@@ -889,7 +889,7 @@ namespace DSShared.com.lanmeno.dsclient.sessionfile
                 return;
             }
 
-            String tmpName2 = tmpName + ".init";
+            String initName = tmpName + ".init";
 
             FileStream fs = null;
             StreamWriter sw = null;
@@ -898,7 +898,7 @@ namespace DSShared.com.lanmeno.dsclient.sessionfile
                 // The request is written to ".init" first and renamed to ".create" only after a
                 // complete write. A reader that looks for ".create" therefore never sees a
                 // half-written file. Line order: full path, then arguments.
-                fs = new FileStream(tmpName2, FileMode.Create);
+                fs = new FileStream(initName, FileMode.Create);
                 sw = new StreamWriter(fs);
                 sw.WriteLine(exe_fullPath);
                 sw.WriteLine(arguments);
@@ -909,7 +909,7 @@ namespace DSShared.com.lanmeno.dsclient.sessionfile
                 util.Logger.getInstance().logException(ex);
                 // On a write failure the partial ".init" file is removed, and the service is not
                 // notified.
-                File.Delete(tmpName2);
+                File.Delete(initName);
                 return;
             }
             finally
@@ -933,7 +933,7 @@ namespace DSShared.com.lanmeno.dsclient.sessionfile
             }
             // File.Move throws if ".create" appeared in the meantime; that exception is not caught
             // here.
-            File.Move(tmpName2, tmpName + ".create");
+            File.Move(initName, tmpName + ".create");
             this.notifyDSUpdateService_CreateProcess();
         }
 
@@ -953,13 +953,13 @@ namespace DSShared.com.lanmeno.dsclient.sessionfile
                 return;
             }
 
-            String tmpName2 = tmpName + ".init";
+            String initName = tmpName + ".init";
 
             FileStream fs = null;
             StreamWriter sw = null;
             try
             {
-                fs = new FileStream(tmpName2, FileMode.Create);
+                fs = new FileStream(initName, FileMode.Create);
                 sw = new StreamWriter(fs);
                 sw.WriteLine(exe_fullPath);
                 sw.WriteLine(arguments);
@@ -972,7 +972,7 @@ namespace DSShared.com.lanmeno.dsclient.sessionfile
             catch (Exception ex)
             {
                 util.Logger.getInstance().logException(ex);
-                File.Delete(tmpName2);
+                File.Delete(initName);
                 return;
             }
             finally
@@ -992,7 +992,7 @@ namespace DSShared.com.lanmeno.dsclient.sessionfile
                 {
                 }
             }
-            File.Move(tmpName2, tmpName + ".create");
+            File.Move(initName, tmpName + ".create");
             this.notifyDSUpdateService_CreateProcess();
         }
 
@@ -1012,13 +1012,13 @@ namespace DSShared.com.lanmeno.dsclient.sessionfile
                 return;
             }
 
-            String tmpName2 = tmpName + ".init";
+            String initName = tmpName + ".init";
 
             FileStream fs = null;
             StreamWriter sw = null;
             try
             {
-                fs = new FileStream(tmpName2, FileMode.Create);
+                fs = new FileStream(initName, FileMode.Create);
                 sw = new StreamWriter(fs);
                 sw.WriteLine(exe_fullPath);
                 sw.WriteLine(arguments);
@@ -1032,7 +1032,7 @@ namespace DSShared.com.lanmeno.dsclient.sessionfile
             catch (Exception ex)
             {
                 util.Logger.getInstance().logException(ex);
-                File.Delete(tmpName2);
+                File.Delete(initName);
                 return;
             }
             finally
@@ -1052,7 +1052,7 @@ namespace DSShared.com.lanmeno.dsclient.sessionfile
                 {
                 }
             }
-            File.Move(tmpName2, tmpName + ".create");
+            File.Move(initName, tmpName + ".create");
             this.notifyDSUpdateService_CreateProcess();
         }
 
