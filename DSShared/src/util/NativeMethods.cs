@@ -237,7 +237,7 @@ namespace DSShared.com.lanmeno.dsclient.util
         public static extern int DwmIsCompositionEnabled(out bool enabled);
         #endregion
 
-        #region 003 DSAgent: window tree (user32)
+        #region DSAgent: window tree (user32)
         public enum GetAncestorFlags : uint
         {
             GetParent = 1,
