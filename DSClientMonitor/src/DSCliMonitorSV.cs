@@ -40,7 +40,7 @@ namespace DSClientMonitor {
         /// While this is true both worker loops only sleep. It starts true, so nothing is encrypted
         /// until StartEncService has succeeded.
         /// </summary>
-        bool mConvertThreadFinish = true;
+        bool mEncryptPaused = true;
         
 
         List<WatchFolder> mFolderSettings;
@@ -216,7 +216,7 @@ namespace DSClientMonitor {
                 LogMessageWithException(LogLevel.Fatal, "", "", "讀取設定檔發生錯誤，請檢查CliMonitorList.ini是否有誤", ex);
                 return;
             }
-            mConvertThreadFinish = false;
+            mEncryptPaused = false;
         }
 
         /// <summary>
@@ -231,8 +231,7 @@ namespace DSClientMonitor {
                 if (this.IsFileHiddenLike(file)) continue;
                 if (wf.IsMatchRule(file.Name, encFilter)) {
                     try {
-                        int ret = EncHelper.IsSecuFile(file.FullName);
-                        if (ret != EncHelper.SECUFILE_DEFAULT) {
+                        if (EncHelper.IsSecuFile(file.FullName) != EncHelper.SECUFILE_DEFAULT) {
                             lock (mEncryptQueue) {
                                 mEncryptQueue.Enqueue(file.FullName);
                             }
@@ -314,7 +313,7 @@ namespace DSClientMonitor {
         private void ThreadMonitor() {
             try {
                 while (true) {
-                    if (mConvertThreadFinish) {
+                    if (mEncryptPaused) {
                         Thread.Sleep(300);
                         continue;
                     }
@@ -353,7 +352,7 @@ namespace DSClientMonitor {
         /// watchers keep queueing events.
         /// </summary>
         protected override void OnStop() {
-            mConvertThreadFinish = true;
+            mEncryptPaused = true;
         }
 
         protected override void OnCustomCommand(int command) {
@@ -388,7 +387,7 @@ namespace DSClientMonitor {
             // failing file is retried once per pass.
             try {
                 while (true) {
-                    if (mConvertThreadFinish) {
+                    if (mEncryptPaused) {
                         Thread.Sleep(300);
                         continue;
                     }
@@ -408,8 +407,7 @@ namespace DSClientMonitor {
                             owner = File.GetAccessControl(filename).GetOwner(typeof(System.Security.Principal.NTAccount)).ToString();
                             // Rechecked because the file may have been encrypted since it was
                             // queued. Files already in the default format are dropped.
-                            int ret = EncHelper.IsSecuFile(filename);
-                            if (ret == EncHelper.SECUFILE_DEFAULT) {
+                            if (EncHelper.IsSecuFile(filename) == EncHelper.SECUFILE_DEFAULT) {
                                 continue;
                             }
                             EncHelper.EncryptFile(filename, privateKey, writeTokenId);

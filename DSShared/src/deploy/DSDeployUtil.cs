@@ -57,8 +57,7 @@ namespace DSShared.com.lanmeno.dsclient.deploy
             }
             Type DSDeployObjType = typeof(DSDeployInterface);
             int remotePort = Convert.ToInt32(remotePortStr);
-            object remoteObj = Activator.GetObject(DSDeployObjType, "tcp://" + remoteIP + ":" + remotePort + "/DSDeployInterface");
-            return remoteObj;
+            return Activator.GetObject(DSDeployObjType, "tcp://" + remoteIP + ":" + remotePort + "/DSDeployInterface");
         }
 
         public static object getRemoteAliveObjWithTimeOut(String remoteIP, String remotePortStr,int timeout_sec)
@@ -128,7 +127,7 @@ namespace DSShared.com.lanmeno.dsclient.deploy
                 Byte[] fileBuff = fileReader.ReadBytes(1024 * 1024);
                 while (fileBuff.Length != 0)
                 {
-                    int retSize = dsInterface.receiveFile_SendBuff(targetFilename, fileBuff, (int)fileBuff.Length);
+                    int retSize = dsInterface.receiveFile_SendBuff(targetFilename, fileBuff, fileBuff.Length);
                     if (retSize != fileBuff.Length)
                     {
                         return -1;
@@ -141,8 +140,7 @@ namespace DSShared.com.lanmeno.dsclient.deploy
                 fileReader.Close();
                 fileStream.Close();
             }
-            int endRet = dsInterface.receiveFile_End(targetFilename, filename);
-            return endRet;
+            return dsInterface.receiveFile_End(targetFilename, filename);
         }
 
         public static int receiveFile(DSDeployInterface dsInterface, String client_filename, String local_filename)
@@ -161,7 +159,7 @@ namespace DSShared.com.lanmeno.dsclient.deploy
             FileStream fs = File.Create(local_filename);
             long readed = 0;
             while (readed < file_len) {
-                int readSize=(int)Math.Min(1024 * 1024, (int)(file_len - readed));
+                int readSize=Math.Min(1024 * 1024, (int)(file_len - readed));
                 byte[] readBuff = dsInterface.sendFile_SendBuff(client_filename, (int)readed, readSize);
                 if (readBuff == null)
                 {
