@@ -74,11 +74,11 @@ namespace DSUI.com.lanmeno.dsclient.ui.mode {
             if (GetDriveType(root) != DriveType.Remote) {
                 return false;
             } else {
-                var gcsb = new StringBuilder(1024);
+                var remoteName = new StringBuilder(1024);
                 var length = 1024;
 
-                if (WNetGetConnection(root, gcsb, ref length) == 0) {
-                    String realDriver = gcsb.ToString().ToLower() + path.Substring(2);
+                if (WNetGetConnection(root, remoteName, ref length) == 0) {
+                    String realDriver = remoteName.ToString().ToLower() + path.Substring(2);
 
                     foreach (Vault vault in vaultList) {
                         if ( realDriver.StartsWith(vault.lowPath)) {

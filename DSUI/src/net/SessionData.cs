@@ -297,7 +297,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.net
                 // false; the time taken is logged.
                 if (serverPolicy != null && serverPolicy.Policys != null && serverPolicy.Policys.Length > 0 && !GUICtrl.getInstance().modeCtrl.configCtrl.checkAppRobotZip())
                 {
-                    var tt = DateTime.Now;
+                    var syncStart = DateTime.Now;
                     foreach (SecurityPolicy sp in serverPolicy.Policys)
                     {
                         // Substring(2) strips the two-character prefix that
@@ -305,7 +305,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.net
                         // characters throws and ends the whole call with -1.
                         GUICtrl.getInstance().modeCtrl.configCtrl.checkAppRobotConfig(sp.ApplicationName.Substring(2));
                     }
-                    TimeSpan dd = DateTime.Now - tt;
+                    TimeSpan dd = DateTime.Now - syncStart;
                     Logger.getInstance().logMsg("Sync App(" + serverPolicy.Policys.Length + ") Robot Config Time: " + dd.TotalMilliseconds + " ms");
                 }
                 return (int)ErrorCode.SUCCESS;

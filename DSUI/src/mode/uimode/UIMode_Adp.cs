@@ -63,7 +63,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.mode.uimode
 
                String serverIp = "";
                String serverPort = "0";
-               String ServerKeyT = null;
+               String serverKey = null;
                // These length checks always pass after the guard above except the one for args[4],
                // the optional server key.
                if (args.Length > 1)
@@ -78,12 +78,12 @@ namespace DSUI.com.lanmeno.dsclient.ui.mode.uimode
 
                if (args.Length > 4)
                {
-                    ServerKeyT = args[4];
+                    serverKey = args[4];
                }
 
                // Without a key the server list is replaced by this one entry and saved; with a key
                // the settings are updated from the probe info instead.
-               if (ServerKeyT == null)
+               if (serverKey == null)
                {
                     ServerIP serverIP = new ServerIP();
                     serverIP.name = "ServerIP" + 0;
@@ -99,7 +99,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.mode.uimode
                }
                else
                {
-                    GUICtrl.getInstance().dsSettingCtrl.update_Info_By_ProbeInfo(serverIp, Convert.ToInt32(serverPort), ServerKeyT);
+                    GUICtrl.getInstance().dsSettingCtrl.update_Info_By_ProbeInfo(serverIp, Convert.ToInt32(serverPort), serverKey);
                }
 
                return 0;
