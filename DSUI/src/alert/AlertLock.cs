@@ -33,8 +33,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.alert
             IsoDateTimeConverter dtConverter = new IsoDateTimeConverter();
             // Milliseconds and UTC offset are kept so log times stay exact across time zones.
             dtConverter.DateTimeFormat = "yyyy-MM-dd HH:mm:ss.fffzzz";
-            String JsonStr = JsonConvert.SerializeObject(alertLock, Formatting.None, new JsonConverter[] { dtConverter });
-            return JsonStr;
+            return JsonConvert.SerializeObject(alertLock, Formatting.None, new JsonConverter[] { dtConverter });
 
         }
 

@@ -89,8 +89,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.alert
             IsoDateTimeConverter converter = new IsoDateTimeConverter();
             //這裡使用自定義日期格式，默認是ISO8601格式
             converter.DateTimeFormat = "yyyy-MM-dd HH:mm:ss.fffzzz";
-            string jsonStr = JsonConvert.SerializeObject(alertRule, Formatting.None, converter);
-            return jsonStr;
+            return JsonConvert.SerializeObject(alertRule, Formatting.None, converter);
         }
 
         /// <summary>

@@ -101,8 +101,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.mode.data
                     {
                         // Fields are separated by ';'. Lines with fewer than 14 tokens are skipped
                         // silently.
-                        string npsz = ";";
-                        String[] token = line.Split(npsz.ToCharArray());
+                        String[] token = line.Split(";".ToCharArray());
                         if (token.Length >= 14)
                             ret.Add(new QueryExchangeFile(token));
                     }
@@ -195,8 +194,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.mode.data
                 secuIDFile = null;
             else
             {
-                string npsz = "|";
-                String[] names = token[5].Split(npsz.ToCharArray());
+                String[] names = token[5].Split("|".ToCharArray());
                 secuIDFile = new FileInfo[names.Length];
                 for (int i = 0; i < secuIDFile.Length; i++)
                 {
