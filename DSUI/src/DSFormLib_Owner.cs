@@ -147,7 +147,7 @@ namespace DSUI.com.lanmeno.dsclient.ui
         /// </summary>
         public bool isNetworkAlive()
         {
-            if (NetCtrl.getInstance().connectState != 2)
+            if (NetCtrl.getInstance().connectState != NetCtrl.State_Connected)
             {
                 return false;
             }

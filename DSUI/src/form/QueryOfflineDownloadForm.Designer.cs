@@ -154,7 +154,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.form
 
         private void decryptJB_Click(object sender, EventArgs e)
         {
-            if (NetCtrl.getInstance().connectState != 2)
+            if (NetCtrl.getInstance().connectState != NetCtrl.State_Connected)
             {
                 GUICtrl.getInstance().showSystemMsgBox(GUICtrl.getInstance().getResString("InfoMsg_QueryDecryptForm_Msg2"));
                 return;
@@ -185,7 +185,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.form
 
         private void cleanJB_Click(object sender, EventArgs e)
         {
-            if (NetCtrl.getInstance().connectState != 2)
+            if (NetCtrl.getInstance().connectState != NetCtrl.State_Connected)
             {
                 GUICtrl.getInstance().showSystemMsgBox(GUICtrl.getInstance().getResString("InfoMsg_QueryDecryptForm_Msg5"));
                 return;

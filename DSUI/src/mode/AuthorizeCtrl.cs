@@ -67,7 +67,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.mode
         /// </summary>
         public bool isNetworkAlive()
         {
-            if (NetCtrl.getInstance().connectState == 2)
+            if (NetCtrl.getInstance().connectState == NetCtrl.State_Connected)
             {
                 return true;
             }

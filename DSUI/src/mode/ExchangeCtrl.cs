@@ -113,7 +113,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.mode
         public bool isNetworkAlive() {
             // Only connectState 2 counts as connected; every other value reports the network as
             // down.
-            if (NetCtrl.getInstance ().connectState != 2) {	
+            if (NetCtrl.getInstance ().connectState != NetCtrl.State_Connected) {	
                 return false;
             }
             return true;

@@ -96,7 +96,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.mode {
             GUICtrl.getInstance().modeCtrl.logMgr.triggerSyncLogToServer();
         }
         public bool isNetworkAlive() {
-            if (NetCtrl.getInstance().connectState != 2)
+            if (NetCtrl.getInstance().connectState != NetCtrl.State_Connected)
                 return false;
             else
                 return true;

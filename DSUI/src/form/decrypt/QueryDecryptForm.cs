@@ -261,7 +261,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.form.decrypt
         {
             // Only connect state 2 lets the request go on. Checks run in the order connection,
             // selection, confirmation, and the first failure shows a message and stops.
-            if (NetCtrl.getInstance().connectState != 2)
+            if (NetCtrl.getInstance().connectState != NetCtrl.State_Connected)
             {
                 GUICtrl.getInstance().showSystemMsgBox(GUICtrl.getInstance().getResString("InfoMsg_QueryDecryptForm_Msg2"));
                 return;
@@ -284,7 +284,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.form.decrypt
         /// </summary>
         void CleanJBClick(object sender, EventArgs e)
         {
-            if (NetCtrl.getInstance().connectState != 2)
+            if (NetCtrl.getInstance().connectState != NetCtrl.State_Connected)
             {
                 GUICtrl.getInstance().showSystemMsgBox(GUICtrl.getInstance().getResString("InfoMsg_QueryDecryptForm_Msg5"));
                 return;

@@ -297,7 +297,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.form.exchange
         {
             // Export and clean both start only when connectState is 2. Otherwise a message is
             // shown and nothing runs.
-            if (NetCtrl.getInstance().connectState != 2)
+            if (NetCtrl.getInstance().connectState != NetCtrl.State_Connected)
             {
                 GUICtrl.getInstance().showSystemMsgBox(GUICtrl.getInstance().getResString("InfoMsg_QueryExchangeForm_Msg1"));
                 return;
@@ -317,7 +317,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.form.exchange
 
         private void cleanJB_Click(object sender, EventArgs e)
         {
-            if (NetCtrl.getInstance().connectState != 2)
+            if (NetCtrl.getInstance().connectState != NetCtrl.State_Connected)
             {
                 GUICtrl.getInstance().showSystemMsgBox(GUICtrl.getInstance().getResString("InfoMsg_QueryDecryptForm_Msg5"));
                 return;

@@ -185,7 +185,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.form.review {
 
         private void decryptJB_Click(object sender, EventArgs e) {
             // Approve and reject are allowed only when connectState is 2.
-            if (NetCtrl.getInstance().connectState != 2) {
+            if (NetCtrl.getInstance().connectState != NetCtrl.State_Connected) {
                 GUICtrl.getInstance().showSystemMsgBox(this,GUICtrl.getInstance().getResString("InfoMsg_QueryJobListForm_Msg1"));
                 return;
             }
@@ -201,7 +201,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.form.review {
         }
 
         private void cleanJB_Click(object sender, EventArgs e) {
-            if (NetCtrl.getInstance().connectState != 2) {
+            if (NetCtrl.getInstance().connectState != NetCtrl.State_Connected) {
                 GUICtrl.getInstance().showSystemMsgBox(this, GUICtrl.getInstance().getResString("InfoMsg_QueryJobListForm_Msg1"));
                 return;
             }

@@ -252,7 +252,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.mode.data
                 case 6:
                     {
                         NetCtrl netCtrl = NetCtrl.getInstance();
-                        if (netCtrl.connectState == 2 && netCtrl.checkIsAlive())
+                        if (netCtrl.connectState == NetCtrl.State_Connected && netCtrl.checkIsAlive())
                         {
                             fileState = FileState_Downloading;
                             RefreshObject();

@@ -805,7 +805,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.mode.online
         {
           // Connection state 3 is used while the link is broken, and the manual retry menu is
           // shown.
-          NetCtrl.getInstance().connectState = 3 ;
+          NetCtrl.getInstance().connectState = NetCtrl.State_ConnectionBroken ;
           GUICtrl.getInstance().mainForm.retryConnectMI.Visible = true ;
 
           GUICtrl.getInstance().setNotifyIconBalloonTip(GUICtrl.getInstance().getResString("InfoMsg_OnlineMC_Msg7"));
@@ -818,7 +818,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.mode.online
         public virtual void network_Reconnection(string ip, int port, bool isSlave)
         {
           // Connection state 2 is set when the link comes back, and the retry menu is hidden.
-          NetCtrl.getInstance().connectState = 2 ;          
+          NetCtrl.getInstance().connectState = NetCtrl.State_Connected ;          
           NetCtrl.getInstance().serverIP = ip ;
           NetCtrl.getInstance().serverPort = port ;
           NetCtrl.getInstance().isSlaveServer = isSlave ;

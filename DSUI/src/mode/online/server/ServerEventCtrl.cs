@@ -201,7 +201,7 @@ namespace DSUI.com.lanmeno.dsclient.ui.mode.online.server
             {
                 foreach (ServerEvent e in this.eventQueue)
                 {
-                    if (e.eventState == 0)
+                    if (e.eventState == ServerEvent.EventState_Init)
                     {
                         return e;
                     }
