@@ -35,7 +35,7 @@ namespace DSBatchTool.com.lanmeno.dsclient.dsbatch.job
 
             // Empty pieces such as "a||b" are dropped; an empty input yields an empty string,
             // which isMatchPath treats as no filter.
-            string[] buf = (string[])srcString.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
+            string[] buf = srcString.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
 
             if (buf != null && buf.Length > 0)
             {

@@ -30,7 +30,7 @@ namespace DSBatchTool.com.lanmeno.dsclient.dsbatch.job
         {
             string result = "";
 
-            string[] buf = (string[])srcString.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
+            string[] buf = srcString.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
 
             if (buf != null && buf.Length > 0)
             {
