@@ -21,11 +21,11 @@ namespace DSBatchTool.com.lanmeno.dsclient.dsbatch.job
         public string jobType;
         public string path;
 
-        public virtual void loadJobFromIni(string session, string filename)
+        public virtual void loadJobFromIni(string section, string filename)
         {
-            jobName = session;
-            jobType = BatchIniCtrl.getInstance().iniApi.getPrivateProfileString(session, "JobType", "", filename, 1024);
-            path = BatchIniCtrl.getInstance().iniApi.getPrivateProfileString(session, "Path", "", filename, 1024);
+            jobName = section;
+            jobType = BatchIniCtrl.getInstance().iniApi.getPrivateProfileString(section, "JobType", "", filename, 1024);
+            path = BatchIniCtrl.getInstance().iniApi.getPrivateProfileString(section, "Path", "", filename, 1024);
         }
 
         /// <summary>

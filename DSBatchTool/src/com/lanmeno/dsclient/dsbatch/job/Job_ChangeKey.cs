@@ -20,11 +20,11 @@ namespace DSBatchTool.com.lanmeno.dsclient.dsbatch.job
 
         public int success;
 
-        public override void loadJobFromIni(string session, string filename)
+        public override void loadJobFromIni(string section, string filename)
         {
-            base.loadJobFromIni(session, filename);
+            base.loadJobFromIni(section, filename);
 
-            endFile = BatchIniCtrl.getInstance().iniApi.getPrivateProfileString(session, "EndFile", "", filename, 1024);
+            endFile = BatchIniCtrl.getInstance().iniApi.getPrivateProfileString(section, "EndFile", "", filename, 1024);
         }
 
         /// <summary>

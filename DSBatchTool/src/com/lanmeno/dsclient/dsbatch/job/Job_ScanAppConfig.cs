@@ -23,14 +23,14 @@ namespace DSBatchTool.com.lanmeno.dsclient.dsbatch.job
 
         public int decryptCount;
 
-        public override void loadJobFromIni(string session, string filename)
+        public override void loadJobFromIni(string section, string filename)
         {
-            base.loadJobFromIni(session, filename);
+            base.loadJobFromIni(section, filename);
 
             // The name is upper-cased before it is used in the rule lookups.
-            appName = BatchIniCtrl.getInstance().iniApi.getPrivateProfileString(session, "AppName", "", filename, 1024).ToUpper();
+            appName = BatchIniCtrl.getInstance().iniApi.getPrivateProfileString(section, "AppName", "", filename, 1024).ToUpper();
 
-            endFile = BatchIniCtrl.getInstance().iniApi.getPrivateProfileString(session, "EndFile", "", filename, 1024);
+            endFile = BatchIniCtrl.getInstance().iniApi.getPrivateProfileString(section, "EndFile", "", filename, 1024);
 
             apCtrl = new AppConfigExpandCtrl();
             apCtrl.init();

@@ -56,20 +56,20 @@ namespace DSBatchTool.com.lanmeno.dsclient.dsbatch.job
             return result;
         }
 
-        public override void loadJobFromIni(string session, string filename)
+        public override void loadJobFromIni(string section, string filename)
         {
-            base.loadJobFromIni(session, filename);
+            base.loadJobFromIni(section, filename);
 
-            includePattern = BatchIniCtrl.getInstance().iniApi.getPrivateProfileString(session, "IncludePattern", "", filename, 1024);
+            includePattern = BatchIniCtrl.getInstance().iniApi.getPrivateProfileString(section, "IncludePattern", "", filename, 1024);
             includePattern = convertToRegString(includePattern);
 
-            excludePattern = BatchIniCtrl.getInstance().iniApi.getPrivateProfileString(session, "ExcludePattern", "", filename, 1024);
+            excludePattern = BatchIniCtrl.getInstance().iniApi.getPrivateProfileString(section, "ExcludePattern", "", filename, 1024);
             if (excludePattern != null && excludePattern.Length > 0)
             {
                 excludePattern = convertToRegString(excludePattern);
             }
 
-            endFile = BatchIniCtrl.getInstance().iniApi.getPrivateProfileString(session, "EndFile", "", filename, 1024);
+            endFile = BatchIniCtrl.getInstance().iniApi.getPrivateProfileString(section, "EndFile", "", filename, 1024);
         }
 
         /// <summary>
