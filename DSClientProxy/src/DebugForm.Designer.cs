@@ -81,7 +81,7 @@ namespace DSClientProxy.com.lanmeno.dsclient.proxy.form
             this.cleanJB.Size = new System.Drawing.Size(23, 22);
             this.cleanJB.Text = "toolStripButton1";
             this.cleanJB.ToolTipText = "Clean";
-            this.cleanJB.Click += new System.EventHandler(this.toolStripButton1_Click);
+            this.cleanJB.Click += new System.EventHandler(this.cleanJB_Click);
             // 
             // autoScrollJB
             // 
@@ -108,7 +108,7 @@ namespace DSClientProxy.com.lanmeno.dsclient.proxy.form
             this.highlightTB.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
             this.highlightTB.Name = "highlightTB";
             this.highlightTB.Size = new System.Drawing.Size(200, 25);
-            this.highlightTB.Click += new System.EventHandler(this.toolStripTextBox1_Click);
+            this.highlightTB.Click += new System.EventHandler(this.highlightTB_Click);
             this.highlightTB.TextChanged += new System.EventHandler(this.highlightTB_TextChanged);
             // 
             // toolStripLabel1

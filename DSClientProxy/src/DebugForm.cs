@@ -157,7 +157,7 @@ namespace DSClientProxy.com.lanmeno.dsclient.proxy.form
                 urlCol.Width = 200;
             }
         }
-        private void toolStripButton1_Click(object sender, EventArgs e)
+        private void cleanJB_Click(object sender, EventArgs e)
         {
             GUICtrl.getInstance().shMgr.cleanAllSession();
             sessionListView.Objects = GUICtrl.getInstance().shMgr.allSessionList;
@@ -204,7 +204,7 @@ namespace DSClientProxy.com.lanmeno.dsclient.proxy.form
             }
         }
 
-        private void toolStripTextBox1_Click(object sender, EventArgs e)
+        private void highlightTB_Click(object sender, EventArgs e)
         {
 
         }
@@ -291,7 +291,7 @@ namespace DSClientProxy.com.lanmeno.dsclient.proxy.form
             if (e.KeyCode == Keys.X && (ModifierKeys & Keys.Control) == Keys.Control)
             {
                 // Ctrl+X does the same as the Clean button.
-                toolStripButton1_Click(null, null);
+                cleanJB_Click(null, null);
             }
         }
     }
