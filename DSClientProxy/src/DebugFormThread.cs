@@ -92,7 +92,7 @@ namespace DSClientProxy.com.lanmeno.dsclient.proxy.form
                     else
                     {
                         // WM_QUIT의 경우 따로 처리하여 루프를 빠져나갑니다.
-                        if ((int)msg.message == WM_QUIT)
+                        if (msg.message == WM_QUIT)
                         {
                             // Stopping before dispatch keeps WM_QUIT from reaching any window
                             // procedure.
