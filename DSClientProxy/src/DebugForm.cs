@@ -125,8 +125,7 @@ namespace DSClientProxy.com.lanmeno.dsclient.proxy.form
         private void sessionListView_SelectedIndexChanged(object sender, EventArgs e)
         {
             // SelectedObject is null when no single row is selected, which clears the detail pane.
-            Object so = sessionListView.SelectedObject;
-            event_DetailUpdate(so as SessionObj);
+            event_DetailUpdate(sessionListView.SelectedObject as SessionObj);
         }
 
         private void sessionListView_FormatRow(object sender, FormatRowEventArgs e)
@@ -211,8 +210,7 @@ namespace DSClientProxy.com.lanmeno.dsclient.proxy.form
 
         private void highlightTB_TextChanged(object sender, EventArgs e)
         {
-            String text = highlightTB.Text;
-            highlight(text);
+            highlight(highlightTB.Text);
         }
 
         private void byPassAllMI_Click(object sender, EventArgs e)
