@@ -49,12 +49,12 @@ namespace CheckReady
             }
 
             // 檢查視窗是否為來源行程
-            uint nProcessThreadId = 0;
-            GetWindowThreadProcessId(hObject, out nProcessThreadId);
+            uint nWindowProcessId = 0;
+            GetWindowThreadProcessId(hObject, out nWindowProcessId);
             // The process id comes back through the out argument, while the return value is the
             // thread id. The int and uint are both widened to long here, so a negative id never
             // matches.
-            if (nProcessId != nProcessThreadId)
+            if (nProcessId != nWindowProcessId)
             {
                 // 此處主體視窗非來源行程
                 Console.WriteLine("非工作行程");
