@@ -62,8 +62,7 @@ namespace DSRestore
             catch(Exception) { }
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            RestoreForm rForm = new RestoreForm(args[0]);
-            Application.Run(rForm);
+            Application.Run(new RestoreForm(args[0]));
         }
     }
 }
