@@ -30,11 +30,10 @@ namespace DSAux
 
             // A non-numeric pid throws here, since nothing in this method catches it.
             int pid = Convert.ToInt32(args[0]);
-            string wnd_name = args[1];
 
             // The first segment is the top-level window class; the rest are child classes, e.g.
             // "A\B" finds class A, then its child B.
-            string[] clses = wnd_name.Split(new char[]{'\\'});
+            string[] clses = args[1].Split(new char[]{'\\'});
 
             IntPtr hWnd = FindWindow(clses[0], null);
             if (hWnd == IntPtr.Zero)

@@ -16,8 +16,7 @@ namespace DSAux
 			System.Console.WriteLine("ClearPreviewHandler");
 
 			// Both class IDs go to the installer, which removes the preview handler registration.
-			ShellExtInstaller installer = new ShellExtInstaller("Preview Handle", PreviewGUID, WJFSPreviewGUID);
-            installer.Uninstall();
+			new ShellExtInstaller("Preview Handle", PreviewGUID, WJFSPreviewGUID).Uninstall();
 
 			// Returns 0 without checking what Uninstall did.
 			return 0;

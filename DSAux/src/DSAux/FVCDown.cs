@@ -110,9 +110,7 @@ namespace DSAux
 
         private static string GetCodeBase()
         {
-            string relpath = Assembly.GetAssembly(typeof(FVCDown)).Location;
-            string path = Path.GetDirectoryName(relpath);
-            return path;
+            return Path.GetDirectoryName(Assembly.GetAssembly(typeof(FVCDown)).Location);
         }
 
         public static int Run(string[] args)
