@@ -61,7 +61,7 @@ namespace MINOZA.FileFormats.LFS
 		/// Linear search for the extent whose half-open range [StreamOffset,
 		/// StreamOffset+StreamLength) holds the position; throws when none does.
 		/// </summary>
-		public LFSExtent SeekFileOffset(long stream_offset)
+		public LFSExtent SeekStreamOffset(long stream_offset)
 		{
 			for( int i = 0; i < Count; i++ )
 			{

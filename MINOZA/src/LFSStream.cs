@@ -197,7 +197,7 @@ namespace MINOZA.FileFormats.LFS
 		public long Seek(long offset)
 		{
 			mCurrentStreamPos = offset;
-			mCurrentExtent = mExtentList.SeekFileOffset(mCurrentStreamPos);
+			mCurrentExtent = mExtentList.SeekStreamOffset(mCurrentStreamPos);
 			// File position is the extent's file offset plus the distance into the extent.
 			mCurrentFilePos = (long)(mCurrentExtent.FileOffset) + (mCurrentStreamPos - (long)(mCurrentExtent.StreamOffset));
 			mLFSFile.Seek(mCurrentFilePos);
