@@ -125,8 +125,7 @@ namespace DSClientProxy.com.lanmeno.dsclient.proxy.form
         private void sessionListView_SelectedIndexChanged(object sender, EventArgs e)
         {
             // SelectedObject is null when no single row is selected, which clears the detail pane.
-            Object so = sessionListView.SelectedObject;
-            event_DetailUpdate(so as SessionObj);
+            event_DetailUpdate(sessionListView.SelectedObject as SessionObj);
         }
 
         private void sessionListView_FormatRow(object sender, FormatRowEventArgs e)
@@ -157,7 +156,7 @@ namespace DSClientProxy.com.lanmeno.dsclient.proxy.form
                 urlCol.Width = 200;
             }
         }
-        private void toolStripButton1_Click(object sender, EventArgs e)
+        private void cleanJB_Click(object sender, EventArgs e)
         {
             GUICtrl.getInstance().shMgr.cleanAllSession();
             sessionListView.Objects = GUICtrl.getInstance().shMgr.allSessionList;
@@ -204,15 +203,14 @@ namespace DSClientProxy.com.lanmeno.dsclient.proxy.form
             }
         }
 
-        private void toolStripTextBox1_Click(object sender, EventArgs e)
+        private void highlightTB_Click(object sender, EventArgs e)
         {
 
         }
 
         private void highlightTB_TextChanged(object sender, EventArgs e)
         {
-            String text = highlightTB.Text;
-            highlight(text);
+            highlight(highlightTB.Text);
         }
 
         private void byPassAllMI_Click(object sender, EventArgs e)
@@ -291,7 +289,7 @@ namespace DSClientProxy.com.lanmeno.dsclient.proxy.form
             if (e.KeyCode == Keys.X && (ModifierKeys & Keys.Control) == Keys.Control)
             {
                 // Ctrl+X does the same as the Clean button.
-                toolStripButton1_Click(null, null);
+                cleanJB_Click(null, null);
             }
         }
     }
