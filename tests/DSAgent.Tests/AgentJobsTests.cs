@@ -15,7 +15,9 @@ using Xunit;
 namespace DSAgent.Tests
 {
     /// <summary>
-    /// Issue 13's jobs, each from DSAgent's start as DSUI starts it (AgentHost), against a
+    /// The agent's work jobs (command service, auto-encryption, triggers, event logs, expire list,
+    /// offline licence, vault, screen watermark, idle logout, diagnostics, patcher), each from
+    /// DSAgent's start as DSUI starts it (AgentHost), against a
     /// management-server stand-in with a data folder of its own (JobServer).
     /// </summary>
     public class AgentJobsTests

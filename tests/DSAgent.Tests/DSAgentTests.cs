@@ -8,7 +8,8 @@ using Xunit;
 namespace DSAgent.Tests
 {
     /// <summary>
-    /// Issue 10's jobs, each from DSAgent's start as DSUI starts it (AgentHost), against the
+    /// The agent's start, remote service, keep-alive, config sync and licence modes, and the tools
+    /// that reach it, each from DSAgent's start as DSUI starts it (AgentHost), against the
     /// management-server stand-in.
     /// </summary>
     public class DSAgentTests : IClassFixture<DLPServerFixture>

@@ -13,7 +13,7 @@ using Xunit;
 namespace DSUI.Tests
 {
     /// <summary>
-    /// Issue 11's jobs on the in-process DSUI (DSUIFixture): the tray menu's login, logout, relogin,
+    /// The login jobs of the in-process DSUI (DSUIFixture): the tray menu's login, logout, relogin,
     /// retry, password change and offline-licence import, the setting sync and server events
     /// that DSAgent hands on, and the agent's exit code. Each test starts and ends logged out.
     /// </summary>
@@ -167,7 +167,7 @@ namespace DSUI.Tests
             Assert.Equal("InitIcon", host.TrayIcon("InitIcon", "OnlineIcon", "OfflineIcon"));
         }
 
-        // Issue 23: Log Out then Log In at once: the logout has waited for its agent's end, and
+        // Log Out then Log In at once: the logout has waited for its agent's end, and
         // the new agent takes the remote port the old one listened on and answers.
         [Fact]
         public void LoginRightAfterLogoutStartsItsAgent()

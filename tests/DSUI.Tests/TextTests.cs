@@ -5,7 +5,7 @@ using Xunit;
 namespace DSUI.Tests
 {
     /// <summary>
-    /// Issue 22: texts of DSUI's windows that say what their call sites do, as the fixtures' DSUI
+    /// Texts of DSUI's windows that say what their call sites do, as the fixtures' DSUI
     /// (language zh-TW) shows them.
     /// </summary>
     [Collection("DSUI work jobs")]

@@ -44,7 +44,10 @@ namespace DSUI.Tests
     [CollectionDefinition("DSUI work jobs")]
     public class WorkCollection : ICollectionFixture<WorkFixture> { }
 
-    /// <summary>Issue 12's work jobs, each from its item of DSUI's tray menu once logged in.</summary>
+    /// <summary>
+    /// The work jobs (encrypt, decrypt, decryption request, authorize, free-view copy), each from
+    /// its item of DSUI's tray menu once logged in.
+    /// </summary>
     [Collection("DSUI work jobs")]
     public class DSUIWorkTests
     {

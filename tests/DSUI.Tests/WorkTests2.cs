@@ -7,8 +7,8 @@ using Xunit;
 namespace DSUI.Tests
 {
     /// <summary>
-    /// Issue 12's jobs 7, 8, 9 and 11 (offline agent, review job list, working directory,
-    /// operation logs), each from its item of DSUI's tray menu (or the path the program takes)
+    /// The offline-agent requests, the review job list, the working directory and the
+    /// operation logs, each from its item of DSUI's tray menu (or the path the program takes)
     /// on the logged-in DSUI of WorkFixture.
     /// </summary>
     [Collection("DSUI work jobs")]

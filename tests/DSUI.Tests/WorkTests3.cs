@@ -9,7 +9,10 @@ using Xunit;
 
 namespace DSUI.Tests
 {
-    /// <summary>Issue 12's jobs 10, 12 and 13 on the logged-in DSUI of the work-job tests.</summary>
+    /// <summary>
+    /// The alert rules, the update check at login and the logon and logout scripts, on the
+    /// logged-in DSUI of the work-job tests.
+    /// </summary>
     [Collection("DSUI work jobs")]
     public class DSUIWorkTests3
     {
