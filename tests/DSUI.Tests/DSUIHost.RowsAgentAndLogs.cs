@@ -9,7 +9,10 @@ using DSUI.com.lanmeno.dsclient.ui.log;
 
 namespace DSUI.Tests
 {
-    /// <summary>Helper B's additions (issue 12, jobs 7, 8, 9, 11).</summary>
+    /// <summary>
+    /// The rows of an object list selected, the agent's troubleshooting commands, the client
+    /// information, the user's setting files and the operation-log queue files.
+    /// </summary>
     public partial class DSUIHost
     {
         /// <summary>

@@ -8,7 +8,7 @@ using DSClient.Tests;
 
 namespace DSUI.Tests
 {
-    /// <summary>Helper C's additions (issue 12, jobs 10, 12, 13).</summary>
+    /// <summary>A local SMTP server for the stand-in's mail.</summary>
     public partial class LoginServer
     {
         /// <summary>

@@ -7,7 +7,7 @@ using DSUI.com.lanmeno.dsclient.ui.net;
 
 namespace DSUI.Tests
 {
-    /// <summary>Helper C's additions (issue 12, jobs 10, 12, 13).</summary>
+    /// <summary>The session's alert rules, and the values of the user's registry.</summary>
     public partial class DSUIHost
     {
         /// <summary>

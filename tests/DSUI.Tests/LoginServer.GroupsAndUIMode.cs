@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace DSUI.Tests
 {
-    /// <summary>Helper B's additions (issue 12, jobs 7, 8, 9, 11).</summary>
+    /// <summary>The server's groups, and the UI mode it hands an account.</summary>
     public partial class LoginServer
     {
         /// <summary>A group of the server (groups.txt: id|name|members|reviewers) while the returned object lives.</summary>
