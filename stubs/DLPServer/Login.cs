@@ -1,4 +1,4 @@
-// The management server's methods that DSUI's login and session chain calls (part 019): the login
+// The management server's methods that DSUI's login and session chain calls: the login
 // method and the logins by host ID and by NT domain, the host checks before login, the account of
 // a host, the agent information the client reports, and the password change of an account.
 //

@@ -1,5 +1,5 @@
 // Stand-in for the TaldeDor multi-select TreeView (TaldeDor.Windows.Controls.TreeView), which no
-// package registry serves. Written from its callers (016 RolePanel): a TreeView whose nodes can be
+// package registry serves. Written from its callers (DSLib's RolePanel): a TreeView whose nodes can be
 // selected several at a time - a click selects one node, Ctrl+click adds or removes a node, Shift+click
 // (or Shift+arrow) selects the shown nodes from the last clicked one, within the limits of
 // SelectionMode - and that draws the selected nodes on SelectionBackColor.

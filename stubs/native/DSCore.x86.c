@@ -1,6 +1,6 @@
 /* Plain stand-in for the product's DSCore.x86.dll / DSCore.x64.dll, the user-mode front of its
    file-protection driver, which can't be had here. What it answers about a file it reads from the
-   file itself, in the container format that the MINOZA library (part 014) writes: the LFS
+   file itself, in the container format that the MINOZA library writes: the LFS
    container (its log in the last 4096 bytes, the stream table, the extent table), the file-header
    stream ":OSR__DS_FILE_HDR" whose bytes from 3072 on hold the DT header and the watermark, and
    the data stream's header ":OSR__DS_STREAM_HDR_" with the plain size. Everything else answers as

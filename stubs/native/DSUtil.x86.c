@@ -7,7 +7,7 @@ int DSUtil_IsInsideVPC(void) { return 0; }
 int DSUtil_IsInsideXEN(void) { return 0; }
 int DSUtil_IsInsideHyperV(void) { return 0; }
 
-/* 027 LorviTo: whether a path lies in a vault. The vault driver is idle and has no vault mounted:
+/* LorviTo: whether a path lies in a vault. The vault driver is idle and has no vault mounted:
    no path is a vault path (0, and *isVaultPath false). */
 #include <stdint.h>
 int32_t DSUtil_VC_IsVaultPath(const uint16_t *path, int32_t *isVaultPath)

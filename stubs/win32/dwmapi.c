@@ -1,4 +1,4 @@
-/* Plain stand-in for Windows' dwmapi.dll (the Desktop Window Manager), for 003 DSAgent's screen
+/* Plain stand-in for Windows' dwmapi.dll (the Desktop Window Manager), for DSAgent's screen
    watermark: the X display here composes no windows, so composition is off. Built into
    out/libdwmapi.so. */
 #include <stdint.h>

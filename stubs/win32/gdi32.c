@@ -1,4 +1,4 @@
-/* Plain stand-in for Windows' gdi32.dll, for 003 DSAgent's screen watermark: the memory DC that
+/* Plain stand-in for Windows' gdi32.dll, for DSAgent's screen watermark: the memory DC that
    its layered windows are updated from, and the screen's size. A memory DC holds the object
    selected into it (the bitmap of Mono's Bitmap.GetHbitmap, a GDI+ bitmap of libgdiplus), which
    the user32 stand-in's UpdateLayeredWindow draws (the DC layout below is shared with

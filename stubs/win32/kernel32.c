@@ -585,7 +585,7 @@ uint32_t GetPrivateProfileSectionW(const WCHAR *section, WCHAR *buf, uint32_t si
     return units;
 }
 
-/* 003 DSAgent: its debug console. The agent's process already has its standard streams (the
+/* DSAgent: its debug console. The agent's process already has its standard streams (the
    terminal or the pipes it was started with), which serve as the console it allocates: the
    allocation succeeds and the standard handles are those of the process's streams, in the
    handle values Mono gives them (0 input, 1 output, 2 error). */
@@ -609,7 +609,7 @@ int32_t SetStdHandle(int32_t nStdHandle, intptr_t hHandle)
     return 1;
 }
 
-/* 019 DSUI: the kind of drive a path's root is on (DSUI's vault paths ask it), worked out from
+/* DSUI: the kind of drive a path's root is on (DSUI's vault paths ask it), worked out from
    the path as this machine has it: 1 DRIVE_NO_ROOT_DIR for a root that does not exist,
    4 DRIVE_REMOTE for a \\server\share path, 3 DRIVE_FIXED otherwise. The declaration passes
    the path as an 8-bit string. */
@@ -632,7 +632,7 @@ uint32_t GetDriveType(const char *lpRootPathName)
     return 3;
 }
 
-/* 003 DSAgent: the short and long forms of a path (its trigger encryption asks for the file's
+/* DSAgent: the short and long forms of a path (its trigger encryption asks for the file's
    "physical" path). This file system has no short names: both forms of an existing path are the
    path as given. Answers as Windows does: the length copied (without the terminating zero), the
    size needed (with it) when the buffer is too small, 0 for a path that does not exist. The
@@ -667,7 +667,7 @@ uint32_t GetLongPathName(const char *lpszShortPath, char *lpszLongPath, uint32_t
     return same_path(lpszShortPath, lpszLongPath, cchBuffer);
 }
 
-/* 003 DSAgent: named events (its file-command transport to the hooked processes). The agent
+/* DSAgent: named events (its file-command transport to the hooked processes). The agent
    wraps an event it creates in a managed WaitHandle (WaitHandle.Handle = CreateEvent(...)) and
    waits on it; under Mono a WaitHandle waits only on the runtime's own handles. So an event made
    here is the runtime's own event (made through the runtime's exported embedding API, as
@@ -908,7 +908,7 @@ int32_t SetEvent(intptr_t hEvent)
     return runtime_set_event(hEvent);
 }
 
-/* ---------- 027 LorviTo: the colours of its debug log, loading a library ---------- */
+/* ---------- LorviTo: the colours of its debug log, loading a library ---------- */
 
 #include <dlfcn.h>
 
@@ -946,7 +946,7 @@ void *GetModuleHandle(const char *moduleName)
     return moduleName == NULL ? dlopen(NULL, RTLD_NOW) : NULL;
 }
 
-/* 003 DSAgent: named file mappings in the paging file (its shared-memory transport to the hooked
+/* DSAgent: named file mappings in the paging file (its shared-memory transport to the hooked
    processes): a mapping of INVALID_HANDLE_VALUE with a name is a POSIX shared memory object of
    that name, so other processes open it by the name; the creating process's CloseHandle removes
    the name. MapViewOfFile maps the whole object. CloseHandle closes the mappings made here and

@@ -1,4 +1,4 @@
-/* Plain stand-in for Windows' mpr.dll (network connections), for 019 DSUI: WNetGetConnection,
+/* Plain stand-in for Windows' mpr.dll (network connections), for DSUI: WNetGetConnection,
    the share a mapped drive letter stands for. This machine maps no drive letters to network
    shares, so every drive answers ERROR_NOT_CONNECTED with an empty name.
    Built into out/libmpr.so. */

@@ -1,4 +1,4 @@
-/* Plain stand-in for Windows' shcore.dll, for 003 DSAgent's screen watermark (a policy process's
+/* Plain stand-in for Windows' shcore.dll, for DSAgent's screen watermark (a policy process's
    DPI awareness): there is no display scaling here, so every process is DPI unaware. Built into
    out/libshcore.so. */
 #include <stdint.h>

@@ -71,7 +71,7 @@ uintptr_t SHGetFileInfoW(const WCHAR *pszPath, uint32_t dwFileAttributes, SHFILE
     return 1;
 }
 
-/* ---------- 027 LorviTo: change notices, and the files of a drop (the context menu's selection) ---------- */
+/* ---------- LorviTo: change notices, and the files of a drop (the context menu's selection) ---------- */
 
 /* No folder window is open to redraw an item in. */
 void SHChangeNotify(int32_t wEventId, uint32_t uFlags, const void *dwItem1, const void *dwItem2)
@@ -122,7 +122,7 @@ uint32_t DragQueryFileW(const void *hDrop, uint32_t iFile, WCHAR *lpszFile, uint
     }
 }
 
-/* 019 DSUI (exchange mode's build client ID): ShellExecuteW opens a file or folder with its
+/* DSUI (exchange mode's build client ID): ShellExecuteW opens a file or folder with its
    program on Windows; there is no desktop shell here, so nothing is opened: the result is the
    shell's success (above 32) for an existing path and SE_ERR_FNF (2) for a missing one. */
 #include <sys/stat.h>

@@ -3,7 +3,7 @@
    out/libshlwapi.so. */
 #include <stdint.h>
 
-/* 011 DSDeployService (WJIPMgr) and 018 DSShared: a UNC path ("\\server\share", also written
+/* DSDeployService (WJIPMgr) and DSShared: a UNC path ("\\server\share", also written
    with slashes) is on the network; this machine maps no network drives. */
 int32_t PathIsNetworkPath(const char *pszPath)
 {

@@ -4,7 +4,7 @@
 #include <stddef.h>
 #include <stdint.h>
 
-/* 003 DSAgent: a window of the desktop's X display answers its process (see the section "the
+/* DSAgent: a window of the desktop's X display answers its process (see the section "the
    desktop's windows" below); no window, 0. */
 static uint32_t desktop_window_pid(void *hWnd);
 
@@ -44,7 +44,7 @@ intptr_t DrawMenuBar(int32_t hWnd)
     return 0;
 }
 
-/* 003 DSAgent: a window of the desktop's X display is shown or hidden (see the section "the
+/* DSAgent: a window of the desktop's X display is shown or hidden (see the section "the
    desktop's windows" below); any other handle, nothing. */
 static int32_t desktop_show_window(void *hWnd, int32_t nCmdShow);
 
@@ -53,8 +53,8 @@ int32_t ShowWindow(void *hWnd, int32_t nCmdShow)
     return desktop_show_window(hWnd, nCmdShow);
 }
 
-/* 019 DSUI: its start declares the process DPI-aware; there is no scaling to set here. */
-/* 003 DSAgent: its start path. The process asks to be DPI aware; its message thread's queue,
+/* DSUI: its start declares the process DPI-aware; there is no scaling to set here. */
+/* DSAgent: its start path. The process asks to be DPI aware; its message thread's queue,
    which no window of this desktop ever posts to, answers WM_QUIT (GetMessage 0: the thread
    ends; a call blocked in here would also keep Mono from ending the process); its global
    keyboard and mouse hooks are accepted and never called (there is no keyboard or mouse input
@@ -103,7 +103,7 @@ int32_t EnumWindows(void *lpEnumFunc, intptr_t lParam)
     return desktop_enum_windows(lpEnumFunc, lParam);
 }
 
-/* ---------- 027 LorviTo: its context menu ---------- */
+/* ---------- LorviTo: its context menu ---------- */
 
 #include <stdlib.h>
 #include <string.h>
@@ -258,7 +258,7 @@ int32_t GetMenuStringW(void *hMenu, uint32_t uIDItem, WCHAR *lpString, int32_t c
     return c;
 }
 
-/* ---------- 003 DSAgent: the desktop's windows ---------- */
+/* ---------- DSAgent: the desktop's windows ---------- */
 
 /* DSAgent's screen watermark scans the desktop's windows (which belong to which process, where
    they are, which is in front) and puts its watermark on a layered window over them. Here the
@@ -552,7 +552,7 @@ int32_t GetClassName(void *hWnd, char *lpClassName, int32_t nMaxCount)
     return n;
 }
 
-/* 001 CheckReady, 005 DSAux: the first window, top first, whose class (see GetClassName) is
+/* CheckReady, DSAux: the first window, top first, whose class (see GetClassName) is
    lpszClass, among hwndParent's children or, for NULL, the top-level windows. The callers pass the
    class as an ANSI string (UTF-8 under Mono), no title and no hwndChildAfter. */
 void *FindWindowEx(void *hwndParent, void *hwndChildAfter, const char *lpszClass, const char *lpszWindow)
@@ -1059,8 +1059,8 @@ int32_t UpdateLayeredWindowIndirect(void *hwnd, UpdateLayeredWindowInfo *info)
     return info == NULL ? 0 : layered_update(hwnd, info->pptDst, info->psize, info->hdcSrc, info->pptSrc);
 }
 
-/* 019 DSUI, login and session jobs: the server-event history window (DSLib FormFlashCtrl) asks
-   for the foreground window (answered by 003's section "the desktop's windows" above: the
+/* DSUI, login and session jobs: the server-event history window (DSLib FormFlashCtrl) asks
+   for the foreground window (answered by DSAgent's section "the desktop's windows" above: the
    display's foreground window, none without a display) and flashes its own taskbar button.
    There is no taskbar: nothing flashes (FlashWindowEx answers "was not active", as for a window
    that never flashed). */

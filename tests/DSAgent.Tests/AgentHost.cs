@@ -121,7 +121,7 @@ namespace DSAgent.Tests
             return Agent.ExitCode;
         }
 
-        /// <summary>The agent's remote service, as DSUI and the tools reach it (018 DSAgentUtil).</summary>
+        /// <summary>The agent's remote service, as DSUI and the tools reach it (DSShared's DSAgentUtil).</summary>
         public DSAgentInterface Remote()
         {
             DSSettingCtrl ctrl = new DSSettingCtrl(Install.Dir);

@@ -57,8 +57,8 @@ namespace DSDeploy.Tests
             }
         }
 
-        // 012's alive check answers the service's object while DSDeployService runs, null once it
-        // has ended.
+        // DSDeployShared's alive check answers the service's object while DSDeployService runs,
+        // null once it has ended.
         [Fact]
         public void TheAliveCheckAnswersWhileTheServiceRuns()
         {

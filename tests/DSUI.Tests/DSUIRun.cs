@@ -10,7 +10,7 @@ namespace DSUI.Tests
 {
     /// <summary>
     /// A copy of out/ set up for DSUI: its own remote ports, no login at start, the language and the
-    /// splash time given. DSAgent.exe (part 003) is one of the files DSUI's start requires: until
+    /// splash time given. DSAgent.exe is one of the files DSUI's start requires: until
     /// out/ holds it, the copy gets an empty file of that name.
     /// </summary>
     public class DSUIInstall : Install
