@@ -284,7 +284,7 @@ namespace DSUI
 
 
             // Prevent close messages.
-            Application.AddMessageFilter(new MF());
+            Application.AddMessageFilter(new CloseMessageFilter());
 
             Application.Run(new MyApplicationContext());
         }

@@ -3,7 +3,7 @@ namespace DSUI
     using System.Windows.Forms;
 
 
-    public class MF : IMessageFilter
+    public class CloseMessageFilter : IMessageFilter
     {
         /// <summary>
         /// Only these three message codes are swallowed; every other message passes through
