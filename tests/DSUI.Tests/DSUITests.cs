@@ -120,7 +120,7 @@ namespace DSUI.Tests
             this.dsui = dsui;
         }
 
-        // Job 1: the splash, the tray icon and the menu as GUICtrl sets it before login.
+        // The splash, the tray icon and the menu as GUICtrl sets it before login.
         [Fact]
         public void StartShowsSplashThenTrayMenuBeforeLogin()
         {
@@ -135,7 +135,7 @@ namespace DSUI.Tests
                 Assert.Contains(menu, m => m.StartsWith(hidden + ":hidden"));
         }
 
-        // Job 3: the form shows the server of DSSetting.ini; a good address is saved, a bad port is
+        // The form shows the server of DSSetting.ini; a good address is saved, a bad port is
         // refused; an empty port passes the form's check and is saved as 80.
         [Fact]
         public void SystemConfigSavesTheServerAndRefusesABadPort()
@@ -161,7 +161,7 @@ namespace DSUI.Tests
             Assert.Equal("80", dsui.Install.Setting("PolicyServer", "PORT0"));
         }
 
-        // Job 4: each language item sets and remembers its language; zh-TW and en-US menus differ.
+        // Each language item sets and remembers its language; zh-TW and en-US menus differ.
         [Fact]
         public void LanguageItemsSwitchAndRememberTheLanguage()
         {
@@ -182,7 +182,7 @@ namespace DSUI.Tests
             Assert.Equal("系統設定", dsui.Host.Text("systemConfigMI"));
         }
 
-        // Job 5: About and System info open the system information window with version, mode, server.
+        // About and System info open the system information window with version, mode, server.
         [Fact]
         public void AboutAndSystemInfoShowVersionModeAndServer()
         {
@@ -203,7 +203,7 @@ namespace DSUI.Tests
     /// <summary>DSUI.exe started from a copy of out/ in its own process, as README starts it.</summary>
     public class DSUIProgramTests
     {
-        // Job 1: a required file missing: DSMessage.exe tells which, DSUI ends with 0.
+        // A required file missing: DSMessage.exe tells which, DSUI ends with 0.
         [Fact]
         public void MissingRequiredFileStartsDSMessageAndExits()
         {
@@ -226,7 +226,7 @@ namespace DSUI.Tests
             DSUIInstall.Stop(Process.GetProcessById(msg));
         }
 
-        // Job 2: a second DSUI of the session stops. Under Mono neither its process-name check nor
+        // A second DSUI of the session stops. Under Mono neither its process-name check nor
         // its named mutexes see the first one; the clash on the remote service's port stops it with
         // "Unable to start the RemoteService" and exit code 1, the first DSUI serving on.
         [Fact]
@@ -265,7 +265,7 @@ namespace DSUI.Tests
             }
         }
 
-        // Job 6: exit ends DSUI (its exit path, as DSAgent asks it), exit code 0, service gone.
+        // Exit ends DSUI (its exit path, as DSAgent asks it), exit code 0, service gone.
         [Fact]
         public void ExitEndsDSUI()
         {
@@ -284,7 +284,7 @@ namespace DSUI.Tests
             }
         }
 
-        // Job 7: CysatoDSInterface at UIRemotePort+session (TCP) and by name (IPC), before login.
+        // CysatoDSInterface at UIRemotePort+session (TCP) and by name (IPC), before login.
         [Theory]
         [InlineData(false)]
         [InlineData(true)]

@@ -79,7 +79,7 @@ namespace DSUI.Tests
             }
         }
 
-        // Job 1: login by host ID: the online icon, DSAgent started with the online argument line
+        // Login by host ID: the online icon, DSAgent started with the online argument line
         // and reached by DSUI's AgentBroker, the user's session data held by DSUI.
         [Fact]
         public void LoginByHost_StartsTheOnlineAgentAndHoldsTheSession()
@@ -104,7 +104,7 @@ namespace DSUI.Tests
             }
         }
 
-        // Job 2: login method 1: the account form; an empty account and a wrong password are
+        // Login method 1: the account form; an empty account and a wrong password are
         // refused with the server's answer (the form checks nothing itself), the right password
         // logs in. The NT domain login, tried first when the computer is in a domain.
         [Fact]
@@ -142,7 +142,7 @@ namespace DSUI.Tests
             }
         }
 
-        // Job 3: logout stops the agent and returns the menu to its logged-out state; relogin
+        // Logout stops the agent and returns the menu to its logged-out state; relogin
         // logs in again with a new agent.
         [Fact]
         public void LogoutStopsTheAgent_ReloginStartsANewOne()
@@ -183,7 +183,7 @@ namespace DSUI.Tests
             logout();
         }
 
-        // Job 4: with the server gone the agent reports the broken connection (retry shown); with
+        // With the server gone the agent reports the broken connection (retry shown); with
         // the server back, retry connects again.
         [Fact]
         public void RetryConnectsAgainOnceTheServerIsBack()
@@ -204,7 +204,7 @@ namespace DSUI.Tests
             }
         }
 
-        // Job 5: the password change goes to the server; a wrong current password is refused.
+        // The password change goes to the server; a wrong current password is refused.
         [Fact]
         public void ChangePassword_WrongCurrentPasswordRefused()
         {
@@ -237,7 +237,7 @@ namespace DSUI.Tests
             }
         }
 
-        // Job 6: a file that is no licence is refused by the import's own check; nothing is installed.
+        // A file that is no licence is refused by the import's own check; nothing is installed.
         [Fact]
         public void OfflineLicenceImportRefusesAFileThatIsNoLicence()
         {
@@ -254,7 +254,7 @@ namespace DSUI.Tests
             Assert.Null(host.LoggedIn());
         }
 
-        // Job 7: a policy and an application's config file added on the server reach DSUI
+        // A policy and an application's config file added on the server reach DSUI
         // (settingChange: session data and /ap/ file into .config) and DSUI tells the agent.
         [Fact]
         public void SettingChangeOnTheServerReachesDSUIAndTheAgent()
@@ -278,7 +278,7 @@ namespace DSUI.Tests
             }
         }
 
-        // Job 8: an event the server hands out at keep-alive reaches DSUI through the agent, runs
+        // An event the server hands out at keep-alive reaches DSUI through the agent, runs
         // (its taskbar pop-up) and is listed in the event history window, also after a relogin.
         [Fact]
         public void ServerEventReachesTheHistory()
@@ -307,7 +307,7 @@ namespace DSUI.Tests
             }
         }
 
-        // Job 9: an agent that ends while DSUI waits for it to start gives the message of its
+        // An agent that ends while DSUI waits for it to start gives the message of its
         // exit code (its remote service's port taken: -1011).
         [Fact]
         public void AgentExitCodeGivesItsMessage()
@@ -381,7 +381,7 @@ namespace DSUI.Tests
                 DSUIInstall.Stop(Process.GetProcessById(pid));
         }
 
-        // Job 3: exit while logged in logs out (the agent stopped, the server told) and ends DSUI.
+        // Exit while logged in logs out (the agent stopped, the server told) and ends DSUI.
         [Fact]
         public void ExitLogsOutStopsTheAgentAndEndsDSUI()
         {
@@ -404,7 +404,7 @@ namespace DSUI.Tests
             }
         }
 
-        // Job 9: when the agent ends, DSUI's watcher logs out and ends DSUI (menuExit(false, true)).
+        // When the agent ends, DSUI's watcher logs out and ends DSUI (menuExit(false, true)).
         [Fact]
         public void AgentEndEndsDSUI()
         {

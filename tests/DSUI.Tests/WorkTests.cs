@@ -109,7 +109,7 @@ namespace DSUI.Tests
             return f;
         }
 
-        // Job 1: two files chosen in the encrypt window become MINOZA files in place; the log of
+        // Two files chosen in the encrypt window become MINOZA files in place; the log of
         // the action reaches the server.
         [Fact]
         public void EncryptMakesMinozaFilesAndLogsThem()
@@ -128,7 +128,7 @@ namespace DSUI.Tests
             host.Do("EncryptForm", "closeJB.PerformClick");
         }
 
-        // Job 2: an encrypted file of the user's write token is decrypted to a folder, identical
+        // An encrypted file of the user's write token is decrypted to a folder, identical
         // to its plain text; one of another write token (another user's) is refused with the
         // filter's message and stays encrypted.
         [Fact]
@@ -160,7 +160,7 @@ namespace DSUI.Tests
             host.Do("DecryptForm", "closeJB.PerformClick");
         }
 
-        // Job 3: a decryption request uploads the file and is listed by the query window; once the
+        // A decryption request uploads the file and is listed by the query window; once the
         // administrator approves it, the query shows it approved and decrypts it.
         [Fact]
         public void RequestDecryptIsListedApprovedAndDecrypted()
@@ -197,7 +197,7 @@ namespace DSUI.Tests
             host.Do("QueryDecryptForm", "Close");
         }
 
-        // Job 4: EveryOne (the organisation tree's own node) chosen in the authorize window with
+        // EveryOne (the organisation tree's own node) chosen in the authorize window with
         // its print box ticked: the file's header then holds the user's first role and EveryOne
         // with that right, read back through MINOZA.
         [Fact]
@@ -222,7 +222,7 @@ namespace DSUI.Tests
             host.Do("AuthorizeAdvanceForm", "cancelJB.PerformClick");
         }
 
-        // Job 5: a free-view copy made in the exchange window with an open count and a password:
+        // A free-view copy made in the exchange window with an open count and a password:
         // its header holds those limits and the rights without print; the action is logged.
         [Fact]
         public void ExchangeMakesAFreeViewFileWithTheFormsLimits()
@@ -246,7 +246,7 @@ namespace DSUI.Tests
             host.Do("ExchangeForm", "cancelJB.PerformClick");
         }
 
-        // Job 5: once the server takes the user's free-viewer right away (the setting change
+        // Once the server takes the user's free-viewer right away (the setting change
         // shows the request items), a free-viewer request is uploaded and listed by the query
         // window; after the administrator approves it, the query makes the free-view copy.
         [Fact]
@@ -341,7 +341,7 @@ namespace DSUI.Tests
             host.Do("OutOfVaultForm", "closeJB.PerformClick");
         }
 
-        // Job 6: a file of the vault taken out encrypted becomes a MINOZA file outside the vault,
+        // A file of the vault taken out encrypted becomes a MINOZA file outside the vault,
         // taken out plain it is copied as it is; both are logged (LogOutOfVault).
         [Fact]
         public void OutOfVaultEncryptsOrCopiesTheVaultsFileOut()
@@ -396,7 +396,7 @@ namespace DSUI.Tests
             Assert.True(host.Accept("DialogForm"));
         }
 
-        // Job 6: logged in in exchange mode (DSUI starts DSAgent as client mode 1), Build Client ID
+        // Logged in in exchange mode (DSUI starts DSAgent as client mode 1), Build Client ID
         // saves the key file that ClientIDGenerator makes from this machine's free-viewer ID; without
         // that ID no file is made and DSUI says so.
         [Fact]

@@ -35,7 +35,7 @@ namespace DSUI.Tests
             return string.Format(host.Res(key), args);
         }
 
-        // Job 7: the offline-agent requests reach the server, which grants no offline licence:
+        // The offline-agent requests reach the server, which grants no offline licence:
         // the request is refused with the code's message; the mail request (no mail program
         // here) falls back to the mail text window; the request list is empty; getting the
         // licence is denied, returning one fails; no licence file is left.
@@ -77,7 +77,7 @@ namespace DSUI.Tests
             Assert.Equal("False", host.Static("DSUI.com.lanmeno.dsclient.ui.mode.OfflineAgentCtrl, DSUI", "isInOfflineTime"));
         }
 
-        // Job 8: the review job list shows the decryption requests waiting for the user (a
+        // The review job list shows the decryption requests waiting for the user (a
         // reviewer of their group) from the server's checklist; approving one and rejecting the
         // other send ReviewMultiForms with their task ids and actions.
         [Fact]
@@ -140,7 +140,7 @@ namespace DSUI.Tests
             Thread.Sleep(2000); // the rest of that setting change
         }
 
-        // Job 9: in the UI mode that has it (Advance, 3, handed by the server), the working
+        // In the UI mode that has it (Advance, 3, handed by the server), the working
         // directory window writes the chosen folders to IncludeList.ini; the folders that exist go
         // to AvailableList.ini, a missing one doesn't; the agent is told and loads the list (seen
         // with its folder monitor's flag set, as its troubleshooting command sets it).
@@ -178,7 +178,7 @@ namespace DSUI.Tests
             }
         }
 
-        // Job 11: the operation logs queued by the work jobs (as their controllers queue them) are
+        // The operation logs queued by the work jobs (as their controllers queue them) are
         // sent with the six log methods when the sync is triggered, and the queue files are gone.
         [Fact]
         public void OperationLogsAreSentAndTheQueueEmptied()

@@ -56,7 +56,7 @@ namespace DSUI.Tests
             return Encoding.UTF8.GetString(bytes);
         }
 
-        // Job 10: a copy rule of the session ("1 time in 10 minutes") is hit by the second copy the
+        // A copy rule of the session ("1 time in 10 minutes") is hit by the second copy the
         // shell asks about: AlertMgr's notify-only lock sends AlertLock and mails the administrator
         // of the server's SMTP setting through the .vm templates; the agent console's "ui alert
         // unlock" unlocks the computer (ComputerUnlock).
@@ -95,7 +95,7 @@ namespace DSUI.Tests
             }
         }
 
-        // Job 10: a copy rule in hours that a setting change brings ("1 time in 2 hours") keeps its
+        // A copy rule in hours that a setting change brings ("1 time in 2 hours") keeps its
         // unit: the rule that the second copy hits spans 120 minutes.
         [Fact]
         public void AlertRuleInHoursFromASettingChangeSpansItsHours()
@@ -125,7 +125,7 @@ namespace DSUI.Tests
             dsui.LoggedIn();
         }
 
-        // Job 12: at login, with the same version on the server there is no update; with a newer
+        // At login, with the same version on the server there is no update; with a newer
         // one (update mode 3), the update client is downloaded into .config as the server hands it out.
         [Fact]
         public void LoginDownloadsTheUpdateClientOnlyForANewerVersion()
@@ -172,7 +172,7 @@ namespace DSUI.Tests
             return p;
         }
 
-        // Job 13: at logout and login (EventCtrl): LogoutScript.do and LogonScript.do run their
+        // At logout and login (EventCtrl): LogoutScript.do and LogonScript.do run their
         // commands, DSFixReg.reg and the Office/Reader/Explorer tweaks reach the user's registry, and
         // the route of RouteSetting.ini for an application of the policies (notepad.exe) goes through
         // the deploy link to DSDeployService, which adds it to the route table at login and deletes
