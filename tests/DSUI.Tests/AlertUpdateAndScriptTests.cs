@@ -14,13 +14,13 @@ namespace DSUI.Tests
     /// logged-in DSUI of the work-job tests.
     /// </summary>
     [Collection("DSUI work jobs")]
-    public class DSUIWorkTests3
+    public class DSUIAlertUpdateAndScriptTests
     {
         private readonly WorkFixture dsui;
         private readonly DSUIHost host;
         private readonly LoginServer server;
 
-        public DSUIWorkTests3(WorkFixture dsui)
+        public DSUIAlertUpdateAndScriptTests(WorkFixture dsui)
         {
             this.dsui = dsui;
             host = dsui.LoggedIn();
@@ -185,9 +185,9 @@ namespace DSUI.Tests
             string routes = Path.Combine(dsui.Install.Dir, "routes.txt");
             File.WriteAllText(Path.Combine(cfg, "LogonScript.do"), "// at login\nCALL=/bin/sh=-c \"echo logon >> " + marks + "\"\n");
             File.WriteAllText(Path.Combine(cfg, "LogoutScript.do"), "CALL=/bin/sh=-c \"echo logout >> " + marks + "\"\n");
-            File.WriteAllText(Path.Combine(cfg, "DSFixReg.reg"), "Windows Registry Editor Version 5.00\n\n[HKEY_CURRENT_USER\\Software\\DSUIWorkTests3]\n\"Fixed\"=\"at login\"\n");
+            File.WriteAllText(Path.Combine(cfg, "DSFixReg.reg"), "Windows Registry Editor Version 5.00\n\n[HKEY_CURRENT_USER\\Software\\DSUIAlertUpdateAndScriptTests]\n\"Fixed\"=\"at login\"\n");
             File.WriteAllText(Path.Combine(cfg, "RouteSetting.ini"), "(Text)\nLanmeno_RouteSetting_1.0\nnotepad.exe=10.1.2.3=127.0.0.1\n");
-            Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(@"Software\DSUIWorkTests3", false);
+            Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(@"Software\DSUIAlertUpdateAndScriptTests", false);
             Process deploy = startDeployService();
             try
             {
@@ -195,7 +195,7 @@ namespace DSUI.Tests
                 Assert.Equal("logout\nlogon\n", File.ReadAllText(marks));
                 Assert.Equal("1", host.UserRegistry(@"Software\Microsoft\Office\16.0\Word\Security\ProtectedView", "DisableInternetFilesInPV"));
                 Assert.Equal("0", host.UserRegistry(@"Software\Adobe\Acrobat Reader\11.0\Privileged", "bProtectedMode"));
-                waitFor(() => host.UserRegistry(@"Software\DSUIWorkTests3", "Fixed") == "at login", 30000, "DSFixReg.reg imported");
+                waitFor(() => host.UserRegistry(@"Software\DSUIAlertUpdateAndScriptTests", "Fixed") == "at login", 30000, "DSFixReg.reg imported");
                 waitFor(() => File.Exists(routes) && File.ReadAllText(routes).Contains("10.1.2.3 mask 255.255.255.255 127.0.0.1"), 30000, "the route added");
 
                 host.Click("logoutMI");

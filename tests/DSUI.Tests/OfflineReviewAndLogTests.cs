@@ -12,13 +12,13 @@ namespace DSUI.Tests
     /// on the logged-in DSUI of WorkFixture.
     /// </summary>
     [Collection("DSUI work jobs")]
-    public class DSUIWorkTests2
+    public class DSUIOfflineReviewAndLogTests
     {
         private readonly WorkFixture dsui;
         private readonly DSUIHost host;
         private readonly LoginServer server;
 
-        public DSUIWorkTests2(WorkFixture dsui)
+        public DSUIOfflineReviewAndLogTests(WorkFixture dsui)
         {
             this.dsui = dsui;
             host = dsui.LoggedIn();

@@ -10,7 +10,7 @@ namespace LorviTo.Tests
     /// LorviTo in the example host (explorer.exe) on the paths Explorer hands it: the overlay of a
     /// secured file in a folder whose name has capitals, and the compress verb through DSZip.
     /// </summary>
-    public class ExplorerTests2 : IDisposable
+    public class OverlayAndCompressTests : IDisposable
     {
         private readonly Machine m = new Machine();
 
