@@ -32,7 +32,7 @@ namespace DSDeployShared.com.lanmeno.dsdeploy.deploy
 				if(tcpChannel==null)
 				{
 					BinaryServerFormatterSinkProvider sp2 = new BinaryServerFormatterSinkProvider();
-					sp2.TypeFilterLevel = TypeFilterLevel.Full;
+					sp2.TypeFilterLevel = TypeFilterLevel.Low;
 					Hashtable properties = new Hashtable();
 					properties["name"] = name;
 					tcpChannel = new TcpChannel(properties, null, sp2);
