@@ -30,7 +30,7 @@ namespace DSDeployService.com.lanmeno.deploy.remote
             Logger.getInstance().log("[RemoteServer] Starting on 127.0.0.1:{0} ...", port);
 
             BinaryServerFormatterSinkProvider serverProv = new BinaryServerFormatterSinkProvider();
-            serverProv.TypeFilterLevel = TypeFilterLevel.Full;
+            serverProv.TypeFilterLevel = TypeFilterLevel.Low;
             Hashtable props = new Hashtable();
             props["name"] = "tcp_DSDeployService";
             props["port"] = port;
