@@ -35,7 +35,7 @@ namespace DSShared.com.lanmeno.dsclient.deploy
                         
 
                         BinaryServerFormatterSinkProvider serverProv = new BinaryServerFormatterSinkProvider();
-                        serverProv.TypeFilterLevel = System.Runtime.Serialization.Formatters.TypeFilterLevel.Full;
+                        serverProv.TypeFilterLevel = System.Runtime.Serialization.Formatters.TypeFilterLevel.Low;
                         System.Collections.Hashtable prop = new System.Collections.Hashtable();
                         prop["name"] = name;
                         tcpChannel = new TcpChannel(prop, null, serverProv);
