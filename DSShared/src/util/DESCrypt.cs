@@ -26,10 +26,12 @@ namespace DSShared.com.lanmeno.dsclient.util
                 transform = algorithm.CreateDecryptor(algorithm.Key, algorithm.IV);
                 byte[] encrypted = Convert.FromBase64String(Value);
                 memoryStream = new MemoryStream();
-                cryptoStream = new CryptoStream(memoryStream, transform, CryptoStreamMode.Write);
-                cryptoStream.Write(encrypted, 0, encrypted.Length);
-                cryptoStream.FlushFinalBlock();
-                cryptoStream.Close();
+                using (cryptoStream = new CryptoStream(memoryStream, transform, CryptoStreamMode.Write))
+                {
+                    cryptoStream.Write(encrypted, 0, encrypted.Length);
+                    cryptoStream.FlushFinalBlock();
+                    cryptoStream.Close();
+                }
                 decrypted = memoryStream.ToArray();
             }
             catch (Exception ex)

@@ -196,7 +196,7 @@ namespace DSShared.com.lanmeno.dsclient.property.config
         }
         /// <summary>
         /// Values without the prefix are returned unchanged, so plain-text hand edits still load.
-        /// If decryption fails, the stored text itself is returned instead of throwing.
+        /// If decryption fails, DESCrypt.Decrypt answers null and so does this.
         /// </summary>
         protected string DecryptStr(string str)
         {
