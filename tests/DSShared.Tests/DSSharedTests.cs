@@ -7,6 +7,7 @@ using DSShared.com.lanmeno.dsclient.policy;
 using DSShared.com.lanmeno.dsclient.property;
 using DSShared.com.lanmeno.dsclient.property.config;
 using DSShared.com.lanmeno.dsclient.property.ini;
+using DSShared.com.lanmeno.dsclient.util;
 using Xunit;
 
 namespace DSShared.Tests
@@ -129,6 +130,16 @@ namespace DSShared.Tests
             // another version line: nothing is read
             File.WriteAllText(text, "(Text)\r\nLanmeno_AppConfig_1.0\r\nDSUILauncherTimeout=1234\r\n");
             Assert.Equal(60000, ConfigListCtrl.createInstance(text).DSUILauncherTimeout);
+        }
+
+        // a stored value cut short or damaged: its last block fails and Decrypt answers null
+        [Fact]
+        public void StoredValuesDecryptAndADamagedOneAnswersNull()
+        {
+            string stored = DESCrypt.Encrypt("ftp-password");
+            Assert.Equal("ftp-password", DESCrypt.Decrypt(stored));
+            Assert.Null(DESCrypt.Decrypt(stored.Substring(0, 8)));
+            Assert.Null(DESCrypt.Decrypt(Convert.ToBase64String(new byte[16])));
         }
 
         [Fact]
