@@ -112,9 +112,9 @@ namespace DSClientMonitor {
             encProcess = new Process();
             encProcess.StartInfo = psi;
             encProcess.Start();
+            string encError = encProcess.StandardOutput.ReadToEnd();
             encProcess.WaitForExit();
             int encResult = encProcess.ExitCode;
-            string encError = encProcess.StandardOutput.ReadToEnd();
             if (encResult != 0) {
                 throw new Exception(encError);
             }
