@@ -1,7 +1,9 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using System.Threading;
+using System.Threading.Tasks;
 using ClientStub_CSharp;
 using DSClient.Tests;
 using DSShared.com.lanmeno.dsclient.policy;
@@ -77,6 +79,47 @@ namespace DSClientMonitor.Tests
             Assert.DoesNotContain("skip.pdf", text);
             Assert.DoesNotContain("~$", text);
             Assert.DoesNotContain("paused.txt", text);
+        }
+
+        /// <summary>
+        /// EncHelper starts MINOZAEncDec5.exe by its bare name, which Mono finds in the current folder:
+        /// there a tool that writes 100 KB, more than the output pipe holds, and fails; its output is
+        /// the exception's message.
+        /// </summary>
+        [Fact]
+        public void EncryptFileTakesAToolOutputLargerThanThePipe()
+        {
+            Exception ex = EncryptWithTool(1);
+            Assert.NotNull(ex);
+            Assert.Equal(100000, ex.Message.Length);
+        }
+
+        private static Exception EncryptWithTool(int exitCode)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "dsclimonitor-tool-" + Path.GetRandomFileName());
+            Directory.CreateDirectory(dir);
+            string tool = Path.Combine(dir, "MINOZAEncDec5.exe");
+            File.WriteAllText(tool, "#!/bin/sh\nyes x | head -c 100000\nexit " + exitCode + "\n");
+            Process.Start("chmod", "+x \"" + tool + "\"").WaitForExit();
+            File.WriteAllText(Path.Combine(dir, "a.txt"), "plain");
+            MethodInfo encryptFile = Assembly.LoadFrom(Path.Combine(ProgramRunner.OutDir, "DSClientMonitor.exe"))
+                .GetType("DSClientMonitor.EncHelper").GetMethod("EncryptFile");
+            string cwd = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = dir;
+            try
+            {
+                Task<Exception> run = Task.Run<Exception>(() =>
+                {
+                    try { encryptFile.Invoke(null, new object[] { Path.Combine(dir, "a.txt"), "0123456789abcdef0123456789abcdef", 1 }); return null; }
+                    catch (TargetInvocationException e) { return e.InnerException; }
+                });
+                Assert.True(run.Wait(30000), "EncryptFile did not return");
+                return run.Result;
+            }
+            finally
+            {
+                Environment.CurrentDirectory = cwd;
+            }
         }
 
         private static void WaitFor(string log, string text)
