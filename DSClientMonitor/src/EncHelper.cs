@@ -133,9 +133,9 @@ namespace DSClientMonitor {
             encProcess = new Process();
             encProcess.StartInfo = psi;
             encProcess.Start();
+            encError = encProcess.StandardOutput.ReadToEnd();
             encProcess.WaitForExit();
             encResult = encProcess.ExitCode;
-            encError = encProcess.StandardOutput.ReadToEnd();
             if (encResult != 0) {
                 throw new Exception(encError);
             }
