@@ -94,6 +94,13 @@ namespace DSClientMonitor.Tests
             Assert.Equal(100000, ex.Message.Length);
         }
 
+        /// <summary>The same tool succeeding: its second run, the watermark reset, writes as much.</summary>
+        [Fact]
+        public void EncryptFileResetsTheWatermarkWithAToolOutputLargerThanThePipe()
+        {
+            Assert.Null(EncryptWithTool(0));
+        }
+
         private static Exception EncryptWithTool(int exitCode)
         {
             string dir = Path.Combine(Path.GetTempPath(), "dsclimonitor-tool-" + Path.GetRandomFileName());
