@@ -7,7 +7,7 @@ using DSAgent.com.lanmeno.dsclient.agent.mode;
 namespace DSAgent.com.lanmeno.dsclient.monitor.queue
 {
     /// <summary>
-    /// Owns the one EventQueue for the agent and at most one EventQueueThread at a time.
+    /// Owns the agent's EventQueue (a new one each start) and at most one EventQueueThread at a time.
     /// </summary>
     public class EventQueueCtrl
     {
@@ -31,6 +31,9 @@ namespace DSAgent.com.lanmeno.dsclient.monitor.queue
             if (eventThread == null)
             {
                 //初始化 eventQueue 為可用狀態
+                // A new queue each start: a worker of the last run still waiting in the closed
+                // queue wakes there to null and ends instead of taking this run's events.
+                eventQueue = new EventQueue();
                 eventQueue.initQueue();
                 eventThread = new EventQueueThread(this);
                 eventThread.startThread();
