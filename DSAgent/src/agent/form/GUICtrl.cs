@@ -266,7 +266,9 @@ namespace DSAgent.com.lanmeno.dsclient.agent.form
 
             try
             {
-                zenraraTaskbarNotifier.Hide();
+                // Called by DSUI through the remote service, on a remoting thread: the window is
+                // hidden on the thread that owns it.
+                zenraraTaskbarNotifier.Invoke((MethodInvoker)zenraraTaskbarNotifier.Hide);
             }
             catch (Exception ex)
             {
