@@ -47,6 +47,29 @@ namespace LorviTo.FileOP
     }
 
     [ComImport]
+    [Guid("70629033-e363-4a28-a567-0db78006e6d7")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    public interface IEnumShellItems
+    {
+        [PreserveSig]
+        int Next(uint celt, out IShellItem rgelt, out uint pceltFetched);
+    }
+
+    [ComImport]
+    [Guid("b63ea76d-1f85-456f-a19c-48159efa858b")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    public interface IShellItemArray
+    {
+        void BindToHandler(IntPtr pbc, [MarshalAs(UnmanagedType.LPStruct)] Guid bhid, [MarshalAs(UnmanagedType.LPStruct)] Guid riid, out IntPtr ppvOut);
+        void GetPropertyStore(int flags, [MarshalAs(UnmanagedType.LPStruct)] Guid riid, out IntPtr ppv);
+        void GetPropertyDescriptionList(IntPtr keyType, [MarshalAs(UnmanagedType.LPStruct)] Guid riid, out IntPtr ppv);
+        void GetAttributes(int dwAttribFlags, uint sfgaoMask, out uint psfgaoAttribs);
+        void GetCount(out uint pdwNumItems);
+        void GetItemAt(uint dwIndex, out IShellItem ppsi);
+        void EnumItems(out IEnumShellItems ppenumShellItems);
+    }
+
+    [ComImport]
     [Guid("04b0f1a7-9490-44bc-96e1-4296a31252e2")]
     [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface IFileOperationProgressSink

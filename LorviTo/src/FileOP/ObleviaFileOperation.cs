@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
 
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
@@ -148,9 +149,40 @@ namespace LorviTo.FileOP
             mRealFileOP.MoveItem(psiItem, psiDestinationFolder, pszNewName, pfopsItem);
         }
 
+        [DllImport("shell32.dll")]
+        static extern int SHCreateShellItemArrayFromDataObject(System.Runtime.InteropServices.ComTypes.IDataObject pdo, [MarshalAs(UnmanagedType.LPStruct)] Guid riid, out IShellItemArray ppv);
+
+        /// <summary>
+        /// The items of a batch, which the shell hands over as an IShellItemArray, an IDataObject
+        /// or an IEnumShellItems; null for any other form.
+        /// </summary>
+        static List<IShellItem> GetItems(IntPtr punkItems)
+        {
+            object items = Marshal.GetObjectForIUnknown(punkItems);
+            IShellItemArray array = items as IShellItemArray;
+            if (array == null && items is System.Runtime.InteropServices.ComTypes.IDataObject)
+                SHCreateShellItemArrayFromDataObject((System.Runtime.InteropServices.ComTypes.IDataObject)items, typeof(IShellItemArray).GUID, out array);
+            IEnumShellItems e = items as IEnumShellItems;
+            if (array != null)
+                array.EnumItems(out e);
+            if (e == null)
+                return null;
+            List<IShellItem> list = new List<IShellItem>();
+            IShellItem item;
+            uint fetched;
+            while (e.Next(1, out item, out fetched) == 0 && fetched == 1)
+                list.Add(item);
+            return list;
+        }
+
         public void MoveItems(System.IntPtr punkItems, IShellItem psiDestinationFolder)
         {
-            mRealFileOP.MoveItems(punkItems, psiDestinationFolder);
+            // Each item goes through MoveItem and its vault check.
+            List<IShellItem> items = GetItems(punkItems);
+            if (items == null)
+                mRealFileOP.MoveItems(punkItems, psiDestinationFolder);
+            else
+                items.ForEach(item => MoveItem(item, psiDestinationFolder, null, null));
         }
 
         public void CopyItem(IShellItem psiItem, IShellItem psiDestinationFolder, string pszCopyName, IFileOperationProgressSink pfopsItem)
