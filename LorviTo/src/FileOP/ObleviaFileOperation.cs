@@ -205,11 +205,15 @@ namespace LorviTo.FileOP
 
         public void CopyItems(System.IntPtr punkItems, IShellItem psiDestinationFolder)
         {
-            // The destination path is resolved but not used. Batch copies are forwarded without a
-            // vault check.
+            // The destination path is resolved but not used. Each item goes through CopyItem and
+            // its vault check.
             GetFileName(psiDestinationFolder);
 
-            mRealFileOP.CopyItems(punkItems, psiDestinationFolder);
+            List<IShellItem> items = GetItems(punkItems);
+            if (items == null)
+                mRealFileOP.CopyItems(punkItems, psiDestinationFolder);
+            else
+                items.ForEach(item => CopyItem(item, psiDestinationFolder, null, null));
         }
 
         public void DeleteItem(IShellItem psiItem, IFileOperationProgressSink pfopsItem)
