@@ -300,6 +300,10 @@ namespace LorviTo.FileOP
                               DSRuntime.AllowConvertDefaultPrivateKey);
                         DebugMgr.Trace("dst{0} to temp{1} ", dstpath, orgdstpath);
                         DebugMgr.Trace(@"DecryptFileEx necessary:{0}", necessary);
+                        if (!necessary || !File.Exists(orgdstpath))
+                        {
+                            return;
+                        }
                         System.IO.FileInfo finfo = new System.IO.FileInfo(dstpath);
 
                         // The attributes and timestamps of the encrypted file are captured before
