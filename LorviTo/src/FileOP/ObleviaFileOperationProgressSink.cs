@@ -437,20 +437,18 @@ namespace LorviTo.FileOP
                     return;
                 }
                 string srcpath = GetFileName(psiItem);
-                // Unlike PostMoveItem, this uses the newly created item's path, so after the
-                // filename is appended below, dstpath carries the source name once more.
+                // Unlike PostMoveItem, this uses the newly created item's path, which already
+                // ends in the copy's name.
                 string dstpath = GetFileName(psiNewlyCreated);
 
                 if (!Vault.IsVaultPath(srcpath) && Vault.IsVaultPath(dstpath))
                 {
                     string orgdstpath = dstpath;
-                    string filename = Path.GetFileName(srcpath);
-                    dstpath = dstpath + "\\" + filename;
                     DebugMgr.Trace("{0} to {1} ,To VaultPath 路徑", srcpath, dstpath);
                     if (FileFormat.IsSecuFileEx(dstpath))
                     {
                         string tempname = "de_" + Path.GetFileName(srcpath);
-                        orgdstpath = orgdstpath + "\\" + tempname;
+                        orgdstpath = GetSiblingPath(orgdstpath, tempname);
                         DebugMgr.Trace("dst{0} to temp{1} ", dstpath, orgdstpath);
                        bool necessary = FileFormat.DecryptFileEx(DSRuntime.PrivateKey, dstpath, orgdstpath,
                               DSRuntime.AllowConvertDefaultPrivateKey);
@@ -493,8 +491,8 @@ namespace LorviTo.FileOP
 
                     }
                 }
-                // This check uses dstpath as changed above when the vault branch ran, so the
-                // ".wnjbk" suffix test sees the appended name.
+                // dstpath is the newly created item's path, so the ".wnjbk" suffix test sees the
+                // copy's own name.
                 if (srcpath.Contains(@"\.wnjbk\") || dstpath.EndsWith(@"\.wnjbk"))
                 {
                     return;//這是系統檔案，不檢查。
