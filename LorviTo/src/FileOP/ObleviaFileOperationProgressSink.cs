@@ -454,39 +454,43 @@ namespace LorviTo.FileOP
                               DSRuntime.AllowConvertDefaultPrivateKey);
                         DebugMgr.Trace("dst{0} to temp{1} ", dstpath, orgdstpath);
                         DebugMgr.Trace(@"DecryptFileEx necessary:{0}", necessary);
-                        System.IO.FileInfo finfo = new System.IO.FileInfo(dstpath);
+                        // The encrypted copy is replaced only by a decrypted file that was written.
+                        if (necessary && File.Exists(orgdstpath))
+                        {
+                            System.IO.FileInfo finfo = new System.IO.FileInfo(dstpath);
 
-                        System.IO.FileAttributes attribute = finfo.Attributes;
-                        DateTime creationTime = finfo.CreationTime;
-                        DateTime lastAccessTime = finfo.LastAccessTime;
-                        DateTime lastWriteTime = finfo.LastWriteTime;
-                        if ((attribute & System.IO.FileAttributes.ReadOnly) == System.IO.FileAttributes.ReadOnly)
-                        {
-                            FileAttributes mustattiiutesss = attribute & ~FileAttributes.ReadOnly;
-                            finfo.Attributes = mustattiiutesss;
-                            DebugMgr.Trace("Remove ReadOnly:{0}", dstpath);
-                        }
-                        File.Delete(dstpath);
-                        DebugMgr.Trace("Delete file:{0} ", dstpath);
-                        System.Threading.Thread.Sleep(100);
-                        File.Move(orgdstpath, dstpath);
-                        System.IO.FileInfo finfo2 = new System.IO.FileInfo(dstpath);
-                        finfo2.CreationTime = creationTime;
-                        finfo2.LastAccessTime = lastAccessTime;
-                        finfo2.LastWriteTime = lastWriteTime;
-                        finfo2.Attributes = attribute;
+                            System.IO.FileAttributes attribute = finfo.Attributes;
+                            DateTime creationTime = finfo.CreationTime;
+                            DateTime lastAccessTime = finfo.LastAccessTime;
+                            DateTime lastWriteTime = finfo.LastWriteTime;
+                            if ((attribute & System.IO.FileAttributes.ReadOnly) == System.IO.FileAttributes.ReadOnly)
+                            {
+                                FileAttributes mustattiiutesss = attribute & ~FileAttributes.ReadOnly;
+                                finfo.Attributes = mustattiiutesss;
+                                DebugMgr.Trace("Remove ReadOnly:{0}", dstpath);
+                            }
+                            File.Delete(dstpath);
+                            DebugMgr.Trace("Delete file:{0} ", dstpath);
+                            System.Threading.Thread.Sleep(100);
+                            File.Move(orgdstpath, dstpath);
+                            System.IO.FileInfo finfo2 = new System.IO.FileInfo(dstpath);
+                            finfo2.CreationTime = creationTime;
+                            finfo2.LastAccessTime = lastAccessTime;
+                            finfo2.LastWriteTime = lastWriteTime;
+                            finfo2.Attributes = attribute;
 
-                        DebugMgr.Trace("Move file:{0} to {1} ", orgdstpath, dstpath);
-                        // Tells the shell the file changed so its overlay icon shows the decrypted
-                        // state at once.
-                        IconUpdater.ShellNotify(dstpath, true);
-                        if (FileFormat.IsSecuFileEx(dstpath))
-                        {
-                            DebugMgr.Trace("IsSecuFileEx:{0}", dstpath);
-                        }
-                        else
-                        {
-                            DebugMgr.Trace("NotSecuFileEx:{0}", dstpath);
+                            DebugMgr.Trace("Move file:{0} to {1} ", orgdstpath, dstpath);
+                            // Tells the shell the file changed so its overlay icon shows the decrypted
+                            // state at once.
+                            IconUpdater.ShellNotify(dstpath, true);
+                            if (FileFormat.IsSecuFileEx(dstpath))
+                            {
+                                DebugMgr.Trace("IsSecuFileEx:{0}", dstpath);
+                            }
+                            else
+                            {
+                                DebugMgr.Trace("NotSecuFileEx:{0}", dstpath);
+                            }
                         }
 
                     }
