@@ -761,9 +761,9 @@ namespace LorviTo.ContextMenu
 
             var PS = new ProcessStartInfo();
             PS.FileName = Path.Combine(DSRuntime.DSHome, "DSBatchTool.exe");
-            // The INI path is quoted, but PrivateKey is appended unquoted, so it reaches
-            // DSBatchTool as a separate command-line argument.
-            PS.Arguments = "\"" + temp_ini + "\" " + DSRuntime.PrivateKey;
+            // The INI path and PrivateKey are quoted, so each reaches DSBatchTool as one
+            // command-line argument.
+            PS.Arguments = "\"" + temp_ini + "\" " + StringUtil.QuoteArgument(DSRuntime.PrivateKey);
             PS.UseShellExecute = false;
 
             Process.Start(PS);
