@@ -88,6 +88,23 @@ namespace LorviTo.Tests
         }
 
         [Fact]
+        public void ChangeKeyHandsOnAKeyWithASpaceWhole()
+        {
+            string key = "fedcba9876543210 edcba9876543210";
+            string ini = Path.Combine(m.Install.Dir, "DSSetting.ini");
+            File.WriteAllText(ini, File.ReadAllText(ini).Replace(Base64(Machine.ClientKey), Base64(key)));
+            string ds = m.DSFile("a.doc");
+
+            Assert.Contains("InvokeCommand changekey = 0x0", m.Explorer("invoke", "changekey", W(ds)));
+            Assert.True(Machine.Eventually(() => FileFormat.GetHeaderEx(ds).PrivateKey == key));
+        }
+
+        private static string Base64(string text)
+        {
+            return Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes(text));
+        }
+
+        [Fact]
         public void OpeningASecuredFileLoggedOutAsksWithoutHoldingTheShell()
         {
             string ds = m.DSFile("a.doc");
