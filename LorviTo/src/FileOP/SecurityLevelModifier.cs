@@ -76,10 +76,9 @@ namespace LorviTo.FileOP
                         DebugMgr.Info("符合條件，呼叫DSAux.exe來進行... {0}", fullname);
                         Process process = new Process();
                         process.StartInfo.FileName = Path.Combine(DSRuntime.DSHome, "DSAux.exe");
-                        // The file name is quoted; the key and level are not, so they must contain
-                        // no spaces.
+                        // The file name and the key are quoted; the level is a number.
                         process.StartInfo.Arguments = string.Format("ModifySecurityLevel \"{0}\" {1} {2}",
-                            fullname, PrivateKey, matcher.GetSecurityLevel());
+                            fullname, LorviTo.Tools.StringUtil.QuoteArgument(PrivateKey), matcher.GetSecurityLevel());
                         process.StartInfo.UseShellExecute = false;
                         process.Start();
                     }
