@@ -83,6 +83,12 @@ namespace DSLib.com.lanmeno.dslib.form.encrypt
 		
 		public void disableDecryptButton()
 		{
+			// The batch calls this from its worker thread; the buttons and Handle belong to the
+			// form's thread.
+			if ( this.InvokeRequired ) {
+				this.Invoke(new MethodInvoker(disableDecryptButton));
+				return;
+			}
 			// Set before the buttons are disabled. Reading Handle creates the window handle if it
 			// does not exist yet.
 			isInActionTime = true;
@@ -94,6 +100,10 @@ namespace DSLib.com.lanmeno.dslib.form.encrypt
 		
 		public void enableDecryptButton()
 		{
+			if ( this.InvokeRequired ) {
+				this.Invoke(new MethodInvoker(enableDecryptButton));
+				return;
+			}
 			this.decryptJB.Enabled = true;
 			this.closeJB.Enabled = true;
 			this.dsLib.getGUtilCtrl().enableCloseButton(this.Handle.ToInt32());

@@ -112,7 +112,7 @@ namespace DSLib.com.lanmeno.dslib.form.encrypt.data {
             string dst="";
 
             if ( !isSourceDecrypt) {// 解密循環中，不需要計算
-                dst=form.dstPathPanel1.getDstPath();
+                dst=(string)form.Invoke(new Func<string>(form.dstPathPanel1.getDstPath));
                 if (dst.Length == 0) {
                     dsLib.showSystemMsgBox(dsLib.getResString("InfoMsg_EncryptCtrl_Msg1"));
                     return false;
@@ -149,7 +149,7 @@ namespace DSLib.com.lanmeno.dslib.form.encrypt.data {
                 EncryptFile f=(EncryptFile)itemData;
                 f.resetToInit();
             }
-            form.fileSelectPanel1.fileListView.BuildList(true);
+            form.Invoke(new MethodInvoker(delegate { form.fileSelectPanel1.fileListView.BuildList(true); }));
             WaitingCancelForm wcForm=
                     dsLib.showWaitingCancelForm(form, "");
             int successCount=0;
@@ -172,7 +172,7 @@ namespace DSLib.com.lanmeno.dslib.form.encrypt.data {
 
                 // The position is 1-based, and the total is the list view's item count.
                 string msg=string.Format(dsLib.getResString("InfoMsg_EncryptCtrl_Msg5"),
-                            ++currentIndex, form.fileSelectPanel1.fileListView.Items.Count,
+                            ++currentIndex, (int)form.Invoke(new Func<int>(() => form.fileSelectPanel1.fileListView.Items.Count)),
                             itemData.fileInfo.FullName);
                 wcForm.setMsg(msg);
 
@@ -196,7 +196,7 @@ namespace DSLib.com.lanmeno.dslib.form.encrypt.data {
                 }
             }
 
-            form.fileSelectPanel1.fileListView.BuildList(true);
+            form.Invoke(new MethodInvoker(delegate { form.fileSelectPanel1.fileListView.BuildList(true); }));
 
             // Read before the waiting form is closed.
             bool isWorkCancel=wcForm.isCancel;// 記錄結果
@@ -211,20 +211,20 @@ namespace DSLib.com.lanmeno.dslib.form.encrypt.data {
                 // successes and 1 error gives 5.
                 string info=string.Format(dsLib.getResString("InfoMsg_EncryptCtrl_Msg6"),
                     successCount, errorCount,
-                    form.fileSelectPanel1.fileListView.Items.Count-successCount-errorCount);
+                    (int)form.Invoke(new Func<int>(() => form.fileSelectPanel1.fileListView.Items.Count))-successCount-errorCount);
                 encryptOwner.debug(info+" ["+ (long)wcForm.workTime.TotalMilliseconds+" ms]");
-                dsLib.showSystemMsgBox(form, info
-                                ,MessageBoxIcon.Asterisk);
+                form.Invoke(new MethodInvoker(delegate { dsLib.showSystemMsgBox(form, info
+                                ,MessageBoxIcon.Asterisk); }));
             }else {
                 string info=string.Format(dsLib.getResString("InfoMsg_EncryptCtrl_Msg7"),
                     successCount, errorCount);
                 encryptOwner.debug(info + " [" + (long)wcForm.workTime.TotalMilliseconds + " ms]");
-                dsLib.showSystemMsgBox(form, info
-                                ,MessageBoxIcon.Asterisk);
+                form.Invoke(new MethodInvoker(delegate { dsLib.showSystemMsgBox(form, info
+                                ,MessageBoxIcon.Asterisk); }));
             }
 
             // Returns true only when every listed item succeeded.
-            if ( errorCount>0 || ( form.fileSelectPanel1.fileListView.Items.Count-successCount-errorCount)>0) {
+            if ( errorCount>0 || ( (int)form.Invoke(new Func<int>(() => form.fileSelectPanel1.fileListView.Items.Count))-successCount-errorCount)>0) {
                 return false;
             }
 
