@@ -148,7 +148,7 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt.data
 			string dst = "";
 			if (!isSourceDecrypt)
 			{
-				dst = decryptForm.dstPathPanel1.getDstPath();
+				dst = (string)decryptForm.Invoke(new Func<string>(decryptForm.dstPathPanel1.getDstPath));
 				if (dst.Length == 0)
 				{
 					dsLib.showSystemMsgBox(dsLib.getResString("InfoMsg_DecryptCtrl_Msg1"));
@@ -184,7 +184,7 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt.data
 			{
 				decrypt.resetToInit();
 			}
-			decryptForm.fileSelectPanel1.fileListView.BuildList();
+			decryptForm.Invoke(new MethodInvoker(delegate { decryptForm.fileSelectPanel1.fileListView.BuildList(); }));
 			WaitingCancelForm waitingCancelForm = dsLib.showWaitingCancelForm(decryptForm, "");
 			int successCount = 0;
 			int errorCount = 0;
@@ -200,7 +200,7 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt.data
 					break;
 				}
 				// The counter starts at 1, so the message reads like "3 of 10".
-				string msg = string.Format(dsLib.getResString("InfoMsg_DecryptCtrl_Msg5"), ++currentIndex, decryptForm.fileSelectPanel1.fileListView.Items.Count, decrypt.fileInfo.FullName);
+				string msg = string.Format(dsLib.getResString("InfoMsg_DecryptCtrl_Msg5"), ++currentIndex, (int)decryptForm.Invoke(new Func<int>(() => decryptForm.fileSelectPanel1.fileListView.Items.Count)), decrypt.fileInfo.FullName);
 				waitingCancelForm.setMsg(msg);
 				decrypt.setDecryptForm(decryptForm);
 				// Files not in state 1, such as filtered ones, count as failures and are never
@@ -221,7 +221,7 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt.data
 					break;
 				}
 			}
-			decryptForm.fileSelectPanel1.fileListView.BuildList();
+			decryptForm.Invoke(new MethodInvoker(delegate { decryptForm.fileSelectPanel1.fileListView.BuildList(); }));
 			bool isWorkCancel = waitingCancelForm.isCancel;
 			dsLib.closeWaitingCancelForm(waitingCancelForm);
 			decryptOwner.triggerSyncLogToServer();
@@ -229,27 +229,27 @@ namespace DSLib.com.lanmeno.dslib.form.decrypt.data
 			{
 				// The third count is files never reached. For example, 10 listed with 4 done and 1
 				// failed gives 5 skipped.
-				string info = string.Format(dsLib.getResString("InfoMsg_DecryptCtrl_Msg6"), successCount, errorCount, decryptForm.fileSelectPanel1.fileListView.Items.Count - successCount - errorCount);
+				string info = string.Format(dsLib.getResString("InfoMsg_DecryptCtrl_Msg6"), successCount, errorCount, (int)decryptForm.Invoke(new Func<int>(() => decryptForm.fileSelectPanel1.fileListView.Items.Count)) - successCount - errorCount);
 				decryptOwner.debug(info + " [" + (long)waitingCancelForm.workTime.TotalMilliseconds + " ms]");
-				dsLib.showSystemMsgBox(decryptForm, info, MessageBoxIcon.Asterisk);
+				decryptForm.Invoke(new MethodInvoker(delegate { dsLib.showSystemMsgBox(decryptForm, info, MessageBoxIcon.Asterisk); }));
 			}
 			else
 			{
 				string info = string.Format(dsLib.getResString("InfoMsg_DecryptCtrl_Msg7"), successCount, errorCount);
 				decryptOwner.debug(info + " [" + (long)waitingCancelForm.workTime.TotalMilliseconds + " ms]");
-				dsLib.showSystemMsgBox(decryptForm, info, MessageBoxIcon.Asterisk);
+				decryptForm.Invoke(new MethodInvoker(delegate { dsLib.showSystemMsgBox(decryptForm, info, MessageBoxIcon.Asterisk); }));
 				// This extra prompt appears only after a complete run with at least one success;
 				// ticking the option stores 1 so it is not shown again.
 				if ((successCount > 0) && decryptOwner.UISetting_isDontShowDecryptMsg() == false && decryptOwner.UIMode_isShowAfterDecryptMsg())
 				{
 					info = string.Format(dsLib.getResString("InfoMsg_DecryptCtrl_Msg20"), dsLib.getOwner().getProductName(), dsLib.getOwner().getProductName());
-					if (dsLib.showSystemMsgBox2(decryptForm, info, MessageBoxIcon.Asterisk))
+					if ((bool)decryptForm.Invoke(new Func<bool>(() => dsLib.showSystemMsgBox2(decryptForm, info, MessageBoxIcon.Asterisk))))
 					{
 						decryptOwner.UISetting_setDontShowDecryptMsg(1);
 					}
 				}
 			}
-			return !(errorCount > 0 || decryptForm.fileSelectPanel1.fileListView.Items.Count - successCount - errorCount > 0);
+			return !(errorCount > 0 || (int)decryptForm.Invoke(new Func<int>(() => decryptForm.fileSelectPanel1.fileListView.Items.Count)) - successCount - errorCount > 0);
 		}
 
 		public bool online_decryptRequest_hasWorkingForm()
