@@ -221,6 +221,62 @@ namespace DSLib.Tests
         }
 
         [Fact]
+        public void EncryptAndDecryptButtonsRunTheBatchOffTheFormThread()
+        {
+            string file = Path.Combine(dir, "a.txt");
+            File.WriteAllText(file, "x");
+            EncryptCtrl encrypt = new EncryptCtrl(dsLib, owner);
+            encrypt.online_encryptDo();
+            encrypt.encryptForm.addSelectFile(new[] { file });
+            Assert.Null(runOnWorker(encrypt.online_encryptDo_encrypt_Void));
+            Assert.Equal(EncryptFile.State_Encrypt_Success, ((EncryptFile)encrypt.encryptList[0]).state);
+            encrypt.encryptForm.Dispose();
+
+            DecryptCtrl decrypt = new DecryptCtrl(dsLib, owner);
+            decrypt.online_decryptDo();
+            decrypt.decryptForm.addSelectFile(new[] { file });
+            Assert.Null(runOnWorker(decrypt.online_decryptDo_decrypt_Void));
+            Assert.Equal(DecryptFile.State_Decrypt_Success, ((DecryptFile)decrypt.decryptList[0]).state);
+            decrypt.decryptForm.Dispose();
+        }
+
+        /// <summary>
+        /// Runs a form's batch on a worker thread, as its button does, with cross-thread control
+        /// access checked; this thread pumps the form's messages and closes the summary box.
+        /// </summary>
+        private static Exception runOnWorker(ThreadStart work)
+        {
+            Exception error = null;
+            Thread worker = new Thread(() => { try { work(); } catch (Exception e) { error = e; } });
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 200 };
+            timer.Tick += delegate
+            {
+                foreach (Form f in Application.OpenForms)
+                    if (f is InfoMsgForm && f.Visible)
+                        f.BeginInvoke(new MethodInvoker(f.Close));
+            };
+            bool check = Control.CheckForIllegalCrossThreadCalls;
+            Control.CheckForIllegalCrossThreadCalls = true;
+            try
+            {
+                timer.Start();
+                worker.Start();
+                for (int i = 0; i < 300 && worker.IsAlive; i++)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(50);
+                }
+            }
+            finally
+            {
+                Control.CheckForIllegalCrossThreadCalls = check;
+                timer.Dispose();
+            }
+            Assert.False(worker.IsAlive);
+            return error;
+        }
+
+        [Fact]
         public void ConfigFilesAreReadFromTheProgramConfigPath()
         {
             File.WriteAllText(Path.Combine(dir, "tokens.xml"), "<Tokens><Token id=\"1025\">General</Token></Tokens>");
