@@ -763,7 +763,7 @@ namespace LorviTo.ContextMenu
             PS.FileName = Path.Combine(DSRuntime.DSHome, "DSBatchTool.exe");
             // The INI path and PrivateKey are quoted, so each reaches DSBatchTool as one
             // command-line argument.
-            PS.Arguments = "\"" + temp_ini + "\" " + StringUtil.QuoteArgument(DSRuntime.PrivateKey);
+            PS.Arguments = "\"" + temp_ini + "\" \"" + DSRuntime.PrivateKey + "\"";
             PS.UseShellExecute = false;
 
             Process.Start(PS);

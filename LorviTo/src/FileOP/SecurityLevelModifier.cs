@@ -77,8 +77,8 @@ namespace LorviTo.FileOP
                         Process process = new Process();
                         process.StartInfo.FileName = Path.Combine(DSRuntime.DSHome, "DSAux.exe");
                         // The file name and the key are quoted; the level is a number.
-                        process.StartInfo.Arguments = string.Format("ModifySecurityLevel \"{0}\" {1} {2}",
-                            fullname, LorviTo.Tools.StringUtil.QuoteArgument(PrivateKey), matcher.GetSecurityLevel());
+                        process.StartInfo.Arguments = string.Format("ModifySecurityLevel \"{0}\" \"{1}\" {2}",
+                            fullname, PrivateKey, matcher.GetSecurityLevel());
                         process.StartInfo.UseShellExecute = false;
                         process.Start();
                     }
