@@ -116,6 +116,21 @@ namespace ClientStub.Tests
         }
 
         [Fact]
+        public void UploadWithTheDialogToAPathTheServerRefusesReturnsMinusOne()
+        {
+            string a = Path.Combine(s.TempDir, "refused.txt");
+            File.WriteAllText(a, "refused\n");
+
+            // The server answers 404 for this path; the dialog closes after the failure.
+            int ret = 0;
+            System.Threading.Thread t = new System.Threading.Thread(() => ret = ClientStub_CSharp.com.lanmeno.clientstub.server.FSUploadFileAPI.UploadFilesToDirWithUI(
+                s.Ip, s.Port, s.WebPath, "/DLP/servlet/NoSuchUpload", new[] { a }, "/dir", null)) { IsBackground = true };
+            t.Start();
+            Assert.True(t.Join(TimeSpan.FromSeconds(60)), "the upload dialog did not close");
+            Assert.Equal(-1, ret);
+        }
+
+        [Fact]
         public void ErrorRepliesBecomeTheExceptionsTheCodeThrows()
         {
             // A handler that fails on the server: its message comes back as ServerSiteException.

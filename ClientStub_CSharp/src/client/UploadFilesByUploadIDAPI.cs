@@ -149,14 +149,27 @@ namespace ClientStub_CSharp.com.lanmeno.clientstub.client
         }
 
         /// <summary>
-        /// Runs upload on a new thread and returns at once; results arrive only through the
-        /// completed event.
+        /// Runs upload on a new thread and returns at once; results, and any exception upload
+        /// throws, arrive only through the completed event.
         /// </summary>
         public void uploadAsync()
         {
             System.Threading.Thread thdt = new System.Threading.Thread(() =>
             {
-                upload();
+                try
+                {
+                    upload();
+                }
+                catch (Exception e)
+                {
+                    completedEventArgs.uploadId = null;
+                    completedEventArgs.ex = e;
+                    // 回報action event
+                    if (uploadFileCompletedEventHandler != null)
+                    {
+                        uploadFileCompletedEventHandler(this, completedEventArgs);
+                    }
+                }
             });
             thdt.Start();
         }
